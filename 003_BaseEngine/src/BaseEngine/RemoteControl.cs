@@ -1,0 +1,10 @@
+namespace BaseEngine
+{
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	public class RemoteControl
+	{
+		
+	}
+}

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+
+namespace BaseEngine
+{
+    /// <summary>
+    /// Base teletext API whose members do nothing and return null or false; working behaviour comes
+    /// from an override.
+    /// </summary>
+    public class TeletextApi
+    {
+        public enum ECodePage
+        {
+            Unknow = 0,
+            Czech = 1,
+            Danish = 2,
+            Estonian = 3,
+            French = 4,
+            German = 5,
+            Italian = 6,
+            Lithuanian = 7,
+            Polish = 8,
+            Portuguese = 9,
+            Romaian = 10,
+            Russian = 11,
+            Slovak = 12,
+            Swedish = 13,
+            Turkish = 14,
+            Arabic = 15,
+
+            /// <summary>
+            /// Value kept outside the range of the numbered code pages.
+            /// </summary>
+            PSEVDO_CODEPAGE = 0xA500
+        };
+
+        public virtual void EnableParser(bool enable, ECodePage cp)
+        {
+        }
+
+        public virtual void SetCodePage(ECodePage cp)
+        {
+        }
+
+        /// <summary>
+        /// numberOfUpdate is passed by ref so the caller can learn the page update count.
+        /// </summary>
+        public virtual string GetPage(int page, int subpage, ref int numberOfUpdate)
+        {
+            return null;
+        }
+
+        public virtual bool GetPresentPageArray(bool[] ar)
+        {
+            return false;
+        }
+
+        public virtual bool GetPresentSubPageArray(int page, bool[] ar)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Pages whose update count is at least requestMinNumberOfUpdate go into the lists;
+        /// totalcount and lastNumberOfUpdate come back by ref.
+        /// </summary>
+        public virtual bool GetTeletextState(uint requestMinNumberOfUpdate, ref uint lastNumberOfUpdate, List<int> pages, List<int> subpages, ref int totalcount)
+        {
+            return false;
+        }
+    }
+}

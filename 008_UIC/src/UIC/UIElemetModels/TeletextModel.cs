@@ -1,0 +1,6 @@
+using ProgDvbCommon;
+using BaseEngine;
+
+namespace UIC.UIElemetModels
+{
+}
