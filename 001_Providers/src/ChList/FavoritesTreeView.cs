@@ -1,7 +1,6 @@
 using BaseTypes;
 using BaseTypes.ChannelsTreeFormat;
 using ChList.Helpers;
-using NoPCL;
 using ProvidersEngine;
 using System.Collections.Generic;
 using Tools;

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Windows;
 
-using PresentationAPI4CW;
 
 using ProvidersEngine;
-using ChannelLoaderSaver;
 using ChList;
 using BaseTypes;
-using ProvidersEngine.SearchEngine;
-using NoPCL;
 
 namespace Providers
 {

@@ -1,9 +1,7 @@
-using NoPCL;
 using ChList;
 using ProvidersEngine;
 using ExchangeHub;
 using Providers.FileTeleport;
-using Providers.FileTeleport.TeleportXML;
 using BaseTypes;
 using Providers.OTTBase;
 

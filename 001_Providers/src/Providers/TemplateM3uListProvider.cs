@@ -4,10 +4,7 @@ using ProvidersEngine;
 using Providers;
 using Tools;
 using BaseEngine;
-using Providers.IPTV;
 using ExchangeHub;
-using NoPCL;
-using MyGraphicsUI.GraphicsUI;
 using Providers.TvSourcesTemplates;
 namespace Providers
 {

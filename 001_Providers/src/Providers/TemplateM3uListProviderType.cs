@@ -3,8 +3,6 @@ using ProvidersEngine;
 using BaseTypes;
 using Providers.Devices;
 using BaseEngine.DeviceInfo;
-using NoPCL;
-using MyGraphicsUI.GraphicsUI;
 using Providers.TvSourcesTemplates;
 using Providers.Satellite;
 

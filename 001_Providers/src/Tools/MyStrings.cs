@@ -1,4 +1,3 @@
-using NoPCL;
 using System;
 using System.Text;
 using BaseTypes;

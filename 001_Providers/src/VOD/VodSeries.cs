@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using System.Web;
-using Ionic.Zip;
-using Utility;
 
 namespace VOD
 {

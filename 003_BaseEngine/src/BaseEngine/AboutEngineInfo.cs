@@ -1,4 +1,3 @@
-using BaseEngineCP.IEnginePlatformApi;
 using BaseTypes;
 
 #pragma warning disable 0169, 0649 //field ... is never assigned, is set by driver

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BaseEngineCP.IEnginePlatformApi;
+using static BaseEngineCP.IEnginePlatformApi;
 
 namespace BaseEngine
 {

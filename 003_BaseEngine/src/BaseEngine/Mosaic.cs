@@ -1,5 +1,5 @@
 using BaseTypes;
-using BaseEngineCP.IEnginePlatformApi;
+using static BaseEngineCP.IEnginePlatformApi;
 using System.Text;
 using System.Collections.Generic;
 

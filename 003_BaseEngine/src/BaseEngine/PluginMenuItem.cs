@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BaseEngineCP.IEnginePlatformApi;
 
 namespace BaseEngine
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using BaseEngine;
 using BaseTypes;
-using BaseTypes.EventsArgs;
 using BaseTypes.ChannelsTreeFormat;
 
 namespace BaseEngineCP

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using BaseEngine;
-using BaseEngine.Mosaic;
+using static BaseEngine.Mosaic;
 
 using BaseTypes;
 using BaseTypes.ChannelsTreeFormat;

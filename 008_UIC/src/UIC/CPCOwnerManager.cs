@@ -1,23 +1,17 @@
 using System;
 using System.Net.NetworkInformation;
 using System.Text;
-using BaseCpcEngine;
 using BaseEngine;
 using BaseEngineCP;
 using BaseTypes;
 using CPC.Actions;
 using CPC.Engines;
 using CPC.Helpers;
-using CPEG;
-using CPTO;
-using FilterGraphTools;
 using ProvidersEngine.Scheduler;
 using UIC.PopupDialogs;
 using UIC.UIManager;
-using NoPCL;
 using CPC;
 using CPC.Engines;
-using CPC.UIElements;
 using UIC.Engines;
 
 namespace UIC

@@ -13,7 +13,7 @@ using NoPCL;
 using UIC.Engines.ProgEngine;
 using UIC.PopupDialogs;
 using UIC.UIElemetModels;
-using UIC.UIManager.PlaybackPanelManager;
+using static UIC.UIManager.PlaybackPanelManager;
 
 namespace UIC
 {

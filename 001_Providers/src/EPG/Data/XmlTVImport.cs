@@ -5,7 +5,6 @@ using System.IO;
 
 using System.Xml;
 using Tools;
-using Tools.EPG.Serialization;
 using BaseTypes;
 using ExchangeHub;
 

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using EngineWrapper.BaseTypes;
-using EngineWrapper.Helpers;
-using EngineWrapper.BaseEngine;
-using EngineWrapper.BaseEngineCP;
+using BaseTypes;
+using Tools;
+using BaseEngine;
+using BaseEngineCP;
 
 namespace EngineWrapper.ProgEngine
 {

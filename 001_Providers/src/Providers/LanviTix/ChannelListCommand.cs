@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BaseTypes;
 using ChList.Import;
-using PluginEngine;
 using Providers.OTTBase;
 using Tools;
 

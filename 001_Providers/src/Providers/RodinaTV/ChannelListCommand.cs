@@ -1,4 +1,3 @@
-using ProviderEngine;
 using Tools;
 using System;
 using System.Collections.Generic;

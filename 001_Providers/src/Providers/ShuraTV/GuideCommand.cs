@@ -1,5 +1,4 @@
 using Tools;
-using ProviderEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,5 @@
 using System;
 using Tools;
-using ProviderEngine;
 using Providers.OTTBase;
 
 namespace Providers.ShuraTV

@@ -2,7 +2,6 @@ using System;
 
 using System.Xml;
 using BaseTypes;
-using Exceptions;
 
 using Providers.OTTBase;
 using Providers.Devices;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using TALSALIATools;
-using PluginInterfaces;
 using Providers.OTTBase;
 using Providers.Stalker.API;
 using Tools;

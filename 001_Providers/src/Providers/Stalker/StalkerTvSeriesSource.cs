@@ -1,5 +1,4 @@
 using BaseTypes;
-using TALSALIATools;
 using VOD;
 
 

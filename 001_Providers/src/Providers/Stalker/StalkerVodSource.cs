@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using BaseTypes;
-using TALSALIATools;
-using PluginEngine;
-using PluginInterfaces;
 using Providers.OTTBase;
 using Providers.Stalker.API;
 using VOD;

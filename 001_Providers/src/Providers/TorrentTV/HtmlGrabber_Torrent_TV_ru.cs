@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ChList;
-using EngineInterface;
 using ExchangeHub;
-using DialogHelpers;
-using NoPCL.API;
+using static NoPCL.API;
 using ProvidersEngine;
-using ServiceTorrent;
 using Tools;
 using Channel = BaseTypes.Channel;
 

@@ -1,11 +1,9 @@
-using UIC.Customers;
 using UIC.UIElemetModels;
 using Xamarin.Forms;
 using CPC.UI;
 using System.Drawing;
 using ProgFTV.MyViews;
 using CPC.Engines;
-using CPC.Teletext;
 using static ProgFTV.UIElements.Scaner.ScannerLayoutView;
 using MeldaTraCommon;
 

@@ -1,14 +1,12 @@
 using System;
 using System.Text;
 
-using ProgDvbCommon;
 using CPC;
 using ChList;
 using UIC;
 using CPC.UI;
 using CPC.Customization;
 using CPC.Engines;
-using CPC.UI.MenuPanels;
 using ProgDvbCommon.Actions;
 
 namespace CPC.Actions

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CPC.UI;
-using UIC.DisplayChannel;
 using UIC.UIManager;
 using System.IO;
 using NoPCL;

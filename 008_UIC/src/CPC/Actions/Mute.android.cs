@@ -1,6 +1,5 @@
 using System.Text;
 
-using ProgDvbCommon;
 using CPC.Engines;
 using CPC.Actions;
 using ProgDvbCommon.Actions;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using ProgDvbCommon;
 using CPC;
 using CPC.Actions;
 using CPC.UI;
-using CPC.UI.MenuPanels;
 using CPC.Customization;
 using ProgDvbCommon.Actions;
 

@@ -1,5 +1,5 @@
 using CPC.Engines;
-using CPC.ProgDvbCommon;
+using ProgDvbCommon;
 
 namespace CPC.Actions
 {

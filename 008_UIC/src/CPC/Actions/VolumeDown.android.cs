@@ -2,13 +2,11 @@ using System;
 using System.Linq;
 using System.Text;
 
-using ProgDvbCommon;
 
 using CPC;
 using CPC.Actions;
 using CPC.Engines;
 using CPC.UI;
-using CPC.UI.MenuPanels;
 using CPC.Customization;
 using ProgDvbCommon.Actions;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 
-using ProgDvbCommon;
 using CPC.Engines;
 using CPC.Actions;
 using ProgDvbCommon.Actions;

@@ -10,14 +10,8 @@ using ChList;
 using Providers;
 using CPC.Actions;
 using BaseTypes;
-using CpcApi;
-using CPC.Strings;
-using UI.GetGeo;
 using CPC.UI;
 using CPC.Engines.ProgEngine;
-using Providers.InternetTV;
-using Providers.M3uUrlIPTV;
-using Providers.XtreamCodes;
 using ExchangeHub;
 
 namespace CPC.Customization

@@ -5,25 +5,15 @@ using ChList;
 using Providers;
 using Providers.Devices;
 using static Providers.Devices.NetProviders;
-using Providers.InternetTV;
-using Providers.M3uUrlIPTV;
 using Tools;
 using ExchangeHub;
-using Providers.XtreamCodes;
 using CPC;
-using CpcApi;
-using UI.GetGeo;
 using CPC.Customization;
-using CPC.ContextMenu;
-using CPC.UI.MenuPanels;
 using CPC.UI;
-using CPC.Strings;
 using CPC.Engines.ProgEngine;
 using CPC.Actions;
 using CPC.PEWrapper;
 using ProvidersEngine;
-using CPC.GlobalValues;
-using LibExternalProviders.TurkmenistanIptv;
 
 namespace CPC.Customization
 {

@@ -2,7 +2,7 @@ using CPC.Engines;
 using CPC.Customization;
 
 using BaseTypes; 
-using CPC.Engines.EnginesSettings;
+using static CPC.Engines.EnginesSettings;
 
 namespace CPC.Customization
 {

@@ -1,4 +1,3 @@
-using CPC.Channels;
 using CPC.Engines;
 using CPC.UI;
 

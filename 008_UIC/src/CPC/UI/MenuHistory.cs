@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tools;
-using MyLibDx.GDIUI;
-using MyLibDx;
-using MyLibDx.Graph;
 using UIC.PopupDialogs;
 using UIC.LeftMenuPages;
 using MeldaTraCommon;
-using MeldaTraCommon.UIUTils;
 
 namespace CPC.UI
 {

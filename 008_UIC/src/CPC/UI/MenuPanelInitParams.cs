@@ -4,10 +4,8 @@ using Providers;
 using ProvidersEngine;
 using ProvidersEngine.Scheduler;
 using ChList;
-using Language;
-using Types;
 using CPC.Customization;
-using AnimationManager;
+using static CPC.UI.AnimationManager;
 
 namespace CPC.UI {
   public class MenuPanelInitParams {

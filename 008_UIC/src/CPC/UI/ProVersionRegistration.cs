@@ -1,7 +1,5 @@
 using System;
 using System.Text;
-using MeldaTraCommon.UIUTils;
-using CpcApi;
 using Tools;
 using MeldaTraCommon.Registration;
 using CPC;

@@ -1,9 +1,6 @@
-using MyLibDx.Codec;
 using Tools;
-using CpcApi;
 using BaseTypes;
 using CPC.Engines;
-using MeldaTraCommon.UIUTils;
 
 namespace CPC.UI
 {

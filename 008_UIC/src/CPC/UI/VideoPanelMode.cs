@@ -6,16 +6,9 @@ using DateTime = System.DateTime;
 using BaseTypes;
 
 using EPG;
-using BaseTypes.Info;
-using Types;
 using CPC;
 using ProvidersEngine;
-using Settings;
 
-using AnimationManager;
-using MenuXP;
-using Language;
-using Tuning;
 
 namespace CPC.UI {
 	public class VideoPanelMode {

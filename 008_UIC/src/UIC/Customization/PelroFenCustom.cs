@@ -16,7 +16,6 @@ namespace UIC.Customization {
     using UIC.MenuPanels;
     using UIC.PopupDialogs;
     using UIC.UIManager;
-    using UIC.UIPlaybackUtils;
 
     /// <summary>
     /// Customization for one IPTV operator. It sets default options, hides features, builds the

@@ -1,4 +1,3 @@
-using MeldaTraCommon;
 using BaseEngine;
 using BaseEngineCP;
 using BaseTypes;
@@ -7,20 +6,12 @@ using CPC;
 using CPC.UI;
 using CPC.Customization;
 using CPC.Engines;
-using CPC.Engines.EnginesSettings;
 using CPC.Engines.ProgEngine;
-using CPC.Engines.ProgEngine.UIPlayerForProgEngine;
-using CPC.Engines.MP;
-using CPC.Engines.ProgEngine.UIPlayerForProgEngine.Drawing;
-using CPC.Engines.VodEngine;
-using CPC.Engines.VodEngine.UIPlayerForVodEngine;
 
 using EngineWrapper;
 
-using Exs.MediaPlayers;
 
 using UIC.Engines;
-using UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus;
 
 using UIC.UIManager;
 

@@ -2,8 +2,7 @@ using System;
 using UIC.Engines.ProgEngine.UIPlayerForProgEngine;
 using BaseEngineCP;
 using BaseEngine;
-using EngineAutoRegister;
-using UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus;
+using static UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus;
 using BaseTypes;
 
 namespace UIC.Engines

@@ -1,5 +1,4 @@
 using CPC;
-using CPC.CpcApi;
 using CPC.Helpers;
 using ChList;
 using BaseTypes;

@@ -6,16 +6,13 @@ namespace UIC.LeftMenuPages {
 	using System;
 	using System.Text;
 	using UIC.TVSources;
-	using MeldaTraCommon.Scanner;
 	using static MeldaTraCommon.Scanner.Static;
 	using static UIC.Engines.ProgEngine.StaticProgEngineEvents;
 	using UIC.Engines.ProgEngine;
 	using BaseTypes;
-	using UIC.UI;
 	using CPC.UI;
 	using UIC.UIManager;
 	using ChList;
-	using UIC.UIManager.Dialogs;
 	using CPC;
 	using UIC;
 	using CPC.Engines;

@@ -18,7 +18,6 @@ using CPC.Helpers;
 using EPG;
 using EPG.Data;
 using CPC.Actions;
-using ProgDvbCommon.AudioTypes;
 using CPC.Engines.ProgEngine;
 using UIC.UIManager;
 using CPC;

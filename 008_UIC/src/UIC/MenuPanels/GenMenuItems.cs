@@ -5,19 +5,16 @@ using CPC;
 using BaseTypes;
 using CPC.UI;
 using CPC.UI.MenuPanels;
-using CPC.Loc;
 using CPC.Helpers;
-using CPC.CpcApi;
+using static CPC.CpcApi;
 using CPC.Customization;
 using CPC.Engines;
 
 using UIC.Teletext;
 using UIC.UIManager;
 
-using ProgDvbCommon;
 using BaseTypes.ChannelsTreeFormat;
 using ChList;
-using ChList.Storage;
 
 using CPC.Actions;
 using Providers;

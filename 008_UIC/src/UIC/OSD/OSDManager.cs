@@ -1,18 +1,15 @@
 using System;
 using MeldaTraCommon;
-using UIC.Utils;
 using UIC.UIManager;
-using UIC.Engines.ProgOsdEngine;
 using UIC.OSD;
 using ProvidersEngine.Scheduler;
 using CPC.Engines;
 using CPC.OSD;
-using CPC.XmlTv;
 using CPC.Actions;
 using CPC.UI;
 using BaseTypes;
 using BaseEngine;
-using CPC.UI.VideoTapMode;
+using static CPC.UI.VideoTapMode;
 using UIC.Engines.ProgEngine;
 
 

@@ -3,7 +3,6 @@ using System;
 using CrossPlatformCpp;
 using CPC;
 using CPC.Actions;
-using CPC.Utils;
 using CPC.Engines;
 using CPC.Customization;
 using BaseEngine;
@@ -11,7 +10,6 @@ using EPG.Data;
 using BaseTypes;
 using EPG;
 using CPC.UI;
-using ProgDvbCommon;
 using UIC.OSD;
 
 namespace UIC.OSD

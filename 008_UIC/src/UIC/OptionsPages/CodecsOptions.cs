@@ -1,6 +1,5 @@
 using System.Text;
 using CPC;
-using CPC.CollectionsCpc;
 using CPC.UI;
 using UIC.UIElemetModels.ComboBox;
 using CPC.Engines;

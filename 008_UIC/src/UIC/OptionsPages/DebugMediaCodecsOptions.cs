@@ -1,15 +1,12 @@
 using System.Text;
-using ProgDvbCommon;
 
 
-using NoPCL;
 using UIC.UIElemetModels.Folder;
 using UIC.UIElemetModels;
-using MyUtils;
 using CPC.UI;
 using CPC;
 using UIC.LeftMenuPages;
-using UicApi;
+using static UIC.UicApi;
 using CPC.Engines;
 
 namespace UIC.OptionsPages

@@ -2,17 +2,14 @@ using System;
 
 using System.Collections.Generic;
 using System.Text;
-using ProgDvbCommon;
 
 
-using NoPCL;
 using UIC.UIElemetModels.Folder;
 using UIC.UIElemetModels;
-using MyUtils;
 using CPC.UI;
 using CPC;
 using UIC.LeftMenuPages;
-using UicApi;
+using static UIC.UicApi;
 using UIC.UIElemetModels.ComboBox;
 
 namespace UIC.OptionsPages

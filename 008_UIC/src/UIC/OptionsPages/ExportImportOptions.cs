@@ -1,5 +1,4 @@
 using System.Text;
-using ProgDvbCommon;
 
 
 using System.Threading.Tasks;
@@ -10,7 +9,7 @@ using UIC.UIElemetModels;
 using CPC.UI;
 using UIC.LeftMenuPages;
 using CPC;
-using UicApi;
+using static UIC.UicApi;
 using CPC.Helpers;
 
 namespace UIC.OptionsPages

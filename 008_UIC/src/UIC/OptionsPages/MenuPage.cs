@@ -9,7 +9,6 @@ using UIC.UIElemetModels;
 using UIC.MenuPanels;
 using System.IO;
 using ChList;
-using MeldaTraCommon;
 
 namespace UIC.OptionsPages
 {

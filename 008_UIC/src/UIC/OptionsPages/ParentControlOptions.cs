@@ -1,8 +1,6 @@
 using System.Text;
-using ProgDvbCommon;
 
 
-using NoPCL;
 using UIC.UIElemetModels.Folder;
 using UIC.UIElemetModels;
 using ChList;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ProgDvbCommon;
 using UIC.UIElemetModels.Folder;
 using UIC.UIElemetModels;
 using CPC.UI;
@@ -9,7 +8,7 @@ using CPC;
 using CPC.Engines;
 using UIC.LeftMenuPages;
 using CPC.Engines.ProgEngine;
-using UicApi;
+using static UIC.UicApi;
 using UIC.UIElemetModels.ComboBox;
 using UIC.UIElemetModels.CheckBox;
 

@@ -1,5 +1,4 @@
 using System.Text;
-using ProgDvbCommon;
 using UIC.UIElemetModels.Folder;
 using UIC.UIElemetModels;
 

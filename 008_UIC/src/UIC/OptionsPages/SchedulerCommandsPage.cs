@@ -12,7 +12,6 @@ using UIC.UIManager;
 using CPC.Engines;
 using CPC.Actions;
 using CPC.Customization;
-using CpcApi;
 using BaseTypes;
 using ProvidersEngine.Scheduler;
 

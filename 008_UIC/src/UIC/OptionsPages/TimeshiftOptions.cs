@@ -8,7 +8,7 @@ using CPC;
 using CPC.Engines;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels.ComboBox;
-using UicApi;
+using static UIC.UicApi;
 
 namespace UIC.OptionsPages
 {

@@ -1,5 +1,4 @@
 using System.Text;
-using ProgDvbCommon;
 using UIC.UIElemetModels.Folder;
 using UIC.UIElemetModels;
 using CPC.UI;
@@ -8,7 +7,7 @@ using UIC.LeftMenuPages;
 using UIC.UIElemetModels.ComboBox;
 using UIC.UIElemetModels.CheckBox;
 using UIC.UIElemetModels.NumberUpDownPanel;
-using UicApi;
+using static UIC.UicApi;
 
 namespace UIC.OptionsPages
 {

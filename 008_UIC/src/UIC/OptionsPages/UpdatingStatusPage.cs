@@ -17,13 +17,11 @@ using ProvidersEngine;
 using ProvidersEngine.Scheduler;
 
 using CPC;
-using CPC.UI.MenuPanels;
 using CPC.UI;
 using UIC.UIManager;
 using CPC.Engines;
 using CPC.Actions;
 using CPC.Customization;
-using CpcApi;
 
 
 using ExchangeHub;

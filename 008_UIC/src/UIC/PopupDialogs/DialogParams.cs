@@ -2,21 +2,13 @@ using System.Collections.Generic;
 using BaseTypes;
 using ProvidersEngine;
 using CPC;
-using ValroVel.Adverts.Banner;
 using ChList;
 using System;
-using ValroVel.Utilites;
-using UIC.UIPanels;
-using ExchangeHub.AppUpdate;
 using CPC.UI;
-using CPC.CpcApi;
 using UIC.UIManager;
 using ExchangeHub;
 using UIC.UIElemetModels;
 using ProvidersEngine.Scheduler;
-using UIC.Localization;
-using ValroVel.Progdvbglasses.CS;
-using CPC.Utils;
 
 namespace UIC.PopupDialogs
 {

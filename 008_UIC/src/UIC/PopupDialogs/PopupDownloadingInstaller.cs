@@ -1,14 +1,11 @@
 using CPC;
 using ExchangeHub;
-using ExchangeHub.AppUpdate;
 using NoPCL;
-using ProgDvbCommon.AudioTypes;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
-using UIC.FileBrowser;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.CheckBox;

@@ -1,6 +1,5 @@
 using System.Text;
 using UIC.UIElemetModels.ComboBox;
-using UIC.UIElemetModels.TemetScroller;
 using UIC.LeftMenuPages;
 using CPC;
 using CPC.Actions;

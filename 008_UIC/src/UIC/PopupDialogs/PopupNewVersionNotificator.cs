@@ -5,7 +5,6 @@ using ExchangeHub.AppUpdate;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using UIC.Login;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.CheckBox;
 

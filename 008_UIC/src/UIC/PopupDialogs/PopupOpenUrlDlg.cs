@@ -1,12 +1,9 @@
 using System.Text;
 using UIC.UIElemetModels.ComboBox;
-using UIC.UIElemetModels.TemetScroller;
 using UIC.LeftMenuPages;
-using UIC.UIElemetModels.ComboBox.Strings;
 using CPC.UI;
 using CPC;
 using CPC.Engines;
-using ProgDvbCommon;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.CheckBox;
 

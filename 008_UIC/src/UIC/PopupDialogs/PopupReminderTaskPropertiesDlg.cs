@@ -4,8 +4,6 @@ using System.Text;
 
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.ComboBox;
-using UIC.UIElemetModels.TextBox;
-using UIC.UIElemetModels.ImageableComboBox;
 using UIC.UIElemetModels.DateTimePicker;
 
 using Providers;

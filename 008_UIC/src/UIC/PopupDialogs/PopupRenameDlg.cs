@@ -1,10 +1,8 @@
 using CPC;
-using ProgDvbCommon;
 using System.Text;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.ComboBox;
-using UIC.UIElemetModels.TemetScroller;
 
 namespace UIC.PopupDialogs
 {

@@ -1,9 +1,6 @@
 using ChList;
 using CPC;
 using CPC.Actions;
-using ProgDvbCommon;
-using ProgDvbCommon.AudioTypes;
-using ProgDvbCommon.OPER;
 using ProvidersEngine.Scheduler;
 using System.Text;
 using UIC.LeftMenuPages;
@@ -11,7 +8,6 @@ using UIC.UIElemetModels;
 using UIC.UIElemetModels.ComboBox;
 using UIC.UIElemetModels.CheckBox;
 using UIC.UIElemetModels.DateTimePicker;
-using UIC.UIElemetModels.TemetScroller;
 
 namespace UIC.PopupDialogs
 {

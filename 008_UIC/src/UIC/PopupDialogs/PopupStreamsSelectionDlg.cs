@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CPC;
 using CPC.Actions;
-using ProgDvbCommon.AudioTypes;
 using CPC.Engines;
 
 namespace UIC.PopupDialogs

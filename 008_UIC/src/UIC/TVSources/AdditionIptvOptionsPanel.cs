@@ -1,5 +1,4 @@
 using Providers;
-using Providers.Devices;
 
 
 namespace UIC.TVSources

@@ -11,12 +11,10 @@ using Providers;
 using BaseTypes;
 using Providers.Satellite;
 using Providers.Satellite.TranspondersBase;
-using MyPclApi.Forms;
 using CPC.UI;
 
 using ProvidersEngine;
 using ExchangeHub;
-using MyPclApi;
 
 namespace UIC.TVSources
 {

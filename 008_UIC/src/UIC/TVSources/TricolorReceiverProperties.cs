@@ -4,7 +4,6 @@ using UIC.LeftMenuPages;
 using UIC.Managers;
 
 using UIC.UIElemetModels;
-using UIC.OptionsMenu;
 
 using CPC.UI;
 

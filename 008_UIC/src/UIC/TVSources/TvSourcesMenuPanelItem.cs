@@ -1,7 +1,6 @@
 using CPC;
 using CPC.UI;
 using ExchangeHub;
-using NoPCL;
 using Providers;
 using Providers.Devices;
 using Providers.Satellite;

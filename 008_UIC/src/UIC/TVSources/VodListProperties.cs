@@ -5,7 +5,6 @@ using UIC.LeftMenuPages;
 using UIC.Managers;
 
 using UIC.UIElemetModels;
-using UIC.OptionsMenu;
 
 using CPC.UI;
 

@@ -1,4 +1,3 @@
-using ProgDvbCommon;
 using System.Collections.Generic;
 using BaseEngine;
 using EEncodingCodepage = BaseEngine.TeletextApi.ECodePage;

@@ -1,6 +1,5 @@
 using CPC;
 using CPC.UI;
-using ProgDvbCommon;
 using System;
 using UIC.LeftMenuPages;
 using UIC.Teletext;

@@ -1,7 +1,6 @@
 using CPC;
 using System.Collections.Generic;
 using CPC.UI.MenuPanels;
-using ProgDvbCommon;
 
 namespace UIC.Teletext
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UIC.UIManager;
 using UIC.UIElemetModels;
-using ProgDvbCommon;
 using System;
 
 namespace UIC.Teletext

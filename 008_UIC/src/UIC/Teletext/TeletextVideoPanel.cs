@@ -2,16 +2,13 @@ using BaseTypes;
 using ChList;
 using CPC;
 using CPC.Engines;
-using CPC.RenderEngines;
 using CPC.UI;
 using NoPCL;
-using ProgDvbCommon;
 using System;
 using System.Collections.Generic;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.NumberUpDownPanel;
 using UIC.UIManager;
-using static UIC.UIManager.WindowsChangesHelper._enum;
 
 namespace UIC.Teletext
 {

@@ -9,7 +9,6 @@ using Providers.Devices;
 using UIC;
 using UIC.LeftMenuPages;
 using UIC.TVSources;
-using UIC.UIElemetVierModels;
 using CPC.UI;
 namespace UIC.UIElemetModels
 {

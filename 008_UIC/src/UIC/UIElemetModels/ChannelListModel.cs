@@ -6,10 +6,7 @@ using CPC;
 using CPC.Actions;
 using CPC.UI;
 using UIC.LeftMenuPages;
-using UIC.ListProvider;
-using UIC.UIElemetVierModels;
 using UIC.UIManager;
-using UIC.UIPluginLib;
 using UIC.UIElemetModels;
 
 namespace UIC.UIElemetModels

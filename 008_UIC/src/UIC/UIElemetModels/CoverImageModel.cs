@@ -1,8 +1,5 @@
-using CPC.UIElements;
-using CPC.UIElements.Handlers;
 using NoPCL;
 using UIC.LeftMenuPages;
-using UIElements;
 
 namespace UIC.UIElemetModels
 {

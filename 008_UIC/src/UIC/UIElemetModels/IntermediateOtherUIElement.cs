@@ -5,12 +5,9 @@ using CPC;
 using CPC.UI;
 using CPC.UI.MenuPanels;
 using UIC.LeftMenuPages;
-using UIC.UIElemetVierModels;
-using UIC.UIPluginLib;
 using UIC.UIManager;
 using Providers;
 using ExchangeHub;
-using Schedule;
 
 namespace UIC.UIElemetModels
 {

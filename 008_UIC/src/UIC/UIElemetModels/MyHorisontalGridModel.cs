@@ -1,6 +1,4 @@
-using NoPCL;
 using UIC.LeftMenuPages;
-using UIElements;
 
 namespace UIC.UIElemetModels
 {

@@ -6,8 +6,6 @@ using BaseTypes;
 using BaseEngine;
 using ProgDvbCommon;
 using NoPCL;
-using BaseUIC;
-using UIC.ChannelPopupContexts;
 using UIC.UIElemetModels.NumberUpDownPanel;
 using UIC.UIElemetModels;
 

@@ -1,4 +1,3 @@
-using ProgDvbCommon;
 using BaseEngine;
 
 namespace UIC.UIElemetModels

@@ -1,5 +1,4 @@
 using CPC;
-using CPC.Shedule;
 using System.Collections.Generic;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;

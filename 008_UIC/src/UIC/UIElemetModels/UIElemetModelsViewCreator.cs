@@ -5,21 +5,13 @@ using CPC.UI.MenuPanels;
 using System;
 
 using CPC;
-using CPC.Shedule;
 
 using CPC.Engines;
 using BaseEngine;
-using NoPCL;
 using Tools;
-using CPC.Epg;
-using UIC.LeftMenuPages.SourcePages;
-using Tools.EPGM;
 using UIC.LeftMenuPages;
-using CPC.Primitives;
 
 using UIC.TVSources;
-using CPC.Providers;
-using NoPCL.Base;
 using UIC.UIElemetModels.Scanner;
 using CPC.Actions;
 using UIC.UIElemetModels.NumberUpDownPanel;

@@ -6,20 +6,10 @@ using CPC;
 using NoPCL;
 using Tools;
 using UIC.LeftMenuPages;
-using NoPCL.Base;
-using CPC.Serializer;
-using CPC.Shedule;
 using CPC.Actions;
 using CPC.UI;
-using CPC.UI.MenuPanels;
 using CPC.Engines;
 using BaseEngine;
-using CPC.UI.ChannelModels;
-using Tools.EPGM;
-using CPC.Epg;
-using Serializer;
-using UIC.Player;
-using CPC.Player;
 
 
 #endregion

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NoPCL;
 using UIC.LeftMenuPages;
 using VOD;
 

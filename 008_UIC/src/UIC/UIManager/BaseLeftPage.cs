@@ -1,4 +1,3 @@
-using NoPCL;
 using BaseTypes;
 using CPC;
 using CPC.Actions;

@@ -1,14 +1,9 @@
-using ProgDvbCommon;
 using CPC;
 using CPC.Customization;
 using CPC.UI;
 using CPC.Engines;
 using CPC.Actions;
-using CPC.CpcApi;
 
-using SG = CPC.MyPortabilityAPI.SG;
-using IO = CPC.MyPortabilityAPI.IO;
-using CPC.MyPortabilityAPI.StandardAlerDialog;
 using UIC.UIElemetModels;
 
 namespace UIC.UIManager

@@ -1,14 +1,6 @@
 using System;
 using System.Text;
-using ProgDvb;
 using BaseTypes;
-using BaseTypes.BaseActions;
-using BaseTypes.Pages;
-using BaseTypes.Widget;
-using BaseTypes.Content;
-using BaseTypes.Scripts;
-using BaseTypes.Fragments;
-using Plugins;
 using ProgDvbCommon;
 
 namespace UIC.UIManager

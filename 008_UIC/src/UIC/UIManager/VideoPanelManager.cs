@@ -1,7 +1,5 @@
 using CPC;
-using CPC.Collections;
 using CPC.Engines;
-using CPC.Dvb;
 using CPC.UI;
 using UIC.UIElemetModels;
 namespace UIC.UIManager

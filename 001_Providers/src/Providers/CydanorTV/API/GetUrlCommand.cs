@@ -4,7 +4,6 @@ using System.Xml;
 using System.IO;
 using Providers.OTTBase;
 using Tools;
-using Providers.Devices;
 
 namespace Providers.CydanorTV.API
 {

@@ -1,6 +1,5 @@
 using CPC;
 using BaseTypes;
-using CPC.ToolStripMenu;
 using Providers.Satellite.TranspondersBase;
 using Tools;
 

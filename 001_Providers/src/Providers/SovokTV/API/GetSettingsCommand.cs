@@ -3,10 +3,8 @@ using System.Xml;
 using System.IO;
 
 using BaseTypes;
-using PluginInterface;
 using Tools;
-using BaseInterfaces;
-using OTTBase;
+using Providers.OTTBase;
 
 namespace Providers.SovokTV.API
 {

@@ -1,8 +1,6 @@
 using BaseTypes;
-using PluginInterface;
 using Tools;
-using BaseInterfaces;
-using OTTBase;
+using Providers.OTTBase;
 
 namespace Providers.SovokTV.API
 {

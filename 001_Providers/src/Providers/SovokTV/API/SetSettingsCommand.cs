@@ -2,9 +2,7 @@ using System;
 using System.Xml;
 using Tools;
 using BaseTypes;
-using PluginInterface;
-using BaseInterfaces;
-using OTTBase;
+using Providers.OTTBase;
 
 
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TALSALIATools;
 using ExchangeHub;
-using ExchangeHub.GeneratorPack;
-using PluginInterfaces;
 using Providers.OTTBase;
 using Tools;
 

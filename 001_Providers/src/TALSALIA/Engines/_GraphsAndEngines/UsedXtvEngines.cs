@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Utility;
-using Exceptions;
-using Models;
 using BaseEngine;
 using BaseEngineCP;
-using BaseModels;
-using BaseViewsCP;
 
 namespace TALSALIA.Engines._GraphsAndEngines
 {

@@ -4,12 +4,10 @@ using BaseTypes;
 using ChList;
 using NoPCL;
 using ProvidersEngine;
-using Language;
 using Tools;
 
 using CPC;
 using CPC.UI;
-using CPC.Other.Tuning;
 using InputTypeManager = CPC.UI.InputTypeManager;
 
 namespace CPC.UI.UIChList {

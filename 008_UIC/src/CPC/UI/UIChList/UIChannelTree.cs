@@ -6,7 +6,6 @@ using BaseTypes;
 using ChList;
 using CPC;
 using CPC.UI;
-using Language;
 using Tools;
 using InputTypeManager = CPC.UI.InputTypeManager;
 

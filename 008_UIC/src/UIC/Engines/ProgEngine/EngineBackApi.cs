@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NPlatform;
 using BaseEngine;
 using BaseTypes;
 using EPG;

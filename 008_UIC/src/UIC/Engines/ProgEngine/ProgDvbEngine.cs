@@ -12,7 +12,6 @@ using System.Threading;
 using CPC.Helpers;
 using Providers;
 using static CPC.Engines.BaseXtvGraph;
-using Providers.OTTBase;
 
 namespace UIC.Engines.ProgEngine
 {

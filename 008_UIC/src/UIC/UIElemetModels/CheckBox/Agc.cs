@@ -1,9 +1,7 @@
 using CPC;
-using ProgDvbCommon;
 using System.Text;
 using UIC.Engines.ProgEngine;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

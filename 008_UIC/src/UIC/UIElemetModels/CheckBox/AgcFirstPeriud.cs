@@ -1,10 +1,8 @@
 using CPC;
-using ProgDvbCommon;
 using System;
 using System.Text;
 using UIC.Engines.ProgEngine;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

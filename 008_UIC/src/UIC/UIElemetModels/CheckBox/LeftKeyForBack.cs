@@ -2,7 +2,6 @@ using CPC;
 using System.Linq;
 using System.Text;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

@@ -2,7 +2,6 @@ using System.Text;
 using CPC.Actions;
 using CPC;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

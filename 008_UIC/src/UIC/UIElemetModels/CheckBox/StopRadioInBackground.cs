@@ -1,7 +1,6 @@
 using CPC;
 using System.Text;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

@@ -1,7 +1,5 @@
 using CPC;
-using UIC.Engines.DisabledEngine;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

@@ -1,8 +1,6 @@
 using CPC;
 using System.Text;
-using UIC.Engines.DisabledEngine;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

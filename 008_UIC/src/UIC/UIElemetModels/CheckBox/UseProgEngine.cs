@@ -1,9 +1,7 @@
 using CPC;
 using System;
 using System.Text;
-using UIC.Engines.DisabledEngine;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

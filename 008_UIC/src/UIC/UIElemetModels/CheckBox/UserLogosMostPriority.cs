@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Tools;
 using UIC.LeftMenuPages;
-using UIC.UIControllers;
 
 namespace UIC.UIElemetModels.CheckBox
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using CPC;
-using CPC.CpcApi;
+using static CPC.CpcApi;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels.CheckBox;
 

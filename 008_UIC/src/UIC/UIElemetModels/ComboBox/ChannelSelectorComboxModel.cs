@@ -1,5 +1,4 @@
 using CPC;
-using CPC.CpcApi;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels.CheckBox;
 

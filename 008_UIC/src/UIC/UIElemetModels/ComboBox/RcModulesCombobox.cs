@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BaseEngine;
 using CPC;
-using CPC.CpcApi;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels.CheckBox;
 

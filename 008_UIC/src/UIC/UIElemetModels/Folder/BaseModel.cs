@@ -3,12 +3,10 @@ using System;
 using System.Text;
 
 using CPC;
-using CPC.Shedule;
 
 using CPC.Engines;
 using Tools;
 using UIC.LeftMenuPages;
-using UIC.SysResources;
 using UIC.UIElemetModels.Folder;
 
 namespace UIC.UIElemetModels.Folder

@@ -1,7 +1,6 @@
 using System;
 
 using CPC;
-using CPC.Shedule;
 
 using CPC.Engines;
 using Tools;

@@ -2,7 +2,6 @@ using CPC.Actions;
 using System;
 
 using CPC;
-using CPC.Shedule;
 
 using CPC.Engines;
 using BaseEngine;

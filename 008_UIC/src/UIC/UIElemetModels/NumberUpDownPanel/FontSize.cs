@@ -1,7 +1,6 @@
 using System.Text;
 
 using CPC;
-using CPC.Shedule;
 
 using CPC.Engines;
 using Tools;

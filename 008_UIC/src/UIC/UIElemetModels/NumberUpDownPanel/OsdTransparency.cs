@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using CPC;
-using CPC.Shedule;
 
 using CPC.Engines;
 using Tools;

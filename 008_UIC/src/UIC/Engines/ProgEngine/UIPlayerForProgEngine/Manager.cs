@@ -1,15 +1,11 @@
 using BaseEngine;
 
-using CPC.Common;
 using BaseTypes;
 
-using CPC.CpcApi;
 
 using CPC.Engines;
 using CPC.Engines.MP;
 
-using UIC.Engines.ProgEngine.TSSignalProvider;
-using UIC.Engines.ProgEngine.DvbEngineImpl;
 
 namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
 {

@@ -5,7 +5,6 @@ using CPC.Customization;
 using CPC.Engines;
 using CPC.Engines.ProgEngine;
 using CPC.Helpers;
-using CPC.UIOptions;
 using CPC.UI;
 using CpcApi = CPC.CpcApi;
 using UIC.Engines.ProgEngine.UIPlayerForProgEngine;
