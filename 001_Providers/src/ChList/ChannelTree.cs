@@ -7,6 +7,7 @@ using ChList.Storage;
 using Providers;
 using BaseTypes;
 using BaseTypes.ChannelsTreeFormat;
+using ChannelsTreeFormat = BaseTypes.ChannelsTreeFormat;
 using NoPCL;
 
 

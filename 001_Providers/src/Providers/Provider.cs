@@ -1,4 +1,5 @@
 using BaseTypes;
+using ChannelsTreeFormat = BaseTypes.ChannelsTreeFormat;
 using EPG.Data;
 using ExchangeHub;
 using Providers.OTTBase;

@@ -438,12 +438,12 @@ namespace EngineWrapper.ProgEngine
                 if (p.m_DiseqDevices != null)
                 {
                     // At most two DiSEqC devices are sent, and only slots whose type is not None.
-                    if (p.m_DiseqDevices.Length > 0 && p.m_DiseqDevices[0].m_Type != EDiseqType.None)
+                    if (p.m_DiseqDevices.Length > 0 && p.m_DiseqDevices[0].m_Type != EDiseqTypes.None)
                     {
                         sb.AppendFormat("||d0t{0}||d0p{1}", (int)p.m_DiseqDevices[0].m_Type, p.m_DiseqDevices[0].m_PortOrPosition);
                     }
 
-                    if (p.m_DiseqDevices.Length > 1 && p.m_DiseqDevices[1].m_Type != EDiseqType.None)
+                    if (p.m_DiseqDevices.Length > 1 && p.m_DiseqDevices[1].m_Type != EDiseqTypes.None)
                     {
                         sb.AppendFormat("||d1t{0}||d1p{1}", (int)p.m_DiseqDevices[1].m_Type, p.m_DiseqDevices[1].m_PortOrPosition);
                     }

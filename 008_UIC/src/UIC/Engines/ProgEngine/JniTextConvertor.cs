@@ -693,7 +693,7 @@ namespace UIC.Engines.ProgEngine {
                   case "pm":
                   // Reads only the first character as a digit, so "pm12" gives 1. An empty value
                   // throws an exception here.
-                  state.EnginePlayBackMode = (CPC.Engines.EEnginePlayBackMode) (value[0]-'0');
+                  state.EnginePlayBackMode = (BaseTypes.EEnginePlayBackMode) (value[0]-'0');
                   break;
                   case "ts":
                   state.bIsTS = value == "1";

@@ -540,7 +540,7 @@ namespace UIC.Engines.ProgEngine
 				{
 					// Cloned so the engine gets its own copy of the provider parameters.
 					pp = pp.Clone();
-					Main.Engine.Engine_SetChannel(ch, pp, ch.m_PlaybackTag);
+					Main.Engine.Engine_SetChannel(ch, pp, (EChannelPlaybackModeTag)ch.m_PlaybackTag);
 				}
 			}));
 		}

@@ -1,0 +1,7 @@
+namespace BaseTypes
+{
+    public enum EVideoFormatType
+    {
+        MPEG2 = 1, VideoFormatMPeg2 = MPEG2,
+    }
+}
