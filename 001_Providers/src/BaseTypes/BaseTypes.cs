@@ -593,6 +593,7 @@ namespace BaseTypes
     {
         public UInt16 m_NID;
         public UInt16 m_TID;
+        public String m_Name;
         public Int32[] m_Freq;
         public Int32 m_SymbolRate;
         public EModulationValues m_Modulation;

@@ -1225,7 +1225,7 @@ namespace EngineWrapper.ProgEngine
                             break;
                         case "pd":
                             {
-                                ae.m_bMeldaTraActived = val == "1";
+                                ae.m_bProgDVBActived = val == "1";
                             }
                             break;
                         default:

@@ -5,7 +5,7 @@ namespace EngineWrapper.ProgEngine
         /// <summary>
         /// The graph may be null.
         /// </summary>
-        public XtvRecordProcessID(BaseEngineCP.BaseXtvGraph2 graph)
+        public XtvRecordProcessID(BaseEngineCP.BaseXtvGraph2 graph) : base(graph == null ? BaseEngine.GraphID.Invalid() : graph.ID, 0)
         {
             _GraphOrNull = graph;
         }

@@ -58,7 +58,7 @@ namespace Providers.Stalker
 						m_Log.WriteLine("Message: " + res);
 						break;
 					case "code":
-						code = reader.ReadString().SafeToInt();
+						code = MyStrings.SafeToInt(reader.ReadString());
 						m_Log.WriteLine("Code: " + code);
 						break;
 

@@ -24,9 +24,6 @@ namespace Providers.Satellite.TranspondersBase
             // the fallback below applies.
             try
             {
-                // On the UWP platforms the application root is not used, so both bases end up
-                // pointing at the user data folder.
-                if (CPC.Customization.GlobalCPC.CpcPlatform != CPC.Customization.ECpcPlatform.Windows_UWP_Win && CPC.Customization.GlobalCPC.CpcPlatform != CPC.Customization.ECpcPlatform.Windows_UWP_XBOX)
                 {
                     m_BaseAppDirecotry = PEMain.st.InitParameters.ApplicationRootPath.OpenOrCreateFolder("Transponders");
                 }

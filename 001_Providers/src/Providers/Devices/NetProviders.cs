@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using BaseTypes;
+
+namespace Providers.Devices
+{
+    /// <summary>
+    /// Registry of the network source families that can be added to the source tree. Each family is
+    /// described by a MetaProvider whose creator builds its ProviderType; the host adds its own
+    /// families through IProviderEngineBackApi.AddCustomMetaProviders.
+    /// </summary>
+    public class NetProviders
+    {
+        /// <summary>
+        /// Description of one network source family.
+        /// </summary>
+        public class MetaProvider
+        {
+            public string m_Caption;
+            public DeviceIDWT m_BaseDeviceID;
+            public string m_DllName;
+            /// <summary>
+            /// Added to the tree on first start.
+            /// </summary>
+            public bool m_bDefaultEnabled;
+            /// <summary>
+            /// Offered at all (a customization may switch a family off).
+            /// </summary>
+            public bool m_bEnabled = true;
+            /// <summary>
+            /// Builds the tuner object for a device ID of this family; null while the family's
+            /// provider classes are not available.
+            /// </summary>
+            public Func<DeviceIDWT, ProviderType> m_Creator = null;
+
+            public MetaProvider(string caption, DeviceIDWT baseDeviceID, string dllName, bool bDefaultEnabled)
+            {
+                m_Caption = caption;
+                m_BaseDeviceID = baseDeviceID;
+                m_DllName = dllName;
+                m_bDefaultEnabled = bDefaultEnabled;
+            }
+
+            public MetaProvider(string caption, DeviceIDWT baseDeviceID, string dllName, bool bDefaultEnabled, Func<DeviceIDWT, ProviderType> creator)
+                : this(caption, baseDeviceID, dllName, bDefaultEnabled)
+            {
+                m_Creator = creator;
+            }
+        }
+
+        public const int SUB_INTERNET_TV = 1;
+        public const int SUB_IPTV = 2;
+        public const int SUB_BLIND_SEARCH_IPTV = 3;
+        public const int SUB_FILE_TELEPORT = 4;
+        public const int SUB_NASCHE_TV = 5;
+        public const int SUB_RODNOE_TV = 6;
+        public const int SUB_TORRENT_TV = 7;
+        public const int SUB_CYDANOR_TV = 8;
+        public const int SUB_RODINA_TV = 10;
+        public const int SUB_SHURA_TV = 11;
+        public const int SUB_LANVI_TIX = 12;
+        public const int SUB_OBTA_NIX = 13;
+        /// <summary>
+        /// Source templates (TvSourcesTemplates) get family numbers from here on.
+        /// </summary>
+        public const int SUB_TEMPLATES_FIRST = 1000;
+
+        /// <summary>
+        /// Download addresses of the internet TV and radio lists; empty disables their automatic
+        /// update. Set by the host.
+        /// </summary>
+        public static string m_ItvRadioUrl = "";
+        public static string m_ItvTvUrl = "";
+
+        public static bool IsItvUrlsEmpty => string.IsNullOrEmpty(m_ItvRadioUrl) && string.IsNullOrEmpty(m_ItvTvUrl);
+
+        public static MetaProvider g_InternetTV = new MetaProvider("Internet TV and Radio", VirtualDevID.g_BaseInternetTVDeviceID, "InternetTV", true, id => new InternetTVProviderType());
+        public static MetaProvider g_Iptv = new MetaProvider("IPTV", new DeviceIDWT(0, SUB_IPTV, ETunerTypes.IPTV), "IPTV", false, id => IptvProviderType.CreateIptvClient(id));
+        public static MetaProvider g_BlindSearchIPTV = new MetaProvider("IPTV blind search", new DeviceIDWT(0, SUB_BLIND_SEARCH_IPTV, ETunerTypes.IPTV), "BlindSearchIPTV", false, id => new BlindSearchIPTVProviderType(id));
+        public static MetaProvider g_FileTeleport = new MetaProvider("File-Teleport", new DeviceIDWT(0, SUB_FILE_TELEPORT, ETunerTypes.IPTV), "FileTeleport", false, id => new FileTeleportProviderType());
+        public static MetaProvider g_NascheTV = new MetaProvider("NascheTV", new DeviceIDWT(0, SUB_NASCHE_TV, ETunerTypes.IPTV), "NascheTV", false, id => new NascheTVProviderType());
+        public static MetaProvider g_RodnoeTV = new MetaProvider("RodnoeTV", new DeviceIDWT(0, SUB_RODNOE_TV, ETunerTypes.IPTV), "RodnoeTV", false, id => new RodnoeTVProviderType());
+        // The creators of the families below come with their provider types (web API folders).
+        public static MetaProvider g_TorrentTV = new MetaProvider("Torrent TV", new DeviceIDWT(0, SUB_TORRENT_TV, ETunerTypes.IPTV), "TorrentTV", false);
+        public static MetaProvider g_CydanorTV = new MetaProvider("CydanorTV", new DeviceIDWT(0, SUB_CYDANOR_TV, ETunerTypes.IPTV), "CydanorTV", false);
+        public static MetaProvider g_RodinaTV = new MetaProvider("RodinaTV", new DeviceIDWT(0, SUB_RODINA_TV, ETunerTypes.IPTV), "RodinaTV", false);
+        public static MetaProvider g_ShuraTV = new MetaProvider("ShuraTV", new DeviceIDWT(0, SUB_SHURA_TV, ETunerTypes.IPTV), "ShuraTV", false);
+        public static MetaProvider g_LanviTix = new MetaProvider("LanviTix", new DeviceIDWT(0, SUB_LANVI_TIX, ETunerTypes.IPTV), "LanviTix", false);
+        public static MetaProvider g_ObtaNix = new MetaProvider("ObtaNix", new DeviceIDWT(0, SUB_OBTA_NIX, ETunerTypes.IPTV), "ObtaNix", false);
+
+        /// <summary>
+        /// The built-in families, the templates and the families the host adds (the host adds
+        /// g_BlindSearchIPTV and customization families such as g_ObtaNix itself).
+        /// </summary>
+        public static List<MetaProvider> GetAllMetaProviders()
+        {
+            List<MetaProvider> list = new List<MetaProvider>
+            {
+                g_InternetTV, g_Iptv, g_FileTeleport, g_NascheTV, g_RodnoeTV,
+                g_TorrentTV, g_CydanorTV, g_RodinaTV, g_ShuraTV, g_LanviTix
+            };
+            list.AddRange(TvSourcesTemplates.TvSourcesTemplateManager.GetMetaProviders());
+            if (PEMain.st.BackApi != null)
+                PEMain.st.BackApi.AddCustomMetaProviders(list);
+            return list;
+        }
+
+        /// <summary>
+        /// The family description of a device ID (same network base), searched in list or, for a
+        /// null list, in GetAllMetaProviders; null for unknown IDs and for non-network devices.
+        /// </summary>
+        public static MetaProvider CreateMetaProvider(DeviceIDWT devID, List<MetaProvider> list)
+        {
+            if (!devID.m_ID.IsNetDevice)
+                return null;
+            foreach (MetaProvider mp in list ?? GetAllMetaProviders())
+            {
+                if (mp.m_BaseDeviceID.m_ID.IsSameNetBase(devID.m_ID))
+                    return mp;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Builds the tuner object of a device: DVB tuners by tuner type, network sources by their
+        /// family. Null when the device cannot be handled.
+        /// </summary>
+        public static ProviderType CreateProviderTypeDeviceID(DeviceIDWT devID)
+        {
+            if (!devID.m_ID.IsNetDevice)
+            {
+                switch (devID.m_TunerType)
+                {
+                    case ETunerTypes.Satellite:
+                        return new SatelliteTunerProviderType(devID);
+                    case ETunerTypes.Cable:
+                    case ETunerTypes.Terrestrial:
+                    case ETunerTypes.Terristial2:
+                    case ETunerTypes.ATSC:
+                    case ETunerTypes.Analog:
+                        return new DvbTunerProviderType(devID);
+                    default:
+                        return null;
+                }
+            }
+            MetaProvider mp = CreateMetaProvider(devID, null);
+            if (mp == null || mp.m_Creator == null)
+                return null;
+            return mp.m_Creator(devID);
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using BaseTypes;
+
+namespace Providers
+{
+    /// <summary>
+    /// IPTV client provider: a playlist URL (or a scan for BlindSearchIPTVProvider) with a caption
+    /// the user may change; _DEFAULT_NAME is shown while no caption is set.
+    /// </summary>
+    public class IptvProvider : CustomListProvider
+    {
+        protected string _DEFAULT_NAME = "IPTV";
+        private string m_Caption = null;
+
+        public IptvProvider(DeviceIDWT devID, ProviderType pt)
+            : base(devID, pt)
+        {
+        }
+
+        /// <summary>
+        /// False for providers that find their channels without a playlist URL.
+        /// </summary>
+        public virtual bool IsProviderHaveUrl()
+        {
+            return true;
+        }
+
+        public void SetCaption(string caption)
+        {
+            m_Caption = caption;
+        }
+
+        public override string GetCaption()
+        {
+            return string.IsNullOrEmpty(m_Caption) ? _DEFAULT_NAME : m_Caption;
+        }
+
+        public override bool IsUserCaption()
+        {
+            return true;
+        }
+
+        public override bool IsRequestSetup()
+        {
+            return IsProviderHaveUrl() && string.IsNullOrEmpty(m_Url);
+        }
+
+        /// <summary>
+        /// Back to an empty list: no URL, caption or guide links.
+        /// </summary>
+        protected virtual void SetDefault()
+        {
+            m_Url = "";
+            m_Caption = null;
+            m_XmlTvLink1 = new XmlTvLink();
+            m_XmlTvLink2 = new XmlTvLink();
+            m_Codepage = 0;
+            m_bImportChannelsAsRadio = false;
+        }
+
+        internal override void Save(ProvidersConfigFile ini, string key)
+        {
+            base.Save(ini, key);
+            ini.WriteString(key, "ProvCaption", m_Caption ?? "");
+        }
+
+        internal override void Load(ProvidersConfigFile ini, string key)
+        {
+            base.Load(ini, key);
+            string c = ini.ReadString(key, "ProvCaption", "");
+            m_Caption = string.IsNullOrEmpty(c) ? null : c;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+namespace ProvidersEngine
+{
+    /// <summary>
+    /// Texts the providers engine asks the UI to translate (IProviderEngineBackApi.GetLocString).
+    /// </summary>
+    public enum EStrings
+    {
+        NewDeviceTree_Node_Empty,
+        ChannelListCaption_Favorites,
+        ChannelListCaption_MostPopular,
+        ChannelListCaption_Recorded,
+        Network_State_AnswerNotRecognized,
+        Device__Empty,
+        Device__Switch,
+        Device__Multiswitch,
+        Device__Positioner,
+        Device__InternetRadio,
+        Device__InternetTV,
+        Device__InternetUserList,
+        Devices__IPTV_Client,
+        Devices__IPTV_Blind_Search,
+        Devices__Custom_List_of_Internet_channels,
+        LNB__Universal,
+        LNB__Circular,
+        LNB__C_Band,
+        LNB__C_Band_Bandstacked,
+        Provider__NoSource,
+        VodSort__SortByCaption,
+        VodSort__SortByIMDb,
+        VodSort__SortByKinoPoisk,
+        VodSort__SortByYear,
+        VodSort__SortByDateInProviderBase,
+        VodSort__Series,
+        VodSort__Year,
+        VodSort__Country,
+        VodSort__Directors,
+        VodSort__Scenario,
+        VodSort__Actors,
+        VodSort__Awards,
+        UserCategory__Favorites,
+        UserCategory__MostPopular,
+        UserCategory__Recorded,
+        Update__DownloadedReport,
+        Update__FileDownloadErrorMsg,
+        Update__ErrorNoFileLocal,
+        Update__ImportingFile,
+        Update__DownloadingState_DigitalTV_Tables,
+        Update__DownloadingState_Guide,
+        Update_ConnectError,
+        Update__ImportChannelsReport,
+        Update__NoNewVerion,
+        Update__NewIptvList,
+        SaveData
+    }
+}

@@ -1,0 +1,12 @@
+namespace ProvidersEngine.Scheduler
+{
+    /// <summary>
+    /// Kind of a scheduler item.
+    /// </summary>
+    public enum EType
+    {
+        Record,
+        Reminder,
+        Command
+    }
+}

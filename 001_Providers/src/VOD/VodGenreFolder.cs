@@ -1,0 +1,25 @@
+namespace VOD
+{
+    /// <summary>
+    /// A sub-genre shown as a folder in a film listing.
+    /// </summary>
+    public class VodGenreFolder : VodBaseItem, IRequestPathItem
+    {
+        public VodGenre Genre;
+
+        public VodGenreFolder(VodGenre genre)
+        {
+            Genre = genre;
+        }
+
+        public string IRequestPathItem_GetID()
+        {
+            return Genre.ID;
+        }
+
+        public bool IRequestPathItem_IsAll()
+        {
+            return Genre.IsAll;
+        }
+    }
+}
