@@ -34,6 +34,15 @@ namespace ChList
         }
 
         /// <summary>
+        /// Channels not coming from a provider (made by the user); their scan points are taken from
+        /// the channels by ChannelList.ImportChannels.
+        /// </summary>
+        public ImportChannelsParams(List<Channel> channels, EUpdateChannelsMode mode)
+            : this(channels, null, mode)
+        {
+        }
+
+        /// <summary>
         /// True when the import changed anything.
         /// </summary>
         public bool IsAnyChanges => m_NewChannelsCount > 0 || m_UpdatedChannelsCount > 0 || m_DeletedChannelsCount > 0;

@@ -87,6 +87,8 @@ namespace ChList.Helpers
         public string SplitForNameAndFolder(string url, ref string folder)
         {
             folder = "";
+            if (m_RecordDirectories == null)
+                RefteshRecordDirectories();
             // The loop does not stop after a match. The shortened url is checked again against
             // later roots.
             foreach (var item in m_RecordDirectories)

@@ -91,44 +91,179 @@ namespace ChList.Storage
         /// <summary>
         /// Writes one changed channel back to its device group without a full save. Returns false
         /// when the quick path is not possible (the caller then stops saving further channels).
+        /// oldID is the ID the base holds the channel under; a channel whose ID changed is stored
+        /// under its new ID.
         /// </summary>
         public virtual bool TryQuickChannelSave(Channel ch, ChannelID oldID, bool bUpdateTrees = false)
         {
-            // FILL: ch was changed in memory (caption, favourites bits, ratio/zoom/letterbox, EPG
-            // shift ...); oldID is the ID under which it is stored (callers pass ch.m_ID). Find the
-            // group GetDevGroup(oldID.m_DevID.All), mark it changed and rewrite only that group's
-            // file (the same per-device format LoadDevGroups/SaveDevGroups use; with
-            // bUpdateTrees also save the trees holding the channel). Return true on success, false
-            // when the channel is not in the base or writing failed; no-op returning true while
-            // PEMain.st.g_bSkipAnyDataSaving. Callers: ChannelTree.OnRename:1105,
-            // FavoritesTreeView.stAfterChangeAttr:366 (stops at the first false), 008 SwitchRatio,
-            // SwitchLetterBox, ZoomIn.
-            throw new System.NotImplementedException("FILL");
+            if (ch == null)
+                return false;
+            if (PEMain.st.g_bSkipAnyDataSaving)
+                return true;
+            DevChannelsGroup g = GetDevGroup(oldID.m_DevID.All);
+            if (g == null)
+                return false;
+            DevChannelsGroup dest = g;
+            lock (g)
+            {
+                List<Channel> list = new List<Channel>(g.Channels);
+                int i = list.FindIndex(x => x == ch);
+                if (i < 0)
+                    i = list.FindIndex(x => x.m_ID.CompareIDes(oldID) == 0);
+                if (i < 0)
+                    return false;
+                if (ch.m_ID.m_DevID.All != g.DevID)
+                {
+                    // The channel moved to another device: it leaves this group for that one.
+                    list.RemoveAt(i);
+                    dest = GetOrCreateDevGroup(ch.m_ID.m_DevID.All);
+                }
+                else
+                {
+                    list[i] = ch;
+                }
+                g.Channels = list;
+                g.m_bChanged = true;
+            }
+            if (dest != g)
+            {
+                lock (dest)
+                {
+                    List<Channel> list = new List<Channel>(dest.Channels);
+                    int i = list.FindIndex(x => x.m_ID.CompareIDes(ch.m_ID) == 0);
+                    if (i < 0)
+                        list.Add(ch);
+                    else
+                        list[i] = ch;
+                    dest.Channels = list;
+                    dest.m_bChanged = true;
+                }
+                if (!WriteDevGroup(dest))
+                    return false;
+            }
+            return WriteDevGroup(g);
         }
 
         /// <summary>
-        /// Reads the device groups from CurrentPath, replacing the groups in memory.
+        /// File of a device group: "Dev_" and the device ID in hex, holding the group's channels as
+        /// the channel blocks of XmlConvertor, in list order.
+        /// </summary>
+        public static string GetDevGroupFileName(uint devID)
+        {
+            return string.Format("{0}{1:X8}{2}", DEV_FILE_PREFIX, devID, DEV_FILE_EXT);
+        }
+
+        const string DEV_FILE_PREFIX = "Dev_";
+        const string DEV_FILE_EXT = ".channels";
+
+        protected static void WriteLog(string s)
+        {
+            if (ChannelList.g_Log != null)
+                ChannelList.g_Log.WriteLine(s);
+        }
+
+        /// <summary>
+        /// Reads the device groups from CurrentPath, replacing the groups in memory. A file that is
+        /// broken part way gives the channels before the broken place; an unreadable file is
+        /// skipped. False when no group could be read.
         /// </summary>
         protected virtual bool LoadDevGroups()
         {
-            // FILL: read every per-device channel file of CurrentPath into m_DevGroups (one
-            // DevChannelsGroup per DeviceID.All, channels as BaseTypes.Channel with all fields
-            // that XmlConvertor/JniTextConvertor know). Files whose names start with "epg" belong
-            // to the guide (Tools.FileSizes counts them apart). Return false when nothing could be
-            // read. Called from ChannelList.Load.
-            throw new System.NotImplementedException("FILL");
+            List<DevChannelsGroup> groups = new List<DevChannelsGroup>();
+            string[] files = m_Path.GetShortFileNames(DEV_FILE_PREFIX + "*" + DEV_FILE_EXT);
+            foreach (string fname in files)
+            {
+                string hex = fname.Substring(DEV_FILE_PREFIX.Length, fname.Length - DEV_FILE_PREFIX.Length - DEV_FILE_EXT.Length);
+                uint devID;
+                if (!uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out devID))
+                    continue;
+                try
+                {
+                    PclFile file = m_Path.OpenFileInfo(fname);
+                    List<Channel> channels;
+                    string error;
+                    using (System.IO.Stream stm = file.OpenExistsStreamForRead())
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(stm, System.Text.Encoding.UTF8, true))
+                    {
+                        channels = ChList.Helpers.XmlConvertor.FromXml(sr, out error);
+                    }
+                    file.AfterCloseLastStream();
+                    if (error != null)
+                        WriteLog("Channels file " + fname + " is broken (" + error + "), " + channels.Count + " channels read");
+                    DevChannelsGroup g = new DevChannelsGroup(devID);
+                    foreach (Channel ch in channels)
+                    {
+                        // A channel of another device, or a second copy of an ID, is not kept.
+                        if (ch.m_ID.m_DevID.All != devID || g.FindChannel(ch.m_ID) != null)
+                            continue;
+                        g.Channels.Add(ch);
+                    }
+                    groups.Add(g);
+                }
+                catch (System.Exception e)
+                {
+                    WriteLog("Channels file " + fname + " is not read: " + e.Message);
+                }
+            }
+            lock (m_DevGroups)
+            {
+                m_DevGroups.Clear();
+                m_DevGroups.AddRange(groups);
+            }
+            return groups.Count > 0;
         }
 
         /// <summary>
-        /// Writes the given device groups (all when devIDs is empty) to CurrentPath.
+        /// Writes the given device groups (all when devIDs is empty) to CurrentPath. The extended
+        /// channel data (descriptions, links, user agent and referer, EPG alias) is part of each
+        /// channel block, so it is always written with the group and bIncludeExt asks for nothing
+        /// more.
         /// </summary>
         protected virtual void SaveDevGroups(List<uint> devIDs, bool bIncludeExt)
         {
-            // FILL: write the groups whose DevID is in devIDs (every group for an empty list) in
-            // the format LoadDevGroups reads; bIncludeExt adds the extended channel data
-            // (descriptions, addition links, user agent/referer, EPG alias). Skip everything while
-            // PEMain.st.g_bSkipAnyDataSaving. Called from ChannelList.Save.
-            throw new System.NotImplementedException("FILL");
+            if (PEMain.st.g_bSkipAnyDataSaving)
+                return;
+            foreach (DevChannelsGroup g in GetDevGroups())
+            {
+                if (devIDs == null || devIDs.Count == 0 || devIDs.IndexOf(g.DevID) >= 0)
+                    WriteDevGroup(g);
+            }
+        }
+
+        /// <summary>
+        /// Writes one group through a temporary file, so an interrupted write leaves the old file;
+        /// an empty group removes its file. False when writing failed.
+        /// </summary>
+        protected bool WriteDevGroup(DevChannelsGroup g)
+        {
+            if (PEMain.st.g_bSkipAnyDataSaving)
+                return true;
+            string fname = GetDevGroupFileName(g.DevID);
+            lock (g)
+            {
+                try
+                {
+                    PclFile file = m_Path.OpenFileInfo(fname);
+                    List<Channel> channels = g.Channels;
+                    if (channels.Count == 0)
+                    {
+                        file.DeleteFile();
+                    }
+                    else
+                    {
+                        PclFile tmp = m_Path.OpenFileInfo(fname + ".tmp");
+                        tmp.WriteAllTextEnc(ChList.Helpers.XmlConvertor.GetAsXmlString(channels), null);
+                        tmp.MoveTo(file);
+                    }
+                    g.m_bChanged = false;
+                    return true;
+                }
+                catch (System.Exception e)
+                {
+                    WriteLog("Channels file " + fname + " is not written: " + e.Message);
+                    return false;
+                }
+            }
         }
     }
 }
