@@ -471,6 +471,8 @@ namespace BaseTypes
 
         public bool Load(BinaryReader br)
         {
+            // A buffer per call: events of different guide groups load on different threads.
+            byte[] g_Tmp = new byte[19];
             // The 19-byte header is 8 bytes time ticks, 8 bytes duration ticks, 2 bytes flags and
             // 1 byte language count, little-endian as BinaryWriter writes them.
             br.Read(g_Tmp,0, 19);
@@ -505,6 +507,7 @@ namespace BaseTypes
         }
         public bool Load2(BinaryReader br)
         {
+            byte[] g_Tmp = new byte[15];
             // The 15-byte header is 8 bytes time ticks, 4 bytes duration in milliseconds, 2 bytes
             // flags and 1 byte language count.
             br.Read(g_Tmp,0, 15);

@@ -29,7 +29,7 @@ namespace CrossPlatformCpp
             }
             catch (Exception ex)
             {
-                TimeError?.Invoke("ChannelStartDeltaTime=" + g_TimeShiftDeltaTime.Seconds.ToString() + "\n" + ex.ToString());
+                TimeError?.Invoke("ChannelStartDeltaTime=" + g_ChannelStartDeltaTime.Seconds.ToString() + "\n" + ex.ToString());
             }
             try
             {

@@ -482,14 +482,14 @@ namespace EPG.Data
                     chID.m_SID = br_index.ReadUInt16();
 
                     OrigenalChannel = chlist.FindChannel(chID);
-                    
+                    // Read before the check, so the next entry starts at the right place.
+                    _DatFileOffset = br_index.ReadUInt32();
 
                     if (OrigenalChannel == null)
                     {
                         return false;
                     }
 
-                    _DatFileOffset = br_index.ReadUInt32();
                 }
                 else
                 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using BaseTypes;
 using NoPCL;
 
 namespace EPG.Data
@@ -19,6 +20,10 @@ namespace EPG.Data
         /// </summary>
         public DateTime _utcLoadFromTime;
         public List<EpgChannel> Channels = new List<EpgChannel>();
+        /// <summary>
+        /// Set when the guide of the group changed since it was last written.
+        /// </summary>
+        public volatile bool m_bChanged = false;
 
         private PclFile m_DatFile;
         private PclFile m_IndexFile;
@@ -48,7 +53,27 @@ namespace EPG.Data
             }
         }
 
-        public void Dispose()
+        /// <summary>
+        /// The guide of the channel with the same ID (ChannelID.CompareIDes), or null.
+        /// </summary>
+        public EpgChannel FindChannel(ChannelID id)
+        {
+            lock (Channels)
+            {
+                foreach (EpgChannel ch in Channels)
+                {
+                    if (ch.OrigenalChannel != null && ch.OrigenalChannel.m_ID.CompareIDes(id) == 0)
+                        return ch;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Closes the data-file reader (before the files are rewritten); channels whose events are
+        /// loaded do not need it any more.
+        /// </summary>
+        public void CloseDatReader()
         {
             lock (this)
             {
@@ -59,6 +84,11 @@ namespace EPG.Data
                     m_DatFile.AfterCloseLastStream();
                 }
             }
+        }
+
+        public void Dispose()
+        {
+            CloseDatReader();
             foreach (EpgChannel ch in Channels)
                 ch.Dispose();
         }

@@ -368,7 +368,7 @@ namespace EPG.Data
                             // The text, plus its 2-byte length prefix, must end inside the stream.
                             // The longest description over 50 bytes gives the most bytes to detect
                             // from.
-                            if (DescrLenPdt + DescrPos + 2 < len && // для проверки
+                            if (DescrLenPdt + DescrPos + 2 <= len && // для проверки
                                 DescrLenPdt > 50 && DescrLenPdt > MaxDescrLenPdt) // количества символов
                             {
                                 MaxDescrLenPdt = DescrLenPdt;
@@ -467,7 +467,7 @@ namespace EPG.Data
 
                             // A record whose text would run past the end of the .pdt is skipped
                             // quietly, and the remaining records are still read.
-                            if (DescrLenPdt + DescrPos + 2 < len) // для проверки
+                            if (DescrLenPdt + DescrPos + 2 <= len) // для проверки
                             {
                                 string text = null;
                                 try
