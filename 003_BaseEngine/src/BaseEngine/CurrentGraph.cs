@@ -17,7 +17,7 @@ namespace BaseEngine
 
 		public static MediaProperties GetMediaProperties(bool isShort)
 		{
-			string js = BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_ThGetState((uint)GraphID.Current().UnsafeID, isShort ? BaseEngineCP.IEnginePlatformApi.EStateMode.MediaPropertiesShort : BaseEngineCP.IEnginePlatformApi.EStateMode.MediaProperties);
+			string js = BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_ThGetState((uint)GraphID.Current().UnsafeID, isShort ? BaseEngineCP.IEnginePlatformApi.EStateMode.MediaParamsShort : BaseEngineCP.IEnginePlatformApi.EStateMode.MediaParamsLong);
 			// A null reply is replaced with an empty string before parsing.
 			return BaseEngineCP.IEnginePlatformApi.g_StringToEngineBaseConvertor.JniToMediaProperties(js == null ? "" : js);
 		}

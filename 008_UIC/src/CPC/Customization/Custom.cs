@@ -251,7 +251,7 @@ namespace CPC
         /// </summary>
         public static BaseCustom Current = new NormalVersion();
 
-        public static Engines.ProgEngine.ECustomMode EngineCustomMode = Engines.ProgEngine.ECustomMode.None;
+        public static BaseEngineCP.ECustomMode EngineCustomMode = BaseEngineCP.ECustomMode.None;
 
         public static string EngineCustomModeParams = "";
     }

@@ -13,7 +13,7 @@ namespace CPC.Customization
 		{
             // With this off, PurchasesManager.IsPossibleMenu is always false for this edition.
             GlobalUI.IsAdsVersion2 = false;
-			Manager.EngineCustomMode = ProgEngine.ECustomMode.Velrenor;
+			Manager.EngineCustomMode = BaseEngineCP.ECustomMode.Velrenor;
         }
 
 

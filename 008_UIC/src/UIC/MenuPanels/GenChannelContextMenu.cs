@@ -73,7 +73,7 @@ namespace UIC.MenuPanels
 			MediaProperties media;
 			// In this custom mode teletext is offered from the channel's teletext PID (only values
 			// above 1 count); otherwise from the running graph's media info.
-			if (Manager.EngineCustomMode == ECustomMode.Evlano)
+			if (Manager.EngineCustomMode == BaseEngineCP.ECustomMode.Evlano)
 			{
 				if (ch != null && ch.GetTeletextPid() > 1)
 				{

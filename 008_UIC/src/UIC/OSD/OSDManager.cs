@@ -11,6 +11,7 @@ using BaseTypes;
 using BaseEngine;
 using static CPC.UI.VideoTapMode;
 using UIC.Engines.ProgEngine;
+using ERecordUpdateType = BaseEngineCP.ERecordUpdateType;
 
 
 namespace UIC.OSD

@@ -69,7 +69,7 @@ namespace UIC.OptionsPages
             }
 
             // The OpenMAX remux option exists only in the Evlano engine mode.
-            if (CPC.Customization.Manager.EngineCustomMode == CPC.Engines.ProgEngine.ECustomMode.Evlano)
+            if (CPC.Customization.Manager.EngineCustomMode == BaseEngineCP.ECustomMode.Evlano)
             {
 
                 _RemuxTrafficForOpenMAX = new RemuxTrafficForOpenMAX(this);

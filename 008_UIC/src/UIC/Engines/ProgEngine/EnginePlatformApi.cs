@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using static CPC.Engines.EnginesSettings;
+using EDeviceListType = BaseEngineCP.EModuleListType;
 
 namespace UIC.Engines.ProgEngine
 {
@@ -167,7 +168,7 @@ namespace UIC.Engines.ProgEngine
         /// и запускаем его.
         /// </summary>
         /// <returns></returns>
-        public bool Start(CPC.Engines.ProgEngine.ECustomMode cm, string customParam, ref string err)
+        public bool Start(BaseEngineCP.ECustomMode cm, string customParam, ref string err)
         {
             try
             {
@@ -195,7 +196,7 @@ namespace UIC.Engines.ProgEngine
         /// Применение настроек (полный комплект)
         /// </summary>
         /// <returns></returns>
-        public bool ApplySettings(CPC.Engines.ProgEngine.ECustomMode cm, string customParams)
+        public bool ApplySettings(BaseEngineCP.ECustomMode cm, string customParams)
         {
             long tss = 0;
             string tsf = null;
@@ -428,16 +429,6 @@ namespace UIC.Engines.ProgEngine
         /// <returns></returns>
         public abstract string EnAPI_Record_GetState(int graphID, int recordID);
 
-        /// <summary>
-        /// Тип запрашиваемого списка устройств
-        /// </summary>
-        public enum EDeviceListType
-        {
-            AllDevices = 0,
-            OnlyStartedDevices,
-            Plugins,
-            RemoteControl
-        }
         public abstract string EnAPI_Devices_GetList(EDeviceListType typeofList);
         public abstract bool EnAPI_Devices_StartDevices(string devices);
 

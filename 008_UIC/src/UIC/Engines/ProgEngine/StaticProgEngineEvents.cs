@@ -9,7 +9,7 @@ namespace UIC.Engines.ProgEngine
 	public class StaticProgEngineEvents
 	{
 		#region UpdateRecordState_
-		public delegate void OnUpdateRecordStateHandler(int graphid, CPC.Engines.ERecordUpdateType state, string fname, ProvidersEngine.Scheduler.ECommand finishComand);
+		public delegate void OnUpdateRecordStateHandler(int graphid, BaseEngineCP.ERecordUpdateType state, string fname, ProvidersEngine.Scheduler.ECommand finishComand);
 
 		/// <summary>
 		/// Each event has its own lock, so add, remove and raise for one event are serialized
@@ -37,7 +37,7 @@ namespace UIC.Engines.ProgEngine
 		/// same event from another thread, or blocks, holds up every other subscriber call; the
 		/// same thread can re-enter because Monitor locks are reentrant.
 		/// </summary>
-		public static void DoUpdateRecordState(int graphid, CPC.Engines.ERecordUpdateType state, string fname, ProvidersEngine.Scheduler.ECommand finishComand)
+		public static void DoUpdateRecordState(int graphid, BaseEngineCP.ERecordUpdateType state, string fname, ProvidersEngine.Scheduler.ECommand finishComand)
 		{
 			lock(csUpdateRecordState)
 			{

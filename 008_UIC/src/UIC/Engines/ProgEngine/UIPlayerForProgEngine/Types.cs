@@ -136,11 +136,6 @@ namespace CPC.Engines
         bool ISourceEvents_IsRecreateSurfaceEveryTime();
         void ISourceEvents_PossibleFirstFrame();
     }
-    /// <summary>
-    /// Update is 0, so default(ERecordUpdateType) and uninitialized fields read as Update, not
-    /// Started.
-    /// </summary>
-    public enum ERecordUpdateType { Started = 1, Update = 0, Finished = 2, RecordStopedFromEngine = 3 };
     public enum EStopMode { Stop, Backgound };
     public enum EChannelCodecClass { None, Mpeg2, H264_Low, H264_1080, H265};
 
@@ -235,11 +230,6 @@ namespace CPC.Engines.ProgEngine
         ECP_VIDEO_MPEG2 = (1 << 8),
         ECP_VIDEO_H264 = (1 << 9),
         ECP_VIDEO_H265 = (1 << 10),
-    };
-
-    public enum ECustomMode
-    {
-        None, Velrenor, Evlano, Elravik
     };
 
 }
