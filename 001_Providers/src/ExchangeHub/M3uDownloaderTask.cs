@@ -13,7 +13,7 @@ namespace ExchangeHub
         private Providers.IAutoUpdateInterface m_Provider;
         private bool m_bManual;
 
-        public M3uDownloaderTask(Providers.InternetTVProvider provider, EForceMode force, string url, bool manual)
+        public M3uDownloaderTask(Providers.IAutoUpdateInterface provider, EForceMode force, string url, bool manual)
             : base(url)
         {
             m_Provider = provider;

@@ -29,7 +29,25 @@ namespace ExchangeHub
             /// Files are processed even when they are the same as last time.
             /// </summary>
             UpdateIfSame = 4,
-            ForceAlways = ShowError | ShowNoResult | UpdateIfSame
+            /// <summary>
+            /// Only what is missing locally is downloaded (DVB tables).
+            /// </summary>
+            OnlyIfNeedWeb = 8,
+            /// <summary>
+            /// Files are taken from the server even when the local ones are the same age.
+            /// </summary>
+            ForceFromServer = 16 | UpdateIfSame,
+            ForceAlways = ShowError | ShowNoResult | UpdateIfSame,
+            Force = ForceAlways,
+            All = ForceAlways,
+            /// <summary>
+            /// A user request that reports errors: the time limits are skipped.
+            /// </summary>
+            Medium1 = ShowError | UpdateIfSame,
+            /// <summary>
+            /// A quiet check in the background: the time limits are skipped, nothing is reported.
+            /// </summary>
+            NoSymetricForceMode = UpdateIfSame
         }
 
         public enum EResult

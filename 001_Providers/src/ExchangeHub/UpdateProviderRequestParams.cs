@@ -38,12 +38,20 @@ namespace ExchangeHub
 
         public bool bNeedChannelList = false;
         public bool bNeedEpg = false;
-        public EIntervalMode IntervalMode = EIntervalMode.Manual;
+        /// <summary>
+        /// A request made without a mode (a user's update of one provider) counts everything as due.
+        /// </summary>
+        public EIntervalMode IntervalMode = EIntervalMode.FromSettings;
 
         public UpdateProviderRequestParams(List<Task> result, Task.EForceMode forceMode)
         {
             m_Result = result ?? new List<Task>();
             m_ForceMode = forceMode;
+        }
+
+        public UpdateProviderRequestParams(Task.EForceMode forceMode)
+            : this(null, forceMode)
+        {
         }
 
         public List<Task> Result => m_Result;

@@ -10,6 +10,11 @@ namespace Providers
     /// </summary>
     public class DvbTunerProvider : Provider
     {
+        /// <summary>
+        /// Pack of the DVB table files on the update server (FilesIndexTask).
+        /// </summary>
+        public const string DVB_PACK_ID = "dvb";
+
         protected CTransponderListID m_TransponderListID = null;
 
         public DvbTunerProvider(DeviceIDWT devID, ProviderType pt)

@@ -1,12 +1,14 @@
 using System.Collections.Generic;
+using NoPCL;
 
 namespace ExchangeHub.AppUpdate
 {
     /// <summary>
     /// Downloads the version history text of the program into the application data folder
-    /// (History.txt); the two paths are set from InitParameters.m_HistoryFileUri at Init.
+    /// (History.txt) and reads the newest version from it; the two paths are set from
+    /// InitParameters.m_HistoryFileUri at Init. With no path set nothing is downloaded.
     /// </summary>
-    public class HistoryDownloaderTask : Task
+    public class HistoryDownloaderTask : HistoryBaseDownloaderTask
     {
         public static string _remoteHistoryFilePath = "";
         public static string _remoteHistoryFilePathRus = "";
@@ -14,25 +16,22 @@ namespace ExchangeHub.AppUpdate
         public const string LOCAL_FILE_NAME = "History.txt";
 
         public HistoryDownloaderTask(EForceMode force, bool russian)
-            : base(russian ? _remoteHistoryFilePathRus : _remoteHistoryFilePath)
+            : base(russian ? _remoteHistoryFilePathRus : _remoteHistoryFilePath, force, null)
         {
-            m_ForceModeBase = force;
             m_Caption = "Version history";
             m_UniqClassID = "HistoryDownloaderTask";
-            m_bIsServiceTask = true;
             m_FileName = PEMain.st.InitParameters.ApplicationDataPath.OpenFileInfo(LOCAL_FILE_NAME);
+            m_bTempFile = false;
         }
 
-        public override ESortIndex GetSortIndex()
+        public void SetHandler(VersionHandler handler)
         {
-            return ESortIndex.AppUpdate;
+            m_Handler = handler;
         }
 
-        public override void OnFinish(EResult result, List<Task> newTasks)
+        public static PclFile GetLocalFile()
         {
-            if (result != EResult.OK && (m_ForceModeBase & EForceMode.ShowError) != 0)
-                TaskReportManager._m.AddItem(true, GetUICaption(), result.ToString(), null, null);
-            base.OnFinish(result, newTasks);
+            return PEMain.st.InitParameters.ApplicationDataPath.OpenFileInfo(LOCAL_FILE_NAME);
         }
     }
 }

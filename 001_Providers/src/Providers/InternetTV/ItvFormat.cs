@@ -64,16 +64,122 @@ namespace Providers.InternetTV
         }
 
         /// <summary>
-        /// Reads the entries of a list file; sel keeps only TV or only radio entries.
+        /// Reads the entries of a list file; sel keeps only TV or only radio entries. The file is an
+        /// M3U list (#EXTINF lines with tvg-logo, group-title and radio attributes, the URL on the
+        /// next line) or a plain list with one entry per line: name, URL, genre, "tv" or "radio"
+        /// and logo separated by tabs. Entries of the radio list are radio unless marked. A
+        /// missing or unreadable file gives an empty list.
         /// </summary>
         public static List<COnlineTvChannel> Load5(string listID, PclFile file, EChannelTypeSelector sel)
         {
-            // FILL: parse the list file (the internet TV list format: per entry name, URL, genre,
-            // TV/radio flag, optional logo; M3U with #EXTINF is accepted too) into
-            // COnlineTvChannel with m_ListID = listID, keeping only sel (All / TV / Radio). A
-            // missing or unreadable file gives an empty list (never null). Caller:
-            // InternetTVProvider.Import:170 (an empty result keeps the user list unchanged).
-            throw new NotImplementedException("FILL");
+            List<COnlineTvChannel> result = new List<COnlineTvChannel>();
+            string[] lines;
+            try
+            {
+                if (file == null || !file.IsExists())
+                    return result;
+                lines = file.ReadAllLines();
+            }
+            catch (Exception)
+            {
+                return result;
+            }
+            bool defIsTV = listID != "InternetRadio";
+            COnlineTvChannel inf = null;
+            foreach (string line0 in lines)
+            {
+                string line = line0.Trim();
+                if (line.Length == 0)
+                    continue;
+                if (line.StartsWith("#EXTINF", StringComparison.OrdinalIgnoreCase))
+                {
+                    inf = new COnlineTvChannel();
+                    inf.m_ListID = listID;
+                    inf.m_bIsTV = defIsTV;
+                    int comma = FindNameComma(line);
+                    string attrs = comma < 0 ? line : line.Substring(0, comma);
+                    inf.m_Name = comma < 0 ? "" : line.Substring(comma + 1).Trim();
+                    inf.m_LogoUrl = GetM3uAttribute(attrs, "tvg-logo");
+                    inf.m_Genre = GetM3uAttribute(attrs, "group-title");
+                    string radio = GetM3uAttribute(attrs, "radio");
+                    if (radio.Length > 0)
+                        inf.m_bIsTV = !(radio == "1" || string.Equals(radio, "true", StringComparison.OrdinalIgnoreCase));
+                    continue;
+                }
+                if (line.StartsWith("#EXTGRP:", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (inf != null && inf.m_Genre.Length == 0)
+                        inf.m_Genre = line.Substring(8).Trim();
+                    continue;
+                }
+                if (line[0] == '#')
+                    continue;
+
+                COnlineTvChannel ch;
+                if (inf != null)
+                {
+                    ch = inf;
+                    ch.m_Url = line;
+                    inf = null;
+                }
+                else
+                {
+                    string[] parts = line.Split('\t');
+                    ch = new COnlineTvChannel();
+                    ch.m_ListID = listID;
+                    ch.m_bIsTV = defIsTV;
+                    if (parts.Length == 1)
+                    {
+                        ch.m_Url = parts[0].Trim();
+                    }
+                    else
+                    {
+                        ch.m_Name = parts[0].Trim();
+                        ch.m_Url = parts[1].Trim();
+                        if (parts.Length > 2)
+                            ch.m_Genre = parts[2].Trim();
+                        if (parts.Length > 3 && parts[3].Trim().Length > 0)
+                            ch.m_bIsTV = !string.Equals(parts[3].Trim(), "radio", StringComparison.OrdinalIgnoreCase);
+                        if (parts.Length > 4)
+                            ch.m_LogoUrl = parts[4].Trim();
+                    }
+                }
+                if (ch.m_Url.Length == 0 || !Tools.MyUrl.IsUrlStrict(ch.m_Url))
+                    continue;
+                if (sel == EChannelTypeSelector.TV && !ch.m_bIsTV)
+                    continue;
+                if (sel == EChannelTypeSelector.Radio && ch.m_bIsTV)
+                    continue;
+                result.Add(ch);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Position of the comma before the channel name of an #EXTINF line (commas inside quoted
+        /// attribute values are skipped); -1 if there is none.
+        /// </summary>
+        static int FindNameComma(string line)
+        {
+            bool quoted = false;
+            for (int i = 0; i < line.Length; i++)
+            {
+                if (line[i] == '"')
+                    quoted = !quoted;
+                else if (line[i] == ',' && !quoted)
+                    return i;
+            }
+            return -1;
+        }
+
+        static string GetM3uAttribute(string attrs, string name)
+        {
+            int p = attrs.IndexOf(name + "=\"", StringComparison.OrdinalIgnoreCase);
+            if (p < 0)
+                return "";
+            p += name.Length + 2;
+            int e = attrs.IndexOf('"', p);
+            return e < 0 ? "" : attrs.Substring(p, e - p).Trim();
         }
 
         /// <summary>

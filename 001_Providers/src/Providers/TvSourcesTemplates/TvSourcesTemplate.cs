@@ -35,5 +35,17 @@ namespace Providers.TvSourcesTemplates
         public int SubID;
         public bool DefaultEnabled = false;
         public List<UrlItem> Urls = new List<UrlItem>();
+        /// <summary>
+        /// Short name of the template file.
+        /// </summary>
+        public string FileName = "";
+
+        /// <summary>
+        /// Base device ID of the template's source family.
+        /// </summary>
+        public BaseTypes.DeviceID GetDeviceID()
+        {
+            return new BaseTypes.DeviceIDWT(0, SubID, BaseTypes.ETunerTypes.IPTV).m_ID;
+        }
     }
 }

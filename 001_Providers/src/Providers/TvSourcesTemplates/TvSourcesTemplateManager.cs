@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using BaseTypes;
+using NoPCL;
+using Tools;
 using Providers.Devices;
 
 namespace Providers.TvSourcesTemplates
@@ -35,16 +38,190 @@ namespace Providers.TvSourcesTemplates
             }
         }
 
+        const string FOLDER = "Templates";
+        const string MASK = "*.tvst";
+        const string MAIN = "Template";
+
+        /// <summary>
+        /// The templates shipped with the program (ApplicationRootPath) and the user's own
+        /// (ApplicationDataPath), both in the folder "Templates". A template keeps the SubID stored
+        /// in its file; the others get the next free one from NetProviders.SUB_TEMPLATES_FIRST in
+        /// file name order, so device IDs stay the same between starts.
+        /// </summary>
         private static List<TvSourcesTemplate> LoadTemplates()
         {
-            // FILL: read the template files shipped with the program
-            // (PEMain.st.InitParameters.ApplicationRootPath, folder "Templates") and the user's own
-            // (ApplicationDataPath, same folder): per template Caption, Site, DefaultEnabled and the
-            // URL items (ID, Caption, Url, GuideUrl1/2, Comment, IsRadioList, DefaultEnabled); give
-            // each template a SubID from NetProviders.SUB_TEMPLATES_FIRST in a stable order (by
-            // file name), so device IDs stay the same between starts. Missing folders give an empty
-            // list. Caller: FirstLoad (TvSourcesManager.LoadTree:99 before the tree is read).
-            throw new System.NotImplementedException("FILL");
+            List<TvSourcesTemplate> list = new List<TvSourcesTemplate>();
+            List<PclFile> files = new List<PclFile>();
+            List<string> paths = new List<string>();
+            ProvidersEngine.InitParameters p = PEMain.st.InitParameters;
+            if (p != null)
+            {
+                foreach (PclFolder root in new PclFolder[] { p.ApplicationRootPath, p.ApplicationDataPath })
+                {
+                    PclFolder folder = TemplatesFolder(root);
+                    if (folder == null || paths.Contains(folder.GetPath()))
+                        continue;
+                    paths.Add(folder.GetPath());
+                    string[] names = folder.GetShortFileNames(MASK);
+                    Array.Sort(names, StringComparer.OrdinalIgnoreCase);
+                    foreach (string name in names)
+                        files.Add(folder.OpenFileInfo(name));
+                }
+            }
+
+            List<TvSourcesTemplate> noSubID = new List<TvSourcesTemplate>();
+            foreach (PclFile f in files)
+            {
+                TvSourcesTemplate t = ReadTemplate(f);
+                if (t == null)
+                    continue;
+                if (t.SubID >= NetProviders.SUB_TEMPLATES_FIRST && FindBySubID(list, t.SubID) == null)
+                    list.Add(t);
+                else
+                    noSubID.Add(t);
+            }
+            foreach (TvSourcesTemplate t in noSubID)
+            {
+                t.SubID = GetFreeSubID(list);
+                list.Add(t);
+            }
+            return list;
+        }
+
+        private static PclFolder TemplatesFolder(PclFolder root)
+        {
+            if (root == null || string.IsNullOrEmpty(root.GetPath()))
+                return null;
+            PclFolder folder = root.OpenDirInfo(FOLDER);
+            return folder != null && folder.DirectoryExists() ? folder : null;
+        }
+
+        private static TvSourcesTemplate FindBySubID(List<TvSourcesTemplate> list, int subID)
+        {
+            foreach (TvSourcesTemplate t in list)
+            {
+                if (t.SubID == subID)
+                    return t;
+            }
+            return null;
+        }
+
+        private static int GetFreeSubID(List<TvSourcesTemplate> list)
+        {
+            int id = NetProviders.SUB_TEMPLATES_FIRST;
+            while (FindBySubID(list, id) != null)
+                id++;
+            return id;
+        }
+
+        /// <summary>
+        /// Reads a template file: section [Template] (Caption, Site, DefaultEnabled, SubID, Count)
+        /// and one section [Url_N] per list, N from 1 (ID, Caption, Url, GuideUrl1, GuideUrl2,
+        /// Comment, Radio, DefaultEnabled). Null when the file has no caption or no list URL.
+        /// </summary>
+        private static TvSourcesTemplate ReadTemplate(PclFile file)
+        {
+            if (file == null || !file.IsExists())
+                return null;
+            NetIniFile ini = new NetIniFile(file, false);
+            TvSourcesTemplate t = new TvSourcesTemplate();
+            t.FileName = file.GetShortFileName2();
+            t.Caption = ini.ReadString(MAIN, "Caption", "");
+            t.Site = ini.ReadString(MAIN, "Site", "");
+            t.DefaultEnabled = ini.ReadBool(MAIN, "DefaultEnabled", false);
+            t.SubID = ini.ReadInt(MAIN, "SubID", 0);
+            int cnt = ini.ReadInt(MAIN, "Count", 0);
+            for (int i = 1; i <= cnt; i++)
+            {
+                string section = "Url_" + i.ToString();
+                TvSourcesTemplate.UrlItem item = new TvSourcesTemplate.UrlItem();
+                item.ID = (ushort)ini.ReadInt(section, "ID", i);
+                item.Caption = ini.ReadString(section, "Caption", "");
+                item.Url = ini.ReadString(section, "Url", "");
+                item.GuideUrl1 = ini.ReadString(section, "GuideUrl1", "");
+                item.GuideUrl2 = ini.ReadString(section, "GuideUrl2", "");
+                item.Comment = ini.ReadString(section, "Comment", "");
+                item.IsRadioList = ini.ReadBool(section, "Radio", false);
+                item.DefaultEnabled = ini.ReadBool(section, "DefaultEnabled", true);
+                item.Enabled2 = item.DefaultEnabled;
+                if (string.IsNullOrEmpty(item.Url) || item.ID == 0)
+                    continue;
+                bool same = false;
+                foreach (TvSourcesTemplate.UrlItem u in t.Urls)
+                {
+                    if (u.ID == item.ID)
+                        same = true;
+                }
+                if (!same)
+                    t.Urls.Add(item);
+            }
+            if (string.IsNullOrEmpty(t.Caption) || t.Urls.Count == 0)
+                return null;
+            return t;
+        }
+
+        /// <summary>
+        /// Installs a template file chosen by the user: it is checked, copied into folder (null:
+        /// the user's template folder) with its SubID written in, added to the known templates and
+        /// its family is enabled. False when the file is not a template.
+        /// </summary>
+        public static bool Install(PclFile file, out TvSourcesTemplate template, PclFolder folder)
+        {
+            template = ReadTemplate(file);
+            if (template == null)
+                return false;
+            FirstLoad();
+            if (folder == null)
+                folder = PEMain.st.InitParameters.ApplicationDataPath.OpenOrCreateFolder(FOLDER);
+            PclFile dest = folder.OpenFileInfo(file.GetShortFileName2());
+            lock (g_Templates)
+            {
+                TvSourcesTemplate old = null;
+                foreach (TvSourcesTemplate t in g_Templates)
+                {
+                    if (string.Equals(t.FileName, template.FileName, StringComparison.OrdinalIgnoreCase))
+                        old = t;
+                }
+                if (old != null)
+                    g_Templates.Remove(old);
+                template.SubID = old != null ? old.SubID : GetFreeSubID(g_Templates);
+                try
+                {
+                    if (dest.GetLongFileName() != file.GetLongFileName())
+                        file.CopyTo(dest);
+                    NetIniFile ini = new NetIniFile(dest, false);
+                    ini.WriteInt(MAIN, "SubID", template.SubID);
+                    if (!ini.Save())
+                        return false;
+                }
+                catch (Exception)
+                {
+                    if (old != null)
+                        g_Templates.Add(old);
+                    return false;
+                }
+                g_Templates.Add(template);
+            }
+            EnabledNetDevicesList.SetEnabled(template.GetDeviceID(), true);
+            return true;
+        }
+
+        /// <summary>
+        /// Comment of the template list that a provider device ID stands for ("" if none).
+        /// </summary>
+        public static string GetProviderComment(DeviceID id)
+        {
+            foreach (TvSourcesTemplate t in GetTemplates())
+            {
+                if (t.SubID != id.SubID)
+                    continue;
+                foreach (TvSourcesTemplate.UrlItem item in t.Urls)
+                {
+                    if (item.ID == id.DllID)
+                        return item.Comment ?? "";
+                }
+            }
+            return "";
         }
 
         /// <summary>

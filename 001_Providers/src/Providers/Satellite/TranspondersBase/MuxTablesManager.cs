@@ -41,6 +41,16 @@ namespace Providers.Satellite.TranspondersBase
         }
 
         /// <summary>
+        /// The transponder lists available for a tuner type (empty when there are none).
+        /// </summary>
+        public List<ListInfo> GetListByType(ETunerTypes type)
+        {
+            List<ListInfo> list = new List<ListInfo>();
+            new TransponderList().LoadTranspondersListInfoLists(type, list);
+            return list;
+        }
+
+        /// <summary>
         /// Name of the satellite at positionX10; the position text ("13.0° E") when the name is
         /// unknown, and appended in brackets with withPosition.
         /// </summary>

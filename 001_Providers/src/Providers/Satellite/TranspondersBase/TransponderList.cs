@@ -510,9 +510,7 @@ namespace Providers.Satellite.TranspondersBase
 
         bool SaveIPTVPlayList(List<TransponderInfo> list, string current_id)
         {
-            // Builds the path by concatenating the folder object with the file name, so the result
-            // depends on how the folder converts to a string.
-            string path = GetTranspondersPath2(ETunerTypes.IPTV, true) + current_id + ".m3u";
+            string path = GetTranspondersPath2(ETunerTypes.IPTV, true).OpenFileInfo(current_id + ".m3u").GetLongFileName();
             try
             {
                 List<string> lines = new List<string>();
