@@ -110,10 +110,6 @@ namespace ExchangeHub
                 if (error != null && (GetForceMode() & EForceMode.ShowError) != 0)
                     TaskReportManager._m.AddItem(true, GetUICaption(), error, null, null);
             }
-            else if ((GetForceMode() & EForceMode.ShowError) != 0)
-            {
-                TaskReportManager._m.AddItem(true, GetUICaption(), result.ToString(), null, null);
-            }
             Destroy();
             base.OnFinish(result, newTasks);
         }
@@ -172,8 +168,9 @@ namespace ExchangeHub
 
             public override void OnFinish(EResult result, List<Task> newTasks)
             {
-                string error = result == EResult.OK ? null : result.ToString();
-                if (error == null)
+                // Download errors are reported by the task manager.
+                string error = null;
+                if (result == EResult.OK)
                 {
                     if (m_Md5.Length > 0 && GetMd5(m_FileName) != m_Md5)
                     {

@@ -58,10 +58,6 @@ namespace ExchangeHub.AppUpdate
                 }
                 OnVersion(vp);
             }
-            else if (result != EResult.OK && (m_ForceModeBase & EForceMode.ShowError) != 0)
-            {
-                TaskReportManager._m.AddItem(true, GetUICaption(), result.ToString(), null, null);
-            }
             Destroy();
             base.OnFinish(result, newTasks);
         }

@@ -277,10 +277,7 @@ namespace Providers.PelraRen
 
                                             if (level == ELevel.Event)
                                             {
-                                                // Level is never set to Info anywhere shown, so this
-                                                // branch, not the one above, is the one that runs
-                                                // for each "info".
-                                                level = ELevel.Event;
+                                                level = ELevel.Info;
                                                 if (reader.MoveToAttribute("iso639"))
                                                 {
                                                     infoLangID.SetLanguageID3(reader.Value);
