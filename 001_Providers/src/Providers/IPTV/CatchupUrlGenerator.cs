@@ -13,11 +13,12 @@ namespace Providers.IPTV
         /// <summary>
         /// The archive URL for utcStart from the live url; the event runs up to now. A url with
         /// placeholders (${start}, ${timestamp}, ${duration}, {utc}, {lutc}, {duration},
-        /// {duration_min}) gets them replaced whatever the scheme; TypeNone returns url unchanged.
+        /// {duration_min}) gets them replaced whatever other scheme is set; TypeNone returns url
+        /// unchanged.
         /// </summary>
         public static string Gen(string url, Channel ch, ECatchupType type, DateTime utcStart)
         {
-            if (string.IsNullOrEmpty(url))
+            if (string.IsNullOrEmpty(url) || type == ECatchupType.TypeNone)
                 return url;
             if (utcStart.Kind == DateTimeKind.Local)
                 utcStart = utcStart.ToUniversalTime();

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
+using BaseTypes;
 using NoPCL;
 
-namespace Tools
+namespace ExchangeHub
 {
     /// <summary>
     /// Channel logos downloaded from the providers, kept in the "Logos" folder of the application
@@ -9,6 +10,22 @@ namespace Tools
     /// </summary>
     public class LogosDownloader
     {
+        public delegate void UpdateChLogoEventHandler(ChannelID id);
+        /// <summary>
+        /// A channel's logo file was replaced.
+        /// </summary>
+        public static event UpdateChLogoEventHandler OnUpdateChLogoEvent = null;
+
+        /// <summary>
+        /// Tells the UI that the logo of the channel id is new.
+        /// </summary>
+        public static void RaiseUpdateChLogo(ChannelID id)
+        {
+            UpdateChLogoEventHandler ev = OnUpdateChLogoEvent;
+            if (ev != null)
+                ev(id);
+        }
+
         public static PclFolder GetLogosFolder()
         {
             return PEMain.st.InitParameters.ApplicationDataPath.OpenOrCreateFolder("Logos");
