@@ -11,8 +11,21 @@ namespace ChList
         public enum EChNumberStrategy
         {
             None,
+            /// <summary>
+            /// Numbers from the source (the list's or broadcaster's numbers), sequential when the
+            /// source gives none; FromSource is the option's name for it.
+            /// </summary>
             Force,
-            ChName
+            ChName,
+            /// <summary>
+            /// One numbering over all channels of all lists.
+            /// </summary>
+            AllChannels,
+            /// <summary>
+            /// Only the numbers the user gave (asked when the user types channel numbers).
+            /// </summary>
+            UserNumbers,
+            FromSource = Force,
         }
 
         /// <summary>
@@ -57,6 +70,36 @@ namespace ChList
             m_MostPopularSettings.m_bCompactStyle = ini.ReadInt(SECTION, "MostPopularCompact", m_MostPopularSettings.m_bCompactStyle ? 1 : 0) != 0;
             m_MostPopularSettings.m_SortType = (ESortType)ini.ReadInt(SECTION, "MostPopularSortType", (int)m_MostPopularSettings.m_SortType);
             m_MostPopularSettings.m_NumbersStyle = (EChannelNumberMode)ini.ReadInt(SECTION, "MostPopularNumbers", (int)m_MostPopularSettings.m_NumbersStyle);
+        }
+
+        /// <summary>
+        /// The user chose how channels get their numbers: the choice is stored and every tree is
+        /// renumbered by it; the trees whose numbers changed are saved and the list on screen is
+        /// refreshed.
+        /// </summary>
+        public void SetChNumberStrategyAndUpdateLists(EChNumberStrategy st)
+        {
+            m_ChNumberStrategy = st;
+            Save();
+            if (ChannelList._m == null)
+                return;
+            bool changed = false;
+            foreach (ChannelTree tree in ChannelList._m.GetTreesList())
+            {
+                if (!tree.ApplyChNumberStrategy(st))
+                    continue;
+                changed = true;
+                IUIChannelTree ui = ChannelList._m.GetUiChannelTreeIfCurrent(tree);
+                if (ui != null)
+                    ui.RefreshDataInNodes(null);
+            }
+            if (changed)
+            {
+                // The numbers are stored with the channels (all device groups), not in the trees.
+                SaveParameters sp = new SaveParameters();
+                sp.bIncludeTrees = false;
+                ChannelList._m.Save(sp);
+            }
         }
 
         public void Save()

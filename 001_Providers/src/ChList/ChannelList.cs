@@ -161,11 +161,11 @@ namespace ChList
         /// Writes the channel base (the device groups of p.DevIDList, all when empty) and, with
         /// p.bIncludeTrees, every tree and the list of trees.
         /// </summary>
-        public void Save(SaveParameters p)
+        public override void Save(SaveParameters p)
         {
             if (PEMain.st.g_bSkipAnyDataSaving)
                 return;
-            SaveDevGroups(p.DevIDList, p.bIncludeExt);
+            base.Save(p);
             if (p.bIncludeTrees)
             {
                 // Trees of a per-device save get the device map, so a tree holding none of those
@@ -206,6 +206,92 @@ namespace ChList
             {
                 WriteLog("List of channel trees is not written: " + e.Message);
             }
+        }
+
+        /// <summary>
+        /// The tree a list ID names (the file name of the tree, as the channel history keeps it);
+        /// null when no tree has it.
+        /// </summary>
+        public ChannelTree FindTreeForListID(string listID)
+        {
+            if (string.IsNullOrEmpty(listID))
+                return null;
+            foreach (ChannelTree tree in GetTreesList())
+            {
+                if (GetListID(tree) == listID.ToLowerInvariant())
+                    return tree;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The ID of a tree for FindTreeForListID: its file name in lower case ("" without one).
+        /// </summary>
+        public static string GetListID(ChannelTree tree)
+        {
+            if (tree == null || tree.m_Parameters == null || string.IsNullOrEmpty(tree.m_Parameters.m_FileName))
+                return "";
+            return tree.m_Parameters.m_FileName.ToLowerInvariant();
+        }
+
+        /// <summary>
+        /// After the lists were reloaded a node kept by the UI no longer belongs to a tree: the node
+        /// of the same channel, looked for in the current tree first and then in the others; null
+        /// when the channel is gone or the node is not a channel.
+        /// </summary>
+        public Node FindNewNodeForOld(Node old)
+        {
+            if (old == null || old.Channel == null)
+                return null;
+            List<ChannelTree> trees = GetTreesList();
+            ChannelTree cur = GetCurrentTree();
+            if (cur != null)
+            {
+                trees.Remove(cur);
+                trees.Insert(0, cur);
+            }
+            foreach (ChannelTree tree in trees)
+            {
+                Node n = tree.FindChannel(old.Channel);
+                if (n != null)
+                    return n;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The user reordered the trees: they take the given order (trees not in the list follow
+        /// in their old order) and the list of trees is saved.
+        /// </summary>
+        public void ApplyTreesOrder(List<ChannelTree> order)
+        {
+            lock (m_Trees)
+            {
+                List<ChannelTree> rest = new List<ChannelTree>(m_Trees.m_TreeList);
+                m_Trees.m_TreeList.Clear();
+                foreach (ChannelTree t in order)
+                {
+                    if (rest.Remove(t))
+                        m_Trees.m_TreeList.Add(t);
+                }
+                m_Trees.m_TreeList.AddRange(rest);
+            }
+            SaveOnlyChannelListPlaces();
+        }
+
+        /// <summary>
+        /// Raised by ResetLogoCache: views that keep the logo images of channels drop them.
+        /// </summary>
+        public static event System.Action OnResetLogoCache;
+
+        /// <summary>
+        /// The logo source of a provider changed, so the logos shown so far may be the wrong ones.
+        /// </summary>
+        public virtual void ResetLogoCache()
+        {
+            System.Action a = OnResetLogoCache;
+            if (a != null)
+                a();
         }
 
         public List<ChannelTree> GetTreesList()

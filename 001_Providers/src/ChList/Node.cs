@@ -23,7 +23,15 @@ namespace ChList
             MenuFolder,
             Pan,
             Transponder,
-            Tree
+            Tree,
+            // Kinds the UI lists show besides channels and folders.
+            Record,
+            DiskCategory,
+            Group,
+            Media,
+            Track,
+            KTChannel,
+            WSChannel
         }
 
         private Channel m_Channel = null;
@@ -75,6 +83,20 @@ namespace ChList
             Url = null;
             m_Source = source;
             Nodes = nodes ?? new NodesCollection();
+            Nodes.Parent = this;
+        }
+
+        /// <summary>
+        /// A node of a UI list (menu entry, placeholder, category...): its kind, caption and the
+        /// tag the list acts on when it is clicked (MenuTag).
+        /// </summary>
+        public Node(string text, EType type, object menuTag)
+        {
+            Type = type;
+            m_Text = text;
+            Url = null;
+            MenuTag = menuTag;
+            Nodes = new NodesCollection();
             Nodes.Parent = this;
         }
 

@@ -24,6 +24,10 @@ namespace Providers
         SubChannels = 0x00001000,
         SavePlaylist = 0x00002000,
         PossibleChannelNumberFromSID = 0x00004000,
-        UpdateAfterNewTransponderFiles = 0x00008000
+        UpdateAfterNewTransponderFiles = 0x00008000,
+        /// <summary>
+        /// The scanner lists the found channels without a heading per transponder.
+        /// </summary>
+        NoChannelListGroups = 0x00010000
     }
 }

@@ -109,20 +109,6 @@ namespace Providers
                 m_XmlTvLink2.Url = url;
         }
 
-        /// <summary>
-        /// True when no other tuner of the tree shares this provider's network base.
-        /// </summary>
-        public bool IsOnlyOneProviderTypeWithSameNetBase()
-        {
-            int n = 0;
-            foreach (ProviderType pt in TvSourcesManager._m.GetProvidersForDeviceOptions())
-            {
-                if (pt.GetDeviceID().IsSameNetBase(GetDeviceID()))
-                    n++;
-            }
-            return n <= 1;
-        }
-
         public override AvailableFunctions GetAvailableFunctions()
         {
             return AvailableFunctions.SubChannels | AvailableFunctions.SavePlaylist | AvailableFunctions.TsDemux | AvailableFunctions.Guide;

@@ -24,6 +24,12 @@ namespace Providers
         private string m_Name = "";
         private bool m_bIsNetProvider = false;
 
+        /// <summary>
+        /// The user has the device (network family or engine device) switched on; the settings
+        /// page edits it and Set applies it.
+        /// </summary>
+        public bool Enabled { get; set; } = true;
+
         public DeviceInfoWrapper(DeviceInfoWrapper w)
         {
             m_ID = w.m_ID;
@@ -32,6 +38,7 @@ namespace Providers
             m_State = w.m_State;
             m_Name = w.m_Name;
             m_bIsNetProvider = w.m_bIsNetProvider;
+            Enabled = w.Enabled;
         }
 
         public DeviceInfoWrapper(DeviceInfo info)
@@ -42,6 +49,7 @@ namespace Providers
             m_State = info.m_State;
             m_Name = info.m_Name2;
             m_bIsNetProvider = info.m_ID.m_ID.IsNetDevice;
+            Enabled = info.m_State == EState.Started;
         }
 
         public DeviceInfoWrapper(NetProviders.MetaProvider mp, bool isNet)
@@ -62,13 +70,26 @@ namespace Providers
 
         /// <summary>
         /// Enabled network providers followed by the device modules of the engine (only the
-        /// started ones for OnlyStarted).
+        /// started ones for OnlyStarted). For the UI (fromUI) every family that is not hidden is
+        /// listed, with Enabled telling whether it is switched on.
         /// </summary>
         public static List<DeviceInfoWrapper> GetDeviceList(EGetParams p, bool fromUI)
         {
             List<DeviceInfoWrapper> list = new List<DeviceInfoWrapper>();
-            foreach (NetProviders.MetaProvider mp in EnabledNetDevicesList.GetEnabledNetProviders())
-                list.Add(new DeviceInfoWrapper(mp, true));
+            if (fromUI)
+            {
+                foreach (KeyValuePair<NetProviders.MetaProvider, bool> mp in EnabledNetDevicesList.GetNetProvidersWithState())
+                {
+                    DeviceInfoWrapper w = new DeviceInfoWrapper(mp.Key, true);
+                    w.Enabled = mp.Value;
+                    list.Add(w);
+                }
+            }
+            else
+            {
+                foreach (NetProviders.MetaProvider mp in EnabledNetDevicesList.GetEnabledNetProviders())
+                    list.Add(new DeviceInfoWrapper(mp, true));
+            }
             if (PEMain.st.BackApi != null)
             {
                 List<DeviceInfo> devs = PEMain.st.BackApi.GetNotNetworkDeviceList(p == EGetParams.OnlyStarted);
@@ -83,6 +104,28 @@ namespace Providers
                 }
             }
             return list;
+        }
+
+        /// <summary>
+        /// Applies the Enabled flags the user edited: network families are switched on or off in
+        /// the config, and the engine starts exactly the enabled engine devices.
+        /// </summary>
+        public static void Set(List<DeviceInfoWrapper> list)
+        {
+            if (list == null)
+                return;
+            List<DevDllNameID> start = new List<DevDllNameID>();
+            foreach (DeviceInfoWrapper w in list)
+            {
+                if (w == null)
+                    continue;
+                if (w.IsNetProvider)
+                    EnabledNetDevicesList.SetEnabled(w.m_ID.m_ID, w.Enabled);
+                else if (w.Enabled)
+                    start.Add(w.m_DllNameID);
+            }
+            if (PEMain.st.BackApi != null)
+                PEMain.st.BackApi.StartNotNetworkDevices(start);
         }
     }
 }

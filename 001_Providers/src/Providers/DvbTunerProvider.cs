@@ -35,7 +35,7 @@ namespace Providers
             return m_TransponderListID;
         }
 
-        public void SetTranponderListID(CTransponderListID id)
+        public void SetTransponderID(CTransponderListID id)
         {
             m_TransponderListID = id;
         }

@@ -17,6 +17,21 @@ namespace Providers
         /// Also providers the user switched off.
         /// </summary>
         Disabled = 4,
-        All = NormalProviders | User | Disabled
+        All = NormalProviders | User | Disabled,
+        // Names the settings pages use.
+        AllProviders = All,
+        /// <summary>
+        /// Every provider a settings page shows (the caller usually takes the first).
+        /// </summary>
+        FromUiFiltered = All,
+        Only_One = All,
+        /// <summary>
+        /// The provider's own lists, switched off ones included, without the user lists.
+        /// </summary>
+        FromUiFilteredNotEngines = NormalProviders | Disabled,
+        /// <summary>
+        /// The providers the engine runs: enabled, not user lists.
+        /// </summary>
+        Engines = NormalProviders
     }
 }

@@ -14,6 +14,19 @@ namespace Providers
         public IptvProvider(DeviceIDWT devID, ProviderType pt)
             : base(devID, pt)
         {
+            ApplyEditionDefaults();
+        }
+
+        /// <summary>
+        /// The caption, playlist and guide an edition presets (IptvProviderType.g_Default*).
+        /// </summary>
+        void ApplyEditionDefaults()
+        {
+            if (!string.IsNullOrEmpty(IptvProviderType.g_DefaultCaption))
+                _DEFAULT_NAME = IptvProviderType.g_DefaultCaption;
+            m_Url = IptvProviderType.g_DefaultM3uUrl ?? "";
+            if (!string.IsNullOrEmpty(IptvProviderType.g_DefaultGuideUrl))
+                m_XmlTvLink1.Url = IptvProviderType.g_DefaultGuideUrl;
         }
 
         /// <summary>
@@ -45,7 +58,7 @@ namespace Providers
         }
 
         /// <summary>
-        /// Back to an empty list: no URL, caption or guide links.
+        /// Back to an empty list: no URL, caption or guide links (but the edition's presets).
         /// </summary>
         protected virtual void SetDefault()
         {
@@ -55,6 +68,7 @@ namespace Providers
             m_XmlTvLink2 = new XmlTvLink();
             m_Codepage = 0;
             m_bImportChannelsAsRadio = false;
+            ApplyEditionDefaults();
         }
 
         internal override void Save(ProvidersConfigFile ini, string key)

@@ -35,6 +35,20 @@ namespace Providers
             this.m_ProviderType = pt;
         }
 
+        /// <summary>
+        /// True when no other tuner of the tree shares this provider's network base.
+        /// </summary>
+        public bool IsOnlyOneProviderTypeWithSameNetBase()
+        {
+            int n = 0;
+            foreach (ProviderType pt in TvSourcesManager._m.GetProvidersForDeviceOptions())
+            {
+                if (pt.GetDeviceID().IsSameNetBase(GetDeviceID()))
+                    n++;
+            }
+            return n <= 1;
+        }
+
         public virtual ProviderType GetProviderType()
         {
             return this.m_ProviderType;

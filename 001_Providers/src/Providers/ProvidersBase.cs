@@ -724,13 +724,29 @@ namespace Providers
         public TimeSpan ProviderEpgShift => m_ProviderEpgShift;
         protected TimeSpan m_ProviderEpgShift = TimeSpan.Zero;
 
+        /// <summary>
+        /// Name the user gave the source in its settings; empty for the family's own caption.
+        /// </summary>
+        protected string m_UserCaption = "";
+
         public BaseNetProviderType(DeviceIDWT baseDevID) : base(baseDevID)
         {
+        }
+
+        public virtual void SetUserCaption(string caption)
+        {
+            m_UserCaption = caption == null ? "" : caption.Trim();
+        }
+
+        public override string GetCaption()
+        {
+            return string.IsNullOrEmpty(m_UserCaption) ? base.GetCaption() : m_UserCaption;
         }
 
         internal override void Save(ProvidersConfigFile ini, string key)
         {
             base.Save(ini, key);
+            ini.WriteString(key, "UserCaption", m_UserCaption);
             // The shift is stored in whole minutes; any seconds are dropped when saved.
             ini.WriteInt(key, "EpgShift", (int)m_ProviderEpgShift.TotalMinutes);
         }
@@ -738,6 +754,7 @@ namespace Providers
         internal override void Load(ProvidersConfigFile ini, string key)
         {
             m_ProviderEpgShift = TimeSpan.FromMinutes(ini.ReadInt(key, "EpgShift", 0));
+            m_UserCaption = ini.ReadString(key, "UserCaption", "");
 
             base.Load(ini, key);
         }

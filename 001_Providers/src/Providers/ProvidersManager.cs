@@ -11,7 +11,88 @@ namespace Providers
     public class ProvidersManager
     {
         public static ProvidersManager _m = new ProvidersManager();
+
+        /// <summary>
+        /// What runs after the dialog of a provider (type) being added closed: the UI's action
+        /// derives from it and chains to the previous action.
+        /// </summary>
+        public class MyProviderResultAction : ProvidersEngine.DialogResultAction
+        {
+            protected ProviderType m_ProviderType;
+
+            public MyProviderResultAction(ProviderType pt, ProvidersEngine.DialogResultAction prev)
+                : base(prev)
+            {
+                m_ProviderType = pt;
+            }
+        }
         public static DisabledProvidersStore DisabledProvidersData = new DisabledProvidersStore();
+
+        /// <summary>
+        /// Editions that treat every network source as an OTT service (all sample links offered).
+        /// </summary>
+        public static bool g_bForceAllOtt = false;
+
+        /// <summary>
+        /// Runs after the dialog of a provider type being added: on OK the type joins the source
+        /// tree (TvSourcesManager.AddNewNetProviderTuner), then the chained action runs.
+        /// </summary>
+        class AddAfterDialogAction : ProvidersEngine.DialogResultAction
+        {
+            readonly ProviderType m_Type;
+            readonly bool m_bNeedScanIfNeed;
+
+            public AddAfterDialogAction(ProviderType pt, bool needScanIfNeed, ProvidersEngine.DialogResultAction next)
+                : base(next)
+            {
+                m_Type = pt;
+                m_bNeedScanIfNeed = needScanIfNeed;
+            }
+
+            public override void Action(bool result)
+            {
+                if (result)
+                    AddNewProviderTypeBeforeAction(m_Type, m_bNeedScanIfNeed);
+                base.Action(result);
+            }
+        }
+
+        /// <summary>
+        /// A network source being added: builds its tuner (family creator), opens its settings
+        /// dialog, and adds the tuner to the tree when the dialog ends with OK; action gets the
+        /// result (false at once when the family cannot be created).
+        /// </summary>
+        public static void ShowDialogForAddNewProvider(ProvidersEngine.MyDialogOwner owner, DeviceInfoWrapper di, string caption, ProvidersEngine.DialogResultAction action, bool needScanIfNeed)
+        {
+            ProviderType pt = Devices.NetProviders.CreateProviderTypeDeviceID(di.m_ID);
+            if (pt == null)
+            {
+                if (action != null)
+                    action.Action(false);
+                return;
+            }
+            pt.DeviceInfo = di;
+            if (!string.IsNullOrEmpty(caption) && pt is BaseNetProviderType)
+                ((BaseNetProviderType)pt).SetUserCaption(caption);
+            pt.ShowBasicDialog(owner, new AddAfterDialogAction(pt, needScanIfNeed, action));
+        }
+
+        /// <summary>
+        /// A settings page acts on a source (scan, relations...) that may not be in the tree yet:
+        /// its tuner is added first (nothing happens when it already is there).
+        /// </summary>
+        public static void AddNewProviderTypeBeforeAction(Provider p, bool needScanIfNeed)
+        {
+            if (p != null)
+                AddNewProviderTypeBeforeAction(p.GetProviderType(), needScanIfNeed);
+        }
+
+        public static void AddNewProviderTypeBeforeAction(ProviderType pt, bool needScanIfNeed)
+        {
+            if (pt == null || TvSourcesManager._m.GetTunerForDevice(pt.GetDeviceID()) != null)
+                return;
+            TvSourcesManager._m.AddNewNetProviderTuner(pt, needScanIfNeed);
+        }
 
         public Tools.Log g_Log = null;
 
@@ -71,6 +152,56 @@ namespace Providers
             }
             Provider user = UserItvFakeProvider;
             return user.GetDeviceID().Compare(devID) == 0 ? user : null;
+        }
+
+        /// <summary>
+        /// The provider with exactly this device ID among the providers of the tree (the user
+        /// internet TV list is not looked at).
+        /// </summary>
+        public Provider StrictFindProviderForDeviceID(DeviceID devID)
+        {
+            foreach (Provider p in GetProviders())
+            {
+                if (p.GetDeviceID().Compare(devID) == 0)
+                    return p;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The functions offered by at least one provider.
+        /// </summary>
+        public AvailableFunctions GetAllAvailableFunctions()
+        {
+            AvailableFunctions f = AvailableFunctions.None;
+            foreach (Provider p in GetProviders())
+                f |= p.GetAvailableFunctions();
+            return f;
+        }
+
+        /// <summary>
+        /// The film sources of the network tuners of the providers (and their series sources when
+        /// withSeries), each once.
+        /// </summary>
+        public List<VOD.IVodSource> GetVodSourceList(bool withSeries)
+        {
+            List<VOD.IVodSource> list = new List<VOD.IVodSource>();
+            foreach (Provider p in GetProviders())
+            {
+                BaseNetProviderType t = p.GetProviderType() as BaseNetProviderType;
+                if (t == null)
+                    continue;
+                VOD.IVodSource s = t.ProviderExtApi_GetVodSource();
+                if (s != null && !list.Contains(s))
+                    list.Add(s);
+                if (withSeries)
+                {
+                    s = t.ProviderExtApi_GetSeriesSource();
+                    if (s != null && !list.Contains(s))
+                        list.Add(s);
+                }
+            }
+            return list;
         }
 
         /// <summary>

@@ -7,5 +7,9 @@ namespace VOD
     {
         string IRequestPathItem_GetID();
         bool IRequestPathItem_IsAll();
+        /// <summary>
+        /// The name of the step as the path line shows it.
+        /// </summary>
+        string IRequestPathItem_GetCaption();
     }
 }

@@ -10,7 +10,11 @@ namespace VOD
         {
             None,
             Waiting,
-            Ready
+            Ready,
+            /// <summary>
+            /// Everything the listing gives is loaded (the UI's name for Ready).
+            /// </summary>
+            Full = Ready
         }
 
         /// <summary>

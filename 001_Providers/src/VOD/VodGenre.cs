@@ -26,7 +26,7 @@ namespace VOD
             return new VodGenre("", "");
         }
 
-        public static VodGenre All(string caption)
+        public static VodGenre All(string caption = "")
         {
             return new VodGenre(ALL_ID, caption);
         }

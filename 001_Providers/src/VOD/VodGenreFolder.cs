@@ -3,7 +3,7 @@ namespace VOD
     /// <summary>
     /// A sub-genre shown as a folder in a film listing.
     /// </summary>
-    public class VodGenreFolder : VodBaseItem, IRequestPathItem
+    public class VodGenreFolder : VodFolderBase, IRequestPathItem
     {
         public VodGenre Genre;
 
@@ -15,6 +15,11 @@ namespace VOD
         public string IRequestPathItem_GetID()
         {
             return Genre.ID;
+        }
+
+        public string IRequestPathItem_GetCaption()
+        {
+            return Genre.Caption;
         }
 
         public bool IRequestPathItem_IsAll()

@@ -14,5 +14,14 @@ namespace VOD
         /// Page of the listing, from 0.
         /// </summary>
         public int Page = 0;
+        /// <summary>
+        /// Text searched for in the listing ("" for none).
+        /// </summary>
+        public string SearchLine = "";
+
+        /// <summary>
+        /// The deepest step of Path2; null at the root.
+        /// </summary>
+        public IRequestPathItem LastItemInPath => Path2.Count > 0 ? Path2[Path2.Count - 1] : null;
     }
 }

@@ -22,5 +22,30 @@ namespace VOD
         }
 
         public Types Type => m_Type;
+
+        private string m_Caption = null;
+
+        /// <summary>
+        /// Name of the order in the sort list; a source may give its own, else the name of the
+        /// type.
+        /// </summary>
+        public string Caption
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(m_Caption))
+                    return m_Caption;
+                switch (m_Type)
+                {
+                    case Types.ByCaption: return "Title";
+                    case Types.ByYear2: return "Year";
+                    case Types.ByIMDb: return "IMDb";
+                    case Types.ByKinoPoisk: return "KinoPoisk";
+                    case Types.ByDateInProviderBase: return "Date added";
+                    default: return m_Type.ToString();
+                }
+            }
+            set { m_Caption = value; }
+        }
     }
 }

@@ -18,5 +18,9 @@ namespace BaseEngine
         public bool m_bRelease;
         public bool m_bProgDVBActived;
         public bool m_bGarroDorActived;
+        /// <summary>
+        /// The engine is activated, but not for this application (the older engine reports it).
+        /// </summary>
+        public bool m_bActivedButNotProvTV;
     }
 }

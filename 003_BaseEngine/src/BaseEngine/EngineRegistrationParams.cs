@@ -5,6 +5,16 @@ namespace BaseEngine
     /// </summary>
     public class EngineRegistrationParams
     {
+        /// <summary>
+        /// What the engine answers to a key.
+        /// </summary>
+        public enum EResult
+        {
+            OK,
+            Error,
+            InvalidRegistrationKey
+        }
+
         public string m_Name;
         public string m_Key;
     }

@@ -27,6 +27,13 @@ namespace BaseEngine
             Turkish = 14,
             Arabic = 15,
 
+            // The same pages under the names the UI's code page lists use (captions in
+            // TeletextDlg.TeletextCodepages); Roman is the default Latin set.
+            NONE = Unknow, Auto = Unknow, Roman = Unknow, Romanian = Romaian,
+            ENG_ARA = Arabic, ENG_CZE = Czech, ENG_DAN = Danish, ENG_EST = Estonian, ENG_FIN = Swedish,
+            ENG_FRA = French, ENG_GER = German, ENG_ITA = Italian, ENG_LIT = Lithuanian, ENG_POL = Polish,
+            ENG_ROM_LIT = Portuguese, ENG_ROM = Romaian, ENG_RUS = Russian, ENG_SCC = Slovak, ENG_TUR = Turkish,
+
             /// <summary>
             /// Value kept outside the range of the numbered code pages.
             /// </summary>

@@ -305,6 +305,29 @@ namespace BaseEngineCP
         public bool bIsTS;
         public EVideoFormatType VideoType;
         public SignalInfo Signal = new SignalInfo();
+        public TimeShiftStatus TimeShift = new TimeShiftStatus();
+
+        /// <summary>
+        /// The state of the current graph as the last UpdateStaticByTimer read it; null before
+        /// the first read or while nothing plays.
+        /// </summary>
+        public static GraphPlaybackInfo LastVaule = null;
+
+        /// <summary>
+        /// Reads the state of the current graph from the engine (null while nothing plays); the
+        /// engine layer of the UI sets it.
+        /// </summary>
+        public static System.Func<GraphPlaybackInfo> g_CurrentGraphInfoReader = null;
+
+        /// <summary>
+        /// Reads the state of the current graph into LastVaule (the engine's timer calls it every
+        /// second).
+        /// </summary>
+        public static void UpdateStaticByTimer()
+        {
+            System.Func<GraphPlaybackInfo> r = g_CurrentGraphInfoReader;
+            LastVaule = r == null ? null : r();
+        }
     }
 
     /// <summary>
@@ -342,6 +365,23 @@ namespace BaseEngineCP
         /// </summary>
         public bool IsPlaybackOrBufferingOrNone { get { lock (_Sync) { return _State == ENetworkConnectionStatus.Buffering || _State == ENetworkConnectionStatus.Playing || _State == ENetworkConnectionStatus.Offline; } } }
         public abstract void SetState(ENetworkConnectionStatus state, int buffering);
+
+        /// <summary>
+        /// Set while the graph plays a file instead of a channel.
+        /// </summary>
+        public bool IsFile;
+
+        public delegate void OnPlaybackStatusChangedHandler(ENetworkConnectionStatus status);
+        /// <summary>
+        /// Raised by derived classes, on the caller's thread, whenever the state of a graph changes.
+        /// </summary>
+        public static event OnPlaybackStatusChangedHandler OnPlaybackStatusChanged;
+        protected static void DoPlaybackStatusChanged(ENetworkConnectionStatus status)
+        {
+            OnPlaybackStatusChangedHandler ev = OnPlaybackStatusChanged;
+            if (ev != null)
+                ev(status);
+        }
         /// <summary>
         /// Maps a negative state to a settings hint; any non-negative state or unlisted error
         /// returns None.
@@ -451,6 +491,10 @@ namespace BaseEngineCP
         /// event to null.
         /// </summary>
         public void DoAfterScanTransponder(bool signal_locked) { if (AfterScanTransponder != null) AfterScanTransponder(signal_locked); }
+        /// <summary>
+        /// Drops every AfterScanTransponder subscriber (a scanner page that closes).
+        /// </summary>
+        public void ResetOnAfterScanTransponder() { AfterScanTransponder = null; }
         #endregion
 
         public abstract bool UpdateChannel(Channel channel, ref Channel new_channel);

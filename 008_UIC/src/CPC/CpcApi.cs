@@ -34,6 +34,23 @@ namespace CPC {
             void MessageBox_WithCustom(string caption, string text, SimpleHandler evOk, string custom, SimpleHandler evCustom);
             void MessageBox_List(List<string> list, int current, string caption, SelectItemEventHandler ev);
             void MessageBox_Chromecast(List<ChromecastDeviceInfo> list, int current, string caption, SelectShromecastItemEventHandler ev);
+
+            /// <summary>
+            /// The handle of the main window, for an engine that draws into it (desktop).
+            /// </summary>
+            nint GetMainWinHandleForEngineStart();
+            /// <summary>
+            /// Creates the player of that kind for the engine's player manager.
+            /// </summary>
+            UIC.Engines.ProgEngine.UIPlayerForProgEngine.IEnginePlusImpBase IMediaPlayerPlusOwner_CreatePlusPlayer(UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus.IMediaPlayerPlusOwner owner, UIC.Engines.ProgEngine.UIPlayerForProgEngine.EUIPlayerType type);
+            /// <summary>
+            /// Creates the platform media player behind a MediaPlayerPlus.
+            /// </summary>
+            CPC.Engines.MP.BaseUIPlayerImplementation IMediaPlayerPlusOwner_CreatePlayerImplementation(UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus.MediaPlayerOwnerForEngine owner);
+            /// <summary>
+            /// What the engine the host runs can decode itself.
+            /// </summary>
+            CPCEngineCodecsCaps GetEngineCodecsCaps();
         }
 
         public interface ICpcUICApi {

@@ -106,6 +106,7 @@ namespace CPC
             Normal,
             LargeNormal,
             Grid,
+            None,
         };
         #endregion
 

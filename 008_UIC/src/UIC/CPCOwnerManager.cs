@@ -41,13 +41,13 @@ namespace UIC
             return CPC.CpcApi.Owner.IsAc3PossibleForProgEngine();
         }
 
-        public BaseEngineCP.IBaseEngine Engines_CreatePlaybackEngine(BaseEngine.GraphID graphID, EPlaybackEngineType way, ref string error)
+        public CPC.Engines.BaseXtvEngine Engines_CreatePlaybackEngine(BaseEngine.GraphID graphID, EPlaybackEngineType way, ref string error)
         {
             // Every playback way except NewMediaPlayer is forced onto the media player graph ID,
             // whatever graphID the caller passed.
             if (way != EPlaybackEngineType.NewMediaPlayer)
                 graphID = BaseEngine.GraphID.MediaPlayerGraphID();
-            return CPC.CpcApi.Owner.Engines_CreatePlaybackEngine(graphID, way, ref error);
+            return CPC.CpcApi.Owner.Engines_CreatePlaybackEngine(graphID.UnsafeID, way, ref error);
         }
 
         public void Threads_UIRun(NoPCL.SimpleEventHandler action)
@@ -215,7 +215,7 @@ namespace UIC
             ActionsManager._m.Execute(EAction.Sleep);
         }
 
-        public MeldaTraCommon.EngineFunctions.IChannelInformationFromStreamOwner GetIChannelInformationFromStreamOwner()
+        public ProgDvbCommon.EngineFunctions.IChannelInformationFromStreamOwner GetIChannelInformationFromStreamOwner()
         {
             return CPC.CPCMainManager._m;
         }
@@ -236,7 +236,7 @@ namespace UIC
             return CpcApi.Owner.GetMainWinHandleForEngineStart();
         }
 
-        public BaseEngineCP.IUIPlayerForProgEngineManager CreatePlayerForProgEngineManager(EngineWrapper.ProgEngine.MeldaTraGraph en, BaseEngineCP.IEnginePlatformApi api)
+        public Engines.ProgEngine.UIPlayerForProgEngine.Manager CreatePlayerForProgEngineManager(Engines.ProgEngine.ProgDvbEngineGraph en, Engines.ProgEngine.EnginePlatformApi api)
         {
             return new UIPlayerForProgEngineManager(en, api);
         }

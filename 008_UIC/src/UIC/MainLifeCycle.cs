@@ -37,6 +37,30 @@ namespace UIC
             ProvidersEngineInterface.AfterInitOfUI();
         }
 
+        /// <summary>
+        /// When TrySetLastChannel is asked to play the last channel.
+        /// </summary>
+        public enum ETrySetLastChannelMode
+        {
+            AfterStart,
+            AfterOptionsChanges
+        }
+
+        /// <summary>
+        /// Plays the channel that played last, as the options say (UIOptions.SetLastChannelOnStartMode).
+        /// </summary>
+        public void TrySetLastChannel(ETrySetLastChannelMode mode)
+        {
+            // FILL: callers: the start (after the UI and the engine, uic-a section 5 step 8) with
+            // AfterStart, PelroFenCustom.cs:93 with AfterOptionsChanges (after the first channel list
+            // import). Read the last played channel (UIOptions / the channels history, the ID saved
+            // at the last SetCurrentChannel), and when the options' ESetLastChannelMode asks for it
+            // (and, for AfterStart, nothing plays yet) play it through CPC.Engines.Main.SetCurrentChannel
+            // (SetChannelParams.ParamsForChannelID(id, false)) and select it in the list
+            // (CPC.UI.UIChList.State.Set); when the channel is gone from the list show the channel list.
+            throw new System.NotImplementedException("FILL");
+        }
+
         public void DoCloseApplication()
         {
             bForceTotalExit = true;

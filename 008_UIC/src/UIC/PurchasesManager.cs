@@ -1,4 +1,4 @@
-using MeldaTraCommon;
+using ProgDvbCommon;
 using CPC.Customization;
 
 namespace UIC

@@ -14,6 +14,8 @@ using UIC.Engines.ProgEngine;
 using UIC.PopupDialogs;
 using UIC.UIElemetModels;
 using static UIC.UIManager.PlaybackPanelManager;
+using EngineScannerApi = BaseEngineCP.EngineScannerApi;
+using ProgEngine = CPC.Engines.ProgEngine;
 
 namespace UIC
 {

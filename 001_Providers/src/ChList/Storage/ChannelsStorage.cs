@@ -148,6 +148,17 @@ namespace ChList.Storage
         /// File of a device group: "Dev_" and the device ID in hex, holding the group's channels as
         /// the channel blocks of XmlConvertor, in list order.
         /// </summary>
+        /// <summary>
+        /// Writes the device groups of p.DevIDList (all when empty), with their extended data when
+        /// p.bIncludeExt; the channel list also writes its trees (bIncludeTrees).
+        /// </summary>
+        public virtual void Save(SaveParameters p)
+        {
+            if (PEMain.st.g_bSkipAnyDataSaving)
+                return;
+            SaveDevGroups(p.DevIDList, p.bIncludeExt);
+        }
+
         public static string GetDevGroupFileName(uint devID)
         {
             return string.Format("{0}{1:X8}{2}", DEV_FILE_PREFIX, devID, DEV_FILE_EXT);

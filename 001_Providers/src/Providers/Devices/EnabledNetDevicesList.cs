@@ -31,11 +31,26 @@ namespace Providers.Devices
         /// </summary>
         public static List<NetProviders.MetaProvider> GetEnabledNetProviders()
         {
+            List<NetProviders.MetaProvider> result = new List<NetProviders.MetaProvider>();
+            foreach (KeyValuePair<NetProviders.MetaProvider, bool> mp in GetNetProvidersWithState())
+            {
+                if (mp.Value)
+                    result.Add(mp.Key);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Every family the edition offers and the host does not hide, with whether it is in the tree (see
+        /// GetEnabledNetProviders).
+        /// </summary>
+        public static List<KeyValuePair<NetProviders.MetaProvider, bool>> GetNetProvidersWithState()
+        {
             List<DeviceIDWT> forced = new List<DeviceIDWT>();
             if (PEMain.st.BackApi != null)
                 PEMain.st.BackApi.GetForcedDevices(forced);
             NetIniFile ini = PEMain.st.peConfig;
-            List<NetProviders.MetaProvider> result = new List<NetProviders.MetaProvider>();
+            List<KeyValuePair<NetProviders.MetaProvider, bool>> result = new List<KeyValuePair<NetProviders.MetaProvider, bool>>();
             foreach (NetProviders.MetaProvider mp in NetProviders.GetAllMetaProviders())
             {
                 if (IsHidden(mp.m_BaseDeviceID.m_ID))
@@ -46,9 +61,11 @@ namespace Providers.Devices
                     if (f.m_ID.IsSameNetBase(mp.m_BaseDeviceID.m_ID))
                         isForced = true;
                 }
-                bool enabled = mp.m_bEnabled && (ini == null ? mp.m_bDefaultEnabled : ini.ReadBool(SECTION, Key(mp.m_BaseDeviceID.m_ID), mp.m_bDefaultEnabled));
-                if (enabled || isForced)
-                    result.Add(mp);
+                // m_bEnabled off: the edition does not offer the family at all.
+                if (!mp.m_bEnabled && !isForced)
+                    continue;
+                bool enabled = ini == null ? mp.m_bDefaultEnabled : ini.ReadBool(SECTION, Key(mp.m_BaseDeviceID.m_ID), mp.m_bDefaultEnabled);
+                result.Add(new KeyValuePair<NetProviders.MetaProvider, bool>(mp, enabled || isForced));
             }
             return result;
         }

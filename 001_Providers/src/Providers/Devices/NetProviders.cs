@@ -60,6 +60,20 @@ namespace Providers.Devices
         public const int SUB_SHURA_TV = 11;
         public const int SUB_LANVI_TIX = 12;
         public const int SUB_OBTA_NIX = 13;
+        public const int SUB_GEN_URL_IPTV = 14;
+        public const int SUB_PRESET_M3U_IPTV = 15;
+        public const int SUB_PELRO_FEN = 16;
+        public const int SUB_XTREAM_CODES = 17;
+        public const int SUB_EDEM_TV = 18;
+
+        /// <summary>
+        /// GetSortNetProviderIndex: the group of a family is in the bits of SI_MASK (plain lists,
+        /// then OTT services with an account, then the rest), its order in the group below them.
+        /// </summary>
+        public const int SI_MASK = 0x7000;
+        public const int SI_IPTV_MASK = 0x1000;
+        public const int SI_OTT_MASK = 0x2000;
+        public const int SI_OTHER_MASK = 0x3000;
         /// <summary>
         /// Source templates (TvSourcesTemplates) get family numbers from here on.
         /// </summary>
@@ -87,6 +101,57 @@ namespace Providers.Devices
         public static MetaProvider g_ShuraTV = new MetaProvider("ShuraTV", new DeviceIDWT(0, SUB_SHURA_TV, ETunerTypes.IPTV), "ShuraTV", false);
         public static MetaProvider g_LanviTix = new MetaProvider("LanviTix", new DeviceIDWT(0, SUB_LANVI_TIX, ETunerTypes.IPTV), "LanviTix", false);
         public static MetaProvider g_ObtaNix = new MetaProvider("ObtaNix", new DeviceIDWT(0, SUB_OBTA_NIX, ETunerTypes.IPTV), "ObtaNix", false);
+        public static MetaProvider g_EdemTv = new MetaProvider("EdemTV", new DeviceIDWT(0, SUB_EDEM_TV, ETunerTypes.IPTV), "EdemTV", false);
+        // Families of editions (customizations add them to the list and enable them).
+        public static MetaProvider g_GenUrlIPTV = new MetaProvider("IPTV service", new DeviceIDWT(0, SUB_GEN_URL_IPTV, ETunerTypes.IPTV), "GenUrlIPTV", false, id => CreateSingleIptv(id, t => new GenUrlIptvProvider(id, t)));
+        public static MetaProvider g_PresetM3uIptv = new MetaProvider("IPTV", new DeviceIDWT(0, SUB_PRESET_M3U_IPTV, ETunerTypes.IPTV), "PresetM3uIPTV", false, id => CreateSingleIptv(id, t => new PresetM3uIPTVProvider(id, t)));
+        public static MetaProvider g_PelroFen = new MetaProvider("PelroFen", new DeviceIDWT(0, SUB_PELRO_FEN, ETunerTypes.IPTV), "PelroFen", false, id => CreateSingleIptv(id, t => new PelroFenProvider(id, t)));
+        public static MetaProvider g_XtreamCodes = new MetaProvider("Xtream Codes", new DeviceIDWT(0, SUB_XTREAM_CODES, ETunerTypes.IPTV), "XtreamCodes", false, id => new XtreamCodesProviderType(id));
+
+        static ProviderType CreateSingleIptv(DeviceIDWT devID, Func<ProviderType, Provider> provider)
+        {
+            return IptvProviderType.CreateSingle(devID, provider);
+        }
+
+        /// <summary>
+        /// Families served by a web API with an account (OTT), as opposed to plain lists.
+        /// </summary>
+        public static bool IsOttProvider(DeviceID devID)
+        {
+            if (!devID.IsNetDevice)
+                return false;
+            switch (devID.SubID)
+            {
+                case SUB_NASCHE_TV:
+                case SUB_RODNOE_TV:
+                case SUB_TORRENT_TV:
+                case SUB_CYDANOR_TV:
+                case SUB_RODINA_TV:
+                case SUB_SHURA_TV:
+                case SUB_LANVI_TIX:
+                case SUB_OBTA_NIX:
+                case SUB_PELRO_FEN:
+                case SUB_XTREAM_CODES:
+                case SUB_EDEM_TV:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// Sort key of a network family in the TV sources list: group (SI_MASK bits: IPTV lists,
+        /// OTT services, others) and the family number inside it.
+        /// </summary>
+        public static int GetSortNetProviderIndex(DeviceID devID, ETunerTypes tunerType)
+        {
+            int sub = devID.SubID & 0x0FFF;
+            if (IsOttProvider(devID))
+                return SI_OTT_MASK | sub;
+            if (tunerType == ETunerTypes.IPTV && devID.SubID < SUB_TEMPLATES_FIRST)
+                return SI_IPTV_MASK | sub;
+            return SI_OTHER_MASK | sub;
+        }
 
         /// <summary>
         /// The built-in families, the templates and the families the host adds (the host adds

@@ -15,6 +15,15 @@ namespace Providers.InternetTV
             "InternetRadio", "InternetTV", "ShortDemo", "user", "MyHtml", "Adult", "Premium"
         };
 
+        /// <summary>
+        /// An edition adds a list of its own (its device ID follows the existing ones).
+        /// </summary>
+        public static void AddItvListID(string listID)
+        {
+            if (!string.IsNullOrEmpty(listID) && g_ListIDArray.IndexOf(listID) < 0)
+                g_ListIDArray.Add(listID);
+        }
+
         public static DeviceIDWT GetVirtualDeviceID(string listID)
         {
             int i = g_ListIDArray.IndexOf(listID);

@@ -39,6 +39,24 @@ namespace Providers.OTTBase
         /// <summary>
         /// The provider of the TV channels of this tuner.
         /// </summary>
+        /// <summary>
+        /// The service has a parent (adult channels) password the settings page asks for.
+        /// </summary>
+        public virtual bool IsRequestParentPassword()
+        {
+            IProviderExtApi api = GetProviderExtApi();
+            return api != null && api.ProviderExtApi_IsNeedParentPassword();
+        }
+
+        /// <summary>
+        /// The service offers HLS streams besides its default ones (the settings page shows the
+        /// "use HLS" box, m_bUseHLS).
+        /// </summary>
+        public virtual bool IsNeedUseHLS()
+        {
+            return false;
+        }
+
         public Provider GetTvProvider()
         {
             var list = GetProviders(EGetProvidersType.All);

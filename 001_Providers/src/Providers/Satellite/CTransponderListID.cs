@@ -23,6 +23,37 @@ namespace Providers.Satellite
         {
         }
 
+        /// <summary>
+        /// For a satellite position given as an int (tenths of a degree).
+        /// </summary>
+        public CTransponderListID(ETunerTypes type, int positionX10)
+            : this(type, (ushort)positionX10)
+        {
+        }
+
+        /// <summary>
+        /// No list chosen ("None" in the settings).
+        /// </summary>
+        public static CTransponderListID Empty => new CTransponderListID(ETunerTypes.UNKNOW, "");
+
+        public bool IsEmpty()
+        {
+            return string.IsNullOrEmpty(m_ID);
+        }
+
+        /// <summary>
+        /// The satellite position (tenths of a degree) a satellite list ID names; -1 when the ID is
+        /// not a position.
+        /// </summary>
+        public int SatPosition
+        {
+            get
+            {
+                int v;
+                return m_ID.Length > 0 && int.TryParse(m_ID, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : -1;
+            }
+        }
+
         public ETunerTypes Type => m_Type;
 
         /// <summary>

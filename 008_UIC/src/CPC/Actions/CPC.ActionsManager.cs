@@ -75,7 +75,7 @@ namespace CPC.Actions
 
 			_ActionsList.Add(new ChannelInfo());
 			_ActionsList.Add(new SwitchToGuide());
-			_ActionsList.Add(new ChannelList());
+			_ActionsList.Add(new ChannelListAction());
 			_ActionsList.Add(new ContextMenu());
 			_ActionsList.Add(new SwitchToHistory());
 

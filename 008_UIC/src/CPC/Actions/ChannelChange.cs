@@ -9,6 +9,7 @@ using CPC.UI;
 using CPC.Actions;
 using CPC.UI.MenuPanels;
 using ProgDvbCommon.Actions;
+using UIChList = CPC.UI.UIChList;
 
 namespace CPC.Actions
 {
@@ -230,7 +231,7 @@ namespace CPC.Actions
         {
             EVideoPanelMode curVP = CpcApi.UICOwner.PlaybackUI_LastPanelMode();
             CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode((curVP == EVideoPanelMode.Video2) ?
-                ELeftPanelMode.Menu : ELeftPanelMode.Wall, curVP, new MenuPanelInitParams());
+                ELeftPanelMode.Menu : ELeftPanelMode.None, curVP, new MenuPanelInitParams());
         }		
     }
 

@@ -5,9 +5,9 @@ namespace CPC.Actions
     /// <summary>
     /// Shows the TV channel list. Android has no default key for it, and other platforms use L.
     /// </summary>
-    class ChannelList : BaseAction
+    class ChannelListAction : BaseAction
     {
-        public ChannelList()
+        public ChannelListAction()
         {
             bGoodForNotPlayback = true;
             _BindKey_User = GlobalUI.CpcPlatform == ECpcPlatform.Android ? MyKeycode.Unknown : MyKeycode.L;

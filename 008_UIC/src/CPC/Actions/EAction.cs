@@ -53,5 +53,6 @@ namespace CPC.Actions
         Left = 39,
         Right = 40,
         PowerOff = 41,
+        PIP = 44,
     }
 }

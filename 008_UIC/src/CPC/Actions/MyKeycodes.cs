@@ -7,6 +7,7 @@ using CPC.Actions;
 using CPC.UI;
 using CPC.Customization;
 using ProgDvbCommon.Actions;
+using CPC.Engines;
 
 namespace CPC.Actions
 {
@@ -191,7 +192,7 @@ namespace CPC.Actions
                 BaseXtvGraph g = Engines.Main.GetCurrentGraph();
                 if (g != null)
                 {
-                    BaseEngine.RecordProcessID m = ProgDvbCommon.ActionsFunctions.Record( false, g, ref fname, DateTime.MinValue, ProvidersEngine.Scheduler.ECommand.None, UIOptions.RecordFormat, out rr);
+                    BaseEngine.RecordProcessID m = ProgDvbCommon.ActionsFunctions.Record( false, g, ref fname, DateTime.MinValue, BaseEngineCP.ESchedulerCommand.None, UIOptions.RecordFormat, out rr);
   					g.m_ManualRecordProcessID = m;
                 }
 

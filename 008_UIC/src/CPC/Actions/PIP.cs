@@ -1,9 +1,9 @@
 using System;
 using System.Text;
-using MeldaTraCommon.Actions;
+using ProgDvbCommon.Actions;
 using CPC.Actions;
-using MeldaTraCommon;
-using MeldaTraCommon.MultiChannel;
+using ProgDvbCommon;
+using ProgDvbCommon.MultiChannel;
 
 namespace CPC.Actions
 {

@@ -39,7 +39,7 @@ namespace CPC.Actions
             BaseTypes.Channel cch = null;
             // Only the first Channel node is used to identify the provider. A tree holding folders
             // and no channels ends in the error beep below.
-            foreach (var n in tree)
+            foreach (ChList.Node n in tree)
             {
                 if (n.Type == ChList.Node.EType.Channel)
                 {

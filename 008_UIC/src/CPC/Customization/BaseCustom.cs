@@ -353,7 +353,7 @@ namespace CPC.Customization
 
         public virtual Engines.EnginesSettings.EEngine GetDefault_Engine()
         {
-            return Engines.EnginesSettings.EEngine.MeldaTraEngine;
+            return Engines.EnginesSettings.EEngine.ProgDVBEngine;
         }
 
         public virtual InputTypeManager.ETextInputType GetDefault_RcKeyboardMode()

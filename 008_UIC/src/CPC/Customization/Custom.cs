@@ -63,7 +63,7 @@ namespace CPC.Customization
     }
 }
 
-namespace CPC
+namespace CPC.Customization
 {
     /// <summary>
     /// Platform-wide switches and capabilities, held in mutable statics and read by customizations
@@ -85,9 +85,11 @@ namespace CPC
 
         public static bool IsFFMpegPossible = true;
 
-        public static bool IsMeldaTraEnginePossible = true;
+        public static bool IsProgDVBEnginePossible = true;
 
         public static bool IsExoplayerPossible = false;
+
+        public static bool IsMPPlusHLSPossible = false;
 
         public static bool IsExternalPossible = false;
 
@@ -148,7 +150,7 @@ namespace CPC
     }
 }
 
-namespace CPC
+namespace CPC.Customization
 {
     public class Manager
     {

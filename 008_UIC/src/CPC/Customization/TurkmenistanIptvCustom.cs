@@ -62,7 +62,7 @@ namespace CPC.Customization
                     sPath += "/Logs.on";
                     bLogEnabled = File.Exists(sPath);
                 }
-                return bLogEnabled ? UIOptions.ELog.Debug2 : UIOptions.ELog.Disabled;
+                return bLogEnabled ? UIOptions.ELog.Verbose : UIOptions.ELog.Disabled;
             }
             catch { }
             return UIOptions.ELog.Disabled;

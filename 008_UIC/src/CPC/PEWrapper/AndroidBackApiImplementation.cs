@@ -2,6 +2,7 @@ using System;
 using BaseEngine;
 using BaseTypes;
 using Providers;
+using DeviceInfo = BaseEngine.DeviceInfo;
 
 namespace CPC.PEWrapper 
 {
@@ -17,6 +18,12 @@ namespace CPC.PEWrapper
 		/// </summary>
 		public string GetLocString(ProvidersEngine.EStrings v) {
 			return Loc.GetString(GetLocName(v));
+		}
+		/// <summary>
+		/// Two-letter code of the language of the UI's localization.
+		/// </summary>
+		public string Get2CharsIDOfLocalization() {
+			return Loc.DefaultLanguageID.GetLanguageID2();
 		}
 		public void ErrorBeep() {
 		}

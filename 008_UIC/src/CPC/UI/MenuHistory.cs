@@ -4,7 +4,7 @@ using System.Linq;
 using Tools;
 using UIC.PopupDialogs;
 using UIC.LeftMenuPages;
-using MeldaTraCommon;
+using ProgDvbCommon;
 
 namespace CPC.UI
 {
@@ -39,7 +39,7 @@ namespace CPC.UI
             {
                 if (!CpcApi.UICOwner.PlaybackUI_IsPlayback())
                     return false;
-                UIC.UIManager.IUIMainApi ma = CpcApi.UICOwner.GetMainActivityApi();
+                IUIMainApi ma = CpcApi.UICOwner.GetMainActivityApi();
                 if (ma != null)
                 {
                     EVideoPanelMode mode = ma.IUIMainApi_VideoPanel_GetMode();

@@ -1,13 +1,13 @@
 using System;
 using System.Text;
 using Tools;
-using MeldaTraCommon.Registration;
+using ProgDvbCommon.Registration;
 using CPC;
 using UIC.UIManager;
 using UIC.PopupDialogs;
 using CPC.Helpers;
 using BaseEngine;
-using ServerRequestParams = MeldaTraCommon.Registration.OnlineActivation.ServerRequestParams;
+using ServerRequestParams = ProgDvbCommon.Registration.OnlineActivation.ServerRequestParams;
 
 namespace CPC.UI
 {
@@ -122,8 +122,8 @@ namespace CPC.UI
                 return false;
 
 			// Free, demo-blocked, already registered and expired licences never try auto-update.
-			if (!(reg.m_LicenceType != ELicenceType.Free && EngineRegistrationState.ELongRegistrationState.Registered != reg.m_LongState && reg.m_LicenceType != ELicenceType.DemoBlock &&
-                  EngineRegistrationState.ELongRegistrationState.Expired != reg.m_LongState))
+			if (!(reg.m_LicenceType != ELicenceType.Free && EngineRegistrationState.ELongRegistrationState.sIsRegistered != reg.m_LongState && reg.m_LicenceType != ELicenceType.DemoBlock &&
+                  EngineRegistrationState.ELongRegistrationState.sLicenseExpired != reg.m_LongState))
 				return false;
            
 

@@ -76,7 +76,7 @@ namespace CPC.UI
         /// </summary>
         public static void DoNextMode()
         {
-            UIC.UIManager.IUIMainApi ma = CpcApi.UICOwner.GetMainActivityApi();
+            IUIMainApi ma = CpcApi.UICOwner.GetMainActivityApi();
             EVideoTapMode mode;
             // Mode starts only as OnlyOSD or OnlyMenu, so the None cases below are not reached
             // from here.

@@ -16,6 +16,7 @@ namespace UIC.Customization {
     using UIC.MenuPanels;
     using UIC.PopupDialogs;
     using UIC.UIManager;
+    using UIChList = CPC.UI.UIChList;
 
     /// <summary>
     /// Customization for one IPTV operator. It sets default options, hides features, builds the

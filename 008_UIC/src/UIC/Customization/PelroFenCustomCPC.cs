@@ -37,7 +37,7 @@ namespace UIC.Customization
         }
         public override PlaybackWay.EWay GetDefault_PlaybackWay_Mpeg2()
         {
-            if (DisplayState.DisplayFormat == DisplayState.EDisplayFormat.EDisplay_STB)
+            if (DisplayState.DisplayFormat == EDisplayFormat.TV)
                 return PlaybackWay.EWay.UiAccelerated;
 
             return PlaybackWay.EWay.UiSw;

@@ -4,6 +4,7 @@ using BaseEngineCP;
 using BaseEngine;
 using static UIC.Engines.ProgEngine.UIPlayerForProgEngine.MediaPlayerPlus;
 using BaseTypes;
+using CPC.Engines;
 
 namespace UIC.Engines
 {
@@ -11,22 +12,22 @@ namespace UIC.Engines
     /// Adapter between the prog engine and the platform media player; most calls pass straight to
     /// _m.
     /// </summary>
-    public class UIPlayerForProgEngineManager : Manager, IMediaPlayerPlusOwner, IUIPlayerForProgEngineManager
+    public class UIPlayerForProgEngineManager : Manager, IMediaPlayerPlusOwner
     {
-        public EngineWrapper.ProgEngine.MeldaTraGraph _Engine;
+        public ProgEngine.ProgDvbEngineGraph _Engine;
 
         /// <summary>
         /// internal: only code in this assembly can create the manager.
         /// </summary>
-        internal UIPlayerForProgEngineManager(EngineWrapper.ProgEngine.MeldaTraGraph en, IEnginePlatformApi api) : base(en, api) 
+        internal UIPlayerForProgEngineManager(ProgEngine.ProgDvbEngineGraph en, ProgEngine.EnginePlatformApi api) : base(en, api) 
         {
             _Engine = en;
         }
 
         public bool IsPipSupported()
         {
-            // _m exists only after CreatePlayer, so these calls require that it has already run.
-            return _m.IsPipSupported();
+            // The picture-in-picture window is the host window's multi-window mode.
+            return UicApi.Owner.MultiWindow_IsSupported();
         }
         public override void CreatePlayer(EUIPlayerType uitype)
         {
@@ -58,7 +59,7 @@ namespace UIC.Engines
 
         public void SetSurface(MySurfaceWrapper s, String debugStr)
         {
-           _m.SetSurface(s, debugStr);
+           _m.SetSurface(s);
         }
 
         public override void OnStopChannel()
@@ -68,7 +69,7 @@ namespace UIC.Engines
 
         public bool Engine_Pause(GraphID id)
         {
-            return _m.Engine_Pause(id);
+            return _m.Engine_Pause();
         }
 
         public void Engine_StopBeforUseTimeShift()

@@ -8,7 +8,7 @@ namespace UIC.Engines
 	/// </summary>
 	public class XtvRecordProcessID : RecordProcessID
 	{
-		public XtvRecordProcessID(CPC.Engines.BaseXtvGraph graph)
+		public XtvRecordProcessID(CPC.Engines.BaseXtvGraph graph) : base(new GraphID(graph == null ? 0 : graph.GetID()), 0)
 		{
 			_GraphOrNull = graph;
 		}

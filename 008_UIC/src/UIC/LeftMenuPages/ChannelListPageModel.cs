@@ -15,7 +15,8 @@ using UIC.UIElemetModels.LongList;
 using UIC.PopupDialogs;
 using BaseTypes;
 using UIC.MenuPanels;
-using MeldaTraCommon;
+using ProgDvbCommon;
+using UIChList = CPC.UI.UIChList;
 
 namespace UIC.LeftMenuPages
 {
@@ -103,7 +104,7 @@ namespace UIC.LeftMenuPages
             if (UiChannelList._AL != null)
             {
                 ExchangeHub.LogosDownloader.OnUpdateChLogoEvent += LogosDownloader_OnUpdateChLogoEvent;
-                State.SelectedChannelChangedMenuPanel += OnSelectedChannelChanged;
+                UIChList.State.SelectedChannelChangedMenuPanel += OnSelectedChannelChanged;
                 Main.OnSetChannel += Main_OnSetChannel;
 
                 _bSetEvents = true;
@@ -228,7 +229,7 @@ namespace UIC.LeftMenuPages
             }
 
             // Recreated on every SetNodes, with page keys turned off in EPG mode.
-            _BaseListKeyImp = new BaseListKeyImp(this, true, !State.bEpgMode);
+            _BaseListKeyImp = new BaseListKeyImp(this, true, !UIChList.State.bEpgMode);
 
             _ChannelListModel.SetSpecialItemMark(markPosition);
 
@@ -255,7 +256,7 @@ namespace UIC.LeftMenuPages
         public override string GetCaption()
         {
 
-            return State.GetFolderCaption(_RootCaption);
+            return UIChList.State.GetFolderCaption(_RootCaption);
         }
 
         private object _RootObject;
@@ -271,9 +272,9 @@ namespace UIC.LeftMenuPages
         /// </summary>
         protected virtual List<Node> GetCurrentItems(out Node current, out ChannelTree curentTree)
 		{
-			List<Node> ret = State.GetCurrentItems(out current);
-            curentTree = State.GetCurrentTreeLikeCurrentItems();
-            if (State.IsRoot)
+			List<Node> ret = UIChList.State.GetCurrentItems(out current);
+            curentTree = UIChList.State.GetCurrentTreeLikeCurrentItems();
+            if (UIChList.State.IsRoot)
             {
                 ChListMenus.AddMenusToList(ret);
 
@@ -281,11 +282,11 @@ namespace UIC.LeftMenuPages
                 // pointless one-item level off screen.
                 if (ret.Count == 1 && Manager.Current.IsHide(BaseCustom.EHideFlags.ListOfTrees))
                 {
-                    State.SetListForEmptyRoot(ret[0]);
+                    UIChList.State.SetListForEmptyRoot(ret[0]);
                     ret = GetCurrentItems(out current, out curentTree);
                 }
             }
-            else if (State.IsInListAndNotAllChannels)
+            else if (UIChList.State.IsInListAndNotAllChannels)
             {
                 bool bHave = false;
                 foreach (Node n in ret)
@@ -364,12 +365,12 @@ namespace UIC.LeftMenuPages
                         if (_bNotSearchMode)
                             _ChannelListModel.RequestFocus();
                         int pos = 0;
-                        if (State.SearchStrictNode != null)
+                        if (UIChList.State.SearchStrictNode != null)
                         {
                             int n = _ChannelListModel.GetItemCount();
                             for (int i = 0; i < n; i++)
                             {
-                                if (_ChannelListModel.GetNode(i) == State.SearchStrictNode)
+                                if (_ChannelListModel.GetNode(i) == UIChList.State.SearchStrictNode)
                                 {
                                     pos = i;
                                     break;
@@ -412,7 +413,7 @@ namespace UIC.LeftMenuPages
                         }
 
                     case EMenuPanelCommands.UpdateListEditMode:
-                        _ChannelListModel.EnableEditMode(State.bEditMode);
+                        _ChannelListModel.EnableEditMode(UIChList.State.bEditMode);
                         _ChannelListModel.ResetRcEditMode();
                         _ChannelListModel.UpdateListEditMode();
                         return true;
@@ -454,7 +455,7 @@ namespace UIC.LeftMenuPages
                     return LeftMenuPageModelContext.EResult.Normal;
             }
             else
-                return State.DoBack() ? EResult.NoClose : EResult.Normal;
+                return UIChList.State.DoBack() ? EResult.NoClose : EResult.Normal;
         }
 
         public override void OnVideoPanelChanged(EVideoPanelMode mode, Node node)
@@ -507,12 +508,12 @@ namespace UIC.LeftMenuPages
                 if (_bSetEvents)
                 {
                     Main.OnSetChannel -= Main_OnSetChannel;
-                    State.SelectedChannelChangedMenuPanel -= OnSelectedChannelChanged;
+                    UIChList.State.SelectedChannelChangedMenuPanel -= OnSelectedChannelChanged;
                     ExchangeHub.LogosDownloader.OnUpdateChLogoEvent -= LogosDownloader_OnUpdateChLogoEvent;
                     _bSetEvents = false;
                 }
 
-                State.SetEditMode(false);
+                UIChList.State.SetEditMode(false);
 			}
         }
 
@@ -592,9 +593,9 @@ namespace UIC.LeftMenuPages
                     if (_ChannelListModel != null)
                     {
                         int iChange = -1;
-                        if (State.bEpgMode)
+                        if (UIChList.State.bEpgMode)
                         {
-                            Node node = State.CurrentNode;
+                            Node node = UIChList.State.CurrentNode;
                             if (node != null)
                             {
                                 if (node.Type == Node.EType.Channel)
@@ -725,7 +726,7 @@ namespace UIC.LeftMenuPages
                 _bSkipSearchModeInFirstTime = false;
 
                 bool bAllScreen = MainUIManager.VideoPanelManager.VideoPanelMode == EVideoPanelMode.Video2 && UIOptions.bChListOnAllScreen;
-                ChannelListModel.EСolumnMode mode = State.bEpgMode ? ChannelListModel.EСolumnMode.EpgNew : (UIOptions.bForceOneColumnList ? ChannelListModel.EСolumnMode.OneColumn : ChannelListModel.EСolumnMode.Auto);
+                ChannelListModel.EСolumnMode mode = UIChList.State.bEpgMode ? ChannelListModel.EСolumnMode.MoreOneForGrid : (UIOptions.bForceOneColumnList ? ChannelListModel.EСolumnMode.AlwaysOne : ChannelListModel.EСolumnMode.MoreOne);
                 _ChannelListModel = new ChannelListModel(
                     this,
                     null,
@@ -771,7 +772,7 @@ namespace UIC.LeftMenuPages
                     true,
                     false);
 
-                _BaseListKeyImp = new BaseListKeyImp(this, true, !State.bEpgMode);
+                _BaseListKeyImp = new BaseListKeyImp(this, true, !UIChList.State.bEpgMode);
 
                 _RootObject = lm.GetView();
             }
@@ -830,7 +831,7 @@ namespace UIC.LeftMenuPages
         /// </summary>
         public static void SetChannelByNode(Node node)
         {
-            State.Set(node, true, false);
+            UIChList.State.Set(node, true, false);
             CpcApi.Owner.Threads_AlwaysAsyncUIRun(() =>
             {
                 Main.SetCurrentChannel(new SetChannelParams(node, false));
@@ -853,12 +854,12 @@ namespace UIC.LeftMenuPages
                     {
                         node = node.Nodes[0];
                         node = ChListCommonNodeItem.LookNodeForEpgFolder(node);
-                        State.Set(node, true, false);
+                        UIChList.State.Set(node, true, false);
                     }
                     break;
                 case Node.EType.Transponder:
                     _ChannelListModel.SelectItem(position, true);
-                    State.Set(node, true, false);
+                    UIChList.State.Set(node, true, false);
                     CpcApi.Owner.Threads_AlwaysAsyncUIRun(() =>
                     {
                         Main.SetCurrentChannel(new SetChannelParams(node, false));
@@ -885,8 +886,8 @@ namespace UIC.LeftMenuPages
                             if (node.Source != null && node.Source is Node)
                                 node = (Node)node.Source;
 
-                            State.Set(node, true, true);
-                            if (!State.bEpgMode)
+                            UIChList.State.Set(node, true, true);
+                            if (!UIChList.State.bEpgMode)
                             {
                                 CpcApi.Owner.Threads_AlwaysAsyncUIRun(() =>
                                 {
@@ -931,7 +932,7 @@ namespace UIC.LeftMenuPages
                     case Node.EType.Transponder:
                         _PopupContextMenu_Index = position;
                         _ChannelListModel.SelectItem(_PopupContextMenu_Index, true);
-                        State.Set(node, true, false);
+                        UIChList.State.Set(node, true, false);
                         if (!MUI.IUIMainApi_IsSearchMode())
                         {
                             if (!Manager.Current.IsHide(BaseCustom.EHideFlags.LongPressOnChannel))
@@ -942,12 +943,12 @@ namespace UIC.LeftMenuPages
                         break;
 
                     case Node.EType.MenuFolder:
-                        State.Set(node, true, false);
+                        UIChList.State.Set(node, true, false);
                         MUI.IUIMainApi_SwitchMode(ELeftPanelMode.Menu, CPC.UI.EVideoPanelMode.NoChange, new MenuPanelInitParams(EMenuMode.ChannelFolderContext, node));
                         break;
 
                     case Node.EType.Tree:
-                        State.Set(node, true, false);
+                        UIChList.State.Set(node, true, false);
                         MUI.IUIMainApi_SwitchMode(ELeftPanelMode.Menu, CPC.UI.EVideoPanelMode.NoChange, new MenuPanelInitParams(EMenuMode.ChannelListContext, node));
                         break;
 

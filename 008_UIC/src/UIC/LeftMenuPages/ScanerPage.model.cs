@@ -6,7 +6,8 @@ namespace UIC.LeftMenuPages {
 	using System;
 	using System.Text;
 	using UIC.TVSources;
-	using static MeldaTraCommon.Scanner.Static;
+	using ProgDvbCommon.Scanner;
+	using static ProgDvbCommon.Scanner.Static;
 	using static UIC.Engines.ProgEngine.StaticProgEngineEvents;
 	using UIC.Engines.ProgEngine;
 	using BaseTypes;
@@ -16,6 +17,9 @@ namespace UIC.LeftMenuPages {
 	using CPC;
 	using UIC;
 	using CPC.Engines;
+	using UIChList = CPC.UI.UIChList;
+	using GraphPlaybackInfo = BaseEngineCP.GraphPlaybackInfo;
+	using LevelInfoOrSignal = BaseEngine.SignalInfo;
 
 	/// <summary>
 	/// Модель страницы сканирования каналов
@@ -118,7 +122,7 @@ namespace UIC.LeftMenuPages {
 			UicApi.Owner.GetOSDepended().SetWaitingMouseCursor(true);
 			if (state == null) {
 				_bFirstStart = true;
-				_Params = new MeldaTraCommon.Scanner.ScannerParams(imps.Provider);
+				_Params = new ProgDvbCommon.Scanner.ScannerParams(imps.Provider);
 				// _ScannerAPI is assigned only on a normal start.
 				_ScannerAPI = UicApi.Owner.GetAdcEngines().GetScannerAPI();
 			} else {
@@ -131,9 +135,9 @@ namespace UIC.LeftMenuPages {
 				if (UInt32.TryParse(state.GetString("Scanner_DevID", ""), out id)) {
 					DeviceID dev_id = new DeviceID(id);
 					Providers.Provider prov = Providers.ProvidersManager._m.FindProviderForDeviceID(dev_id);
-					_Params = new MeldaTraCommon.Scanner.ScannerParams(prov);
+					_Params = new ProgDvbCommon.Scanner.ScannerParams(prov);
 				} else {
-					MeldaTraCommon.UILog.Log("ChannelSearchPanel Error! no provider!");
+					ProgDvbCommon.UILog.Log("ChannelSearchPanel Error! no provider!");
 				}
 			}
 
@@ -149,7 +153,7 @@ namespace UIC.LeftMenuPages {
 				List<TransponderInfo> list = new List<TransponderInfo>();
 				var prov = provIPTV;
 				foreach (Providers.BlindSearchIPTVProvider.Band r in prov.Bands) {
-					MeldaTraCommon.Scanner.BlindSearchFunctions.IPTV_UpdateStepsValue(list, out counter,
+					ProgDvbCommon.Scanner.BlindSearchFunctions.IPTV_UpdateStepsValue(list, out counter,
 						r.FromMulticast, r.ToMulticast,
 						r.FromPort, r.ToPort, BlindSearchProperties.MAX_BLIND_STEPS,
 						prov);
@@ -420,16 +424,16 @@ namespace UIC.LeftMenuPages {
 		private object m_CsScan = 1;
 
 		// Объект для сканирования
-		private CPC.Engines.EngineScannerApi _ScannerAPI;
+		private BaseEngineCP.EngineScannerApi _ScannerAPI;
 
 		// режим сетевого устройства
 		private bool _bIsNetworkMode;
 
 		// Обработчик сканера
-		private MeldaTraCommon.Scanner.ScannerProcessor _ScannerProcessor = null;
+		private ProgDvbCommon.Scanner.ScannerProcessor _ScannerProcessor = null;
 
 		// Параметры для сканера
-		private MeldaTraCommon.Scanner.ScannerParams _Params = null;
+		private ProgDvbCommon.Scanner.ScannerParams _Params = null;
 
 		// Список найденных каналов для показа в списке каналов
 		private List<Node> _ResultList = new List<Node>();
@@ -474,7 +478,7 @@ namespace UIC.LeftMenuPages {
 				if (_bFirstStart) {
 					// The processor is created only on the first start. When the page is restored,
 					// _ScannerProcessor is still null at this point.
-					_ScannerProcessor = new MeldaTraCommon.Scanner.ScannerProcessor();
+					_ScannerProcessor = new ProgDvbCommon.Scanner.ScannerProcessor();
 					_ScannerProcessor.OnNewScan(_Params, this);
 				}
 
@@ -729,13 +733,7 @@ namespace UIC.LeftMenuPages {
 			if (_UIState != null) _UIState.SetValue(null);
 
 			// сканирование обычного транспондера
-			_ScannerAPI.ScanTransponder(tr.m_Url,
-				tr.m_ChName, tr.m_GroupName,
-				tr.m_Frequency,
-				tr.m_SymbolRate,
-				tr.m_IsVertPol,
-				tr.m_DvbModulationPack,
-				tr.m_S2Ext);
+			_ScannerAPI.ScanTransponder(tr);
 		}
 
 		/// <summary>
@@ -788,7 +786,7 @@ namespace UIC.LeftMenuPages {
 			// requested. A null result is reported to the processor as failure, and an empty list
 			// counts as success without marking the data changed.
 			List<Channel> ch_list = _ScannerAPI.GetChannels(bReceiveAllChannels ? 0 : m_LastChannelsCount,
-				out _locked);
+				ref _locked);
 
 			Log.WriteLine("GetChannelsAfterScan 1");
 
@@ -876,10 +874,10 @@ namespace UIC.LeftMenuPages {
 			}
 
 			// если каналы были добавлены, то добавляем заголовок для новой группы транспондеров
-			if (new_channels.Count > 0 && ((int)_ScannerProcessor.Provider.GetAvailableFunctions() & (int)EAvailableFunctions.AF_NoChannelListGorups_OLD) == 0) {
+			if (new_channels.Count > 0 && ((int)_ScannerProcessor.Provider.GetAvailableFunctions() & (int)Providers.AvailableFunctions.NoChannelListGroups) == 0) {
 
 				// решим, как будет создаваться Node для транспондера в списке каналов
-				String str = MeldaTraCommon.Scanner.Static.GetTransponderCaptionForChannel(new_channels[0].Channel);
+				String str = ProgDvbCommon.Scanner.Static.GetTransponderCaptionForChannel(new_channels[0].Channel);
 
 				// в списке каналов
 				Node tr = new Node(str, new NodesCollection(), null);

@@ -26,7 +26,7 @@ namespace UIC.MenuPanels
             {
                 // History shows only when it holds at least one channel and the option is on, so
                 // an empty history never gives an entry that opens an empty list.
-                if ( MeldaTraCommon.ChannelsHistory._m.GetHistorySize() > 0 && UIOptions.bChannelsHistory )
+                if ( ProgDvbCommon.ChannelsHistory._m.GetHistorySize() > 0 && UIOptions.bChannelsHistory )
                 {
                     list.Add(new ChList.Node(Loc.GetString("History"),
                                              ChList.Node.EType.Pan,
@@ -119,7 +119,7 @@ namespace UIC.MenuPanels
                             case EMenu.History:
                                 // Gives the count before a localized word, for example "5 files"
                                 // when five channels are in history.
-                                return string.Format("{0} {1}",MeldaTraCommon.ChannelsHistory._m.GetHistorySize(),Loc.GetString("FolderInfo_files"));
+                                return string.Format("{0} {1}",ProgDvbCommon.ChannelsHistory._m.GetHistorySize(),Loc.GetString("FolderInfo_files"));
                             case EMenu.EmptyToolTip:
                                 return Loc.GetString("Short manual");
                         }
@@ -146,7 +146,7 @@ namespace UIC.MenuPanels
             List<String> listId = new List<String>();
             // Fills listId in parallel with the returned channels, so listId[i] names the list
             // that inn[i] came from.
-            List<BaseTypes.Channel> inn = MeldaTraCommon.ChannelsHistory._m.GetHistoryChannelList(listId);
+            List<BaseTypes.Channel> inn = ProgDvbCommon.ChannelsHistory._m.GetHistoryChannelList(listId);
             for ( int i = 0; i < inn.Count; ++i )
             {
                 var chan = inn[i];

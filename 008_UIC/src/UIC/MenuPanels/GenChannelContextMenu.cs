@@ -21,6 +21,8 @@ using CPC.Actions;
 using CPC.Engines.ProgEngine;
 using UIC.UIManager;
 using CPC;
+using UIChList = CPC.UI.UIChList;
+using GraphPlaybackInfo = BaseEngineCP.GraphPlaybackInfo;
 
 
 
@@ -894,7 +896,7 @@ namespace UIC.MenuPanels
 					list.Add(new MenuPanelItem(Loc.GetString("OpenChannel"), delegate
 					{
 						Main.SetCurrentChannel(new SetChannelParams(node, false));
-						mainapi.IUIMainApi_SwitchMode(channel.GetChannelType() == EChannelType.Radio ? ELeftPanelMode.ChannelList_Radio : ELeftPanelMode.ChannelList_TV,
+						mainapi.IUIMainApi_SwitchMode(channel.GetChannelType() == EChannelType.Radio ? ELeftPanelMode.ChannelList_TvRadio : ELeftPanelMode.ChannelList_TvRadio,
 							EVideoPanelMode.NoChange, null);
 					}));
 

@@ -320,19 +320,19 @@ namespace UIC.MenuPanels
         {
             
                 list.Add(new CPC.UI.MenuPanels.MenuPanelItem(CPC.Loc.GetString("Channel_numbers_Renumber"), OnChannelListNumbersClick,
-                    new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.FromCurrentNumbers, item.Node)));
+                    new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.ByIndex, item.Node)));
                 list.Add(new CPC.UI.MenuPanels.MenuPanelItem(CPC.Loc.GetString("Channel_numbers_From source"), OnChannelListNumbersClick,
-                    new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.FromSource, item.Node)));
+                    new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.BySource, item.Node)));
                 // Renumbering by SID is offered only when some provider supports SID as the
                 // channel number.
-                var sidAvailable = Providers.ProvidersManager._m.GetAllAvailableFunctions().HasFlag(Providers.EF.UseSidAsChannelNum);
+                var sidAvailable = Providers.ProvidersManager._m.GetAllAvailableFunctions().HasFlag(Providers.AvailableFunctions.PossibleChannelNumberFromSID);
                 if (sidAvailable)
                 {
                     list.Add(new CPC.UI.MenuPanels.MenuPanelItem(CPC.Loc.GetString("Channel_numbers_RenumberBySid"), OnChannelListNumbersClick,
-                        new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.RenumberBySid, item.Node)));
+                        new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.BySid, item.Node)));
                 }
                 list.Add(new CPC.UI.MenuPanels.MenuPanelItem(CPC.Loc.GetString("Channel_numbers_Clear"), OnChannelListNumbersClick,
-                    new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.ClearAll, item.Node)));
+                    new ChannelListNumbersTag(ChList.ChannelTree.ERenumberMode.Clear, item.Node)));
             
 
         }

@@ -190,8 +190,8 @@ namespace UIC.MenuPanels
 			);
 
 		// The guide item appears only when some provider offers the EPG function.
-		if ((Providers.ProvidersManager._m.GetAllAvailableFunctions () & Providers.EProviderFunctions.EPG) == 
-															Providers.EProviderFunctions.EPG)
+		if ((Providers.ProvidersManager._m.GetAllAvailableFunctions () & Providers.AvailableFunctions.Guide) == 
+															Providers.AvailableFunctions.Guide)
 			{
 			list.Add (new MenuPanelItem(CPC.Customization.Manager.Current.GetGuideMenuCaption (),new Action(() => 
 			{
@@ -290,7 +290,7 @@ namespace UIC.MenuPanels
 				{
 				list.Add (new MenuPanelItem(Loc.GetString("UpgradeToProfessional"),new Action(() => 
 					{
-					Owner.System_OpenUrl (StartUrls.ProgDVB_Com_Update);
+					Owner.System_OpenUrl (StartUrls.MeldaTra_Com_Update);
 					})
 				));                
 				}
@@ -303,7 +303,7 @@ namespace UIC.MenuPanels
 				{
 				list.Add (new MenuPanelItem(Loc.GetString("UpgradeToProfessional"),new Action(() => 
 					{
-					PurchasesManager._m.DoUpgradeDialog ("");
+					CPC.UI.PurchasesManager._m.DoUpgradeDialog ("");
 					})
 				));                
 				}
@@ -657,7 +657,7 @@ namespace UIC.MenuPanels
 									Loc.GetString("Button_Clear"),
 									new Action (()=>
 										{
-										ChannelsHistory._m.Clear ();
+										ProgDvbCommon.ChannelsHistory._m.Clear ();
 										MainUIManager._m.IUIMainApi_Back(EBackType.UpToNextMenuLevel,EMenuPanelDialogButton.Unknow,false);
 										})
 							   )
@@ -716,7 +716,7 @@ namespace UIC.MenuPanels
 			return;
 			}
 
-		if (!Manager.Current.IsHide (BaseCustom.EHideFlags.ProgDVBEngine))
+		if (!Manager.Current.IsHide (BaseCustom.EHideFlags.MeldaTraEngine))
 			{
 			list.Add (new MenuPanelItem(Loc.GetString("Options_UserInterface"),new Action(() => 
 					{

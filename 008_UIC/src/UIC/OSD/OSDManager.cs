@@ -1,5 +1,5 @@
 using System;
-using MeldaTraCommon;
+using ProgDvbCommon;
 using UIC.UIManager;
 using UIC.OSD;
 using ProvidersEngine.Scheduler;
@@ -12,6 +12,9 @@ using BaseEngine;
 using static CPC.UI.VideoTapMode;
 using UIC.Engines.ProgEngine;
 using ERecordUpdateType = BaseEngineCP.ERecordUpdateType;
+using ECommand = BaseEngineCP.ESchedulerCommand;
+using GraphStatus = BaseEngineCP.GraphStatus;
+using UIOptions = CPC.UIOptions;
 
 
 namespace UIC.OSD
@@ -164,7 +167,7 @@ namespace UIC.OSD
                 case EMode.RadioChannelInfo2:
                 case EMode.RadioChannelInfoOnlyToolBar:
                 case EMode.Equalizer:
-                    return IsErrorMode ? EVideoTapModeOSD.ShowedOSD_Error : EVideoTapModeOSD.ShowedOSD;
+                    return IsErrorMode ? EVideoTapModeOSD.OsdError : EVideoTapModeOSD.OSD;
                 default:
                     return EVideoTapModeOSD.None;
             }
@@ -179,8 +182,8 @@ namespace UIC.OSD
                     if (IsErrorMode) return false;
                     HideOrAnimation(AnimationManager.EEffect.Normal);
                     return true;
-                case EVideoTapModeOSD.ShowedOSD:
-                case EVideoTapModeOSD.ShowedOSD_Error:
+                case EVideoTapModeOSD.OSD:
+                case EVideoTapModeOSD.OsdError:
                     OnManualShowInfoPanel(EAction.None);
                     return true;
             }

@@ -11,6 +11,7 @@ using BaseTypes;
 using EPG;
 using CPC.UI;
 using UIC.OSD;
+using UIChList = CPC.UI.UIChList;
 
 namespace UIC.OSD
 {
@@ -246,7 +247,7 @@ namespace UIC.OSD
             }
         }
 
-        private void Timer_Stop()
+        internal void Timer_Stop()
         {
             lock (this._csKeyTimer)
             {
@@ -795,7 +796,7 @@ namespace UIC.OSD
             lock (this._csKeyRepeatsTimer)
             {
                 this._LastKeyIsNext = isNext;
-                if (GlobalUI.CpcPlatform != Platform.DesktopNET) // memo: repeat on M8A bug
+                if (GlobalUI.CpcPlatform != ECpcPlatform.Window) // memo: repeat on M8A bug
                 {
                     // memo: Q_NEXT maybe running
                     if (this._KeyRepeatsTimer == null) this._KeyRepeatsTimer = new System.Threading.Timer(OnKeyRepeatsTimer, this, 1000, 150);

@@ -15,7 +15,7 @@ namespace UIC.OptionsPages
     public class AboutMePage : UIC.LeftMenuPages.LeftMenuPageModelContext
     {
         LabelModel _LastVersionOnSiteView;
-        ExchangeHub.AppUpdate.HistoryBaseDownloaderTask m_CheckVersionTask = null;
+        ExchangeHub.AppUpdate.HistoryDownloaderTask m_CheckVersionTask = null;
         public AboutMePage(object parentView, UIC.UIElemetModels.MyBundle state, UIElemetModelsViewCreator cr, ref int focusedIndex)
             : base(state, cr)
         {
@@ -150,7 +150,7 @@ namespace UIC.OptionsPages
                     ExchangeHub.AppUpdate.VersionCheckerCreator._m.Create2(list, ExchangeHub.Task.EForceMode.NoSymetricForceMode, NewVersionFounded);
                     // Create2 is expected to add the task as the first list element. It is kept so
                     // BeforeDestory can abort it.
-                    m_CheckVersionTask = (ExchangeHub.AppUpdate.HistoryBaseDownloaderTask)list[0];
+                    m_CheckVersionTask = (ExchangeHub.AppUpdate.HistoryDownloaderTask)list[0];
                     ExchangeHub.TaskManager._m.AddTasks(list);
                 }
             }

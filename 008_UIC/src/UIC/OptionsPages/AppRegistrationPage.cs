@@ -34,9 +34,9 @@ namespace UIC.OptionsPages
             UpdateState();
 
             Creater.CreateDivLiveView(Creater.RootGroup);
-            MeldaTraCommon.Registration.OnlineActivation.ServerRequestParams p = new MeldaTraCommon.Registration.OnlineActivation.ServerRequestParams();
+            ProgDvbCommon.Registration.OnlineActivation.ServerRequestParams p = new ProgDvbCommon.Registration.OnlineActivation.ServerRequestParams();
             DateTime lastreg;
-            MeldaTraCommon.Registration.OnlineActivation.LoadLastSettings(CPC.UIOptions.Ini, ref p, out lastreg);
+            ProgDvbCommon.Registration.OnlineActivation.LoadLastSettings(CPC.UIOptions.Ini, ref p, out lastreg);
             // The previous hardware ID is kept so activation can send it along with the current
             // one.
             m_OldHid = p.OldHID;
@@ -47,7 +47,7 @@ namespace UIC.OptionsPages
             new LabelModel(this, Creater.RootGroup, "CDID (XXXXXX-XXXXXX-XXXXXX-XXXXXX-XXXXXX)", false);
 
             // Once registered, the fields are disabled and the OK button is hidden.
-            bool bNameEMailFree = _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.IS_REGISTRED;
+            bool bNameEMailFree = _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.sIsRegistered;
 
             _Name.SetMinWidthID(ESetMinWidthIDParam.TextBoxLongWidth);
             _Key.SetMinWidthID(ESetMinWidthIDParam.Screen08);
@@ -70,7 +70,7 @@ namespace UIC.OptionsPages
             {
                 // The last argument is the inverse of the activated-but-not-provided flag. With no
                 // engine info, the state text stays empty.
-                s = MeldaTraCommon.Registration.OnlineActivation.GetRegistrationStatusString(_EngineState.m_LicenceType, _EngineState.m_LongState, _EngineState.m_TrialDays, !aboutinfo.m_bActivedButNotProvTV);
+                s = ProgDvbCommon.Registration.OnlineActivation.GetRegistrationStatusString(_EngineState.m_LicenceType, _EngineState.m_LongState, _EngineState.m_TrialDays, !aboutinfo.m_bActivedButNotProvTV);
             }
             _State.SetText(s);
         }
@@ -82,7 +82,7 @@ namespace UIC.OptionsPages
 
         public override string GetOKButtomCaptionOrNull()
         {
-            return _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.IS_REGISTRED ? NO_OK_BUTTON : CPC.Loc.GetString("Activation");
+            return _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.sIsRegistered ? NO_OK_BUTTON : CPC.Loc.GetString("Activation");
         }
 
         public override string GetSecondCustomButtomCaptionOrNull()
@@ -94,9 +94,9 @@ namespace UIC.OptionsPages
         {
             // An existing activation key takes priority over Buy. In that case the custom button
             // resets it.
-            if (MeldaTraCommon.Registration.ActivationBinKeyAccess.IsKeyExists()) return CPC.Loc.GetString("Relation reset");
-            if (_EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.NOT_REGISTRED ||
-                _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.TRIAL)
+            if (ProgDvbCommon.Registration.ActivationBinKeyAccess.IsKeyExists()) return CPC.Loc.GetString("Relation reset");
+            if (_EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.sInvalidLicense ||
+                _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.sIsTrial)
             {
                 // The Buy flag is set here, when the caption is asked for, so DoCustomButton
                 // depends on this having run first.
@@ -108,7 +108,7 @@ namespace UIC.OptionsPages
 
         public override bool IsCancelBackButton()
         {
-            return _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.IS_REGISTRED;
+            return _EngineState.m_LongState == BaseEngine.EngineRegistrationState.ELongRegistrationState.sIsRegistered;
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace UIC.OptionsPages
             {
                 CPC.CpcApi.Owner.System_OpenUrl(CPC.Helpers.StartUrls.RemoveAdsPage);
             }
-            else if (MeldaTraCommon.Registration.ActivationBinKeyAccess.DeleteKey() == true)
+            else if (ProgDvbCommon.Registration.ActivationBinKeyAccess.DeleteKey() == true)
             {
                 PopupDialogs.MessageBox.ShowMessageBox("", CPC.Loc.GetStringApp("Result_Your_must_restart"), null);
             }
@@ -130,7 +130,7 @@ namespace UIC.OptionsPages
                 UicApi.Owner.GetUiSoundApi().PlayError(); 
             }
 
-            MeldaTraCommon.Registration.ActivationBinKeyAccess.DeleteKey();
+            ProgDvbCommon.Registration.ActivationBinKeyAccess.DeleteKey();
             return false;
         }
 

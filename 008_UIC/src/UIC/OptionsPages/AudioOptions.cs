@@ -3,9 +3,13 @@ using CPC;
 using CPC.Engines;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
+using CheckBox = UIC.UIElemetModels.CheckBox;
+using ComboBox = UIC.UIElemetModels.ComboBox;
+using NumberUpDownPanel = UIC.UIElemetModels.NumberUpDownPanel;
 
 namespace UIC.OptionsPages
 {
+  using Customization = CPC.Customization;
   /// <summary>   страница опции аудио     </summary>
   public class AudioOptions : LeftMenuPageModelContext
   {
@@ -23,7 +27,7 @@ namespace UIC.OptionsPages
     public AudioOptions(object parentView, MyBundle state, UIElemetModelsViewCreator cr) : 
       base(state, cr)
     {
-      if (Customization.GlobalUI.IsMeldaTraEnginePossible)
+      if (Customization.GlobalUI.IsProgDVBEnginePossible)
       {
 
         // The divider is added only together with the global volume box, so it separates it from

@@ -26,7 +26,7 @@ namespace UIC.OptionsPages
       List<BaseAction> list = ActionsManager._m.ActionsList;
       // list[0] requires at least one action; it seeds the type so that no divider goes before the
       // first group.
-      MeldaTraCommon.Actions.EActionType oldType = list[0].GetActionType();
+      ProgDvbCommon.Actions.EActionType oldType = list[0].GetActionType();
 
       foreach (BaseAction action in list)
       {

@@ -2,9 +2,13 @@ using System.Text;
 using CPC;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
+using CheckBox = UIC.UIElemetModels.CheckBox;
+using ComboBox = UIC.UIElemetModels.ComboBox;
+using Folder = UIC.UIElemetModels.Folder;
 
 namespace UIC.OptionsPages
 {
+  using Customization = CPC.Customization;
   /// <summary>   страница опций - список каналов   </summary>
   public class ChannelListOptions : LeftMenuPageModelContext
   {
@@ -45,7 +49,7 @@ namespace UIC.OptionsPages
       if (!Customization.Manager.Current.IsHide(Customization.BaseCustom.EHideFlags.ChannelNumberSettings))
         _ChNumberStrategy = new ComboBox.ChNumberStrategy(this);
 
-      if (Customization.GlobalUI.IsMeldaTraEnginePossible)
+      if (Customization.GlobalUI.IsProgDVBEnginePossible)
       {
         _SkipCryptedChannels = new CheckBox.SkipCryptedChannels(this);
       }

@@ -10,6 +10,7 @@ using UIC.Engines.ProgEngine;
 
 namespace UIC.OptionsPages
 {
+  using Customization = CPC.Customization;
   /************************************************************************/
   /* Кодеки
   /************************************************************************/

@@ -2,9 +2,12 @@ using CPC;
 using CPC.UI;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
+using CheckBox = UIC.UIElemetModels.CheckBox;
+using ComboBox = UIC.UIElemetModels.ComboBox;
 
 namespace UIC.OptionsPages
 {
+  using Customization = CPC.Customization;
   
 
 

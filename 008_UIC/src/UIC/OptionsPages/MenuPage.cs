@@ -12,6 +12,9 @@ using ChList;
 
 namespace UIC.OptionsPages
 {
+  using Customization = CPC.Customization;
+  using UIChList = CPC.UI.UIChList;
+  using GraphStatus = BaseEngineCP.GraphStatus;
 
   /// <summary>   Страница menupanel - реализация   </summary>
   public class MenuPage : LeftMenuPageModelContext

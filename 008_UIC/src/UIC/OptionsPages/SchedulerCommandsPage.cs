@@ -72,7 +72,7 @@ namespace UIC.OptionsPages
 			SetChannelParams p = CPC.Engines.Main.GetLastNotStopedPlaybackParams();
 			item.m_ChannelID = ((p != null && p.Opeation == CPC.Engines.SetChannelParams.EOpeation.Channel) ? p.Channel.m_ID : new ChannelID());
 
-			item.m_Type = EType.RunChannel;
+			item.m_Type = EType.Record;
 
 			DialogParams par = new DialogParams();
 			par.SchedulerItem = item;

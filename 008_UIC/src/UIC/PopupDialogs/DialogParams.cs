@@ -47,6 +47,14 @@ namespace UIC.PopupDialogs
         {
         }
 
+        /// <summary>
+        /// The host calls it once the views of InitElemets exist (a dialog that draws into its
+        /// views starts there).
+        /// </summary>
+        public virtual void AfterCreate()
+        {
+        }
+
         public virtual void InitElemets(MyBundle state, UIElemetModelsViewCreator cr, IPopupPopupUIElemetsContextOwner owner)
         {
             _PopupOwner = owner;
@@ -91,6 +99,8 @@ namespace UIC.PopupDialogs
                     return new UIManager.SleepTimerMessageBox(p);
                 case EUIElementsDialogID.PurchasesDlg:
                     return new CPC.UI.PopupPurchasesDlg(p);
+                case EUIElementsDialogID.DoReminder:
+                    return new PopupDoReminderDlg(p);
                 default:
                     return null;
 

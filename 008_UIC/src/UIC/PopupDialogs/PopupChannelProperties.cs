@@ -50,7 +50,7 @@ namespace UIC.PopupDialogs
             // List name
             if (_Channel != null)
             {
-                Provider p = Providers.TvSourcesManager._m.FlexyFindProviderForChannelID(_Channel.m_ID, _Channel.m_TunerType, TvSourceItem.EObjectFindMode.GetProvider);
+                Provider p = Providers.TvSourcesManager._m.FlexyFindProviderForChannelID(_Channel.m_ID, _Channel.m_TunerType, Providers.TvSourceItem.EObjectFindMode.Full2);
 
                 if (p != null)
                 {

@@ -20,9 +20,9 @@ namespace UIC.PopupDialogs
 
 		private static object _cs = 1;
 
-		private string _Url;
+		protected string _Url;
 
-		private PclFile _FileName;
+		protected PclFile _FileName;
 
 		private LabelModel _DetailsText;
 
@@ -73,7 +73,7 @@ namespace UIC.PopupDialogs
 
 		}
 
-		private static PclFolder GetDownloadPath()
+		protected virtual PclFolder GetDownloadPath()
 		{
 			return UicApi.Owner.GetDownloadFolder();
 		}
@@ -82,7 +82,7 @@ namespace UIC.PopupDialogs
 		{
 			try
 			{
-				PclFolder d = GetDownloadPath();
+				PclFolder d = UicApi.Owner.GetDownloadFolder();
 				foreach (string p in d.GetShortFileNames(@"MyInst_*.apk"))
 				{
                     d.OpenFileInfo(p).DeleteFile();
@@ -151,7 +151,7 @@ namespace UIC.PopupDialogs
 
 		public override LeftMenuPageModelContext.EResult DoSelfOK(bool isHardwareKey)
 		{
-			UicApi.Owner.GetOSDepended().OpenURL(CPC.Helpers.StartUrls.ProgDVB_Com_Update);
+			UicApi.Owner.GetOSDepended().OpenURL(CPC.Helpers.StartUrls.MeldaTra_Com_Update);
 			return LeftMenuPageModelContext.EResult.Normal;
 		}
 
@@ -162,11 +162,11 @@ namespace UIC.PopupDialogs
 			_Closing = false;
 			if (ok)
 			{
-				InstallApk();
+				Install();
 			}
 		}
 
-        private void InstallApk()
+        protected virtual void Install()
         {
             UicApi.Owner.InstallApk(_FileName.onlyWin32GetFileName());
 

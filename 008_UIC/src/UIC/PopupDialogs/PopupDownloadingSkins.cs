@@ -34,13 +34,13 @@ namespace UIC.PopupDialogs
 
         protected override NoPCL.PclFolder GetDownloadPath()
         {
-            return new NoPCLImp.PclFolderImp(Managers.SkinManager.g_SkinFolder);  
+            return new NoPCLImp.PclFolderImp(CPC.Managers.SkinManager.g_SkinFolder);  
         }
 
         protected override void Install()
         {
 
-            Task.Run(() =>
+            System.Threading.Tasks.Task.Run(() =>
             {
                 ExtractZip();
                 _FileName.DeleteFile();

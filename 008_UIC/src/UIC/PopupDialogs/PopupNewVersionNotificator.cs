@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Text;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.CheckBox;
+using UIC.LeftMenuPages;
+using NewVersionNotificator = UIC.UIElemetModels.CheckBox.NewVersionNotificator;
 
 namespace UIC.PopupDialogs
 {
@@ -30,7 +32,7 @@ namespace UIC.PopupDialogs
 
         private ButtonModel _HowDisableNotification = null;
 
-        private HistoryBaseDownloaderTask m_CheckVersionTask = null;
+        private HistoryDownloaderTask m_CheckVersionTask = null;
 
         public PopupNewVersionNotificator(DialogParams p)
         {
@@ -70,7 +72,7 @@ namespace UIC.PopupDialogs
             {
                 List<ExchangeHub.Task> tasks = new List<ExchangeHub.Task>();
                 VersionCheckerCreator._m.Create2(tasks, ExchangeHub.Task.EForceMode.Medium1, NewVersionFounded);
-                m_CheckVersionTask = (HistoryBaseDownloaderTask)tasks[0];
+                m_CheckVersionTask = (HistoryDownloaderTask)tasks[0];
                 TaskManager._m.AddTasks(tasks);
             }
             else
@@ -102,7 +104,7 @@ namespace UIC.PopupDialogs
 
         public override bool OnCancel()
         {
-            UicApi.Owner.GetOSDepended().OpenURL(CPC.Helpers.StartUrls.ProgDVB_Com_Update);
+            UicApi.Owner.GetOSDepended().OpenURL(CPC.Helpers.StartUrls.MeldaTra_Com_Update);
             return false;
         }
 

@@ -41,7 +41,7 @@ namespace UIC.PopupDialogs
 
 			if (_AddChannel.GetValueFromUI() && !OpenUrlManager.bAddChannelToList)
 			{
-				EngineFunctions.ResetChannelTextInfoHistory();
+				ProgDvbCommon.EngineFunctions.ResetChannelTextInfoHistory();
 			}
 			_AddChannel.OnOK();
 			OpenUrlManager.bCurrentAddChannelToList = OpenUrlManager.bAddChannelToList;

@@ -6,6 +6,7 @@ using UIC.UIElemetModels;
 using CPC;
 using BaseEngine;
 using BaseEngineCP;
+using Helpers = CPC.Helpers;
 
 namespace UIC.PopupDialogs
 {
@@ -38,7 +39,7 @@ namespace UIC.PopupDialogs
             else _RecordID = ((Graph)_Graph).IsAnyRecordingInGraph();
 
             _RecordStatus= _RecordID.GetStatus();
-            _GraphDescription = MeldaTraCommon.MultiChannel.MultiChannelManagerBase.g_MultiChannelManagerBase.GetGraphDescription(_RecordID.GetGraphID());
+            _GraphDescription = ProgDvbCommon.MultiChannel.MultiChannelManagerBase.g_MultiChannelManagerBase.GetGraphDescription(_RecordID.GetGraphID());
         }
 
         public override string GetCaption()

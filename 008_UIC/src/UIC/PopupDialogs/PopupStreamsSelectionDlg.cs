@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CPC;
 using CPC.Actions;
 using CPC.Engines;
+using Item = ProgDvbCommon.AudioTypes.Item;
 
 namespace UIC.PopupDialogs
 {

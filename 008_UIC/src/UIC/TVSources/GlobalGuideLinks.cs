@@ -6,7 +6,7 @@ using UIC.UIElemetModels;
 using UIC.LeftMenuPages;
 
 using ExchangeHub;
-using MeldaTraCommon;
+using ProgDvbCommon;
 using ProvidersEngine;
 using Providers;
 using CPC.UI;

@@ -22,7 +22,7 @@ namespace UIC.TVSources
     public class TvSourcesMenuPanelItem
     {
         private ITvSourcesMenuPanelItemView _View = null;
-        internal Providers.Devices.DeviceInfoWrapper m_DeviceInfo = null;
+        internal Providers.DeviceInfoWrapper m_DeviceInfo = null;
         internal TvSourcesSettingsPage m_ParentPage = null;
         /// <summary>
         /// The tuner set up for the device, or null when none has been configured yet.
@@ -181,7 +181,7 @@ namespace UIC.TVSources
             return m_DeviceInfo == null ? BaseTypes.DeviceID.Empty() : m_DeviceInfo.m_ID.m_ID;
         }
 
-        public TvSourcesMenuPanelItem(TvSourcesSettingsPage a, Providers.Devices.DeviceInfoWrapper devInfo, EProviderMode mode = EProviderMode.NormalProvider)
+        public TvSourcesMenuPanelItem(TvSourcesSettingsPage a, Providers.DeviceInfoWrapper devInfo, EProviderMode mode = EProviderMode.NormalProvider)
         {
             m_ParentPage = a;
             m_DeviceInfo = devInfo;

@@ -18,7 +18,7 @@ namespace UIC.TVSources
     /// The TV sources settings page: one row per device, grouped by kind, with divider lines
     /// between groups and an import button.
     /// </summary>
-    public class TvSourcesSettingsPage : LeftMenuPageModelContext, MeldaTraCommon.IDiseqTreeComparerDialogs
+    public class TvSourcesSettingsPage : LeftMenuPageModelContext, ProgDvbCommon.IDiseqTreeComparerDialogs
     {
         private List<TvSourcesMenuPanelItem> _Panels = null;
         private BaseTypes.DeviceID _DeviceIDForOpen = new BaseTypes.DeviceID();
@@ -30,7 +30,7 @@ namespace UIC.TVSources
             MenuPanelInitParams imps)
             : base(state, cr)
         {
-            MeldaTraCommon.UILog.Log("TvSourcesSettingsPage");
+            ProgDvbCommon.UILog.Log("TvSourcesSettingsPage");
             // Stops any playing channel before the page changes sources.
             if (CPC.Engines.Main.GetCurrentChannel() is object)
             {
@@ -77,7 +77,7 @@ namespace UIC.TVSources
         private void CreatePanels()
         {              
 
-            MeldaTraCommon.UILog.Log("TV Sources Create panels");
+            ProgDvbCommon.UILog.Log("TV Sources Create panels");
             _Panels = new List<TvSourcesMenuPanelItem>();
             if (CPC.Customization.GlobalUI.IsDVB)
             {
@@ -111,7 +111,7 @@ namespace UIC.TVSources
 
                 }
             }
-            MeldaTraCommon.UILog.Log("TV Sources Create panels. After DVB");
+            ProgDvbCommon.UILog.Log("TV Sources Create panels. After DVB");
             bool isFirst = true;
             foreach (var dev in TvSourcesDialogState._m._Devices)
             {
@@ -125,7 +125,7 @@ namespace UIC.TVSources
             }
 
             Creater.CreateDivLiveView(Creater.RootGroup);
-            MeldaTraCommon.UILog.Log("TV Sources Create panels. After IPTV");
+            ProgDvbCommon.UILog.Log("TV Sources Create panels. After IPTV");
             bool create_WebUpdatePanel = !CPC.Customization.Manager.Current.IsHide(CPC.Customization.BaseCustom.EHideFlags.Site);
             TvSourcesMenuPanelItem last = null;
             foreach (var dev in TvSourcesDialogState._m._Devices)
@@ -203,7 +203,7 @@ namespace UIC.TVSources
                         }, false);
                     });
             }
-            MeldaTraCommon.UILog.Log("TV Sources Create panels. Finish");
+            ProgDvbCommon.UILog.Log("TV Sources Create panels. Finish");
         }
 
         public override void AfterCreateLeftPanel()

@@ -221,7 +221,7 @@ namespace UIC.TVSources
                 if (tree != null && tree.GetTreeCaption() != p.GetCaption())// memo: not changed now from UIC.Options.cs ResetChannels
                 {
                     tree.SetTreeCaption(p.GetCaption());
-                    tree.Save();
+                    tree.Save(null);
                 }
             }
 

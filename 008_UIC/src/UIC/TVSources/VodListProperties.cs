@@ -37,7 +37,7 @@ namespace UIC.TVSources
                 _ResultAction = imps.ResultAction;
             }
 
-            var history = MeldaTraCommon.InputHistory._m.GetHistory(MeldaTraCommon.InputHistory.Aliases.VodListUrl);
+            var history = ProgDvbCommon.InputHistory._m.GetHistory(ProgDvbCommon.InputHistory.Aliases.VodListUrl);
             // In forced-OTT mode the sample links are offered in the URL history list as well.
             if (Providers.ProvidersManager.g_bForceAllOtt)
             {
@@ -66,7 +66,7 @@ namespace UIC.TVSources
 
             if (bNeedAdd)
             {
-                MeldaTraCommon.InputHistory._m.AddHistory(MeldaTraCommon.InputHistory.Aliases.VodListUrl, url);
+                ProgDvbCommon.InputHistory._m.AddHistory(ProgDvbCommon.InputHistory.Aliases.VodListUrl, url);
             }
 
         }

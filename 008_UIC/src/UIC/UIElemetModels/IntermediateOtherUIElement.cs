@@ -57,9 +57,9 @@ namespace UIC.UIElemetModels
             return _View.GetView();
         }
 
-        public void SetErrorColor()
+        public void SetErrorColor(bool er = true)
         {
-            _View.SetErrorColor(true);
+            _View.SetErrorColor(er);
         }
         public void AddtOnClick(Action ev)
         {

@@ -8,6 +8,7 @@ using ProgDvbCommon;
 using NoPCL;
 using UIC.UIElemetModels.NumberUpDownPanel;
 using UIC.UIElemetModels;
+using UI = CPC.UI;
 
 
 namespace UIC.UIElemetModels
@@ -90,6 +91,7 @@ namespace UIC.UIElemetModels
 
 namespace UIC.PopupDialogs.Teletext
 {
+   using Engines = CPC.Engines;
    class PopupTeletextDlg : PopupUIElemetsBaseContext, UIC.UIElemetModels.NumberUpDownPanel.TeletextPageNumber.ITeletextPageNumberOwner
    {
       static PopupTeletextDlg _Dlg = null;

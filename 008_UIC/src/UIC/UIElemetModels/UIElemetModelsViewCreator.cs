@@ -73,6 +73,11 @@ namespace UIC.UIElemetModels
         public abstract IMenuItemPanelView CreateMenuItemPanelView(MenuItemModel model, MenuPanelItem item, int index, int radioIndexIndex);
         public abstract IChannelListViewBeforeCreate CreateChannelListView(ChannelListModel model, IGroup group, bool readOnly, ChannelListModel.EСolumnMode СolumnMode, bool needPackToGrid);
         public abstract IScannerLayoutView CreateScannerLayoutView(ScannerLayoutModel model);
+        public abstract IVodCollectionModelView CreateVodCollectionModelView(VodCollectionModel model, IGroup group);
+        public abstract ICoverImageView CreateCoverImageModelView(CoverImageModel model, IGroup group);
+        public abstract IHorisontalGrid CreateMyHorisontalGrid();
+        public abstract ITeletextLayoutView CreateITeletextLayoutView(TeletextLayoutModel model);
+        public abstract ITeletextRenderView CreateTeletextRendererView(IGroup group, TeletextRenderModel model);
         public abstract IScanerRightLabelView CreateScanerRightLabelView(ScanerRightLabelModel model, IGroup place, String caption);
         public abstract IScanerSignalLevelView CreateScanerSignalLevelView(ScanerSignalLevelModel model, IGroup place, String caption);
         /// <summary>

@@ -34,7 +34,7 @@ namespace UIC.UIManager
 			// otherwise Yes.
 			if (btn == EMenuPanelDialogButton.Unknow)
 			{
-				btn = IsCancelBackButton() ? EMenuPanelDialogButton.Cancel : EMenuPanelDialogButton.Yes; //for dialogs
+				btn = IsCancelBackButton() ? EMenuPanelDialogButton.Cancel : EMenuPanelDialogButton.OK; //for dialogs
 			}
 			return OnDialogButton(btn, isHardwareKey);
 		}

@@ -32,7 +32,7 @@ namespace UIC.UIManager
 
         public void OnSaveInstanceState(MyBundle state)
         {
-            CPC.UI.SavedBundleMenuPanelInitParams.SaveInstanceState(state, LeftPanelMode, CurrentMenuPanelParam);
+            SavedBundleMenuPanelInitParams.SaveInstanceState(state, LeftPanelMode, CurrentMenuPanelParam);
             
             if (_MenuPanel != null)
                 _MenuPanel.OnSaveInstanceState(state);
@@ -45,7 +45,7 @@ namespace UIC.UIManager
             _InstanceState = state;
 
             MenuPanelInitParams imps = new MenuPanelInitParams();
-            ELeftPanelMode mode =CPC.UI.SavedBundleMenuPanelInitParams.RestoreInstanceState(state, ref imps);
+            ELeftPanelMode mode =SavedBundleMenuPanelInitParams.RestoreInstanceState(state, ref imps);
             SetMode2(mode, imps, false);
 
             _InstanceState = null;

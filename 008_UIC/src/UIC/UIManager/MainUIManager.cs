@@ -138,7 +138,7 @@ namespace UIC.UIManager
         /// read modes that earlier rules may have rewritten. NoChange for vmode keeps the current
         /// video mode.
         /// </summary>
-        public void IUIMainApi_SwitchMode(CPC.UI.ELeftPanelMode panelmode, CPC.UI.EVideoPanelMode vmode, CPC.UI.MenuPanelInitParams imps)
+        public void IUIMainApi_SwitchMode(CPC.UI.ELeftPanelMode panelmode, CPC.UI.EVideoPanelMode vmode, CPC.UI.MenuPanelInitParams imps = null)
         {
             if (Tools.Log.bEnabledLogs) UILog.Log(string.Format("Switch mode to {0}/{1}", panelmode.ToString(), vmode.ToString()));
 
@@ -419,7 +419,7 @@ namespace UIC.UIManager
         /// back offers to close the application. Any other back type resumes the last playback or
         /// leaves fullscreen.
         /// </summary>
-        public void IUIMainApi_Back(CPC.UI.EBackType bt, CPC.UI.EMenuPanelDialogButton btn, bool isHardwareButton = false)
+        public void IUIMainApi_Back(CPC.UI.EBackType bt, CPC.UI.EMenuPanelDialogButton btn = CPC.UI.EMenuPanelDialogButton.Unknow, bool isHardwareButton = false)
         {
             // Back is ignored until the panels exist.
             if (MainUIManager.VideoPanelManager == null) return;
@@ -884,7 +884,7 @@ namespace UIC.UIManager
                                     // The direction depends on bNextChannelByUpKey. With the
                                     // option off, Down selects the next channel. With it on, Down
                                     // selects the previous one. Up does the opposite.
-                                    CPC.Actions.ActionsManager._m.Execute(CPC.UIOptions.bNextChannelByUpKey ? CPC.Actions.EAction.PreviousChannel : CPC.Actions.EAction.NextChannel);
+                                    CPC.Actions.ActionsManager._m.Execute(CPC.UIOptions.bNextChannelByUpKey ? CPC.Actions.EAction.ChannelMinus : CPC.Actions.EAction.ChannelPlus);
                                 }
                                 if (CPC.UIOptions.LogEnabled == CPC.UIOptions.ELog.Verbose) UILog.Log("keys: res=Down");
                                 return true;
@@ -901,7 +901,7 @@ namespace UIC.UIManager
                                 if (isDown)
                                 {
                                     UicApi.Owner.GetUiSoundApi().PlayUp();
-                                    CPC.Actions.ActionsManager._m.Execute(CPC.UIOptions.bNextChannelByUpKey ? CPC.Actions.EAction.NextChannel : CPC.Actions.EAction.PreviousChannel);
+                                    CPC.Actions.ActionsManager._m.Execute(CPC.UIOptions.bNextChannelByUpKey ? CPC.Actions.EAction.ChannelPlus : CPC.Actions.EAction.ChannelMinus);
                                 }
                                 if (CPC.UIOptions.LogEnabled == CPC.UIOptions.ELog.Verbose) UILog.Log("keys: res=Up");
 

@@ -1,4 +1,6 @@
 using CPC;
+using UI = CPC.UI;
+using Actions = CPC.Actions;
 
 namespace UIC.UIManager
 {

@@ -1,5 +1,6 @@
 using CPC;
 using UIC.UIElemetModels;
+using UI = CPC.UI;
 
 namespace UIC.UIManager
 {
@@ -25,7 +26,7 @@ namespace UIC.UIManager
         public static UI.ELeftPanelMode RestoreInstanceState(MyBundle state, ref CPC.UI.MenuPanelInitParams imps)
         {
             // Defaults to the channels panel when nothing was saved.
-            UI.ELeftPanelMode MenuPanelMode = (UI.ELeftPanelMode)state.GetInt("MenuPanelMode", (int)UI.ELeftPanelMode.Chanells);
+            UI.ELeftPanelMode MenuPanelMode = (UI.ELeftPanelMode)state.GetInt("MenuPanelMode", (int)UI.ELeftPanelMode.ChannelList_TvRadio);
             
              // Without saved params imps stays as the caller passed it, and the MenuMode write
              // below needs it to be non-null.

@@ -2,6 +2,7 @@ using CPC;
 using CPC.Engines;
 using CPC.UI;
 using UIC.UIElemetModels;
+using UI = CPC.UI;
 namespace UIC.UIManager
 {
     /// <summary>

@@ -65,6 +65,33 @@ namespace Providers.Satellite.Objects
             return list;
         }
 
+        /// <summary>
+        /// The settings page chose the (first) satellite of the LNB: the first position port gets
+        /// positionX10, or a position port is created when the LNB has none (positions is the
+        /// list GetLnbPositionsList gave when the page opened). A negative position changes nothing.
+        /// </summary>
+        public void SetFirstPosition(List<int> positions, int positionX10)
+        {
+            if (positionX10 < 0)
+                return;
+            foreach (TvSourceItem it in m_Ports)
+            {
+                SatellitePosition sp = it as SatellitePosition;
+                if (sp != null)
+                {
+                    sp.SetPosition(positionX10);
+                    return;
+                }
+            }
+            SatellitePosition np = new SatellitePosition(this, positionX10, 0);
+            if (m_Ports.Count == 0)
+                m_Ports.Add(np);
+            else
+                m_Ports.Insert(0, np);
+            if (positions != null && positions.IndexOf(positionX10) < 0)
+                positions.Insert(0, positionX10);
+        }
+
         public override void UpdateProviderParamsFromTree(TvSourceItem child, Provider prov)
         {
             BaseEngine.ProviderParams pp = prov.ProviderParams;

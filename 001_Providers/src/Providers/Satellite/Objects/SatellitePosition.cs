@@ -36,6 +36,14 @@ namespace Providers.Satellite.Objects
             m_Provider.ProviderParams.m_AngularPositionX10 = (ushort)positionX10;
         }
 
+        /// <summary>
+        /// The caption of the position as the tree shows it (satellite name and position).
+        /// </summary>
+        public string GetCaption()
+        {
+            return m_Provider.GetCaption();
+        }
+
         public override EObjID GetID()
         {
             return EObjID.SatPosition;

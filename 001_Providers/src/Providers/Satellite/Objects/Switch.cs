@@ -47,6 +47,20 @@ namespace Providers.Satellite.Objects
                 m_Ports.RemoveRange(n, m_Ports.Count - n);
         }
 
+        public EDiseqTypes GetSwitchType()
+        {
+            return m_Type;
+        }
+
+        /// <summary>
+        /// Changes the kind of switch; the ports follow the input count of the new kind.
+        /// </summary>
+        public void SetSwitchType(EDiseqTypes type)
+        {
+            m_Type = type;
+            SetPortCountByType();
+        }
+
         public override EObjID GetID()
         {
             return EObjID.Switch;

@@ -41,6 +41,39 @@ namespace Providers.Satellite.TranspondersBase
         }
 
         /// <summary>
+        /// Reads the lists again (after new transponder files arrived or when none were found).
+        /// </summary>
+        public void Refresh()
+        {
+            Reset();
+            GetNames();
+        }
+
+        /// <summary>
+        /// The satellites of the transponder lists of a tuner type, in list order: their captions
+        /// (name and position) and, at the same index, their positions (tenths of a degree).
+        /// </summary>
+        public string[] GetSatNames(ETunerTypes type, out List<int> positions)
+        {
+            positions = new List<int>();
+            List<string> names = new List<string>();
+            foreach (ListInfo li in GetListByType(type))
+            {
+                int pos = li.m_ID.SatPosition;
+                if (pos < 0)
+                    continue;
+                positions.Add(pos);
+                names.Add(GetSatelliteName(pos, true));
+            }
+            return names.ToArray();
+        }
+
+        public string GetSatelliteName(int positionX10, bool withPosition)
+        {
+            return GetSatelliteName((ushort)positionX10, withPosition);
+        }
+
+        /// <summary>
         /// The transponder lists available for a tuner type (empty when there are none).
         /// </summary>
         public List<ListInfo> GetListByType(ETunerTypes type)

@@ -5,6 +5,7 @@ using System.Text;
 using CPC;
 using CPC.Engines;
 using ProgDvbCommon;
+using CommonEqPreset = BaseEngineCP.CommonEqPreset;
 
 namespace UIC.Engines.ProgEngine
 {
@@ -42,11 +43,11 @@ namespace UIC.Engines.ProgEngine
 		}
 
 
-		public List<CPC.Engines.CommonEqPreset> GetPressets(out short currentID)
+		public List<CommonEqPreset> GetPressets(out short currentID)
 		{
 			if (_List.Count == 0)
 				LoadListIfNeed();
-			List<CPC.Engines.CommonEqPreset> res = new List<CommonEqPreset>();
+			List<CommonEqPreset> res = new List<CommonEqPreset>();
 			for (short j = 0; j < _List.Count; ++j)
 			{
 				// The disabled preset gets ID -100 so SetPreset can tell it apart from list

@@ -7,6 +7,9 @@ using System.Globalization;
 using System.Text;
 using static CPC.Engines.EnginesSettings;
 using EDeviceListType = BaseEngineCP.EModuleListType;
+using MySurfaceWrapper = BaseEngineCP.MySurfaceWrapper;
+using GraphPlaybackInfo = BaseEngineCP.GraphPlaybackInfo;
+using EngineScannerApi = BaseEngineCP.EngineScannerApi;
 
 namespace UIC.Engines.ProgEngine
 {
@@ -179,7 +182,7 @@ namespace UIC.Engines.ProgEngine
 
                 if (!ApplySettings(cm, customParam)) return false;
 
-                UIC.Providers.TvSourcesManager._m.StartDevicesAndUpdateTuners();
+                Providers.TvSourcesManager._m.StartDevicesAndUpdateTuners();
 
                 return true;
             }
@@ -202,7 +205,7 @@ namespace UIC.Engines.ProgEngine
             string tsf = null;
             // The timeshift size is passed whenever timeshift is on, but a file path is passed
             // only in File mode; in other modes the path stays null.
-            if (TimeShiftMode != ETimeshiftMode.Off)
+            if (TimeShiftMode != ETimeshiftMode.Disabled)
                 tss = EnginesSettings.TimeShiftSize;
             if (TimeShiftMode == ETimeshiftMode.File)
             {
@@ -713,7 +716,7 @@ namespace UIC.Engines.ProgEngine
         /// <param name="rr"></param>
         /// <param name="resultFileName"></param>
         /// <returns></returns>
-        public int Record_ThStart(int graphID, string filename, int durationSecondsOrMinus, ProvidersEngine.Scheduler.ECommand finishAction, out BaseEngine.ERecordResult rr, out string resultFileName)
+        public int Record_ThStart(int graphID, string filename, int durationSecondsOrMinus, BaseEngineCP.ESchedulerCommand finishAction, out BaseEngine.ERecordResult rr, out string resultFileName)
         {
             resultFileName = "";
             rr = BaseEngine.ERecordResult.Error;
@@ -890,7 +893,12 @@ namespace UIC.Engines.ProgEngine
             return _EnginePlatformApi.EnAPI_Scanner_Create(s, blindSearchMode);
         }
 
-        public override bool ScanTransponder(string url,
+        public override bool ScanTransponder(BaseTypes.TransponderInfo tr)
+        {
+            return ScanTransponder(tr.m_Url, tr.m_ChName, tr.m_GroupName, tr.m_Frequency, tr.m_SymbolRate, tr.m_IsVertPol, tr.m_DvbModulationPack, tr.m_S2Ext);
+        }
+
+        bool ScanTransponder(string url,
             string chName, string grName,
             int freq,
             int symbolrate,
@@ -903,7 +911,7 @@ namespace UIC.Engines.ProgEngine
                     url, grName, chName, freq, symbolrate, isVertPol, dvbpack.Value, s2pack.Value);
         }
 
-        public override List<BaseTypes.Channel> GetChannels(int fromIndex, out bool _lock)
+        public override List<BaseTypes.Channel> GetChannels(int fromIndex, ref bool _lock)
         {
             _lock = false;
             string s = _EnginePlatformApi.EnAPI_Scanner_GetChannels(fromIndex);
@@ -953,6 +961,22 @@ namespace UIC.Engines.ProgEngine
                 }
             }
             return v;
+        }
+
+        /// <summary>
+        /// This engine does not report its delivery systems.
+        /// </summary>
+        public override List<BaseTypes.DeliverySystemInfo> GetDeliverySystemInfoList()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// This engine cannot update a channel from the scanner; nothing changes.
+        /// </summary>
+        public override bool UpdateChannel(BaseTypes.Channel channel, ref BaseTypes.Channel new_channel)
+        {
+            return false;
         }
 
         public override void Destroy()

@@ -624,8 +624,8 @@ namespace UIC.Engines.ProgEngine {
       /// criticalMessage is changed only when a "cm" field is present. Commas separate fields, so
       /// the message arrives with "|" in place of ","; the replace turns each "|" back into ",".
       /// </summary>
-      public static CPC.Engines.GraphPlaybackInfo JniToEngineState(String text,ref String criticalMessage) {
-            var state = new CPC.Engines.GraphPlaybackInfo();
+      public static BaseEngineCP.GraphPlaybackInfo JniToEngineState(String text,ref String criticalMessage) {
+            var state = new BaseEngineCP.GraphPlaybackInfo();
             if (!String.IsNullOrEmpty(text)) {
             var split = text.Split(',');
             foreach (var f in split) {
@@ -748,10 +748,10 @@ namespace UIC.Engines.ProgEngine {
                                 gdl.m_List = new GraphDescription[n];
                             break;
                         case "cu":
-                            gdl.m_CurrentGraph = new MeldaTraEngineGraph(Tools.MyStrings.SafeToInt(value), EnginePlatformApi.g_DefaultEnginePlatformApi);
+                            gdl.m_CurrentGraph = new GraphID(Tools.MyStrings.SafeToInt(value));
                             break;
                         case "id":
-                            gdl.m_List[index].m_ID = new MeldaTraEngineGraph(Tools.MyStrings.SafeToInt(value), EnginePlatformApi.g_DefaultEnginePlatformApi);
+                            gdl.m_List[index].m_GraphID = new GraphID(Tools.MyStrings.SafeToInt(value));
                             break;
                         case "dv":
                             gdl.m_List[index].m_ChannelID.m_DevID.All = Tools.MyStrings.SafeToUInt32(value);

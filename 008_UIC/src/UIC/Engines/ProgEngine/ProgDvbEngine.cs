@@ -12,6 +12,8 @@ using System.Threading;
 using CPC.Helpers;
 using Providers;
 using static CPC.Engines.BaseXtvGraph;
+using EngineScannerApi = BaseEngineCP.EngineScannerApi;
+using GraphPlaybackInfo = BaseEngineCP.GraphPlaybackInfo;
 
 namespace UIC.Engines.ProgEngine
 {
@@ -94,7 +96,7 @@ namespace UIC.Engines.ProgEngine
             // The provider is looked up again here instead of using prov, so the parameters come
             // from the provider that currently owns the channel ID and tuner type.
             Provider prov2 = TvSourcesManager._m.FlexyFindProviderForChannelID(prms.CopyOfChannel.m_ID, 
-                                                                               prms.CopyOfChannel.m_TunerType, Providers.TvSourceItem.EObjectFindMode.Actual);
+                                                                               prms.CopyOfChannel.m_TunerType, Providers.TvSourceItem.EObjectFindMode.Full2);
 			if(prov2 == null)
 			{
                 UILog.Log("Error! No provider for channel!2");

@@ -9,6 +9,9 @@ using ProgDvbCommon;
 
 using CPC;
 using CPC.Engines;
+using MySurfaceWrapper = BaseEngineCP.MySurfaceWrapper;
+using GraphPlaybackInfo = BaseEngineCP.GraphPlaybackInfo;
+using Helpers = CPC.Helpers;
 
 namespace UIC.Engines.ProgEngine
 {
@@ -95,7 +98,7 @@ namespace UIC.Engines.ProgEngine
 			int f = utcEndOfClip.ToBinary() == 0? -1:(int)((utcEndOfClip - DateTime.UtcNow).TotalSeconds);
 
 			string fullName;
-			Int32 id = _EnginePlatformApi.Record_ThStart(GetID(), name, f, (ProvidersEngine.Scheduler.ECommand)finalAction, out result, out fullName);
+			Int32 id = _EnginePlatformApi.Record_ThStart(GetID(), name, f, (BaseEngineCP.ESchedulerCommand)finalAction, out result, out fullName);
 			if(id < 0)
 				return null;
 
@@ -106,7 +109,7 @@ namespace UIC.Engines.ProgEngine
 		public override RecordProcessID StartRecord(string name, ref ERecordResult result)
 		{
 			string fullName;
-			Int32 id = _EnginePlatformApi.Record_ThStart(GetID(), name, -1, ProvidersEngine.Scheduler.ECommand.NothingAfterRecord, out result, out fullName);
+			Int32 id = _EnginePlatformApi.Record_ThStart(GetID(), name, -1, BaseEngineCP.ESchedulerCommand.NothingAfterRecord, out result, out fullName);
 			if(id < 0)
 				return null;
 
@@ -477,7 +480,7 @@ namespace UIC.Engines.ProgEngine
 					// The localized message names AC3; it is replaced with the reported type.
 					string m = Loc.GetString("Type not supported Msg").Replace("AC3", typeOrNull);
 					CpcApi.Owner.MessageBox_WithCustom(c, m, delegate {}, Loc.GetString("Short manual"), delegate{
-						CpcApi.Owner.System_OpenUrl((operation == EngineBackApi.ENotSupportOperation.ErrorMessageAc3)? Helpers.StartUrls.ProgDVB_Com_Manual_ac3: Helpers.StartUrls.ProgDVB_Com_Manual);});
+						CpcApi.Owner.System_OpenUrl((operation == EngineBackApi.ENotSupportOperation.ErrorMessageAc3)? Helpers.StartUrls.MeldaTra_Com_Manual_ac3: Helpers.StartUrls.MeldaTra_Com_Manual);});
 					}
 					break;
 				}
@@ -519,7 +522,7 @@ namespace UIC.Engines.ProgEngine
 		void BackApi_UpdateDynamicUrl(Channel ch) //runs at tread
 		{
 			CpcApi.Owner.Threads_UIRun(new Action(()=>{
-				var provider = Providers.ProvidersManagerQ.FindProviderForDeviceID(ch.m_ID.m_DevID);
+				var provider = Providers.ProvidersManager._m.FindProviderForDeviceID(ch.m_ID.m_DevID);
 				if(provider == null)
 				{
 					UILog.Log("OnUpdateDynamicUrl Error! No provider!");
@@ -528,7 +531,7 @@ namespace UIC.Engines.ProgEngine
 
 				// The list copy is preferred so the URL refresh works on current channel data,
 				// cloned so the list entry is not changed.
-				Channel chTmp = ChList.ChannelList.FindChannel(ch.m_ID);
+				Channel chTmp = ChList.ChannelList._m.FindChannel(ch.m_ID);
 				if(chTmp != null)
 					ch = chTmp.CloneMe();
 

@@ -9,7 +9,7 @@ namespace UIC.Engines.ProgEngine
 	public class StaticProgEngineEvents
 	{
 		#region UpdateRecordState_
-		public delegate void OnUpdateRecordStateHandler(int graphid, BaseEngineCP.ERecordUpdateType state, string fname, ProvidersEngine.Scheduler.ECommand finishComand);
+		public delegate void OnUpdateRecordStateHandler(int graphid, BaseEngineCP.ERecordUpdateType state, string fname, BaseEngineCP.ESchedulerCommand finishComand);
 
 		/// <summary>
 		/// Each event has its own lock, so add, remove and raise for one event are serialized
@@ -37,7 +37,7 @@ namespace UIC.Engines.ProgEngine
 		/// same event from another thread, or blocks, holds up every other subscriber call; the
 		/// same thread can re-enter because Monitor locks are reentrant.
 		/// </summary>
-		public static void DoUpdateRecordState(int graphid, BaseEngineCP.ERecordUpdateType state, string fname, ProvidersEngine.Scheduler.ECommand finishComand)
+		public static void DoUpdateRecordState(int graphid, BaseEngineCP.ERecordUpdateType state, string fname, BaseEngineCP.ESchedulerCommand finishComand)
 		{
 			lock(csUpdateRecordState)
 			{
@@ -122,7 +122,7 @@ namespace UIC.Engines.ProgEngine
 
 		#region BitmapSubtitles_
 
-		public delegate void OnBitmapSubtitlesHandler(CPC.Engines.BitmapSubtitlesParams bmp);
+		public delegate void OnBitmapSubtitlesHandler(BaseEngineCP.BitmapSubtitlesParams bmp);
 		static object csBitmapSubtitles = new object();
 		static event OnBitmapSubtitlesHandler BitmapSubtitles = null;
 		public static void BitmapSubtitles_AddEvent(OnBitmapSubtitlesHandler p)
@@ -139,7 +139,7 @@ namespace UIC.Engines.ProgEngine
 				BitmapSubtitles -= p;
 			}
 		}
-		public static void DoBitmapSubtitles(CPC.Engines.BitmapSubtitlesParams bmp)
+		public static void DoBitmapSubtitles(BaseEngineCP.BitmapSubtitlesParams bmp)
 		{
 			lock(csBitmapSubtitles)
 			{

@@ -1,6 +1,7 @@
 using CPC;
 using System.Text;
 using UIC.LeftMenuPages;
+using UI = CPC.UI;
 
 namespace UIC.UIElemetModels.CheckBox
 {

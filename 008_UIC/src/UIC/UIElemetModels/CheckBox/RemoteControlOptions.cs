@@ -2,6 +2,7 @@ using System.Text;
 using CPC.Actions;
 using CPC;
 using UIC.LeftMenuPages;
+using UI = CPC.UI;
 
 namespace UIC.UIElemetModels.CheckBox
 {

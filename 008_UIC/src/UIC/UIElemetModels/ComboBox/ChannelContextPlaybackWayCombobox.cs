@@ -4,6 +4,7 @@ using UIC.LeftMenuPages;
 using Providers;
 using CPC;
 using CPC.Engines.ProgEngine;
+using EChannelCodecClass = CPC.Engines.EChannelCodecClass;
 
 namespace UIC.UIElemetModels.ComboBox
 {
@@ -18,7 +19,7 @@ namespace UIC.UIElemetModels.ComboBox
             internal ChannelTagItem(BaseTypes.EChannelPlaybackModeTag tag)
             {
                 Tag = tag;
-                Caption = CPC.Engines.PlaybackModesConsts.GetPlaybackModeCaption(tag, EChannelCodecClass.EChannelCodecClassNone);
+                Caption = CPC.Engines.PlaybackModesConsts.GetPlaybackModeCaption(tag, EChannelCodecClass.None);
             }
 
             internal ChannelTagItem(EChannelCodecClass wayID, string mediacodec)
@@ -57,7 +58,7 @@ namespace UIC.UIElemetModels.ComboBox
 
             try
             {
-                CollectPossibleModesForChannel(_Modes, true, _Channel, CPC.Engines.ProgEngine.EChannelCodecClass.EChannelCodecClassNone);
+                CollectPossibleModesForChannel(_Modes, true, _Channel, EChannelCodecClass.None);
             }
             catch
             {
@@ -74,10 +75,10 @@ namespace UIC.UIElemetModels.ComboBox
                 if (channel == null || channel.m_ID.m_DevID.IsNetDevice)
                 {
                     tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.XtvDvr));
-                    if (CPC.Customization.GlobalCPC.IsExoplayerPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.ExoStream_XTV));
+                    if (CPC.Customization.GlobalUI.IsExoplayerPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.ExoStream_XTV));
                 }
 
-                if (CPC.Customization.GlobalCPC.IsOpenMAXPossible)
+                if (CPC.Customization.GlobalUI.IsOpenMAXPossible)
                 {
                     if (isTS)
                     {
@@ -85,7 +86,7 @@ namespace UIC.UIElemetModels.ComboBox
                     }
                 }
 
-                if (CPC.Customization.GlobalCPC.IsFFMpegPossible)
+                if (CPC.Customization.GlobalUI.IsFFMpegPossible)
                 {
                     tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.FFMpeg));
                 }
@@ -93,12 +94,12 @@ namespace UIC.UIElemetModels.ComboBox
                 if (isTS)
                 {
                     tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.BasicXtvGraph2));
-                    if (CPC.Customization.GlobalCPC.IsMPPlusHLSPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.MPlusHlsDvrWithVarPlay));
+                    if (CPC.Customization.GlobalUI.IsMPPlusHLSPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.MPlusHlsDvrWithVarPlay));
                 }
 
                 if (UicApi.Owner.GetAdcEngines().IsMediaCodecsPossible())
                 {
-                    if (codecType != EChannelCodecClass.EChannelCodecClassNone)
+                    if (codecType != EChannelCodecClass.None)
                     {
                         List<string> codecList = UicApi.Owner.GetAdcEngines().GetCodecList(codecType, true);
                         if (codecList != null)
@@ -126,20 +127,20 @@ namespace UIC.UIElemetModels.ComboBox
                 catch
                 {
                 }
-                if (CPC.Customization.GlobalCPC.IsExternalPossible)
+                if (CPC.Customization.GlobalUI.IsExternalPossible)
                 {
                     tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.External));
                 }
             }
             else
             {
-                if (CPC.Customization.GlobalCPC.IsFFMpegPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.FFMpeg));
+                if (CPC.Customization.GlobalUI.IsFFMpegPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.FFMpeg));
 
                 if (UicApi.Owner.GetAdcEngines().IsMediaCodecsPossible()) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.MediaCodec));
 
                 tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.XtvDvr));
-                if (CPC.Customization.GlobalCPC.IsExoplayerPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.ExoStream_XTV));
-                if (CPC.Customization.GlobalCPC.IsExternalPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.External));
+                if (CPC.Customization.GlobalUI.IsExoplayerPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.ExoStream_XTV));
+                if (CPC.Customization.GlobalUI.IsExternalPossible) tagList.Add(new ChannelTagItem(BaseTypes.EChannelPlaybackModeTag.External));
             }
         }
 

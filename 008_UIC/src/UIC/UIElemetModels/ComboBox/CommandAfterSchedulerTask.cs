@@ -1,6 +1,7 @@
 using ProvidersEngine.Scheduler;
 using UIC.LeftMenuPages;
 using System.Collections.Generic;
+using ECommand = BaseEngineCP.ESchedulerCommand;
 
 namespace UIC.UIElemetModels.ComboBox
 {

@@ -19,7 +19,7 @@ namespace UIC.UIElemetModels.ComboBox
 		/// The full default order applies only when both ExoPlayer and External are possible.
 		/// Otherwise the list is rebuilt with MediaPlayer always first.
 		/// </summary>
-		private EnginesSettings.EEngine[] _Engines = new EnginesSettings.EEngine[] { EnginesSettings.EEngine.MeldaTraEngine, EnginesSettings.EEngine.MediaPlayer, EnginesSettings.EEngine.ExoPlayer, EnginesSettings.EEngine.ExternalPlayer };
+		private EnginesSettings.EEngine[] _Engines = new EnginesSettings.EEngine[] { EnginesSettings.EEngine.ProgDVBEngine, EnginesSettings.EEngine.MediaPlayer, EnginesSettings.EEngine.ExoPlayer, EnginesSettings.EEngine.ExternalPlayer };
 
 		public Engines(LeftMenuPageModelContext context) : base(context)
 		{
@@ -29,8 +29,8 @@ namespace UIC.UIElemetModels.ComboBox
 				list.Add(EnginesSettings.EEngine.MediaPlayer);
 				// MeldaTraEngine is only checked for possibility on this reduced path; on the
 				// default path it is listed unconditionally.
-				if (CPC.Customization.GlobalUI.IsMeldaTraEnginePossible)
-					list.Add(EnginesSettings.EEngine.MeldaTraEngine);
+				if (CPC.Customization.GlobalUI.IsProgDVBEnginePossible)
+					list.Add(EnginesSettings.EEngine.ProgDVBEngine);
 				if (CPC.Customization.GlobalUI.IsExoplayerPossible)
 					list.Add(EnginesSettings.EEngine.ExoPlayer);
 				if (CPC.Customization.GlobalUI.IsExternalPossible)
@@ -96,7 +96,7 @@ namespace UIC.UIElemetModels.ComboBox
 			{
 				case EnginesSettings.EEngine.ExoPlayer:
 					return CPC.Loc.GetString("ExoPlayer tooltip");
-				case EnginesSettings.EEngine.MeldaTraEngine:
+				case EnginesSettings.EEngine.ProgDVBEngine:
 					return CPC.Loc.GetString("ProgEngine tooltipn1");
 				case EnginesSettings.EEngine.MediaPlayer:
 					return CPC.Loc.GetString("MediaPlayer tooltip");

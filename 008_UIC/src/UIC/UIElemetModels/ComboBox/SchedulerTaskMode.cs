@@ -13,7 +13,7 @@ namespace UIC.UIElemetModels.ComboBox
     {
         private SchedulerItem _SchedulerItem;
 
-        private ESchedulerSetChannelMode[] commands = new ESchedulerSetChannelMode[] { ESchedulerSetChannelMode.Common, ESchedulerSetChannelMode.Record  };
+        private ESchedulerSetChannelMode[] commands = new ESchedulerSetChannelMode[] { ESchedulerSetChannelMode.Normal, ESchedulerSetChannelMode.Background  };
 
         public SchedulerTaskMode(LeftMenuPageModelContext context, SchedulerItem item) : base(context)
         {
@@ -63,8 +63,8 @@ namespace UIC.UIElemetModels.ComboBox
         {
             switch (cmd)
             {
-                case ESchedulerSetChannelMode.Common: return Loc.GetString("StyleNormal");
-                case ESchedulerSetChannelMode.Record: return Loc.GetString("Background record");
+                case ESchedulerSetChannelMode.Normal: return Loc.GetString("StyleNormal");
+                case ESchedulerSetChannelMode.Background: return Loc.GetString("Background record");
             }
             return Loc.GetString("None");
         }

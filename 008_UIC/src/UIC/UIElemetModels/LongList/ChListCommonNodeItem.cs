@@ -181,7 +181,7 @@ namespace UIC.UIElemetModels.LongList
           if (n.Type != Node.EType.Channel)
             continue;
 
-          EPG.Data.EpgProgram programm = storage.FindGlobal(n.Channel.m_ID);
+          EPG.Data.EpgChannel programm = storage.FindGlobal(n.Channel.m_ID);
           if (programm != null)
           {
             return n;

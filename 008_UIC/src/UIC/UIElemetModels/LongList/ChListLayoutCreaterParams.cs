@@ -58,7 +58,7 @@ namespace UIC.UIElemetModels.LongList
       {
         if (node.Type == Node.EType.Channel)
         {
-          if (CPC.Helpers.ChannelLogosManager.IsChannelHaveLinkToLogo(node.Channel))
+          if (Tools.ChannelLogosManager.IsChannelHaveLinkToLogo(node.Channel))
           {
             return true;
           }

@@ -5,6 +5,7 @@ using BaseTypes;
 
 using CPC.Engines;
 using CPC.Engines.MP;
+using MySurfaceWrapper = BaseEngineCP.MySurfaceWrapper;
 
 
 namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
@@ -24,7 +25,7 @@ namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
             _m = new InEngine(api);
         }
 
-        internal void OnStopChannel()
+        public virtual void OnStopChannel()
         {
             // Channel ID 10 is used for both calls so that a player which filters on the ID
             // accepts the stop request. A null URL means stop.
@@ -70,7 +71,7 @@ namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
 
             return false;
         }
-        public void SetVideoPanelInterface(IVideoPanelOfPlayer ipi)
+        public virtual void SetVideoPanelInterface(IVideoPanelOfPlayer ipi)
         {
             // Kept so a player created later by ChangePlaybackMode can be given the same panel.
             _LastIVideoPanelOfPlayer = ipi;
@@ -80,7 +81,7 @@ namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
             }
         }
 
-        public void BeforeSetChannel(EChannelPlaybackModeTag mode, int setChannelID, Channel ch)
+        public virtual void BeforeSetChannel(EChannelPlaybackModeTag mode, int setChannelID, Channel ch)
         {
             EUIPlayerType uitype = GetPlayerType(mode);
 
@@ -94,7 +95,7 @@ namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
 
         public abstract void CreatePlayer(EUIPlayerType uitype);
 
-        public void ChangePlaybackMode(int setChID, EChannelPlaybackModeTag mode)
+        public virtual void ChangePlaybackMode(int setChID, EChannelPlaybackModeTag mode)
         {
             EUIPlayerType uitype = GetPlayerType(mode);
 

@@ -8,6 +8,9 @@ using CPC.Helpers;
 using CPC.UI;
 using CpcApi = CPC.CpcApi;
 using UIC.Engines.ProgEngine.UIPlayerForProgEngine;
+using MySurfaceWrapper = BaseEngineCP.MySurfaceWrapper;
+using CommonEqPreset = BaseEngineCP.CommonEqPreset;
+using EngineScannerApi = BaseEngineCP.EngineScannerApi;
 
 namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
 {
@@ -62,8 +65,8 @@ namespace CPC.Engines
 {
     public enum EPlaybackEngineType
     {
-        None, ProgDvbEngine, MediaPlayer, Chromecast, ChromecastPlus,
-        ExternalPlayer, ExternalPlayerPlus, ExternalPlayerAfterBack, UiExoPlayer
+        None, MeldaTraEngine, MediaPlayer, Chromecast, ChromecastPlus,
+        ExternalPlayer, ExternalPlayerPlus, ExternalPlayerAfterBack, UiExoPlayer, NewMediaPlayer
     };
     /// <summary>
     /// None is last, so default(EPlaybackMode) is TVChannel, not None.
@@ -341,7 +344,9 @@ namespace CPC.UI
         GlobalGuideLinks,
         WaitingUpdateOfList,
         WaitingSavingData,
-        TeletextMenu
+        TeletextMenu,
+        VOD,
+        VODInfo
     };
 
     public enum EVideoPanelMode
@@ -363,7 +368,11 @@ namespace CPC.UI
         RadioOnRight,
         RadioOnTop2,
         NoChange,
-        FullscreenSwitch
+        FullscreenSwitch,
+        EPG2,
+        EPG_ListRight,
+        EpgNow,
+        MinFavList
     };
 
 
@@ -388,7 +397,7 @@ namespace CPC.UI
 
     public enum EMenuPanelDialogButton { Unknow,OK,Cancel,Custom,SecondCustom};
 
-    public enum EDisplayFormat { Phone, Tab, TV};
+    public enum EDisplayFormat { Phone, Tab, TV, Edid50HzPal};
     
     /// <summary>
     /// Main UI controller used by panels to change modes, navigate back and dispatch commands.
@@ -740,7 +749,8 @@ namespace UIC.PopupDialogs
         ScheduelrTask,
         MessageBox,
         SleepTimer,
-        PurchasesDlg
+        PurchasesDlg,
+        DoReminder
     }
     public interface IPopupPopupUIElemetsContextOwner
     {

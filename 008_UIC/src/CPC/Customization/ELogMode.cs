@@ -1,0 +1,11 @@
+namespace CPC.Customization
+{
+    /// <summary>
+    /// The engine's log as an edition sets it.
+    /// </summary>
+    public enum ELogMode
+    {
+        OFF,
+        Debug
+    }
+}
