@@ -70,26 +70,13 @@ namespace Providers
 
         /// <summary>
         /// Enabled network providers followed by the device modules of the engine (only the
-        /// started ones for OnlyStarted). For the UI (fromUI) every family that is not hidden is
-        /// listed, with Enabled telling whether it is switched on.
+        /// started ones for OnlyStarted).
         /// </summary>
         public static List<DeviceInfoWrapper> GetDeviceList(EGetParams p, bool fromUI)
         {
             List<DeviceInfoWrapper> list = new List<DeviceInfoWrapper>();
-            if (fromUI)
-            {
-                foreach (KeyValuePair<NetProviders.MetaProvider, bool> mp in EnabledNetDevicesList.GetNetProvidersWithState())
-                {
-                    DeviceInfoWrapper w = new DeviceInfoWrapper(mp.Key, true);
-                    w.Enabled = mp.Value;
-                    list.Add(w);
-                }
-            }
-            else
-            {
-                foreach (NetProviders.MetaProvider mp in EnabledNetDevicesList.GetEnabledNetProviders())
-                    list.Add(new DeviceInfoWrapper(mp, true));
-            }
+            foreach (NetProviders.MetaProvider mp in EnabledNetDevicesList.GetEnabledNetProviders())
+                list.Add(new DeviceInfoWrapper(mp, true));
             if (PEMain.st.BackApi != null)
             {
                 List<DeviceInfo> devs = PEMain.st.BackApi.GetNotNetworkDeviceList(p == EGetParams.OnlyStarted);

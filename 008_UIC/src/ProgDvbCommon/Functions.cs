@@ -91,16 +91,38 @@ namespace ProgDvbCommon
         }
 
         /// <summary>
-        /// The source devices for the TV sources page: enabled network providers, then device
-        /// modules, sorted as the page lists them.
+        /// The source devices for the TV sources page, sorted as the page lists them: the device
+        /// modules of the engine by name, then every network family the edition offers (Enabled
+        /// tells whether it is switched on) by group (NetProviders.GetSortNetProviderIndex) and
+        /// name.
         /// </summary>
         public static List<Providers.DeviceInfoWrapper> UI_GetSortedListOfDevices(bool fromUI)
         {
-            List<Providers.DeviceInfoWrapper> list = Providers.DeviceInfoWrapper.GetDeviceList(Providers.DeviceInfoWrapper.EGetParams.All, fromUI);
+            // Every network family the edition offers, switched on or not (Enabled), then the
+            // devices of the engine.
+            List<Providers.DeviceInfoWrapper> list = new List<Providers.DeviceInfoWrapper>();
+            foreach (KeyValuePair<Providers.Devices.NetProviders.MetaProvider, bool> mp in Providers.Devices.EnabledNetDevicesList.GetNetProvidersWithState())
+            {
+                Providers.DeviceInfoWrapper w = new Providers.DeviceInfoWrapper(mp.Key, true);
+                w.Enabled = mp.Value;
+                list.Add(w);
+            }
+            foreach (Providers.DeviceInfoWrapper w in Providers.DeviceInfoWrapper.GetDeviceList(Providers.DeviceInfoWrapper.EGetParams.All, fromUI))
+            {
+                if (!w.IsNetProvider)
+                    list.Add(w);
+            }
             list.Sort((a, b) =>
             {
                 if (a.IsNetProvider != b.IsNetProvider)
                     return a.IsNetProvider ? 1 : -1;
+                if (a.IsNetProvider)
+                {
+                    int ga = Providers.Devices.NetProviders.GetSortNetProviderIndex(a.m_ID.m_ID, a.m_ID.m_TunerType) & Providers.Devices.NetProviders.SI_MASK;
+                    int gb = Providers.Devices.NetProviders.GetSortNetProviderIndex(b.m_ID.m_ID, b.m_ID.m_TunerType) & Providers.Devices.NetProviders.SI_MASK;
+                    if (ga != gb)
+                        return ga.CompareTo(gb);
+                }
                 return string.Compare(a.Name, b.Name, StringComparison.CurrentCultureIgnoreCase);
             });
             return list;
