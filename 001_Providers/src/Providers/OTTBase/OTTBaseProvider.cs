@@ -57,18 +57,41 @@ namespace Providers.OTTBase
             return api != null && api.RequestUrl(this, prms, resultApi, forceNewSession);
         }
 
+        /// <summary>
+        /// The command that downloads the channel list of this provider; null when the service
+        /// has none.
+        /// </summary>
+        protected internal virtual ChannelListBaseCommand MakeChannelListCommand()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The command that downloads the guide of this provider; null when the service has none.
+        /// </summary>
+        protected internal virtual GuideBaseCommand MakeGuideCommand()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Queues the channel list ("ch") and the guide ("epg") of the service as custom update
+        /// tasks when they are asked for and due; the queue runs the channel list first.
+        /// </summary>
         public override void GetTaskListForProviderUpdate(ExchangeHub.UpdateProviderRequestParams p)
         {
-            // FILL: when CheckUpdateInterval(p, "ch") and p.bNeedChannelList, add the task that
-            // runs the service's channel list command chain (login if needed, categories, channel
-            // list; ExchangeHub.ICustomByProviderTask reports the end) and imports the result with
-            // ChList.Import.BaseImportedChannel.ImportChannnels(list, this, caption,
-            // GetOTTBaseProviderType().GetEpgSourceFileID(), GetOTTBaseProviderType()
-            // .GetLogosRootUrl()); with p.bNeedEpg and CheckUpdateInterval(p, "epg") the guide
-            // command task. The command classes (Providers.OTTBase.*BaseCommand) come with the
-            // web-API providers. Callers: ProvidersManager.GetTaskListForUpdateAllProviders,
-            // ScanOrUpdate.
-            throw new System.NotImplementedException("FILL");
+            if (p.bNeedChannelList && CheckUpdateInterval(p, "ch"))
+            {
+                ChannelListBaseCommand cmd = MakeChannelListCommand();
+                if (cmd != null)
+                    p.Result.Add(new CustomByProviderTask(cmd, p.ForceMode));
+            }
+            if (p.bNeedEpg && CheckUpdateInterval(p, "epg"))
+            {
+                GuideBaseCommand cmd = MakeGuideCommand();
+                if (cmd != null)
+                    p.Result.Add(new CustomByProviderTask(cmd, p.ForceMode));
+            }
         }
 
         public override bool ScanOrUpdate(ProvidersEngine.MyDialogOwner parent, List<ExchangeHub.Task> tasks, bool forscan)

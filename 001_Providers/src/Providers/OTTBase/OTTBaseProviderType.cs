@@ -54,6 +54,23 @@ namespace Providers.OTTBase
             protected set { m_ApiServerUrl = value; }
         }
 
+        /// <summary>
+        /// Whether the options ask for the parental password of the account.
+        /// </summary>
+        public bool IsRequestParentPassword()
+        {
+            ApiManagerBase api = GetApiManager();
+            return api != null && api.ProviderExtApi_IsNeedParentPassword();
+        }
+
+        /// <summary>
+        /// Whether the service offers its streams as HLS too (option m_bUseHLS).
+        /// </summary>
+        public virtual bool IsNeedUseHLS()
+        {
+            return false;
+        }
+
         protected virtual string GetDefaultApiServerUrl()
         {
             return "";

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.Threading;
+using ExchangeHub;
+
+namespace Providers.OTTBase
+{
+    /// <summary>
+    /// Queue task of an update that an API command chain does itself (channel list, categories,
+    /// guide of an OTT service): Prepare starts the process and the queue waits until the process
+    /// reports its end; there is nothing to download afterwards.
+    /// </summary>
+    public class CustomByProviderTask : ExchangeHub.Task, ICustomByProviderTask
+    {
+        private ICustomUpdateProcess m_Process;
+        private EForceMode m_ForceMode;
+        private ManualResetEvent m_evFinish = null;
+        private readonly object m_Lock = new object();
+        private bool m_bFinished = false;
+
+        public CustomByProviderTask(ICustomUpdateProcess process, EForceMode forceMode)
+            : base("")
+        {
+            m_Process = process;
+            m_ForceMode = forceMode;
+            m_Caption = process.ICustomUpdateProcess_UiGetCaption();
+            m_UniqClassID = process.ICustomUpdateProcess_GetUniqClassID();
+        }
+
+        public ICustomUpdateProcess Process => m_Process;
+
+        public override EForceMode GetForceMode()
+        {
+            return m_ForceMode;
+        }
+
+        public override ESortIndex GetSortIndex()
+        {
+            return m_Process.ICustomUpdateProcess_GetSortIndex();
+        }
+
+        public override string GetUICaption()
+        {
+            return m_Process.ICustomUpdateProcess_UiGetCaption();
+        }
+
+        public override bool IsGuide()
+        {
+            return m_Process.ICustomUpdateProcess_IsGuide();
+        }
+
+        public override Provider GetProviderForGuide()
+        {
+            return m_Process.ICustomUpdateProcess_GetProviderForGuide();
+        }
+
+        public override bool Prepare(ManualResetEvent ev, out EResult res)
+        {
+            res = EResult.OK;
+            lock (m_Lock)
+            {
+                m_evFinish = ev;
+                m_bFinished = false;
+            }
+            m_Process.ICustomUpdateProcess_SetCustomByProviderTask(this);
+            if (!m_Process.ICustomUpdateProcess_Start())
+            {
+                m_PrepareResult = EResult.Error;
+                ICustomByProviderTask_OnFinish();
+            }
+            return true;
+        }
+
+        public void ICustomByProviderTask_OnFinish()
+        {
+            lock (m_Lock)
+            {
+                if (m_bFinished)
+                    return;
+                m_bFinished = true;
+                if (m_evFinish != null)
+                    m_evFinish.Set();
+                m_evFinish = null;
+            }
+        }
+
+        /// <summary>
+        /// The process did its work in Prepare.
+        /// </summary>
+        public override bool TryOfflineUpdate(List<ExchangeHub.Task> newTasks, ref string error)
+        {
+            return true;
+        }
+
+        public override void Abort()
+        {
+            base.Abort();
+            lock (m_Lock)
+            {
+                m_evFinish = null;
+            }
+            m_Process.ICustomUpdateProcess_Abort();
+        }
+    }
+}
