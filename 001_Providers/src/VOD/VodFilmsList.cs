@@ -10,9 +10,8 @@ namespace VOD
         public VodGenre Genre;
         public int TotalCount = 0;
 
-        public VodFilmsList(VodGenre genre)
+        public VodFilmsList()
         {
-            Genre = genre;
         }
 
         public bool IsComplete => Count >= TotalCount;

@@ -28,8 +28,7 @@ namespace Providers.Devices
             /// </summary>
             public bool m_bEnabled = true;
             /// <summary>
-            /// Builds the tuner object for a device ID of this family; null while the family's
-            /// provider classes are not available.
+            /// Builds the tuner object for a device ID of this family.
             /// </summary>
             public Func<DeviceIDWT, ProviderType> m_Creator = null;
 
@@ -60,6 +59,9 @@ namespace Providers.Devices
         public const int SUB_SHURA_TV = 11;
         public const int SUB_LANVI_TIX = 12;
         public const int SUB_OBTA_NIX = 13;
+        public const int SUB_SOVOK_TV = 14;
+        public const int SUB_STALKER = 15;
+        public const int SUB_TRICOLOR = 16;
         /// <summary>
         /// Source templates (TvSourcesTemplates) get family numbers from here on.
         /// </summary>
@@ -80,13 +82,16 @@ namespace Providers.Devices
         public static MetaProvider g_FileTeleport = new MetaProvider("File-Teleport", new DeviceIDWT(0, SUB_FILE_TELEPORT, ETunerTypes.IPTV), "FileTeleport", false, id => new FileTeleportProviderType());
         public static MetaProvider g_NascheTV = new MetaProvider("NascheTV", new DeviceIDWT(0, SUB_NASCHE_TV, ETunerTypes.IPTV), "NascheTV", false, id => new NascheTVProviderType());
         public static MetaProvider g_RodnoeTV = new MetaProvider("RodnoeTV", new DeviceIDWT(0, SUB_RODNOE_TV, ETunerTypes.IPTV), "RodnoeTV", false, id => new RodnoeTVProviderType());
-        // The creators of the families below come with their provider types (web API folders).
-        public static MetaProvider g_TorrentTV = new MetaProvider("Torrent TV", new DeviceIDWT(0, SUB_TORRENT_TV, ETunerTypes.IPTV), "TorrentTV", false);
-        public static MetaProvider g_CydanorTV = new MetaProvider("CydanorTV", new DeviceIDWT(0, SUB_CYDANOR_TV, ETunerTypes.IPTV), "CydanorTV", false);
-        public static MetaProvider g_RodinaTV = new MetaProvider("RodinaTV", new DeviceIDWT(0, SUB_RODINA_TV, ETunerTypes.IPTV), "RodinaTV", false);
-        public static MetaProvider g_ShuraTV = new MetaProvider("ShuraTV", new DeviceIDWT(0, SUB_SHURA_TV, ETunerTypes.IPTV), "ShuraTV", false);
-        public static MetaProvider g_LanviTix = new MetaProvider("LanviTix", new DeviceIDWT(0, SUB_LANVI_TIX, ETunerTypes.IPTV), "LanviTix", false);
-        public static MetaProvider g_ObtaNix = new MetaProvider("ObtaNix", new DeviceIDWT(0, SUB_OBTA_NIX, ETunerTypes.IPTV), "ObtaNix", false);
+        public static MetaProvider g_TorrentTV = new MetaProvider("Torrent TV", new DeviceIDWT(0, SUB_TORRENT_TV, ETunerTypes.IPTV), "TorrentTV", false, id => new TorrentTV.TorrentTVProviderType());
+        // The guide commands of CydanorTV and RodinaTV look their channels up under these list IDs.
+        public static MetaProvider g_CydanorTV = new MetaProvider("CydanorTV", VirtualDevID.g_CydanorTvDeviceID, "CydanorTV", false, id => new CydanorTV.CydanorTvProviderType());
+        public static MetaProvider g_RodinaTV = new MetaProvider("RodinaTV", VirtualDevID.g_RodinaTvDeviceID, "RodinaTV", false, id => new RodinaTV.RodinaTvProviderType());
+        public static MetaProvider g_ShuraTV = new MetaProvider("ShuraTV", new DeviceIDWT(0, SUB_SHURA_TV, ETunerTypes.IPTV), "ShuraTV", false, id => new ShuraTV.ShuraTVProviderType());
+        public static MetaProvider g_LanviTix = new MetaProvider("LanviTix", new DeviceIDWT(0, SUB_LANVI_TIX, ETunerTypes.IPTV), "LanviTix", false, id => new LanviTix.LanviTixProviderType());
+        public static MetaProvider g_ObtaNix = new MetaProvider("ObtaNix", new DeviceIDWT(0, SUB_OBTA_NIX, ETunerTypes.IPTV), "ObtaNix", false, id => new ObtaNix.ObtaNixProviderType());
+        public static MetaProvider g_SovokTV = new MetaProvider("SovokTV", new DeviceIDWT(0, SUB_SOVOK_TV, ETunerTypes.IPTV), "SovokTV", false, id => new SovokTV.SovokTvProviderType());
+        public static MetaProvider g_Stalker = new MetaProvider("Stalker portal", new DeviceIDWT(0, SUB_STALKER, ETunerTypes.IPTV), "Stalker", false, id => new Stalker.StalkerProviderType(id));
+        public static MetaProvider g_Tricolor = new MetaProvider("Tricolor receiver", new DeviceIDWT(0, SUB_TRICOLOR, ETunerTypes.IPTV), "Tricolor", false, id => new TricolorTVProviderType());
 
         /// <summary>
         /// The built-in families, the templates and the families the host adds (the host adds
@@ -97,7 +102,7 @@ namespace Providers.Devices
             List<MetaProvider> list = new List<MetaProvider>
             {
                 g_InternetTV, g_Iptv, g_FileTeleport, g_NascheTV, g_RodnoeTV,
-                g_TorrentTV, g_CydanorTV, g_RodinaTV, g_ShuraTV, g_LanviTix
+                g_TorrentTV, g_CydanorTV, g_RodinaTV, g_ShuraTV, g_LanviTix, g_SovokTV, g_Stalker, g_Tricolor
             };
             list.AddRange(TvSourcesTemplates.TvSourcesTemplateManager.GetMetaProviders());
             if (PEMain.st.BackApi != null)

@@ -12,5 +12,15 @@ namespace Providers.FileTeleport
             : base(devID, pt)
         {
         }
+
+        protected internal override ChannelListBaseCommand MakeChannelListCommand()
+        {
+            return new SovokTV.API.ChannelListCommand(GetApiManager(), this);
+        }
+
+        protected internal override GuideBaseCommand MakeGuideCommand()
+        {
+            return new SovokTV.API.GuideCommand(GetApiManager(), this);
+        }
     }
 }

@@ -28,7 +28,7 @@ namespace Providers.ShuraTV
 
 		protected override string MakeUrl()
 		{
-			var url = String.Format("http://pl.tvshka.net/?uid={0}&srv={1}&type=xml", 
+			var url = String.Format("{0}/?uid={1}&srv={2}&type=xml", ApiManagerBase.GetProviderType().ApiServerUrl,
 				ShuraTVApiManager._m.m_Session2.m_SID, ShuraTVProviderType.g_Server);
 			return url;
 		}

@@ -17,8 +17,8 @@ namespace Providers.TorrentTV
     class HtmlGrabber_Torrent_TV_ru : Task
     {
 
-        private static string m_RootUrl = "http://torrent-tv.ru/channels.php";
-        private static string m_RootUrl_root = "http://torrent-tv.ru/";
+        private static string m_RootUrl => m_RootUrl_root + "channels.php";
+        private static string m_RootUrl_root => TorrentTVProviderType.g_SiteUrl;
 
         public delegate void ApplyChannelListEventHandler(List<BaseTypes.Channel> list);
         public event ApplyChannelListEventHandler ApplyChannelList = null;
@@ -143,7 +143,7 @@ namespace Providers.TorrentTV
                     genre = row_1.Substring(ap + 1, ap2 - ap - 1);
                 }
 
-                p = row_1.IndexOf("http://torrent-tv.ru/torrent-online.php?translation=");
+                p = row_1.IndexOf(m_RootUrl_root + "torrent-online.php?translation=");
                 if (p > 0)
                 {
                     var ap = row_1.IndexOf('"', p);

@@ -77,7 +77,7 @@ namespace Providers.Megogo.API
             TimeSpan MaxPeriod = EpgDataStorage.BaseStorePeriod + TimeSpan.FromDays(30);
             int period = 30;
 
-            string url = string.Format("{0}epg?token={1}&channels={2}&time={3}&period={4}"
+            string url = string.Format("{0}/epg?token={1}&channels={2}&time={3}&period={4}"
                                        , ApiManagerBase.GetProviderType().ApiServerUrl
                                        , ApiManagerBase.m_Session2.m_Token
                                        , ids

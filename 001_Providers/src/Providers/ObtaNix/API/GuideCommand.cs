@@ -71,7 +71,7 @@ namespace Providers.ObtaNix.API
             var period = EpgDataStorage.BaseStorePeriod + TimeSpan.FromDays(30);
             int dayDuration = 30;
 
-            var url = String.Format("{0}epg?token={1}&channels={2}&time={3}&period={4}", ApiManagerBase.GetProviderType().ApiServerUrl, ApiManagerBase.m_Session2.m_Token, channels, start, dayDuration);
+            var url = String.Format("{0}/epg?token={1}&channels={2}&time={3}&period={4}", ApiManagerBase.GetProviderType().ApiServerUrl, ApiManagerBase.m_Session2.m_Token, channels, start, dayDuration);
             return url;
         }
 
@@ -235,7 +235,7 @@ namespace Providers.ObtaNix.API
         private void ApplyChannel(string cid, List<EpgItem> list)
         {
             if (string.IsNullOrEmpty(cid)) return;
-            BaseTypes.ChannelID cuid = new BaseTypes.ChannelID(new BaseTypes.OttID(BaseTypes.EOttIdType.Unknown, cid), ApiManagerBase.GetProviderType().GetDeviceID());
+            BaseTypes.ChannelID cuid = new BaseTypes.ChannelID(new BaseTypes.OttID(BaseTypes.EOttIdType.Text, cid), ApiManagerBase.GetProviderType().GetDeviceID());
             BaseTypes.Channel channel = ChList.ChannelList._m.FindChannel(cuid);
             if (channel == null) return;
 

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using BaseTypes;
+using Providers.OTTBase;
+using Tools;
+using VOD;
+
+namespace Providers.Stalker.API
+{
+	/// <summary>
+	/// Films (or series) of a category, page after page until all are read or Stop is called;
+	/// each page goes to the receiver with the index of its first film.
+	/// </summary>
+	class VodRequestFilmsCommand : ApiCommand
+	{
+		private Action<VodGenre, List<VodBaseItem>, string, int> m_Proc;
+		private VodGenre m_Genre;
+		private VodSortType m_SortType;
+		private bool m_bSerial;
+		private string m_SubID;
+		private int m_Page;
+		private volatile bool m_bStop = false;
+
+		internal int m_TotalFilms = 0;
+		internal int m_FilmsOnPage = 14;
+
+		private StalkerApiManager ApiManager
+		{
+			get { return (StalkerApiManager)ApiManagerBase; }
+		}
+
+		internal VodRequestFilmsCommand(ApiManagerBase api, Action<VodGenre, List<VodBaseItem>, string, int> proc, VodGenre g, VodSortType sortType, bool isSerial, string subID, int page)
+			: base(api)
+		{
+			m_Proc = proc;
+			m_Genre = g;
+			m_SortType = sortType;
+			m_bSerial = isSerial;
+			m_SubID = subID;
+			m_Page = page;
+		}
+
+		internal VodSortType _SortType => m_SortType;
+
+		internal void Stop()
+		{
+			m_bStop = true;
+		}
+
+		internal override string GetApiCommandCaption()
+		{
+			return "Films";
+		}
+
+		protected override string MakeUrl()
+		{
+			if (m_bStop)
+				return "";
+			string sortBy;
+			switch (m_SortType.Type)
+			{
+				case VodSortType.Types.ByCaption: sortBy = "name"; break;
+				case VodSortType.Types.ByIMDb: sortBy = "rating"; break;
+				case VodSortType.Types.ByYear2: sortBy = "year"; break;
+				default: sortBy = "added"; break;
+			}
+			return string.Format("{0}/server/load.php?type={1}&action=get_ordered_list&category={2}&genre={3}&sortby={4}&p={5}&JsHttpRequest=1-xml",
+				ApiManager.GetStalkerAPIUrl(), m_bSerial ? "series" : "vod", m_Genre.ID, string.IsNullOrEmpty(m_SubID) ? "*" : m_SubID, sortBy, m_Page + 1);
+		}
+
+		protected override void OnNoRequest()
+		{
+		}
+
+		public override Dictionary<string, string> GetExtHeaders()
+		{
+			return ApiManager.GetExtHeaders(false);
+		}
+
+		/// <summary>
+		/// The films of the "data" array and the totals of the page; the next page follows while
+		/// films are missing.
+		/// </summary>
+		public override bool ApplyResult(string text, out bool repeat)
+		{
+			repeat = false;
+			List<VodBaseItem> films = new List<VodBaseItem>();
+			string err = "";
+			DeviceIDWT dev = new DeviceIDWT(ApiManagerBase.GetVodDeviceID().DllID, ApiManagerBase.GetVodDeviceID().SubID, ETunerTypes.IPTV);
+			try
+			{
+				JsonReader r = new JsonReader(text);
+				VodFilm f = null;
+				int depth = 0;
+				int filmDepth = -1;
+				while (r.Read())
+				{
+					switch (r.Token)
+					{
+						case JsonReader.EToken.Undefined:
+							err = "Answer not recognized";
+							break;
+						case JsonReader.EToken.StartObject:
+						case JsonReader.EToken.StartArray:
+							depth++;
+							if (r.Token == JsonReader.EToken.StartObject && f == null && r.PropertyName == "data")
+							{
+								f = new VodFilm(dev);
+								filmDepth = depth;
+							}
+							break;
+						case JsonReader.EToken.EndObject:
+						case JsonReader.EToken.EndArray:
+							if (f != null && depth == filmDepth)
+							{
+								if (!f.ID.IsEmpty)
+									films.Add(f);
+								f = null;
+							}
+							depth--;
+							break;
+						case JsonReader.EToken.String:
+						case JsonReader.EToken.NotString:
+							if (f == null)
+							{
+								switch (CfgString.ToLower(r.PropertyName))
+								{
+									case "total_items":
+										m_TotalFilms = MyStrings.SafeToInt(r.Value);
+										break;
+									case "max_page_items":
+										if (MyStrings.SafeToInt(r.Value) > 0)
+											m_FilmsOnPage = MyStrings.SafeToInt(r.Value);
+										break;
+								}
+								break;
+							}
+							if (depth != filmDepth)
+								break;
+							switch (CfgString.ToLower(r.PropertyName))
+							{
+								case "id":
+									f.ID = new OttID(EOttIdType.Ch_id, r.Value);
+									break;
+								case "name":
+									f._FilmInfo._Caption = r.Value;
+									break;
+								case "o_name":
+									f._FilmInfo.OrigenalCaption = r.Value;
+									break;
+								case "description":
+									f._FilmInfo.ShortDescription = r.Value;
+									break;
+								case "year":
+									f._FilmInfo.Year = MyStrings.SafeToInt(r.Value);
+									break;
+								case "rating_imdb":
+									f._FilmInfo.ImdbRate = r.Value;
+									break;
+								case "director":
+									f._FilmInfo.Director = r.Value;
+									break;
+								case "actors":
+									f._FilmInfo.Actors = r.Value;
+									break;
+								case "country":
+									f._FilmInfo.Country = r.Value;
+									break;
+								case "screenshot_uri":
+									f._SmallCoverUrl = r.Value;
+									break;
+								case "censored":
+									f._FilmInfo.bParentControl = r.Value == "1";
+									break;
+							}
+							break;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				err = "Crash in VodRequestFilmsCommand json parser";
+				ApiManagerBase.m_Log.WriteLine(err + " " + e.ToString());
+			}
+			if (m_bStop)
+				return false;
+			int first = m_Page * m_FilmsOnPage;
+			if (m_TotalFilms < first + films.Count)
+				m_TotalFilms = first + films.Count;
+			m_Proc(m_Genre, films, err, first);
+			if (string.IsNullOrEmpty(err) && films.Count > 0 && first + films.Count < m_TotalFilms)
+			{
+				m_Page++;
+				repeat = true;
+			}
+			return string.IsNullOrEmpty(err);
+		}
+
+		public override void OnError(string err, ref bool repeat)
+		{
+			base.OnError(err, ref repeat);
+			if (!m_bStop)
+				m_Proc(m_Genre, new List<VodBaseItem>(), err, m_Page * m_FilmsOnPage);
+		}
+	}
+}
