@@ -16,8 +16,8 @@
 // (Tricolor.cs). All answers are made from data.json (users, channels, daily guide schedule,
 // films, receiver channels); tokens and settings live in memory while the server runs.
 //
-// Command line: ProviderServer <port> [<receiver port>] [--data <data.json>]
-// It listens on 127.0.0.1 only and runs until it is stopped.
+// Command line: ProviderServer <port> [<receiver port>] [--data <data.json>] [--log]
+// It listens on 127.0.0.1 only and runs until it is stopped; --log prints each request.
 
 using System;
 using System.Collections.Generic;
@@ -61,6 +61,7 @@ namespace ProviderServer
         };
 
         public static int g_Port;
+        public static bool g_Log;
 
         public static bool IsRouteName(string segment)
         {
@@ -75,6 +76,8 @@ namespace ProviderServer
             {
                 if (args[i] == "--data" && i + 1 < args.Length)
                     dataFile = args[++i];
+                else if (args[i] == "--log")
+                    g_Log = true;
                 else if (port == 0)
                     int.TryParse(args[i], out port);
                 else if (receiverPort == 0)
@@ -82,7 +85,7 @@ namespace ProviderServer
             }
             if (port <= 0)
             {
-                Console.Error.WriteLine("usage: ProviderServer <port> [<receiver port>] [--data <data.json>]");
+                Console.Error.WriteLine("usage: ProviderServer <port> [<receiver port>] [--data <data.json>] [--log]");
                 return 2;
             }
             g_Port = port;
@@ -146,7 +149,8 @@ namespace ProviderServer
             }
             finally
             {
-                Console.WriteLine("{0} {1} -> {2}", hc.Request.HttpMethod, hc.Request.RawUrl, c == null ? 500 : c.Status);
+                if (g_Log)
+                    Console.WriteLine("{0} {1} -> {2}", hc.Request.HttpMethod, hc.Request.RawUrl, c == null ? 500 : c.Status);
                 try { hc.Response.Close(); } catch { }
             }
         }

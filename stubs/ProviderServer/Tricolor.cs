@@ -96,7 +96,8 @@ namespace ProviderServer
 
                         int status;
                         string answer = Handle(method, path, body, out status);
-                        Console.WriteLine("receiver {0} {1} -> {2}", method, path, status);
+                        if (Program.g_Log)
+                            Console.WriteLine("receiver {0} {1} -> {2}", method, path, status);
                         byte[] ab = Encoding.UTF8.GetBytes(answer);
                         Write(ns, string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: {2}\r\nConnection: keep-alive\r\n\r\n",
                             status, status == 200 ? "OK" : status == 404 ? "Not Found" : "Bad Request", ab.Length));
