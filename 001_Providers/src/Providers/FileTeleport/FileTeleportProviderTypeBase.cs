@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BaseTypes;
 using Providers.OTTBase;
 
@@ -5,7 +6,8 @@ namespace Providers.FileTeleport
 {
     /// <summary>
     /// Tuner of a File-Teleport family service; the subclasses name the service, its site and
-    /// its default API server.
+    /// its default API server. A subclass without its own provider class gets a
+    /// FileTeleportProvider.
     /// </summary>
     public abstract class FileTeleportProviderTypeBase : OTTBaseProviderType
     {
@@ -17,6 +19,13 @@ namespace Providers.FileTeleport
         public override bool IsPossibleMoreOneProviders()
         {
             return false;
+        }
+
+        public override List<Provider> GetProviders(EGetProvidersType type)
+        {
+            if (m_SignleProvider == null)
+                m_SignleProvider = new FileTeleportProvider(GetDeviceIDWT(), this);
+            return base.GetProviders(type);
         }
     }
 }

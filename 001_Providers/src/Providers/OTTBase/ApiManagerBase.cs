@@ -177,7 +177,7 @@ namespace Providers.OTTBase
             return false;
         }
 
-        internal virtual void OnLoginOK(Session s)
+        internal void OnLoginOK(Session s)
         {
             m_Session2 = s;
             m_SessionState = ESessionState.Session;
@@ -354,10 +354,9 @@ namespace Providers.OTTBase
                         wc.m_CustomHeaders = headers;
                         if (contentType != null)
                         {
-                            // The parameters of the URL go as the form body too.
-                            int q = url.IndexOf('?');
+                            // The parameters stay in the URL; the body is empty.
                             wc.Headers[HttpRequestHeader.ContentType] = contentType;
-                            text = wc.UploadString(url, "POST", q >= 0 ? url.Substring(q + 1) : "");
+                            text = wc.UploadString(url, "POST", "");
                         }
                         else
                         {

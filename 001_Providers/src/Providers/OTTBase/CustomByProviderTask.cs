@@ -84,10 +84,11 @@ namespace Providers.OTTBase
         }
 
         /// <summary>
-        /// The process did its work in Prepare.
+        /// The process did its work in Prepare; the task finishes without a download.
         /// </summary>
         public override bool TryOfflineUpdate(List<ExchangeHub.Task> newTasks, ref string error)
         {
+            OnFinish(EResult.OK, newTasks);
             return true;
         }
 

@@ -71,6 +71,10 @@ namespace Providers.Megogo.API
                                             sess = null;
                                         }
                                         break;
+                                    case "token":
+                                        if (sess != null)
+                                            sess.m_Token = reader.Value;
+                                        break;
                                 }
                             }
                             break;

@@ -5,10 +5,11 @@ using Tools;
 namespace Providers.Megogo.API
 {
     /// <summary>
-    /// Megogo partner API: the subscriber (g_UserID, the login) is signed in through a partner
-    /// (g_PartnerId) with a token (MD5 of login and password) and a signature (MD5 of partner and
-    /// token) that the channel list and stream requests carry too. The service that speaks this
-    /// API is ObtaNix, so _m is the ObtaNix manager.
+    /// Megogo partner API: the subscriber (g_UserID, the login) signs in through a partner
+    /// (g_PartnerId) with a token (the password) and a signature, MD5 of subscriber, partner and
+    /// token, that the channel list and stream requests carry too; the guide requests carry the
+    /// session token of the login answer. The service that speaks this API is ObtaNix, so _m is
+    /// the ObtaNix manager.
     /// </summary>
     internal class MegogoApiManager : ApiManagerBase
     {
@@ -23,21 +24,12 @@ namespace Providers.Megogo.API
 
         internal string GetToken()
         {
-            return ApiCommand.CalculateMD5Hash(GetLogin() + GetPassword());
+            return GetPassword();
         }
 
         internal string GetSign()
         {
-            return ApiCommand.CalculateMD5Hash(g_PartnerId + GetToken());
-        }
-
-        /// <summary>
-        /// The session token is the subscriber's token; the guide requests carry it.
-        /// </summary>
-        internal override void OnLoginOK(Session s)
-        {
-            s.m_Token = GetToken();
-            base.OnLoginOK(s);
+            return ApiCommand.CalculateMD5Hash(g_UserID + g_PartnerId + GetToken());
         }
 
         /// <summary>
