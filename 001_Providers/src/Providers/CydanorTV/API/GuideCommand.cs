@@ -38,7 +38,7 @@ namespace Providers.CydanorTV.API
 			// skipped and the download starts two days back. A result below zero becomes 0.
 			if (m_Step == 0)
 			{
-				EpgChannelItem.GetOldChannelsFromBase(ApiManagerBase, Providers.Devices.VirtualDevID.g_CydanorTvDeviceID.m_ID, OldEpgChannels);
+				EpgChannelItem.GetOldChannelsFromBase(ApiManagerBase, ApiManagerBase.GetProviderType().GetDeviceID(), OldEpgChannels);
 				// вычисляем сколько шагов можно пропустить  
 				//минимальная дата обновдения любого из каналов
 				DateTime dateMin = DateTime.MaxValue;
