@@ -146,7 +146,8 @@ namespace Providers.OTTBase
         }
 
         /// <summary>
-        /// With the log switched on, keeps the answer in a file of the logs folder.
+        /// With the log switched on, keeps the last answer of the kind in a file of the logs
+        /// folder.
         /// </summary>
         protected void SaveForDebug(string name, string text)
         {
@@ -154,7 +155,7 @@ namespace Providers.OTTBase
                 return;
             try
             {
-                string fn = System.IO.Path.Combine(PEMain.st.InitParameters.LogsPath.GetPath(), string.Format("{0} {1}.txt", name, DateTime.UtcNow.Ticks));
+                string fn = System.IO.Path.Combine(PEMain.st.InitParameters.LogsPath.GetPath(), "OTT " + name + ".txt");
                 System.IO.File.WriteAllText(fn, text ?? "");
             }
             catch (Exception e)

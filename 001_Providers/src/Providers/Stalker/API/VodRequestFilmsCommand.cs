@@ -68,6 +68,9 @@ namespace Providers.Stalker.API
 				ApiManager.GetStalkerAPIUrl(), m_bSerial ? "series" : "vod", m_Genre.ID, string.IsNullOrEmpty(m_SubID) ? "*" : m_SubID, sortBy, m_Page + 1);
 		}
 
+		/// <summary>
+		/// Stopped: the receiver wants no more pages.
+		/// </summary>
 		protected override void OnNoRequest()
 		{
 		}
