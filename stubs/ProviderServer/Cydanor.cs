@@ -2,7 +2,8 @@
 // ({ApiServerUrl}/xml/login, /xml/channel_list, /xml/get_url, /json/epg3, /xml/settings,
 // /xml/settings_set, /xml/vod_*, /xml/logout). SovokTV shares its channel list, guide and logout
 // paths, and the file-teleport family (NascheTV, RodnoeTV: {ApiServerUrl} ends with
-// /iptv/api/v1/xml) and ObtaNix speak the same form, so routes match on the last path segment.
+// /iptv/api/v1/xml; its manager is the SovokTV one, so its settings are in the SovokTV form) and
+// ObtaNix speak the same form, so routes match on the last path segment.
 
 using System;
 using System.Collections.Generic;
@@ -37,14 +38,14 @@ namespace ProviderServer
                 case "archive_next2": GetUrl(c, prov, d, c["time"]); return true;
                 case "vod_geturl": VodUrl(c, prov, d); return true;
                 case "settings":
-                    if (d == EDialect.Sovok) Sovok.Settings(c); else Settings(c, prov, d);
+                    if (d == EDialect.Sovok || d == EDialect.Teleport) Sovok.Settings(c, prov, d); else Settings(c, prov, d);
                     return true;
                 case "settings_set":
-                    if (d == EDialect.Sovok) Sovok.SettingsSet(c); else SettingsSet(c, prov, d);
+                    if (d == EDialect.Sovok || d == EDialect.Teleport) Sovok.SettingsSet(c, prov, d); else SettingsSet(c, prov, d);
                     return true;
                 case "streamers":
-                    if (d != EDialect.Sovok) return false;
-                    Sovok.Streamers(c);
+                    if (d != EDialect.Sovok && d != EDialect.Teleport) return false;
+                    Sovok.Streamers(c, prov, d);
                     return true;
                 case "epg3": Epg3(c, prov, d); return true;
                 case "epg": EpgXml(c, prov, d); return true;

@@ -1,6 +1,7 @@
 // Part of the replacement of the provider services for local runs: the SovokTV routes that differ
 // from CydanorTV's ({ApiServerUrl}/login, /settings, /streamers, /settings_set, /get_url,
 // /archive_next2, /vod_geturl); the rest of the SovokTV API is the Cydanor form (Cydanor.cs).
+// The settings routes serve the file-teleport family too (prov names the route set).
 
 using System;
 using System.Linq;
@@ -10,29 +11,27 @@ namespace ProviderServer
 {
     static class Sovok
     {
-        const string PROV = "sovok";
-
         /// <summary>settings: the current streamer (server id), time zone (hours) and buffer (ms).</summary>
-        public static void Settings(Ctx c)
+        public static void Settings(Ctx c, string prov, Kartina.EDialect d)
         {
-            Token t = Kartina.Session(c, PROV, Kartina.EDialect.Sovok);
+            Token t = Kartina.Session(c, prov, d);
             if (t == null)
                 return;
-            c.Xml(new XElement("response", SettingsXml(t.Login)));
+            c.Xml(new XElement("response", SettingsXml(prov, t.Login)));
         }
 
-        static XElement SettingsXml(string login)
+        static XElement SettingsXml(string prov, string login)
         {
             return new XElement("settings",
-                new XElement("streamer", Data.Setting(PROV, login, "streamer")),
-                new XElement("timezone", Data.Setting(PROV, login, "timezone")),
-                new XElement("buffer", Data.Setting(PROV, login, "buffer")));
+                new XElement("streamer", Data.Setting(prov, login, "streamer")),
+                new XElement("timezone", Data.Setting(prov, login, "timezone")),
+                new XElement("buffer", Data.Setting(prov, login, "buffer")));
         }
 
         /// <summary>streamers: the servers offered, as items with id and name.</summary>
-        public static void Streamers(Ctx c)
+        public static void Streamers(Ctx c, string prov, Kartina.EDialect d)
         {
-            if (Kartina.Session(c, PROV, Kartina.EDialect.Sovok) == null)
+            if (Kartina.Session(c, prov, d) == null)
                 return;
             c.Xml(new XElement("response", new XElement("streamers",
                 Data.g.Settings.Servers.Select(s => new XElement("item", new XElement("id", s.Id), new XElement("name", s.Title))))));
@@ -42,9 +41,9 @@ namespace ProviderServer
         /// settings_set?streamer=id&amp;buffer=ms&amp;timezone=+03:00 (any of them): checks and stores
         /// the values, answers with the settings now in force.
         /// </summary>
-        public static void SettingsSet(Ctx c)
+        public static void SettingsSet(Ctx c, string prov, Kartina.EDialect d)
         {
-            Token t = Kartina.Session(c, PROV, Kartina.EDialect.Sovok);
+            Token t = Kartina.Session(c, prov, d);
             if (t == null)
                 return;
             string streamer = null, buffer = null, tz = null;
@@ -82,10 +81,10 @@ namespace ProviderServer
                 Kartina.Error(c, Kartina.ERR_VALUE, "Nothing to set");
                 return;
             }
-            if (streamer != null) Data.SetSetting(PROV, t.Login, "streamer", streamer);
-            if (buffer != null) Data.SetSetting(PROV, t.Login, "buffer", buffer);
-            if (tz != null) Data.SetSetting(PROV, t.Login, "timezone", tz);
-            c.Xml(new XElement("response", SettingsXml(t.Login)));
+            if (streamer != null) Data.SetSetting(prov, t.Login, "streamer", streamer);
+            if (buffer != null) Data.SetSetting(prov, t.Login, "buffer", buffer);
+            if (tz != null) Data.SetSetting(prov, t.Login, "timezone", tz);
+            c.Xml(new XElement("response", SettingsXml(prov, t.Login)));
         }
 
         /// <summary>"+03:00", "-05:00", "00:00" or plain hours; -12..14.</summary>

@@ -321,6 +321,7 @@ namespace ProviderServer
                     items = f.Files.Select(ff => ff.Season).Distinct().OrderBy(s => s).Select(s => (object)new
                     {
                         id = f.Id + ":" + s, movie_id = f.Id, season_id = s.ToString(), name = "Season " + s, is_season = true, cmd = "/media/" + f.Id + ".mpg",
+                        series = f.Files.Where(ff => ff.Season == s).OrderBy(ff => ff.Episode).Select(ff => ff.Episode).ToList(),
                     }).ToList();
                 else if (episode == "" || episode == "0")
                     items = f.Files.Where(ff => ff.Season.ToString() == season).OrderBy(ff => ff.Episode).Select(ff => (object)new
