@@ -8,10 +8,8 @@ namespace Providers.OTTBase
     /// Downloads the channel list of a service and imports it into the channel list of the
     /// program for its provider. As a custom update process it runs as a task of the update queue.
     /// </summary>
-    public class ChannelListBaseCommand : ApiCommand, ICustomUpdateProcess
+    public class ChannelListBaseCommand : UpdateProcessCommand
     {
-        protected ICustomByProviderTask m_Task;
-        private OTTBaseProvider m_OwnProvider;
         private List<BaseImportedChannel> m_Channels = new List<BaseImportedChannel>();
 
         public ChannelListBaseCommand(ApiManagerBase api, OTTBaseProvider ownProvider)
@@ -20,10 +18,8 @@ namespace Providers.OTTBase
         }
 
         public ChannelListBaseCommand(ApiManagerBase api, OTTBaseProvider ownProvider, ICustomByProviderTask task)
-            : base(api)
+            : base(api, ownProvider, task)
         {
-            m_OwnProvider = ownProvider;
-            m_Task = task;
         }
 
         internal override string GetApiCommandCaption()
@@ -55,72 +51,14 @@ namespace Providers.OTTBase
             {
                 OTTBaseProviderType pt = ApiManagerBase.GetProviderType();
                 ApiManagerBase.m_Log.WriteLine(string.Format("Channel list: {0} channels", m_Channels.Count));
-                BaseImportedChannel.ImportChannnels(m_Channels, m_OwnProvider, GetUiCaption(), pt.GetEpgSourceFileID(), pt.GetLogosRootUrl());
+                BaseImportedChannel.ImportChannnels(m_Channels, OwnProvider, GetUiCaption(), pt.GetEpgSourceFileID(), pt.GetLogosRootUrl());
             }
             return true;
         }
 
-        internal override void OnRouterFinish()
-        {
-            if (m_Task != null)
-                m_Task.ICustomByProviderTask_OnFinish();
-        }
-
-        #region ICustomUpdateProcess
-
-        public void ICustomUpdateProcess_SetCustomByProviderTask(ICustomByProviderTask owner)
-        {
-            m_Task = owner;
-        }
-
-        public Task.ESortIndex ICustomUpdateProcess_GetSortIndex()
+        public override Task.ESortIndex ICustomUpdateProcess_GetSortIndex()
         {
             return Task.ESortIndex.ChannelList;
         }
-
-        public Provider ICustomUpdateProcess_GetProviderForGuide()
-        {
-            return null;
-        }
-
-        public bool ICustomUpdateProcess_IsGuide()
-        {
-            return false;
-        }
-
-        public bool ICustomUpdateProcess_IsBeforeChannelList()
-        {
-            return false;
-        }
-
-        public bool ICustomUpdateProcess_Start()
-        {
-            ApiManagerBase.PushAndStepRouter(this);
-            return true;
-        }
-
-        public void ICustomUpdateProcess_Abort()
-        {
-            ApiManagerBase.AboutStackCurrentTaskRouter(this);
-            if (m_Task != null)
-                m_Task.ICustomByProviderTask_OnFinish();
-        }
-
-        public int ICustomUpdateProcess_GetProgress100()
-        {
-            return 0;
-        }
-
-        public string ICustomUpdateProcess_UiGetCaption()
-        {
-            return GetUiCaption();
-        }
-
-        public string ICustomUpdateProcess_GetUniqClassID()
-        {
-            return GetType().FullName + " " + ApiManagerBase.GetProviderType().GetDeviceID().ToString();
-        }
-
-        #endregion
     }
 }

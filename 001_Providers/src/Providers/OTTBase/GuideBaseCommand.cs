@@ -11,17 +11,14 @@ namespace Providers.OTTBase
     /// m_Result into the guide base. As a custom update process it runs as a guide task of the
     /// update queue.
     /// </summary>
-    public class GuideBaseCommand : ApiCommand, ICustomUpdateProcess
+    public class GuideBaseCommand : UpdateProcessCommand
     {
-        protected ICustomByProviderTask m_Task;
         protected int m_Step = 0;
-        private OTTBaseProvider m_OwnProvider;
         private List<ImportEpgChannel> _Result = new List<ImportEpgChannel>();
 
         public GuideBaseCommand(ApiManagerBase api, OTTBaseProvider p)
-            : base(api)
+            : base(api, p, null)
         {
-            m_OwnProvider = p;
         }
 
         protected List<ImportEpgChannel> m_Result => _Result;
@@ -101,72 +98,30 @@ namespace Providers.OTTBase
                     count++;
             }
             ApiManagerBase.m_Log.WriteLine(string.Format("Guide: {0} channels, {1} channels of the list updated", m_Result.Count, count));
-            if (m_Task != null)
-            {
-                m_Task.ICustomByProviderTask_OnFinish();
-            }
-            else if (count > 0 && m_OwnProvider != null)
-            {
-                EPG.EpgInstance.MainStorage.SaveOneDevID(m_OwnProvider.GetDeviceID());
-            }
+            if (m_Task == null && count > 0 && OwnProvider != null)
+                EPG.EpgInstance.MainStorage.SaveOneDevID(OwnProvider.GetDeviceID());
+            base.OnRouterFinish();
         }
 
-        #region ICustomUpdateProcess
-
-        public void ICustomUpdateProcess_SetCustomByProviderTask(ICustomByProviderTask owner)
-        {
-            m_Task = owner;
-        }
-
-        public Task.ESortIndex ICustomUpdateProcess_GetSortIndex()
+        public override Task.ESortIndex ICustomUpdateProcess_GetSortIndex()
         {
             return Task.ESortIndex.Guide;
         }
 
-        public Provider ICustomUpdateProcess_GetProviderForGuide()
+        public override Provider ICustomUpdateProcess_GetProviderForGuide()
         {
-            return m_OwnProvider;
+            return OwnProvider;
         }
 
-        public bool ICustomUpdateProcess_IsGuide()
+        public override bool ICustomUpdateProcess_IsGuide()
         {
             return true;
         }
 
-        public bool ICustomUpdateProcess_IsBeforeChannelList()
-        {
-            return false;
-        }
-
-        public bool ICustomUpdateProcess_Start()
-        {
-            ApiManagerBase.PushAndStepRouter(this);
-            return true;
-        }
-
-        public void ICustomUpdateProcess_Abort()
-        {
-            ApiManagerBase.AboutStackCurrentTaskRouter(this);
-            if (m_Task != null)
-                m_Task.ICustomByProviderTask_OnFinish();
-        }
-
-        public int ICustomUpdateProcess_GetProgress100()
+        public override int ICustomUpdateProcess_GetProgress100()
         {
             int n = GetStepCount();
             return n > 0 ? m_Step * 100 / n : 0;
         }
-
-        public string ICustomUpdateProcess_UiGetCaption()
-        {
-            return GetUiCaption();
-        }
-
-        public string ICustomUpdateProcess_GetUniqClassID()
-        {
-            return GetType().FullName + " " + ApiManagerBase.GetProviderType().GetDeviceID().ToString();
-        }
-
-        #endregion
     }
 }

@@ -40,96 +40,39 @@ namespace Providers.Stalker.API
 		protected override List<BaseImportedChannel> ParseText(string text, ref bool isrepeat)
 		{
 			List<BaseImportedChannel> res = new List<BaseImportedChannel>();
-			BaseImportedChannel ch = null;
-			int depth = 0;
-			int channelDepth = -1;
-			string err = "";
 			try
 			{
-				JsonReader r = new JsonReader(text);
-				while (r.Read())
+				DataItems d = new DataItems(text, "data");
+				string err = d.GetError();
+				if (!string.IsNullOrEmpty(err))
 				{
-					switch (r.Token)
-					{
-						case JsonReader.EToken.Undefined:
-							err = "Answer not recognized";
-							break;
-						case JsonReader.EToken.StartObject:
-						case JsonReader.EToken.StartArray:
-							depth++;
-							if (r.Token == JsonReader.EToken.StartObject && ch == null && r.PropertyName == "data")
-							{
-								ch = new BaseImportedChannel();
-								channelDepth = depth;
-							}
-							break;
-						case JsonReader.EToken.EndObject:
-						case JsonReader.EToken.EndArray:
-							if (ch != null && depth == channelDepth)
-							{
-								if (!ch.ID.IsEmpty)
-									res.Add(ch);
-								ch = null;
-							}
-							depth--;
-							break;
-						case JsonReader.EToken.String:
-						case JsonReader.EToken.NotString:
-							if (ch == null)
-							{
-								if (CfgString.ToLower(r.PropertyName) == "error" && !string.IsNullOrEmpty(r.Value))
-									err = r.Value;
-								break;
-							}
-							if (depth != channelDepth)
-								break;
-							switch (CfgString.ToLower(r.PropertyName))
-							{
-								case "id":
-									ch.ID = new OttID(EOttIdType.Ch_number, r.Value);
-									break;
-								case "name":
-									ch.Name = r.Value;
-									break;
-								case "number":
-									ch.ChannelNumber = MyStrings.SafeToInt(r.Value);
-									break;
-								case "cmd":
-									ch.Url = StalkerApiManager.TMP_LINK_MARKER + r.Value;
-									break;
-								case "logo":
-									ch.IconUrl = r.Value;
-									break;
-								case "tv_genre_id":
-									{
-										string cat;
-										if (ApiManager.Categories.TryGetValue(r.Value, out cat))
-											ch.Сategory = cat;
-									}
-									break;
-								case "censored":
-									ch.IsProtected = r.Value == "1";
-									break;
-								case "tv_archive_duration":
-									{
-										int h = MyStrings.SafeToInt(r.Value);
-										if (h > 0)
-											ch.ArchiveRecordTime = TimeSpan.FromHours(h);
-									}
-									break;
-							}
-							break;
-					}
+					ApiManagerBase.m_Log.WriteLine("Channel list error: " + err);
+					return null;
+				}
+				foreach (Dictionary<string, string> it in d.Items)
+				{
+					string id = DataItems.Get(it, "id");
+					if (id == "")
+						continue;
+					BaseImportedChannel ch = new BaseImportedChannel();
+					ch.ID = new OttID(EOttIdType.Ch_number, id);
+					ch.Name = DataItems.Get(it, "name");
+					ch.ChannelNumber = MyStrings.SafeToInt(DataItems.Get(it, "number"));
+					ch.Url = StalkerApiManager.TMP_LINK_MARKER + DataItems.Get(it, "cmd");
+					ch.IconUrl = DataItems.Get(it, "logo");
+					string cat;
+					if (ApiManager.Categories.TryGetValue(DataItems.Get(it, "tv_genre_id"), out cat))
+						ch.Сategory = cat;
+					ch.IsProtected = DataItems.Get(it, "censored") == "1";
+					int h = MyStrings.SafeToInt(DataItems.Get(it, "tv_archive_duration"));
+					if (h > 0)
+						ch.ArchiveRecordTime = TimeSpan.FromHours(h);
+					res.Add(ch);
 				}
 			}
 			catch (Exception e)
 			{
 				ApiManagerBase.m_Log.WriteLine("Crash in ChannelListCommand json parser " + e.ToString());
-				return null;
-			}
-			if (!string.IsNullOrEmpty(err))
-			{
-				ApiManagerBase.m_Log.WriteLine("Channel list error: " + err);
 				return null;
 			}
 			return res;

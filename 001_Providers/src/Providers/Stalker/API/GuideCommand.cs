@@ -14,7 +14,6 @@ namespace Providers.Stalker.API
 	class GuideCommand : GuideBaseCommand
 	{
 		private List<EpgChannelItem> OldEpgChannels = new List<EpgChannelItem>();
-		private OTTBaseProvider m_Provider;
 
 		private StalkerApiManager ApiManager
 		{
@@ -24,7 +23,6 @@ namespace Providers.Stalker.API
 		internal GuideCommand(StalkerApiManager api, OTTBaseProvider p)
 			: base(api, p)
 		{
-			m_Provider = p;
 		}
 
 		protected override int GetStepCount()
@@ -35,7 +33,7 @@ namespace Providers.Stalker.API
 		protected override string MakeUrl()
 		{
 			if (m_Step == 0)
-				EpgChannelItem.GetOldChannelsFromBase(ApiManagerBase, m_Provider.GetDeviceID(), OldEpgChannels);
+				EpgChannelItem.GetOldChannelsFromBase(ApiManagerBase, OwnProvider.GetDeviceID(), OldEpgChannels);
 			if (m_Step >= OldEpgChannels.Count)
 				return "";
 			return string.Format("{0}/server/load.php?type=itv&action=get_short_epg&ch_id={1}&size=100&JsHttpRequest=1-xml", ApiManager.GetStalkerAPIUrl(), OldEpgChannels[m_Step].ID);
@@ -56,55 +54,17 @@ namespace Providers.Stalker.API
 			uint lang = LanguageID.Default().UIntValue;
 			try
 			{
-				JsonReader r = new JsonReader(text);
-				EpgEvent ev = null;
-				string name = "", descr = "";
-				long stop = 0;
-				while (r.Read())
+				foreach (Dictionary<string, string> it in new DataItems(text, "js").Items)
 				{
-					switch (r.Token)
-					{
-						case JsonReader.EToken.StartObject:
-							ev = new EpgEvent();
-							name = "";
-							descr = "";
-							stop = 0;
-							break;
-						case JsonReader.EToken.EndObject:
-							if (ev != null && ev.UtcTime != DateTime.MinValue)
-							{
-								if (stop > 0)
-									ev.Duration = ConvertFromUnixTimestamp(stop) - ev.UtcTime;
-								ev.Strings.Add(lang, new EpgEventText(name, descr));
-								ch.EpgEvents.Add(ev);
-							}
-							ev = null;
-							break;
-						case JsonReader.EToken.String:
-						case JsonReader.EToken.NotString:
-							if (ev == null)
-								break;
-							switch (CfgString.ToLower(r.PropertyName))
-							{
-								case "start_timestamp":
-									{
-										long t;
-										if (long.TryParse(r.Value, out t))
-											ev.UtcTime = ConvertFromUnixTimestamp(t);
-									}
-									break;
-								case "stop_timestamp":
-									long.TryParse(r.Value, out stop);
-									break;
-								case "name":
-									name = r.Value;
-									break;
-								case "descr":
-									descr = r.Value;
-									break;
-							}
-							break;
-					}
+					long start, stop;
+					if (!long.TryParse(DataItems.Get(it, "start_timestamp"), out start))
+						continue;
+					EpgEvent ev = new EpgEvent();
+					ev.UtcTime = ConvertFromUnixTimestamp(start);
+					if (long.TryParse(DataItems.Get(it, "stop_timestamp"), out stop) && stop > 0)
+						ev.Duration = ConvertFromUnixTimestamp(stop) - ev.UtcTime;
+					ev.Strings.Add(lang, new EpgEventText(DataItems.Get(it, "name"), DataItems.Get(it, "descr")));
+					ch.EpgEvents.Add(ev);
 				}
 			}
 			catch (Exception e)

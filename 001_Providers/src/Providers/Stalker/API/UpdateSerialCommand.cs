@@ -48,65 +48,20 @@ namespace Providers.Stalker.API
 			List<VodSeason> seasons = new List<VodSeason>();
 			try
 			{
-				JsonReader r = new JsonReader(text);
-				VodSeason s = null;
-				string cmd = "";
-				List<string> episodes = new List<string>();
-				int depth = 0;
-				int seasonDepth = -1;
-				while (r.Read())
+				foreach (Dictionary<string, string> it in new DataItems(text, "data").Items)
 				{
-					switch (r.Token)
+					VodSeason s = new VodSeason();
+					s.Caption = DataItems.Get(it, "name");
+					string cmd = DataItems.Get(it, "cmd");
+					foreach (string e in DataItems.Get(it, "series").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 					{
-						case JsonReader.EToken.StartObject:
-						case JsonReader.EToken.StartArray:
-							depth++;
-							if (r.Token == JsonReader.EToken.StartObject && s == null && r.PropertyName == "data")
-							{
-								s = new VodSeason();
-								cmd = "";
-								episodes.Clear();
-								seasonDepth = depth;
-							}
-							break;
-						case JsonReader.EToken.EndObject:
-						case JsonReader.EToken.EndArray:
-							if (s != null && depth == seasonDepth)
-							{
-								foreach (string e in episodes)
-								{
-									VodFilmFile ff = new VodFilmFile();
-									ff.ID = new OttID(EOttIdType.VodFile, cmd + "|" + e);
-									ff.Caption = e;
-									ff.Tag = MyStrings.SafeToInt(e);
-									s.Files.Add(ff);
-								}
-								seasons.Add(s);
-								s = null;
-							}
-							depth--;
-							break;
-						case JsonReader.EToken.String:
-						case JsonReader.EToken.NotString:
-							if (s == null)
-								break;
-							switch (CfgString.ToLower(r.PropertyName))
-							{
-								case "name":
-									if (depth == seasonDepth)
-										s.Caption = r.Value;
-									break;
-								case "cmd":
-									if (depth == seasonDepth)
-										cmd = r.Value;
-									break;
-								case "series":
-									if (depth == seasonDepth + 1)
-										episodes.Add(r.Value);
-									break;
-							}
-							break;
+						VodFilmFile ff = new VodFilmFile();
+						ff.ID = new OttID(EOttIdType.VodFile, cmd + "|" + e);
+						ff.Caption = e;
+						ff.Tag = MyStrings.SafeToInt(e);
+						s.Files.Add(ff);
 					}
+					seasons.Add(s);
 				}
 			}
 			catch (Exception e)

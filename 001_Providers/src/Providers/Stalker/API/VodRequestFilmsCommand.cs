@@ -92,92 +92,30 @@ namespace Providers.Stalker.API
 			DeviceIDWT dev = new DeviceIDWT(ApiManagerBase.GetVodDeviceID().DllID, ApiManagerBase.GetVodDeviceID().SubID, ETunerTypes.IPTV);
 			try
 			{
-				JsonReader r = new JsonReader(text);
-				VodFilm f = null;
-				int depth = 0;
-				int filmDepth = -1;
-				while (r.Read())
+				DataItems d = new DataItems(text, "data");
+				err = d.GetError();
+				m_TotalFilms = MyStrings.SafeToInt(d.Top.ContainsKey("total_items") ? d.Top["total_items"] : "");
+				int perPage = MyStrings.SafeToInt(d.Top.ContainsKey("max_page_items") ? d.Top["max_page_items"] : "");
+				if (perPage > 0)
+					m_FilmsOnPage = perPage;
+				foreach (Dictionary<string, string> it in d.Items)
 				{
-					switch (r.Token)
-					{
-						case JsonReader.EToken.Undefined:
-							err = "Answer not recognized";
-							break;
-						case JsonReader.EToken.StartObject:
-						case JsonReader.EToken.StartArray:
-							depth++;
-							if (r.Token == JsonReader.EToken.StartObject && f == null && r.PropertyName == "data")
-							{
-								f = new VodFilm(dev);
-								filmDepth = depth;
-							}
-							break;
-						case JsonReader.EToken.EndObject:
-						case JsonReader.EToken.EndArray:
-							if (f != null && depth == filmDepth)
-							{
-								if (!f.ID.IsEmpty)
-									films.Add(f);
-								f = null;
-							}
-							depth--;
-							break;
-						case JsonReader.EToken.String:
-						case JsonReader.EToken.NotString:
-							if (f == null)
-							{
-								switch (CfgString.ToLower(r.PropertyName))
-								{
-									case "total_items":
-										m_TotalFilms = MyStrings.SafeToInt(r.Value);
-										break;
-									case "max_page_items":
-										if (MyStrings.SafeToInt(r.Value) > 0)
-											m_FilmsOnPage = MyStrings.SafeToInt(r.Value);
-										break;
-								}
-								break;
-							}
-							if (depth != filmDepth)
-								break;
-							switch (CfgString.ToLower(r.PropertyName))
-							{
-								case "id":
-									f.ID = new OttID(EOttIdType.Ch_id, r.Value);
-									break;
-								case "name":
-									f._FilmInfo._Caption = r.Value;
-									break;
-								case "o_name":
-									f._FilmInfo.OrigenalCaption = r.Value;
-									break;
-								case "description":
-									f._FilmInfo.ShortDescription = r.Value;
-									break;
-								case "year":
-									f._FilmInfo.Year = MyStrings.SafeToInt(r.Value);
-									break;
-								case "rating_imdb":
-									f._FilmInfo.ImdbRate = r.Value;
-									break;
-								case "director":
-									f._FilmInfo.Director = r.Value;
-									break;
-								case "actors":
-									f._FilmInfo.Actors = r.Value;
-									break;
-								case "country":
-									f._FilmInfo.Country = r.Value;
-									break;
-								case "screenshot_uri":
-									f._SmallCoverUrl = r.Value;
-									break;
-								case "censored":
-									f._FilmInfo.bParentControl = r.Value == "1";
-									break;
-							}
-							break;
-					}
+					string id = DataItems.Get(it, "id");
+					if (id == "")
+						continue;
+					VodFilm f = new VodFilm(dev);
+					f.ID = new OttID(EOttIdType.Ch_id, id);
+					f._FilmInfo._Caption = DataItems.Get(it, "name");
+					f._FilmInfo.OrigenalCaption = DataItems.Get(it, "o_name");
+					f._FilmInfo.ShortDescription = DataItems.Get(it, "description");
+					f._FilmInfo.Year = MyStrings.SafeToInt(DataItems.Get(it, "year"));
+					f._FilmInfo.ImdbRate = DataItems.Get(it, "rating_imdb");
+					f._FilmInfo.Director = DataItems.Get(it, "director");
+					f._FilmInfo.Actors = DataItems.Get(it, "actors");
+					f._FilmInfo.Country = DataItems.Get(it, "country");
+					f._SmallCoverUrl = DataItems.Get(it, "screenshot_uri");
+					f._FilmInfo.bParentControl = DataItems.Get(it, "censored") == "1";
+					films.Add(f);
 				}
 			}
 			catch (Exception e)

@@ -54,41 +54,14 @@ namespace Providers.Stalker.API
 			string err = "";
 			try
 			{
-				JsonReader r = new JsonReader(text);
-				VodGenre g = null;
-				while (r.Read())
+				DataItems d = new DataItems(text, "js");
+				err = d.GetError();
+				foreach (Dictionary<string, string> it in d.Items)
 				{
-					switch (r.Token)
-					{
-						case JsonReader.EToken.Undefined:
-							err = "Answer not recognized";
-							break;
-						case JsonReader.EToken.StartObject:
-							g = new VodGenre("", "");
-							break;
-						case JsonReader.EToken.EndObject:
-							if (g != null && !g.IsEmpty && !string.IsNullOrEmpty(g.Caption))
-								res.Add(g);
-							g = null;
-							break;
-						case JsonReader.EToken.String:
-						case JsonReader.EToken.NotString:
-							if (g == null)
-								break;
-							switch (CfgString.ToLower(r.PropertyName))
-							{
-								case "id":
-									g.ID = r.Value;
-									break;
-								case "title":
-									g.Caption = r.Value;
-									break;
-								case "alias":
-									g.Alias = r.Value;
-									break;
-							}
-							break;
-					}
+					VodGenre g = new VodGenre(DataItems.Get(it, "id"), DataItems.Get(it, "title"));
+					g.Alias = DataItems.Get(it, "alias");
+					if (!g.IsEmpty && !string.IsNullOrEmpty(g.Caption))
+						res.Add(g);
 				}
 			}
 			catch (Exception e)
