@@ -109,7 +109,7 @@ namespace UIC.TVSources
                                     }
                                 case 4:
                                     {
-                                        return CydanorTvProviderType.GetProvidersTextList();
+                                        return Providers.CydanorTV.CydanorTvProviderType.GetProvidersTextList();
                                     }
                                 case 12:
                                     {
