@@ -40,12 +40,13 @@ namespace Providers
         }
 
         /// <summary>
-        /// The service of this provider among g_DefaultValues (by the sub ID of its device, 1 for
-        /// the first); null when there is none.
+        /// The service of this provider among g_DefaultValues (by the DllID of its device, 1 for
+        /// the first as WelriLioCustom numbers them; the family's own ID 0 takes the first); null
+        /// when there is none.
         /// </summary>
         public DefaultValue GetDefaultValue()
         {
-            int i = GetDeviceID().SubID - 1;
+            int i = System.Math.Max(GetDeviceID().DllID, (ushort)1) - 1;
             return (i >= 0 && i < g_DefaultValues.Count) ? g_DefaultValues[i] : null;
         }
 

@@ -77,6 +77,35 @@ namespace VOD
             return ".mp4";
         }
 
+        /// <summary>
+        /// The channel that plays a film (file null) or one file of it: the service's ID of the
+        /// file (else of the film) under the film's device, with the film's address.
+        /// </summary>
+        internal virtual BaseTypes.Channel MakeChannel(VodFilm film, VodFilmFile file)
+        {
+            BaseTypes.Channel ch = new BaseTypes.Channel();
+            ch.m_Caption = film.GetCaption();
+            if (file != null && !string.IsNullOrEmpty(file.Caption))
+                ch.m_Caption += " - " + file.Caption;
+            ch.m_Url = film.Url ?? "";
+            BaseTypes.DeviceID dev = film.DeviceID.m_ID.IsEmpty() ? IVodSource_GetDeviceID() : film.DeviceID.m_ID;
+            ch.m_ID = new BaseTypes.ChannelID(file != null ? file.ID : film.ID, dev);
+            return ch;
+        }
+
+        /// <summary>
+        /// Asks the service (its TV provider) for the stream URL of a channel made by MakeChannel;
+        /// the answer goes to resultApi. False when it could not be asked.
+        /// </summary>
+        internal bool RequestUrl(BaseTypes.Channel ch, IGetUrlBaseCommandResult resultApi)
+        {
+            OTTBaseProviderType pt = m_ApiManager == null ? null : m_ApiManager.GetProviderType();
+            OTTBaseProvider prov = pt == null ? null : pt.GetTvProvider() as OTTBaseProvider;
+            if (prov == null)
+                return false;
+            return m_ApiManager.RequestUrl(prov, new GetUrlBaseParams(ch, System.DateTime.MinValue, 0), resultApi, true);
+        }
+
         public BaseTypes.DeviceID IVodSource_GetDeviceID()
         {
             return m_ApiManager == null ? new BaseTypes.DeviceID(0) : m_ApiManager.GetVodDeviceID();

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using BaseTypes;
+using Providers;
+using Providers.OTTBase;
 
 namespace VOD
 {
@@ -17,6 +21,16 @@ namespace VOD
         /// </summary>
         public bool bRequestDetailsForSerChannelMode = false;
 
+        /// <summary>
+        /// The listing shown (the last one received).
+        /// </summary>
+        private List<VodBaseItem> _CurrentList = new List<VodBaseItem>();
+        /// <summary>
+        /// Sources whose first data is still awaited after Start, and the error one of them gave.
+        /// </summary>
+        private int _InitPending = 0;
+        private string _InitError = null;
+
         public VodUiPageManager(List<IVodSource> sources, IVodUI ui)
         {
             _UI = ui;
@@ -29,15 +43,41 @@ namespace VOD
         public void ReinitAfterNewUI(List<IVodSource> sources, IVodUI ui)
         {
             _UI = ui;
+            // Another set of sources starts again from the root.
+            bool same = sources != null && sources.Count == VodManager.Sources.Count && sources.TrueForAll(x => VodManager.Sources.Contains(x));
             VodManager = new VodManager(sources, this);
+            if (!same)
+            {
+                RequestParams = new VodRequestParams();
+                lock (this)
+                {
+                    _CurrentList = new List<VodBaseItem>();
+                }
+            }
         }
 
+        /// <summary>
+        /// Asks every source for its first data; when all answered the page gets the listing kept
+        /// from before (empty the first time, so the page requests the first genre).
+        /// </summary>
         public void Start()
         {
-            // FILL: caller UICVodLeftMenuPageModel.cs:60. Ask every source for its first data
-            // (IVodSource_RequestInitData(this, RequestParams)); when all answered (or at once when
-            // the path is kept from before) call _UI.IVodUI_AfterStarted(err, the root items).
-            throw new System.NotImplementedException("FILL");
+            List<IVodSource> sources = new List<IVodSource>(VodManager.Sources);
+            lock (this)
+            {
+                _InitPending = sources.Count;
+                _InitError = null;
+            }
+            if (sources.Count == 0)
+            {
+                _UI.IVodUI_AfterStarted("No VOD sources", new List<VodBaseItem>());
+                return;
+            }
+            foreach (IVodSource s in sources)
+            {
+                if (!s.IVodSource_RequestInitData(this, RequestParams))
+                    IVodSourceOwner_InitDataReceived("Request failed");
+            }
         }
 
         /// <summary>
@@ -45,10 +85,23 @@ namespace VOD
         /// </summary>
         public void SetupParamsAfterStart()
         {
-            // FILL: caller UICVodLeftMenuPageModel.cs:271. With an empty path put the first genre of
-            // VodManager.GetGenresInList() (or VodGenre.All()) into RequestParams.Path2, the first
-            // sort type into SortType, SearchLine "".
-            throw new System.NotImplementedException("FILL");
+            if (RequestParams.Path2.Count == 0)
+            {
+                List<VodGenre> genres = VodManager.GetGenresInList();
+                if (genres.Count > 0)
+                    RequestParams.Path2.Add(new VodGenreFolder(genres[0]));
+            }
+            VodGenre g = VodManager.GetGenreOfPath(RequestParams);
+            IVodSource s = (g.IsAll ? null : VodManager.FindSourceOfGenre(g)) ?? VodManager.CurrentSource;
+            if (s != null)
+            {
+                VodSortType.Types def = s.IVodSource_GetDefaultSortType();
+                List<VodSortType> sorts = s.IVodSource_GetSortTypes();
+                VodSortType st = sorts == null ? null : sorts.Find(x => x.Type == def);
+                RequestParams.SortType = st ?? new VodSortType(def);
+            }
+            RequestParams.SearchLine = "";
+            RequestParams.Page = 0;
         }
 
         public void Closing()
@@ -63,14 +116,18 @@ namespace VOD
         }
 
         /// <summary>
-        /// The caption of the level shown: the deepest step of the path, or the search text.
+        /// The caption of the level shown: the search text, else the deepest step of the path,
+        /// else the source's caption.
         /// </summary>
         public string GetCurrentFolderCaption()
         {
-            // FILL: callers UICVodLeftMenuPageModel.cs:70,293. The search text in quotes while
-            // searching, else the caption of RequestParams.LastItemInPath, else the source's caption
-            // (IVodSource_GetCaption of the first source).
-            throw new System.NotImplementedException("FILL");
+            if (!string.IsNullOrEmpty(RequestParams.SearchLine))
+                return "\"" + RequestParams.SearchLine + "\"";
+            IRequestPathItem last = RequestParams.LastItemInPath;
+            if (last != null)
+                return last.IRequestPathItem_GetCaption();
+            IVodSource s = VodManager.CurrentSource;
+            return s == null ? "" : s.IVodSource_GetCaption();
         }
 
         /// <summary>
@@ -78,54 +135,168 @@ namespace VOD
         /// </summary>
         public bool DoBack()
         {
-            // FILL: caller UICVodLeftMenuPageModel.cs:85. Drop the last step of RequestParams.Path2
-            // (or the search), request the films of the level above (VodManager.ReuqestFilmsOrFromBase)
-            // and return true; false when the path is empty.
-            throw new System.NotImplementedException("FILL");
+            if (!string.IsNullOrEmpty(RequestParams.SearchLine))
+                RequestParams.SearchLine = "";
+            else if (RequestParams.Path2.Count > 0)
+            {
+                IRequestPathItem last = RequestParams.LastItemInPath;
+                RequestParams.Path2.RemoveAt(RequestParams.Path2.Count - 1);
+                // An "all" step put after a genre without sub-genres goes with that genre.
+                if (last.IRequestPathItem_IsAll() && RequestParams.Path2.Count > 0)
+                    RequestParams.Path2.RemoveAt(RequestParams.Path2.Count - 1);
+            }
+            else
+                return false;
+            StopCurrentDownloadProcess();
+            _UI.IVodUI_BeforeNewRequest();
+            VodManager.ReuqestFilmsOrFromBase(RequestParams, false);
+            return true;
         }
 
         /// <summary>
-        /// An item of the listing was clicked (isSame: the focused one again).
+        /// An item of the listing was clicked (isSame: the focused one again): a folder opens its
+        /// listing, a film opens.
         /// </summary>
         public void OnItemClick(VodBaseItem item, bool isSame)
         {
-            // FILL: callers UICVodLeftMenuPageModel.cs:176,181,346. A folder/genre item: add it to the
-            // path and request its films (_UI.IVodUI_BeforeNewRequest first); a film: request its
-            // details (IVodSource_RequestDetails) and show them (_UI.IVodUI_OnFilmDetails), a second
-            // click (isSame) opens it (OpenFilm).
-            throw new System.NotImplementedException("FILL");
+            IRequestPathItem folder = item as IRequestPathItem;
+            if (folder != null)
+            {
+                StopCurrentDownloadProcess();
+                _UI.IVodUI_BeforeNewRequest();
+                // A genre chosen from the list of all genres becomes the first step (the sources
+                // read the genre from there).
+                if (item is VodGenreFolder && RequestParams.Path2.TrueForAll(x => x.IRequestPathItem_IsAll()))
+                    RequestParams.Path2.Clear();
+                RequestParams.Path2.Add(folder);
+                RequestParams.SearchLine = "";
+                RequestParams.Page = 0;
+                VodManager.ReuqestFilmsOrFromBase(RequestParams, false);
+                return;
+            }
+            if (item is VodFilm)
+                OpenFilm(item);
         }
 
         /// <summary>
-        /// The items whose caption has text (all items for "").
+        /// The items of the listing shown whose caption has text (all items for "").
         /// </summary>
         public List<VodBaseItem> OnSearchText(string text)
         {
-            // FILL: caller UICVodLeftMenuPageModel.cs:153. Set RequestParams.SearchLine and return the
-            // items of the current listing matching it (case-insensitive, VodFilmBase.GetCaption()).
-            throw new System.NotImplementedException("FILL");
+            List<VodBaseItem> list;
+            lock (this)
+            {
+                list = new List<VodBaseItem>(_CurrentList);
+            }
+            if (string.IsNullOrEmpty(text))
+                return list;
+            return list.FindAll(x => GetItemCaption(x).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        static string GetItemCaption(VodBaseItem item)
+        {
+            VodFilmBase f = item as VodFilmBase;
+            if (f != null)
+                return f.GetCaption();
+            IRequestPathItem p = item as IRequestPathItem;
+            return p == null ? "" : (p.IRequestPathItem_GetCaption() ?? "");
         }
 
         /// <summary>
-        /// Plays a film (a series asks which file first).
+        /// Plays a film: a film with several files asks which one first; a film whose files come
+        /// with its details (sources that cannot open a film by its ID) gets them first.
         /// </summary>
         public void OpenFilm(VodBaseItem item)
         {
-            // FILL: callers VODFilmdInfoLeftMenuModel.cs:72,114, UICVodLeftMenuPageModel.cs:312.
-            // _UI.IVodUI_BeforeOpenFilm(); a series with several files -> _UI.IVodUI_OnMenuForFilmSubItems;
-            // a film -> its stream URL from the source, played through CPC.Engines.Main.SetCurrentChannel
-            // (SetChannelParams.PlaybackAnyUrl with the film's caption).
-            throw new System.NotImplementedException("FILL");
+            bRequestDetailsForSerChannelMode = false;
+            VodFilm film = item as VodFilm;
+            if (film == null)
+            {
+                if (item is IRequestPathItem)
+                    OnItemClick(item, true);
+                return;
+            }
+            IVodSource s = VodManager.FindSourceOfItem(film);
+            List<VodFilmFile> files = new List<VodFilmFile>();
+            if (film.Seasons != null)
+            {
+                foreach (VodSeason season in film.Seasons)
+                    files.AddRange(season.Files);
+            }
+            if (files.Count > 1)
+            {
+                _UI.IVodUI_OnMenuForFilmSubItems(film);
+                return;
+            }
+            if (files.Count == 1)
+            {
+                OpenFilm2(film, files[0]);
+                return;
+            }
+            if (s != null && !s.IVodSource_IsPossibleOpenByFilmID())
+            {
+                if (film.Seasons == null)
+                {
+                    // The answer comes to IVodUI_FileDetailsReceived, which opens the film again.
+                    bRequestDetailsForSerChannelMode = true;
+                    if (!s.IVodSource_RequestDetails(film))
+                    {
+                        bRequestDetailsForSerChannelMode = false;
+                        _UI.IVodUI_FileDetailsReceived(film, "Request failed");
+                    }
+                }
+                else
+                    _UI.IVodUI_FileDetailsReceived(film, "No files");
+                return;
+            }
+            OpenFilm2(film, null);
         }
 
         /// <summary>
-        /// Plays one file of a series.
+        /// Plays one file of a film (null: the film itself): its stream URL from the film's
+        /// source, then the URL is played.
         /// </summary>
         public void OpenFilm2(VodFilm film, VodFilmFile file)
         {
-            // FILL: caller UICVodLeftMenuPageModel.cs:254 (the file chosen from the series menu).
-            // The stream URL of the file from the film's source, played like OpenFilm.
-            throw new System.NotImplementedException("FILL");
+            VodSourceBase s = VodManager.FindSourceOfItem(film) as VodSourceBase;
+            _UI.IVodUI_BeforeOpenFilm();
+            if (s == null)
+                return;
+            Channel ch = s.MakeChannel(film, file);
+            if (!s.RequestUrl(ch, new FilmUrlReceiver(this, film, ch.m_Caption)))
+                _UI.IVodUI_FileDetailsReceived(film, "No provider");
+        }
+
+        /// <summary>
+        /// Plays the stream URL of a film when the service sent one.
+        /// </summary>
+        private class FilmUrlReceiver : IGetUrlBaseCommandResult
+        {
+            private VodUiPageManager _Manager;
+            private VodFilm _Film;
+            private string _Caption;
+
+            public FilmUrlReceiver(VodUiPageManager m, VodFilm film, string caption)
+            {
+                _Manager = m;
+                _Film = film;
+                _Caption = caption;
+            }
+
+            public void IGetUrlBaseCommandResult_OnFinish(Provider prov, GetUrlBaseParams prms, string url)
+            {
+                if (string.IsNullOrEmpty(url))
+                {
+                    _Manager._UI.IVodUI_FileDetailsReceived(_Film, "No stream URL");
+                    return;
+                }
+                CPC.CpcApi.Owner.Threads_AsyncUIRun(new Action(() =>
+                {
+                    CPC.Engines.SetChannelParams p = CPC.Engines.SetChannelParams.PlaybackAnyUrl(url);
+                    p.Channel.m_Caption = _Caption;
+                    CPC.Engines.Main.SetCurrentChannel(p);
+                }));
+            }
         }
 
         /// <summary>
@@ -133,22 +304,43 @@ namespace VOD
         /// </summary>
         public void UpdateSerialsIfNeed(VodFilm film)
         {
-            // FILL: caller VODFilmdInfoLeftMenuModel.cs:65. When film.SeasonState is None ask its
-            // source (IVodSource_UpdateSerials); the page updates when the details arrive.
-            throw new System.NotImplementedException("FILL");
+            if (film == null || film.SeasonState != VodBaseItem.EDataState.None)
+                return;
+            IVodSource s = VodManager.FindSourceOfItem(film);
+            if (s != null)
+                s.IVodSource_UpdateSerials(film);
         }
 
         public void IVodSourceOwner_InitDataReceived(string err)
         {
-            // FILL: a source answered IVodSource_RequestInitData; when all did, _UI.IVodUI_AfterStarted.
-            throw new System.NotImplementedException("FILL");
+            bool all;
+            lock (this)
+            {
+                if (!string.IsNullOrEmpty(err))
+                    _InitError = err;
+                _InitPending--;
+                all = _InitPending == 0;
+            }
+            if (!all)
+                return;
+            // The start fails only when no source has genres to show.
+            string e = VodManager.GetGenresInList().Count > 0 ? null : _InitError;
+            List<VodBaseItem> list;
+            lock (this)
+            {
+                list = string.IsNullOrEmpty(e) ? new List<VodBaseItem>(_CurrentList) : new List<VodBaseItem>();
+            }
+            _UI.IVodUI_AfterStarted(e, list);
         }
 
         public void IVodSourceOwner_FilesReceived(VodGenre g, List<VodBaseItem> list, string err, bool isRoot, bool updatedByItemEvents)
         {
-            // FILL: the films of a request arrived: keep them as the current listing (and in the
-            // cache of VodManager) and tell _UI.IVodUI_FilesReceived(err).
-            throw new System.NotImplementedException("FILL");
+            lock (this)
+            {
+                _CurrentList = string.IsNullOrEmpty(err) && list != null ? list : new List<VodBaseItem>();
+            }
+            VodManager.StoreInBase(list, err);
+            _UI.IVodUI_FilesReceived(err);
         }
 
         public void IVodSourceOwner_FileDetailsReceived(VodBaseItem film, string err)

@@ -17,7 +17,7 @@ namespace Providers.Devices
 
         private static string Key(DeviceID id)
         {
-            return id.GetNetBaseDeviceID().All.ToString("X8");
+            return NetProviders.GetFamilyBaseID(id).All.ToString("X8");
         }
 
         private static bool IsHidden(DeviceID id)
@@ -58,7 +58,7 @@ namespace Providers.Devices
                 bool isForced = false;
                 foreach (DeviceIDWT f in forced)
                 {
-                    if (f.m_ID.IsSameNetBase(mp.m_BaseDeviceID.m_ID))
+                    if (NetProviders.GetFamilyBaseID(f.m_ID).Compare(NetProviders.GetFamilyBaseID(mp.m_BaseDeviceID.m_ID)) == 0)
                         isForced = true;
                 }
                 // m_bEnabled off: the edition does not offer the family at all.

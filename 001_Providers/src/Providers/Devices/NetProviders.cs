@@ -47,23 +47,26 @@ namespace Providers.Devices
             }
         }
 
+        // The numbers the first-commit code compares with (TvSourcesMenuPanelItem's hints: 1, 2/9,
+        // 3 the program's own client, 4, 6, 11 SAT>IP, 12, 22; WelriLioCustom 17; OttProperties 23;
+        // TvSourcesSettingsPage 2); 3 and 11 belong to devices that are no family here.
         public const int SUB_INTERNET_TV = 1;
         public const int SUB_IPTV = 2;
-        public const int SUB_BLIND_SEARCH_IPTV = 3;
-        public const int SUB_FILE_TELEPORT = 4;
+        public const int SUB_CYDANOR_TV = 4;
         public const int SUB_NASCHE_TV = 5;
-        public const int SUB_RODNOE_TV = 6;
-        public const int SUB_TORRENT_TV = 7;
-        public const int SUB_CYDANOR_TV = 8;
-        public const int SUB_RODINA_TV = 10;
-        public const int SUB_SHURA_TV = 11;
-        public const int SUB_LANVI_TIX = 12;
-        public const int SUB_OBTA_NIX = 13;
-        public const int SUB_GEN_URL_IPTV = 14;
-        public const int SUB_PRESET_M3U_IPTV = 15;
+        public const int SUB_TORRENT_TV = 6;
+        public const int SUB_RODNOE_TV = 7;
+        public const int SUB_RODINA_TV = 8;
+        public const int SUB_PRESET_M3U_IPTV = 9;
+        public const int SUB_SHURA_TV = 10;
+        public const int SUB_FILE_TELEPORT = 12;
+        public const int SUB_BLIND_SEARCH_IPTV = 13;
+        public const int SUB_LANVI_TIX = 14;
+        public const int SUB_OBTA_NIX = 15;
         public const int SUB_PELRO_FEN = 16;
-        public const int SUB_XTREAM_CODES = 17;
-        public const int SUB_EDEM_TV = 18;
+        public const int SUB_GEN_URL_IPTV = 17;
+        public const int SUB_XTREAM_CODES = 18;
+        public const int SUB_EDEM_TV = 19;
 
         /// <summary>
         /// GetSortNetProviderIndex: the group of a family is in the bits of SI_MASK (plain lists,
@@ -73,13 +76,22 @@ namespace Providers.Devices
         public const int SI_IPTV_MASK = 0x1000;
         public const int SI_OTT_MASK = 0x2000;
         public const int SI_OTHER_MASK = 0x3000;
-        public const int SUB_SOVOK_TV = 22;
+        public const int SUB_SOVOK_TV = 21;
         public const int SUB_STALKER = 23;
         public const int SUB_TRICOLOR = 24;
         /// <summary>
-        /// Source templates (TvSourcesTemplates) get family numbers from here on.
+        /// The family of the source templates (TvSourcesTemplates): the high byte of the DllID is
+        /// the template's number, the low byte the list inside it (0 for the template itself).
         /// </summary>
-        public const int SUB_TEMPLATES_FIRST = 1000;
+        public const int SUB_TEMPLATES = 22;
+
+        /// <summary>
+        /// The base ID of the family of a network device; a template is a family of its own.
+        /// </summary>
+        public static DeviceID GetFamilyBaseID(DeviceID id)
+        {
+            return id.IsNetDevice && id.SubID == SUB_TEMPLATES ? new DeviceID(id.All & 0xFFFFFF00) : id.GetNetBaseDeviceID();
+        }
 
         /// <summary>
         /// Download addresses of the internet TV and radio lists; empty disables their automatic
@@ -143,7 +155,7 @@ namespace Providers.Devices
             int sub = devID.SubID & 0x0FFF;
             if (IsOttProvider(devID))
                 return SI_OTT_MASK | sub;
-            if (tunerType == ETunerTypes.IPTV && devID.SubID < SUB_TEMPLATES_FIRST)
+            if (tunerType == ETunerTypes.IPTV && devID.SubID != SUB_TEMPLATES)
                 return SI_IPTV_MASK | sub;
             return SI_OTHER_MASK | sub;
         }
@@ -183,9 +195,16 @@ namespace Providers.Devices
         {
             if (!devID.m_ID.IsNetDevice)
                 return null;
-            foreach (MetaProvider mp in list ?? GetAllMetaProviders())
+            list = list ?? GetAllMetaProviders();
+            // An edition may offer several entries of one family (WelriLioCustom: DllID 1..6).
+            foreach (MetaProvider mp in list)
             {
-                if (mp.m_BaseDeviceID.m_ID.IsSameNetBase(devID.m_ID))
+                if (mp.m_BaseDeviceID.m_ID.Compare(devID.m_ID) == 0)
+                    return mp;
+            }
+            foreach (MetaProvider mp in list)
+            {
+                if (GetFamilyBaseID(mp.m_BaseDeviceID.m_ID).Compare(GetFamilyBaseID(devID.m_ID)) == 0)
                     return mp;
             }
             return null;
@@ -214,9 +233,16 @@ namespace Providers.Devices
                 }
             }
             MetaProvider mp = CreateMetaProvider(devID, null);
-            if (mp == null || mp.m_Creator == null)
+            if (mp == null)
                 return null;
-            return mp.m_Creator(devID);
+            Func<DeviceIDWT, ProviderType> creator = mp.m_Creator;
+            // Entries an edition makes without a creator are built as their family is.
+            foreach (MetaProvider f in new MetaProvider[] { g_GenUrlIPTV, g_PresetM3uIptv, g_PelroFen, g_XtreamCodes, g_BlindSearchIPTV })
+            {
+                if (creator == null && f.m_BaseDeviceID.m_ID.IsSameNetBase(devID.m_ID))
+                    creator = f.m_Creator;
+            }
+            return creator == null ? null : creator(devID);
         }
     }
 }

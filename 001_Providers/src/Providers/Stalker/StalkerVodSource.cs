@@ -329,5 +329,24 @@ namespace Providers.Stalker
 		{
 			return true;
 		}
+
+		/// <summary>
+		/// The portal plays a title by its command (create_link) and finds its files by the film's
+		/// ID; an episode file carries the command of its season ("cmd|episode").
+		/// </summary>
+		internal override Channel MakeChannel(VodFilm film, VodFilmFile file)
+		{
+			Channel ch = base.MakeChannel(film, file);
+			string cmd = film.Url ?? "";
+			if (file != null)
+			{
+				string id = file.ID.AsString();
+				int bar = id.LastIndexOf('|');
+				cmd = bar >= 0 ? id.Substring(0, bar) : id;
+			}
+			ch.m_Url = StalkerApiManager.TMP_LINK_MARKER + cmd;
+			ch.m_ID = new ChannelID(new OttID(EOttIdType.Ch_id, film.ID.AsString()), ch.m_ID.m_DevID);
+			return ch;
+		}
 	}
 }

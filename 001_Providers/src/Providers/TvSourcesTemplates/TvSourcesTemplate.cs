@@ -11,7 +11,8 @@ namespace Providers.TvSourcesTemplates
         public class UrlItem
         {
             /// <summary>
-            /// Number of the item inside the template; it is the dllID of the provider's device ID.
+            /// Number of the item inside the template (low byte) with the template's number (high
+            /// byte); it is the dllID of the provider's device ID.
             /// </summary>
             public ushort ID;
             public string Caption = "";
@@ -30,9 +31,10 @@ namespace Providers.TvSourcesTemplates
         public string Caption = "";
         public string Site = "";
         /// <summary>
-        /// Family number of the template's device IDs (from NetProviders.SUB_TEMPLATES_FIRST).
+        /// Number of the template (from 1): the high byte of the DllID of its device IDs, whose
+        /// family is NetProviders.SUB_TEMPLATES.
         /// </summary>
-        public int SubID;
+        public int Number;
         public bool DefaultEnabled = false;
         public List<UrlItem> Urls = new List<UrlItem>();
         /// <summary>
@@ -45,7 +47,7 @@ namespace Providers.TvSourcesTemplates
         /// </summary>
         public BaseTypes.DeviceID GetDeviceID()
         {
-            return new BaseTypes.DeviceIDWT(0, SubID, BaseTypes.ETunerTypes.IPTV).m_ID;
+            return new BaseTypes.DeviceIDWT((ushort)(Number << 8), Providers.Devices.NetProviders.SUB_TEMPLATES, BaseTypes.ETunerTypes.IPTV).m_ID;
         }
     }
 }

@@ -44,9 +44,9 @@ namespace Providers.TvSourcesTemplates
 
         /// <summary>
         /// The templates shipped with the program (ApplicationRootPath) and the user's own
-        /// (ApplicationDataPath), both in the folder "Templates". A template keeps the SubID stored
-        /// in its file; the others get the next free one from NetProviders.SUB_TEMPLATES_FIRST in
-        /// file name order, so device IDs stay the same between starts.
+        /// (ApplicationDataPath), both in the folder "Templates". A template keeps the number stored
+        /// in its file; the others get the next free one from 1 in file name order, so device IDs
+        /// stay the same between starts.
         /// </summary>
         private static List<TvSourcesTemplate> LoadTemplates()
         {
@@ -69,20 +69,23 @@ namespace Providers.TvSourcesTemplates
                 }
             }
 
-            List<TvSourcesTemplate> noSubID = new List<TvSourcesTemplate>();
+            List<TvSourcesTemplate> noNumber = new List<TvSourcesTemplate>();
             foreach (PclFile f in files)
             {
                 TvSourcesTemplate t = ReadTemplate(f);
                 if (t == null)
                     continue;
-                if (t.SubID >= NetProviders.SUB_TEMPLATES_FIRST && FindBySubID(list, t.SubID) == null)
+                if (t.Number > 0 && t.Number <= 0xFF && FindByNumber(list, t.Number) == null)
+                {
+                    SetNumber(t, t.Number);
                     list.Add(t);
+                }
                 else
-                    noSubID.Add(t);
+                    noNumber.Add(t);
             }
-            foreach (TvSourcesTemplate t in noSubID)
+            foreach (TvSourcesTemplate t in noNumber)
             {
-                t.SubID = GetFreeSubID(list);
+                SetNumber(t, GetFreeNumber(list));
                 list.Add(t);
             }
             return list;
@@ -96,27 +99,37 @@ namespace Providers.TvSourcesTemplates
             return folder != null && folder.DirectoryExists() ? folder : null;
         }
 
-        private static TvSourcesTemplate FindBySubID(List<TvSourcesTemplate> list, int subID)
+        private static TvSourcesTemplate FindByNumber(List<TvSourcesTemplate> list, int number)
         {
             foreach (TvSourcesTemplate t in list)
             {
-                if (t.SubID == subID)
+                if (t.Number == number)
                     return t;
             }
             return null;
         }
 
-        private static int GetFreeSubID(List<TvSourcesTemplate> list)
+        private static int GetFreeNumber(List<TvSourcesTemplate> list)
         {
-            int id = NetProviders.SUB_TEMPLATES_FIRST;
-            while (FindBySubID(list, id) != null)
+            int id = 1;
+            while (FindByNumber(list, id) != null)
                 id++;
             return id;
         }
 
         /// <summary>
-        /// Reads a template file: section [Template] (Caption, Site, DefaultEnabled, SubID, Count)
-        /// and one section [Url_N] per list, N from 1 (ID, Caption, Url, GuideUrl1, GuideUrl2,
+        /// Gives the template its number and its lists their IDs under it.
+        /// </summary>
+        private static void SetNumber(TvSourcesTemplate t, int number)
+        {
+            t.Number = number;
+            foreach (TvSourcesTemplate.UrlItem item in t.Urls)
+                item.ID = (ushort)((number << 8) | (item.ID & 0xFF));
+        }
+
+        /// <summary>
+        /// Reads a template file: section [Template] (Caption, Site, DefaultEnabled, Number, Count)
+        /// and one section [Url_N] per list, N from 1 (ID 1..255, Caption, Url, GuideUrl1, GuideUrl2,
         /// Comment, Radio, DefaultEnabled). Null when the file has no caption or no list URL.
         /// </summary>
         private static TvSourcesTemplate ReadTemplate(PclFile file)
@@ -129,7 +142,7 @@ namespace Providers.TvSourcesTemplates
             t.Caption = ini.ReadString(MAIN, "Caption", "");
             t.Site = ini.ReadString(MAIN, "Site", "");
             t.DefaultEnabled = ini.ReadBool(MAIN, "DefaultEnabled", false);
-            t.SubID = ini.ReadInt(MAIN, "SubID", 0);
+            t.Number = ini.ReadInt(MAIN, "Number", 0);
             int cnt = ini.ReadInt(MAIN, "Count", 0);
             for (int i = 1; i <= cnt; i++)
             {
@@ -144,7 +157,7 @@ namespace Providers.TvSourcesTemplates
                 item.IsRadioList = ini.ReadBool(section, "Radio", false);
                 item.DefaultEnabled = ini.ReadBool(section, "DefaultEnabled", true);
                 item.Enabled2 = item.DefaultEnabled;
-                if (string.IsNullOrEmpty(item.Url) || item.ID == 0)
+                if (string.IsNullOrEmpty(item.Url) || item.ID == 0 || item.ID > 0xFF)
                     continue;
                 bool same = false;
                 foreach (TvSourcesTemplate.UrlItem u in t.Urls)
@@ -162,7 +175,7 @@ namespace Providers.TvSourcesTemplates
 
         /// <summary>
         /// Installs a template file chosen by the user: it is checked, copied into folder (null:
-        /// the user's template folder) with its SubID written in, added to the known templates and
+        /// the user's template folder) with its number written in, added to the known templates and
         /// its family is enabled. False when the file is not a template.
         /// </summary>
         public static bool Install(PclFile file, out TvSourcesTemplate template, PclFolder folder)
@@ -184,13 +197,13 @@ namespace Providers.TvSourcesTemplates
                 }
                 if (old != null)
                     g_Templates.Remove(old);
-                template.SubID = old != null ? old.SubID : GetFreeSubID(g_Templates);
+                SetNumber(template, old != null ? old.Number : GetFreeNumber(g_Templates));
                 try
                 {
                     if (dest.GetLongFileName() != file.GetLongFileName())
                         file.CopyTo(dest);
                     NetIniFile ini = new NetIniFile(dest, false);
-                    ini.WriteInt(MAIN, "SubID", template.SubID);
+                    ini.WriteInt(MAIN, "Number", template.Number);
                     if (!ini.Save())
                         return false;
                 }
@@ -207,17 +220,18 @@ namespace Providers.TvSourcesTemplates
         }
 
         /// <summary>
-        /// Comment of the template list that a provider device ID stands for ("" if none).
+        /// Comment of the template list that a provider device ID stands for; for the template
+        /// itself the first comment of its lists ("" if none).
         /// </summary>
         public static string GetProviderComment(DeviceID id)
         {
             foreach (TvSourcesTemplate t in GetTemplates())
             {
-                if (t.SubID != id.SubID)
+                if (id.SubID != NetProviders.SUB_TEMPLATES || t.Number != id.DllID >> 8)
                     continue;
                 foreach (TvSourcesTemplate.UrlItem item in t.Urls)
                 {
-                    if (item.ID == id.DllID)
+                    if (item.ID == id.DllID || ((id.DllID & 0xFF) == 0 && !string.IsNullOrEmpty(item.Comment)))
                         return item.Comment ?? "";
                 }
             }
@@ -233,7 +247,7 @@ namespace Providers.TvSourcesTemplates
             foreach (TvSourcesTemplate t in GetTemplates())
             {
                 TvSourcesTemplate template = t;
-                list.Add(new NetProviders.MetaProvider(t.Caption, new DeviceIDWT(0, t.SubID, ETunerTypes.IPTV), "Template", t.DefaultEnabled,
+                list.Add(new NetProviders.MetaProvider(t.Caption, new DeviceIDWT(t.GetDeviceID().DllID, NetProviders.SUB_TEMPLATES, ETunerTypes.IPTV), "Template", t.DefaultEnabled,
                     id => new TemplateM3uListProviderType(id, template)));
             }
             return list;

@@ -10,6 +10,6 @@ namespace CPC.Customization
         /// The media player list of the Astra edition: an IPTV list whose settings page has no
         /// code page, caption or proxy.
         /// </summary>
-        E_ASTRA_IXVANEX_MEDIA_PLAYER = 19,
+        E_ASTRA_IXVANEX_MEDIA_PLAYER = 20,
     }
 }

@@ -114,6 +114,7 @@ namespace Providers.Stalker.API
 					f._FilmInfo.Actors = DataItems.Get(it, "actors");
 					f._FilmInfo.Country = DataItems.Get(it, "country");
 					f._SmallCoverUrl = DataItems.Get(it, "screenshot_uri");
+					f.Url = DataItems.Get(it, "cmd");
 					f._FilmInfo.bParentControl = DataItems.Get(it, "censored") == "1";
 					films.Add(f);
 				}
