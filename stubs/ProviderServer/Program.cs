@@ -11,6 +11,7 @@
 //   /nasche, /rodnoe, /teleport  file-teleport family /iptv/api/v1/xml (Cydanor.cs)
 //   /pelraren  PelraRen group, channel and guide files (PelraRen.cs)
 //   /itv       M3U lists and an XMLTV guide for InternetTV and the M3U templates (M3u.cs)
+//   /xtream    Xtream Codes panel player_api.php, get.php, xmltv.php, streams (XtreamCodes.cs)
 //   /stream, /logos  the streams and logos that the answers point to (Streams.cs)
 // and, on a second port, the Tricolor receiver's HTTP JSON API and its socket commands
 // (Tricolor.cs). All answers are made from data.json (users, channels, daily guide schedule,
@@ -56,6 +57,7 @@ namespace ProviderServer
             { "torrent", TorrentTV.Handle },
             { "pelraren", PelraRen.Handle },
             { "itv", M3u.Handle },
+            { "xtream", XtreamCodes.Handle },
             { "stream", Streams.HandleStream },
             { "logos", Streams.HandleLogo },
         };

@@ -36,14 +36,40 @@ namespace Providers
         }
 
         /// <summary>
-        /// The playlist of the service for the login, quality and server set.
+        /// Root of the service's playlist API, set by the host (the edition).
+        /// </summary>
+        public static string g_ApiHost = "";
+
+        /// <summary>
+        /// The playlist of the service for the login, quality and server set; without a login
+        /// nothing is queued.
         /// </summary>
         public override void GetTaskListForProviderUpdate(ExchangeHub.UpdateProviderRequestParams p)
         {
-            // FILL: the update of the PelroFen list (ExchangeHub tasks through the providers engine):
-            // the service's playlist URL made from _Login, _Password, _Quality and _Server (its API
-            // host per EServers), set with SetUrl, then the usual M3U update of the base class.
-            throw new System.NotImplementedException("FILL");
+            if (string.IsNullOrEmpty(g_ApiHost) || string.IsNullOrEmpty(_Login))
+                return;
+            SetUrl(string.Format("{0}/get.php?username={1}&password={2}&type=m3u_plus&output={3}&server={4}",
+                g_ApiHost.TrimEnd('/'), System.Uri.EscapeDataString(_Login), System.Uri.EscapeDataString(_Password ?? ""),
+                _Quality == EQuality.Original ? "ts" : "m3u8", _Server.ToString().ToLowerInvariant()));
+            base.GetTaskListForProviderUpdate(p);
+        }
+
+        internal override void Save(ProvidersConfigFile ini, string key)
+        {
+            base.Save(ini, key);
+            ini.WriteString(key, "PfLogin", _Login ?? "");
+            ini.WriteString(key, "PfPassword", _Password ?? "");
+            ini.WriteString(key, "PfQuality", _Quality.ToString());
+            ini.WriteString(key, "PfServer", _Server.ToString());
+        }
+
+        internal override void Load(ProvidersConfigFile ini, string key)
+        {
+            base.Load(ini, key);
+            _Login = ini.ReadString(key, "PfLogin", "");
+            _Password = ini.ReadString(key, "PfPassword", "");
+            System.Enum.TryParse(ini.ReadString(key, "PfQuality", _Quality.ToString()), out _Quality);
+            System.Enum.TryParse(ini.ReadString(key, "PfServer", _Server.ToString()), out _Server);
         }
     }
 }

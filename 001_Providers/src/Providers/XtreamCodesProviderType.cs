@@ -14,6 +14,7 @@ namespace Providers
         public XtreamCodesProviderType(DeviceIDWT baseDevID)
             : base(baseDevID)
         {
+            m_SignleProvider = new XtreamCodesProvider(baseDevID, this);
         }
 
         public override string GetCaption()
@@ -21,12 +22,32 @@ namespace Providers
             return g_DefaultCaption;
         }
 
+        /// <summary>
+        /// The Xtream Codes panel API; one manager shared by the tuners of this type.
+        /// </summary>
         internal override OTTBase.ApiManagerBase GetApiManager()
         {
-            // FILL: the Xtream Codes API (player_api.php on the panel's host: login, live streams
-            // and categories, EPG, stream URLs) as an OTTBase.ApiManagerBase; one manager shared by
-            // the tuners of this type. The OTTBaseProviderType constructor calls this.
-            throw new System.NotImplementedException("FILL");
+            return XtreamCodes.XtreamCodesApiManager._m;
+        }
+
+        public override bool IsPossibleMoreOneProviders()
+        {
+            return false;
+        }
+
+        protected override string GetDefaultApiServerUrl()
+        {
+            return g_DefaultRootHost;
+        }
+
+        public override string GetApiServerUrlOrNull()
+        {
+            return ApiServerUrl;
+        }
+
+        public override string GetEpgAliasID()
+        {
+            return XtreamCodes.GuideCommand.EpgAliasFileID;
         }
     }
 }

@@ -11,5 +11,15 @@ namespace Providers
             : base(devID, pt)
         {
         }
+
+        protected internal override OTTBase.ChannelListBaseCommand MakeChannelListCommand()
+        {
+            return new XtreamCodes.ChannelListCommand(this);
+        }
+
+        protected internal override OTTBase.GuideBaseCommand MakeGuideCommand()
+        {
+            return new XtreamCodes.GuideCommand(this);
+        }
     }
 }
