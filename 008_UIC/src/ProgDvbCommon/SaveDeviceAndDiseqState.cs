@@ -10,6 +10,12 @@ namespace ProgDvbCommon
     {
         public const string BACKUP_FOLDER = "TvSourcesBackup";
 
+        /// <summary>
+        /// The sources tree and the providers engine settings (devices switched on, families of
+        /// network sources).
+        /// </summary>
+        static readonly string[] FILES = new string[] { "DiseqTree.ini", "ProvidersEngine.ini" };
+
         public SaveDeviceAndDiseqState()
         {
         }
@@ -19,11 +25,19 @@ namespace ProgDvbCommon
         /// </summary>
         public void Save(PclFolder dataFolder)
         {
-            // FILL: caller TVSources/TvSourcesDialogState.cs:28 when the page opens. Save the
-            // current tree first (Providers.TvSourcesManager._m save), then copy the TV sources files
-            // (the providers config / tree files Providers.ProvidersConfigFile writes) from
-            // dataFolder into dataFolder/BACKUP_FOLDER, replacing an older copy.
-            throw new System.NotImplementedException("FILL");
+            if (dataFolder == null)
+                return;
+            Providers.TvSourcesManager._m.SaveTree(null, null);
+            if (PEMain.st.peConfig != null)
+                PEMain.st.peConfig.Save();
+            PclFolder backup = dataFolder.OpenOrCreateFolder(BACKUP_FOLDER);
+            foreach (string name in FILES)
+            {
+                if (backup.FileExists(name))
+                    backup.DeleteFile(name);
+                if (dataFolder.FileExists(name))
+                    dataFolder.OpenFileInfo(name).CopyTo(backup.OpenFileInfo(name));
+            }
         }
 
         /// <summary>
@@ -31,10 +45,24 @@ namespace ProgDvbCommon
         /// </summary>
         public void Restore(PclFolder dataFolder)
         {
-            // FILL: caller TVSources/TvSourcesDialogState.cs (Cancel). Copy the files of
-            // dataFolder/BACKUP_FOLDER back over the data folder and reload the tree
-            // (Providers.TvSourcesManager._m.LoadTree) and the devices.
-            throw new System.NotImplementedException("FILL");
+            if (dataFolder == null)
+                return;
+            PclFolder backup = dataFolder.OpenDirInfo(BACKUP_FOLDER);
+            if (backup == null || !backup.DirectoryExists())
+                return;
+            foreach (string name in FILES)
+            {
+                if (!backup.FileExists(name))
+                    continue;
+                if (dataFolder.FileExists(name))
+                    dataFolder.DeleteFile(name);
+                backup.OpenFileInfo(name).CopyTo(dataFolder.OpenFileInfo(name));
+            }
+            if (PEMain.st.InitParameters != null)
+                PEMain.st.peConfig = new Tools.NetIniFile(PEMain.st.InitParameters.ApplicationDataPath.OpenFileInfo("ProvidersEngine.ini"), true);
+            Providers.TvSourcesManager._m.LoadTree(null, null, true);
+            System.Collections.Generic.List<Providers.Provider> updated = new System.Collections.Generic.List<Providers.Provider>();
+            Providers.TvSourcesManager._m.StartupInitSettingsAndUpdateProvidersIfNeed(updated);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace ProgDvbCommon
         int _SubPage = 0;
         int _LastNumberOfUpdate = -1;
         /// <summary>
-        /// How many more updates of the page are drawn (UpdateLastPage).
+        /// How many more reads take the page even when unchanged (UpdateLastPage).
         /// </summary>
         int _UpdatesLeft = 0;
 
@@ -57,7 +57,8 @@ namespace ProgDvbCommon
         }
 
         /// <summary>
-        /// The next count updates of the page are taken (1: only the next one).
+        /// The next count reads take the page even when it looks unchanged (a new page or code
+        /// page is drawn).
         /// </summary>
         public void UpdateLastPage(int count)
         {
@@ -65,19 +66,24 @@ namespace ProgDvbCommon
         }
 
         /// <summary>
-        /// Reads the page again; true when its text changed (the view redraws then).
+        /// Reads the page again; true when it arrived or changed (the view redraws then). False
+        /// while the engine does not have the page.
         /// </summary>
         public bool UpdatePage()
         {
-            if (_Api == null || _UpdatesLeft <= 0)
+            if (_Api == null)
                 return false;
             int n = _LastNumberOfUpdate;
             string s = _Api.GetPage(_Page, _SubPage, ref n);
-            if (s == null || n == _LastNumberOfUpdate)
+            if (s == null)
+                return false;
+            bool forced = _UpdatesLeft > 0;
+            if (forced)
+                _UpdatesLeft--;
+            if (!forced && n == _LastNumberOfUpdate && s == CurrentPageText)
                 return false;
             _LastNumberOfUpdate = n;
             CurrentPageText = s;
-            _UpdatesLeft--;
             OnPageChanged();
             return true;
         }

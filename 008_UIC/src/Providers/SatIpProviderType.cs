@@ -18,11 +18,52 @@ namespace Providers
         public SatIpProviderType(DeviceIDWT devID)
             : base(devID)
         {
-            // FILL: make the six inputs (SatTuners[0..3] with ETunerTypes.Satellite, CableTuner with
-            // Cable, TerTuner with Terristial), each a SatIpProvider with its own DeviceIDWT (this
-            // device's ID with the input number as sub ID), parented to this type (SetPort) so they
-            // are saved with the TV sources tree and listed by GetProviders.
-            throw new System.NotImplementedException("FILL");
+            // The inputs stand for the server; it has no single provider of its own.
+            m_SignleProvider = null;
+            for (int i = 0; i < 4; i++)
+                SatTuners.Add(new SatIpProvider(GetInputID(devID, i, ETunerTypes.Satellite), this));
+            CableTuner = new SatIpProvider(GetInputID(devID, 4, ETunerTypes.Cable), this);
+            TerTuner = new SatIpProvider(GetInputID(devID, 5, ETunerTypes.Terristial), this);
+        }
+
+        /// <summary>
+        /// The device ID of an input: the server's ID with the input number as sub ID.
+        /// </summary>
+        static DeviceIDWT GetInputID(DeviceIDWT devID, int input, ETunerTypes type)
+        {
+            DeviceIDWT id = devID;
+            id.m_ID = new DeviceID((devID.m_ID.All & 0x8000FFFF) | ((uint)(input & 0x7FFF) << 16));
+            id.m_TunerType = type;
+            return id;
+        }
+
+        List<SatIpProvider> GetInputs()
+        {
+            List<SatIpProvider> list = new List<SatIpProvider>(SatTuners);
+            list.Add(CableTuner);
+            list.Add(TerTuner);
+            return list;
+        }
+
+        /// <summary>
+        /// All inputs for All; otherwise only the inputs with a transponder list chosen.
+        /// </summary>
+        public override List<Provider> GetProviders(EGetProvidersType type)
+        {
+            List<Provider> list = new List<Provider>();
+            foreach (SatIpProvider p in GetInputs())
+            {
+                if (p == null)
+                    continue;
+                if (type == EGetProvidersType.All || p.GetTranponderListID() != null)
+                    list.Add(p);
+            }
+            return list;
+        }
+
+        public override bool IsRequestSetup()
+        {
+            return string.IsNullOrEmpty(m_Host) || GetProviders(EGetProvidersType.Engines).Count == 0;
         }
 
         public static string stGetCaption()
@@ -33,6 +74,33 @@ namespace Providers
         public override string GetCaption()
         {
             return string.IsNullOrEmpty(m_Host) ? stGetCaption() : stGetCaption() + " " + m_Host;
+        }
+
+        /// <summary>
+        /// The host and, per input, its transponder list (keys "Input0TransponderList"...).
+        /// </summary>
+        internal override void Save(ProvidersConfigFile ini, string key)
+        {
+            base.Save(ini, key);
+            ini.WriteString(key, "Host", m_Host);
+            List<SatIpProvider> inputs = GetInputs();
+            for (int i = 0; i < inputs.Count; i++)
+            {
+                Satellite.CTransponderListID id = inputs[i].GetTranponderListID();
+                ini.WriteString(key, "Input" + i.ToString() + "TransponderList", id == null ? "" : id.GetIDForTransponderListsBase());
+            }
+        }
+
+        internal override void Load(ProvidersConfigFile ini, string key)
+        {
+            base.Load(ini, key);
+            m_Host = ini.ReadString(key, "Host", m_Host);
+            List<SatIpProvider> inputs = GetInputs();
+            for (int i = 0; i < inputs.Count; i++)
+            {
+                string id = ini.ReadString(key, "Input" + i.ToString() + "TransponderList", "");
+                inputs[i].SetTransponderID(string.IsNullOrEmpty(id) ? null : new Satellite.CTransponderListID(inputs[i].GetTunerType(), id));
+            }
         }
     }
 }

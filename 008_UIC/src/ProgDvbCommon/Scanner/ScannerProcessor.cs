@@ -65,13 +65,23 @@ namespace ProgDvbCommon.Scanner
         /// </summary>
         public void OnNewScan(ScannerParams p, IScannerProcessorOwner owner)
         {
-            // FILL: caller LeftMenuPages/ScanerPage.model.cs:478. Keep p and owner, take
-            // p.m_TransponderList (or, when null, the transponder list of p.m_Provider: its tuner's
-            // transponders, Providers.Satellite.TranspondersBase for DVB sources, the provider's
-            // URL for a network source), set bBlindSearchMode for a BlindSearchIPTVProvider, clear
-            // _Channels, _CurrentIndex = -1, _bStop = false, and tell the owner the count
-            // (IScannerProcessorOwner_UpdateTranspondersCount).
-            throw new System.NotImplementedException("FILL");
+            _Params = p;
+            _Owner = owner;
+            Providers.Provider prov = p == null ? null : p.m_Provider;
+            if (p != null && p.m_TransponderList != null)
+                _Transponders = new List<TransponderInfo>(p.m_TransponderList);
+            else
+                _Transponders = GetTranspondersOfProvider(prov);
+            bBlindSearchMode = prov is Providers.BlindSearchIPTVProvider;
+            lock (_Channels)
+            {
+                _Channels.Clear();
+            }
+            _CurrentIndex = -1;
+            _bStop = false;
+            _StartTime = DateTime.MinValue;
+            if (_Owner != null)
+                _Owner.IScannerProcessorOwner_UpdateTranspondersCount(_Transponders.Count);
         }
 
         /// <summary>
@@ -80,10 +90,12 @@ namespace ProgDvbCommon.Scanner
         /// </summary>
         public bool Start()
         {
-            // FILL: caller ScanerPage.model.cs:485. With no transponders return false. Otherwise
-            // _StartTime = now, _Owner.IScannerProcessorOwner_CreateEnvironment(Provider) and
-            // AsyncScanTransponder() for the first one; true.
-            throw new System.NotImplementedException("FILL");
+            if (_Owner == null || _Transponders.Count == 0)
+                return false;
+            _StartTime = DateTime.Now;
+            _Owner.IScannerProcessorOwner_CreateEnvironment(Provider);
+            AsyncScanTransponder();
+            return true;
         }
 
         /// <summary>
@@ -92,12 +104,28 @@ namespace ProgDvbCommon.Scanner
         /// </summary>
         public void OnAfterScanTransponder(bool signalLocked)
         {
-            // FILL: handler of the engine scanner's AfterScanTransponder event (ScanerPage.model.cs
-            // :482). Get the channels of the transponder (_Owner.IScannerProcessorOwner_
-            // GetChannelsAfterScan(list, false, ref locked)), add them to _Channels (skipping
-            // duplicates by m_ID), then _Owner.IScannerProcessorOwner_AfterScanTransponder(), which
-            // calls AsyncScanTransponder() for the next one.
-            throw new System.NotImplementedException("FILL");
+            if (_Owner == null || _bStop)
+                return;
+            List<Channel> list = new List<Channel>();
+            bool locked = signalLocked;
+            if (_Owner.IScannerProcessorOwner_GetChannelsAfterScan(list, false, ref locked))
+            {
+                lock (_Channels)
+                {
+                    foreach (Channel ch in list)
+                    {
+                        if (ch == null)
+                            continue;
+                        SetSourceOfChannel(ch);
+                        if (_Channels.FindIndex(x => x.m_ID.CompareIDstrict(ch.m_ID) == 0) < 0)
+                            _Channels.Add(ch);
+                    }
+                }
+            }
+            // A transponder without signal and without channels is passed over.
+            if (!locked && list.Count == 0)
+                _Owner.IScannerProcessorOwner_UpdateAfterSkipTransponder();
+            _Owner.IScannerProcessorOwner_AfterScanTransponder();
         }
 
         /// <summary>
@@ -105,12 +133,28 @@ namespace ProgDvbCommon.Scanner
         /// </summary>
         public void AsyncScanTransponder()
         {
-            // FILL: caller ScanerPage.model.cs:717 and Start. Move _CurrentIndex on; when stopped or
-            // past the end call _Owner.IScannerProcessorOwner_AfterFinish(); else
-            // _Owner.IScannerProcessorOwner_ScanTransponder(CurrentTransponderInfo) (for a blind
-            // search _Owner.IScannerProcessorOwner_BlindScan first; when it returns false the step is
-            // scanned normally).
-            throw new System.NotImplementedException("FILL");
+            // A stopped scan was finished by the one who stopped it.
+            if (_bStop || _Owner == null)
+                return;
+            if (_CurrentIndex < _Transponders.Count)
+                _CurrentIndex++;
+            if (_CurrentIndex >= _Transponders.Count)
+            {
+                _Owner.IScannerProcessorOwner_AfterFinish();
+                return;
+            }
+            TransponderInfo tr = _Transponders[_CurrentIndex];
+            if (bBlindSearchMode && Provider != null)
+            {
+                BaseEngine.BlindScannerStepParams bp = new BaseEngine.BlindScannerStepParams();
+                bp.m_DiseqTreeItem = Provider.ProviderParams;
+                bp.m_Frequency = tr.m_Frequency;
+                bp.m_IsVerticalPolarisation = tr.m_IsVertPol;
+                bp.m_MinSymbolRate = tr.m_SymbolRate;
+                if (_Owner.IScannerProcessorOwner_BlindScan(bp))
+                    return;
+            }
+            _Owner.IScannerProcessorOwner_ScanTransponder(tr);
         }
 
         public void SetStopFlag()
@@ -145,11 +189,21 @@ namespace ProgDvbCommon.Scanner
         /// </summary>
         public void UpdateChannelsAfterScanner()
         {
-            // FILL: caller ScanerPage.model.cs:653 at the end of the scan. For each found channel
-            // that the channel storage has (ChList.ChannelList._m.FindChannel(ch.m_ID)), copy the
-            // scanned tuning data into the stored one (keeping the user's caption, number and
-            // favourites) and save it (TryQuickChannelSave).
-            throw new System.NotImplementedException("FILL");
+            List<Channel> found;
+            lock (_Channels)
+            {
+                found = new List<Channel>(_Channels);
+            }
+            foreach (Channel ch in found)
+            {
+                Channel stored = ChList.ChannelList._m.FindChannel(ch.m_ID);
+                if (stored == null || stored == ch)
+                    continue;
+                if (!CopyScannedData(stored, ch))
+                    continue;
+                if (!ChList.ChannelList._m.TryQuickChannelSave(stored, stored.m_ID, false))
+                    break;
+            }
         }
 
         /// <summary>
@@ -158,11 +212,102 @@ namespace ProgDvbCommon.Scanner
         /// </summary>
         public void ApplayScannerResult(ChList.ChannelTree tree, bool replace)
         {
-            // FILL: callers ScanerPage.model.cs:342,405 (OK of the report; tree null, replace true).
-            // Build a ChList.ImportChannelsParams with _Channels and the scanned source's scan
-            // points (Provider's ShortProviderID / device ID) and import it with
-            // ChList.ChannelList._m.ImportChannels(params, true), which saves the storage and trees.
-            throw new System.NotImplementedException("FILL");
+            Providers.Provider prov = Provider;
+            if (prov == null)
+                return;
+            List<Channel> list;
+            lock (_Channels)
+            {
+                list = new List<Channel>(_Channels);
+            }
+            ChList.ImportChannelsParams p = new ChList.ImportChannelsParams(list, prov,
+                replace ? ChList.EUpdateChannelsMode.UpdateWithoutDialog : ChList.EUpdateChannelsMode.Add);
+            // A chosen tree takes the channels of the scanned source from now on.
+            if (tree != null && tree.m_Parameters != null)
+            {
+                List<ShortProviderID> points = new List<ShortProviderID>();
+                if (tree.m_Parameters.m_ShortProviderIDs != null)
+                    points.AddRange(tree.m_Parameters.m_ShortProviderIDs);
+                foreach (ShortProviderID sp in p.m_ScanPoints)
+                {
+                    if (!tree.IsScanPointPressent(sp))
+                        points.Add(sp);
+                }
+                tree.SetScanPoints(points);
+            }
+            ChList.ChannelList._m.ImportChannels(p, true);
+        }
+            /// <summary>
+        /// The transponders of a source: its transponder list (DVB lists, or the local copy of a
+        /// network list), or else the list URL of a network source as one step.
+        /// </summary>
+        static List<TransponderInfo> GetTranspondersOfProvider(Providers.Provider prov)
+        {
+            List<TransponderInfo> list = new List<TransponderInfo>();
+            if (prov == null)
+                return list;
+            Providers.Satellite.CTransponderListID id = prov.GetTranponderListID();
+            if (id != null && !id.IsEmpty())
+            {
+                Providers.Satellite.TranspondersBase.LoadTranspondersListParams lp = new Providers.Satellite.TranspondersBase.LoadTranspondersListParams(id, prov.GetDeviceID(), false);
+                new Providers.Satellite.TranspondersBase.TransponderList().LoadTranspondersList(lp);
+                list.AddRange(lp.m_ResultList);
+            }
+            Providers.CustomListProvider cl = prov as Providers.CustomListProvider;
+            if (list.Count == 0 && cl != null && !string.IsNullOrEmpty(cl.GetChannelListM3uUrl()))
+            {
+                TransponderInfo tr = new TransponderInfo();
+                tr.m_Url = cl.GetChannelListM3uUrl();
+                tr.m_ChName = prov.GetCaption() ?? "";
+                list.Add(tr);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// A channel of the scanned source gets the source's device, tuner type and satellite
+        /// position where the engine left them empty.
+        /// </summary>
+        void SetSourceOfChannel(Channel ch)
+        {
+            Providers.Provider prov = Provider;
+            if (prov == null)
+                return;
+            if (ch.m_ID.m_DevID.IsEmpty())
+                ch.m_ID.m_DevID = prov.GetDeviceID();
+            if (ch.m_TunerType == ETunerTypes.UNKNOW)
+                ch.m_TunerType = prov.GetTunerType();
+            if (ch.m_TunerType == ETunerTypes.Satellite && ch.m_ID.Position == 0)
+            {
+                ShortProviderID sp = prov.GetShortProviderID();
+                ch.m_ID.m_TransponderID = (ch.m_ID.m_TransponderID & 0x000000FFFFFFFFFFUL) | ((ulong)sp.m_Position << 48) | ((ulong)sp.m_Lnb << 40);
+            }
+        }
+
+        /// <summary>
+        /// Copies what a scan gives (tuning data, PIDs, streams) into a stored channel; the user's
+        /// caption, number, favourites and own URL stay. True when anything changed.
+        /// </summary>
+        static bool CopyScannedData(Channel stored, Channel ch)
+        {
+            string before = ChList.Helpers.XmlConvertor.GetAsXmlString(stored);
+            stored.m_Frequency = ch.m_Frequency;
+            stored.m_SymbolRate = ch.m_SymbolRate;
+            stored.m_IsVertPol = ch.m_IsVertPol;
+            stored.m_DvbModulationPack = ch.m_DvbModulationPack;
+            stored.m_S2Ext = ch.m_S2Ext;
+            stored.m_TID = ch.m_TID;
+            stored.m_NID = ch.m_NID;
+            stored.m_PMT_PID = ch.m_PMT_PID;
+            stored.m_PCR_PID = ch.m_PCR_PID;
+            stored.m_ECM_PID = ch.m_ECM_PID;
+            stored.m_VideoPID = ch.m_VideoPID;
+            stored.m_VideoFormat = ch.m_VideoFormat;
+            if (ch.m_LngStreams != null)
+                stored.m_LngStreams = ch.m_LngStreams;
+            if (!stored.IsUserChangedFlag(EUserChangedFlags.Url) && !string.IsNullOrEmpty(ch.m_Url))
+                stored.m_Url = ch.m_Url;
+            return before != ChList.Helpers.XmlConvertor.GetAsXmlString(stored);
         }
     }
 }

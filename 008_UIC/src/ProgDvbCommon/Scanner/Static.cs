@@ -8,8 +8,8 @@ namespace ProgDvbCommon.Scanner
     public static class Static
     {
         /// <summary>
-        /// The transponder of a channel as one line: frequency, polarisation and symbol rate for
-        /// DVB, the URL's host for network channels.
+        /// The transponder of a channel as one line: frequency (MHz), polarisation and symbol rate
+        /// (kS/s) for DVB, e.g. "11727 V 27500"; the URL's host for network channels.
         /// </summary>
         public static string GetTransponderCaptionForChannel(Channel ch)
         {
@@ -26,7 +26,7 @@ namespace ProgDvbCommon.Scanner
             if (ch.m_TunerType == ETunerTypes.Satellite)
                 s += ch.m_IsVertPol ? " V" : " H";
             if (ch.m_SymbolRate > 0)
-                s += " " + ch.m_SymbolRate.ToString();
+                s += " " + (ch.m_SymbolRate / 1000).ToString();
             return s;
         }
     }
