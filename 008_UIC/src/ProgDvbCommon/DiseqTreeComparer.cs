@@ -11,14 +11,27 @@ namespace ProgDvbCommon
     public class DiseqTreeComparer
     {
         readonly List<BaseTypes.ShortProviderID> _Before = new List<BaseTypes.ShortProviderID>();
+        readonly List<string> _BeforeCaptions = new List<string>();
 
         /// <summary>
-        /// Remembers the scan points of the providers as the TV sources page opens.
+        /// Remembers the scan points of the providers (and their captions, for when they are gone)
+        /// as the TV sources page opens.
         /// </summary>
         public DiseqTreeComparer()
         {
             foreach (Provider p in ProvidersManager._m.GetProviders())
+            {
                 _Before.Add(p.GetShortProviderID());
+                string caption = null;
+                try
+                {
+                    caption = p.GetCaption();
+                }
+                catch
+                {
+                }
+                _BeforeCaptions.Add(string.IsNullOrEmpty(caption) ? p.GetDeviceID().ToString() : caption);
+            }
         }
 
         static bool IsSame(ShortProviderID a, ShortProviderID b)
@@ -49,16 +62,18 @@ namespace ProgDvbCommon
 
             // Sources that went away: their channels leave the lists.
             List<ShortProviderID> removed = new List<ShortProviderID>();
-            foreach (ShortProviderID sp in _Before)
+            List<string> names = new List<string>();
+            for (int i = 0; i < _Before.Count; i++)
             {
+                ShortProviderID sp = _Before[i];
                 if (!Contains(nowPoints, sp) && !Contains(removed, sp))
+                {
                     removed.Add(sp);
+                    names.Add(_BeforeCaptions[i]);
+                }
             }
             if (removed.Count > 0 && dlg != null)
             {
-                List<string> names = new List<string>();
-                foreach (ShortProviderID sp in removed)
-                    names.Add(ProvidersManager.stGetProviderCaptionByShortProviderID(sp));
                 if (dlg.IDiseqTreeComparerDialogs_RemoveChannelsComfirmation(string.Join("\n", names)))
                 {
                     ChList.ImportChannelsParams ip = new ChList.ImportChannelsParams(new List<Channel>(), ChList.EUpdateChannelsMode.UpdateWithoutDialog);

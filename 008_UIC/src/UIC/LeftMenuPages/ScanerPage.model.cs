@@ -123,8 +123,6 @@ namespace UIC.LeftMenuPages {
 			if (state == null) {
 				_bFirstStart = true;
 				_Params = new ProgDvbCommon.Scanner.ScannerParams(imps.Provider);
-				// _ScannerAPI is assigned only on a normal start.
-				_ScannerAPI = UicApi.Owner.GetAdcEngines().GetScannerAPI();
 			} else {
 				// восстановления из состояния
 				_bFirstStart = false;
@@ -140,6 +138,7 @@ namespace UIC.LeftMenuPages {
 					ProgDvbCommon.UILog.Log("ChannelSearchPanel Error! no provider!");
 				}
 			}
+			_ScannerAPI = UicApi.Owner.GetAdcEngines().GetScannerAPI();
 
 			// Network mode decides which controls CreateUI builds. _SignalLevel, _QualityLevel and
 			// _UIState exist only when it is false, and _NetStatus only when it is true.
@@ -475,9 +474,9 @@ namespace UIC.LeftMenuPages {
 			lock (m_CsScan) {
 
 				// только для первого раза
-				if (_bFirstStart) {
-					// The processor is created only on the first start. When the page is restored,
-					// _ScannerProcessor is still null at this point.
+				if (_ScannerProcessor == null) {
+					// The processor is created on the first start; a restored page starts the scan
+					// again.
 					_ScannerProcessor = new ProgDvbCommon.Scanner.ScannerProcessor();
 					_ScannerProcessor.OnNewScan(_Params, this);
 				}
