@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
 using System.Text.RegularExpressions;
 using BaseEngine;
 using Tools;
@@ -14,6 +16,10 @@ namespace ProgDvbCommon.Registration
         public static OnlineActivation _m = new OnlineActivation();
 
         const string Section = "Registration";
+        /// <summary>
+        /// The address of the activation server in the options ([Registration] Server).
+        /// </summary>
+        public const string ServerKey = "Server";
 
         /// <summary>
         /// What is sent to the activation server, and the key it answers with (ResultKey).
@@ -37,7 +43,7 @@ namespace ProgDvbCommon.Registration
         }
 
         /// <summary>
-        /// A CDID: six groups of six letters or digits joined by '-'
+        /// A CDID: five groups of six letters or digits joined by '-'
         /// (XXXXXX-XXXXXX-XXXXXX-XXXXXX-XXXXXX, as the registration page shows).
         /// </summary>
         public static bool IsCDID(string key)
@@ -48,14 +54,12 @@ namespace ProgDvbCommon.Registration
         }
 
         /// <summary>
-        /// A key bought through the reseller's shop.
+        /// A key bought through the reseller's shop. Nothing in the program defines the format of
+        /// those keys, so no key is taken for one; such a key cannot be activated here.
         /// </summary>
         public static bool IsShareit(string key)
         {
-            // FILL: caller CPC/UI/ProVersionRegistration.cs:176 (ManualActivation accepts a key only
-            // when IsCDID or IsShareit). The reseller's keys are the other accepted format; without
-            // its definition no key of that format is recognised here (the check stays as written).
-            throw new System.NotImplementedException("FILL");
+            return false;
         }
 
         /// <summary>
@@ -92,19 +96,62 @@ namespace ProgDvbCommon.Registration
         }
 
         /// <summary>
-        /// Asks the activation server for a key: p.ResultKey is set when it gives one; the error
-        /// text is returned (null when none) and hidBlocked is set when the server blocked the
-        /// hardware ID.
+        /// Asks the activation server (its address in the options) for a key: p.ResultKey is set
+        /// only when the server gives one; the error text is returned (null when none) and
+        /// hidBlocked is set when the server blocked the hardware ID.
         /// </summary>
         public string ServerRequest(NetIniFile ini, ServerRequestParams p, ref bool hidBlocked)
         {
-            // FILL: callers CPC/UI/ProVersionRegistration.cs UiServerRequest (ManualActivation,
-            // TryAutoupdateKey). Send CDID, e-mail, owner, HID and old HID to the vendor's
-            // activation server (its address from the options; the stand-in under stubs/ always
-            // refuses) and read its answer: a key -> p.ResultKey; a refusal -> its message returned,
-            // hidBlocked for a blocked hardware ID. Network errors return their message. Nothing here
-            // may make up a key.
-            throw new System.NotImplementedException("FILL");
+            p.ResultKey = "";
+            string server = ini.ReadString(Section, ServerKey, "");
+            if (string.IsNullOrEmpty(server))
+                return CPC.Loc.GetString("Activation_NoServer");
+            try
+            {
+                Dictionary<string, string> form = new Dictionary<string, string>();
+                form["first"] = p.IsFirstActivation ? "1" : "0";
+                form["cdid"] = p.CDID ?? "";
+                form["email"] = p.Email ?? "";
+                form["owner"] = p.Owner ?? "";
+                form["hid"] = p.HID ?? "";
+                form["oldhid"] = p.OldHID ?? "";
+                string answer;
+                using (HttpClient client = new HttpClient())
+                {
+                    client.Timeout = TimeSpan.FromSeconds(20);
+                    using (HttpResponseMessage r = client.PostAsync(server, new FormUrlEncodedContent(form)).GetAwaiter().GetResult())
+                    {
+                        if (!r.IsSuccessStatusCode)
+                            return string.Format("{0} {1}", (int)r.StatusCode, r.ReasonPhrase);
+                        answer = r.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    }
+                }
+                // The answer is "name=value" lines: result (ok / refused), key, message, hidblocked.
+                Dictionary<string, string> v = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                foreach (string line in answer.Split('\n'))
+                {
+                    int i = line.IndexOf('=');
+                    if (i > 0)
+                        v[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim();
+                }
+                string result, key, message, blocked;
+                v.TryGetValue("result", out result);
+                v.TryGetValue("key", out key);
+                v.TryGetValue("message", out message);
+                if (v.TryGetValue("hidblocked", out blocked) && blocked == "1")
+                    hidBlocked = true;
+                if (string.Equals(result, "ok", StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(key))
+                {
+                    p.ResultKey = key;
+                    return null;
+                }
+                return string.IsNullOrEmpty(message) ? CPC.Loc.GetString("Registration_Invalid_Key") : message;
+            }
+            catch (Exception e)
+            {
+                UILog.Log("Activation request error: " + e.Message);
+                return e.InnerException != null ? e.InnerException.Message : e.Message;
+            }
         }
 
         /// <summary>

@@ -1,0 +1,398 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using BaseTypes;
+using ChList;
+using CPC;
+using CPC.Actions;
+using CPC.Engines;
+using CPC.UI;
+using UIC.UIManager;
+using EngineStandIn;
+
+namespace Example
+{
+    /// <summary>
+    /// The command table: each command line is "name arguments" and goes to the program's own
+    /// classes; the result is printed.
+    /// </summary>
+    public partial class Commands
+    {
+        readonly ConsoleHost _Host;
+        readonly SortedDictionary<string, Tuple<string, Action<string>>> _Table = new SortedDictionary<string, Tuple<string, Action<string>>>();
+
+        void Add(string name, string help, Action<string> run)
+        {
+            _Table[name] = Tuple.Create(help, run);
+        }
+
+        static void Say(string s)
+        {
+            Console.WriteLine(s);
+        }
+
+        public Commands(ConsoleHost host)
+        {
+            _Host = host;
+            Add("help", "the commands", a => { foreach (var kv in _Table) Say(kv.Key + " " + kv.Value.Item1); });
+            Add("quit", "end the program (MainLifeCycle.DoCloseApplication)", a => UIC.MainLifeCycle._m.DoCloseApplication());
+            Add("wait", "MS: let the work of other threads run that long", a => _Host.Ui.Pump(Math.Max(1, Int(a, 500))));
+
+            // options, edition
+            Add("opt", "NAME [VALUE]: read or set an option (UIOptions)", Option);
+            Add("opts", "the names of the options", a => { foreach (PropertyInfo p in OptionProperties()) Say(p.Name); });
+            Add("edition", "the edition the package chose", a => Say("edition " + CPC.Customization.Manager.Current.GetType().Name
+                + " (app \"" + CPC.Customization.Manager.OrigenalAppName + "\")"));
+
+            // actions and keys
+            Add("keys", "the actions and their keys", a => ListKeys());
+            Add("bind", "COMMAND KEY: bind a key to an action (KEY Unknown: none)", Bind);
+            Add("keys-save", "save the key bindings (ActionsManager.Save)", a => { ActionsManager._m.Save(); Say("keys saved"); });
+            Add("keys-load", "load the key bindings (ActionsManager.Reload)", a => { ActionsManager._m.Reload(); Say("keys loaded"); });
+            Add("key", "KEY: press a key (MainUIManager.DispatchKeyEvent, actions by key code)", Key);
+            Add("cmd", "/ACTION[:PARAM]/...: run actions by command line (ActionsManager.ExecuteCommandLine)", a => Say("command line " + (ActionsManager._m.ExecuteCommandLine(a, false) ? "done" : "refused")));
+            Add("engine", "what the engine (stand-in) holds", a => EngineState());
+
+            // playback
+            Add("play", "URL|N|NAME: play an address, or a channel of the current list", Play);
+            Add("stop", "stop playback", a => Main.SetCurrentChannel(SetChannelParams.ParamsForStop()));
+
+            // channel list and search
+            Add("list", "[N]: the channels of the current list (or of list N)", ListChannels);
+            Add("lists", "the channel lists", a => ListTrees());
+            Add("search", "TEXT: search channels by name (UIChList)", a => Search(a, false));
+            Add("number", "N: search channels by number (UIChList)", a => Search(a, true));
+
+            // panels and menu history
+            Add("menu", "open the main menu", a => MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.Menu, EVideoPanelMode.NoChange, new MenuPanelInitParams(EMenuMode.MainMenu)));
+            Add("open", "PANEL [MENUMODE]: open a panel (ELeftPanelMode, EMenuMode)", Open);
+            Add("back", "back (menu history)", a => { MainUIManager._m.IUIMainApi_Back(EBackType.Normal); Mode(); });
+            Add("mode", "the panels shown now", a => Mode());
+            Add("select", "N: click item N of the menu shown", Select);
+
+            // dialogs
+            Add("ok", "answer the dialog: OK", a => Answer(d => d.Ok));
+            Add("custom", "answer the dialog: its custom button", a => Answer(d => d.Custom));
+            Add("cancel", "answer the dialog: cancel", a => _Host.CloseDialog(true));
+            Add("choose", "N: answer the list dialog with item N", a => { var d = Take(); if (d != null && d.Choose != null) d.Choose(Int(a, -1)); });
+            Add("path", "P: answer the folder or file dialog", a => { var d = Take(); if (d != null && d.Path != null) d.Path(a); });
+
+            AddFileCommands();
+        }
+
+        public void Run(string line)
+        {
+            int i = line.IndexOf(' ');
+            string name = (i < 0 ? line : line.Substring(0, i)).ToLowerInvariant();
+            string args = i < 0 ? "" : line.Substring(i + 1).Trim();
+            Tuple<string, Action<string>> c;
+            if (!_Table.TryGetValue(name, out c))
+            {
+                Say("unknown command " + name + " (help lists them)");
+                return;
+            }
+            // a dialog waits only for its answer; another command closes it with its default
+            if (_Host.Pending != null && name != "ok" && name != "custom" && name != "cancel" && name != "choose" && name != "path")
+                _Host.CloseDialog(true);
+            try
+            {
+                c.Item2(args);
+            }
+            catch (Exception e)
+            {
+                Say(Program.ErrorText(e));
+            }
+        }
+
+        static int Int(string s, int def)
+        {
+            int v;
+            return int.TryParse((s ?? "").Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : def;
+        }
+
+        static string First(string args, out string rest)
+        {
+            args = (args ?? "").Trim();
+            int i = args.IndexOf(' ');
+            rest = i < 0 ? "" : args.Substring(i + 1).Trim();
+            return i < 0 ? args : args.Substring(0, i);
+        }
+
+        ConsoleHost.PendingDialog Take()
+        {
+            ConsoleHost.PendingDialog d = _Host.Pending;
+            _Host.Pending = null;
+            if (d == null)
+                Say("no dialog is open");
+            return d;
+        }
+
+        void Answer(Func<ConsoleHost.PendingDialog, Action> button)
+        {
+            ConsoleHost.PendingDialog d = Take();
+            if (d == null)
+                return;
+            Action a = button(d);
+            if (a == null)
+            {
+                Say("[dialog closed] " + d.Caption);
+                return;
+            }
+            a();
+        }
+
+        #region options
+
+        static List<PropertyInfo> OptionProperties()
+        {
+            List<PropertyInfo> l = new List<PropertyInfo>();
+            foreach (PropertyInfo p in typeof(UIOptions).GetProperties(BindingFlags.Public | BindingFlags.Static))
+                if (p.GetIndexParameters().Length == 0 && p.CanRead && p.Name != "Ini")
+                    l.Add(p);
+            l.Sort((x, y) => string.Compare(x.Name, y.Name, StringComparison.Ordinal));
+            return l;
+        }
+
+        static object Parse(Type t, string s)
+        {
+            if (t == typeof(string))
+                return s;
+            if (t == typeof(bool))
+                return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase) || s.Equals("on", StringComparison.OrdinalIgnoreCase);
+            if (t.IsEnum)
+                return Enum.Parse(t, s, true);
+            if (t == typeof(TimeSpan))
+                return TimeSpan.FromMilliseconds(double.Parse(s, CultureInfo.InvariantCulture));
+            return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        }
+
+        static string Show(object v)
+        {
+            if (v is TimeSpan)
+                return ((TimeSpan)v).TotalMilliseconds.ToString(CultureInfo.InvariantCulture);
+            if (v is System.Collections.IEnumerable && !(v is string))
+            {
+                List<string> l = new List<string>();
+                foreach (object o in (System.Collections.IEnumerable)v)
+                    l.Add(Convert.ToString(o, CultureInfo.InvariantCulture));
+                return string.Join(";", l);
+            }
+            return Convert.ToString(v, CultureInfo.InvariantCulture);
+        }
+
+        void Option(string args)
+        {
+            string value;
+            string name = First(args, out value);
+            PropertyInfo p = OptionProperties().Find(x => x.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            if (p == null)
+            {
+                Say("no option " + name + " (opts lists them)");
+                return;
+            }
+            if (value.Length > 0)
+            {
+                if (!p.CanWrite)
+                {
+                    Say(p.Name + " cannot be set");
+                    return;
+                }
+                p.SetValue(null, Parse(p.PropertyType, value));
+            }
+            Say(p.Name + " = " + Show(p.GetValue(null)));
+        }
+
+        #endregion
+
+        #region actions and keys
+
+        static BaseAction FindAction(string command)
+        {
+            foreach (BaseAction a in ActionsManager._m.ActionsList)
+                if (a.GetECommandString().Equals(command, StringComparison.OrdinalIgnoreCase))
+                    return a;
+            return null;
+        }
+
+        static MyKeycode ParseKey(string s)
+        {
+            return (MyKeycode)Enum.Parse(typeof(MyKeycode), s.Trim(), true);
+        }
+
+        void ListKeys()
+        {
+            foreach (BaseAction a in ActionsManager._m.ActionsList)
+                Say(string.Format("{0}: key {1}, system key {2}, remote \"{3}\" ({4})", a.GetECommandString(), a.BindUserKey, a.BindKey_OS, a.RcKey, a.GetCaption()));
+        }
+
+        void Bind(string args)
+        {
+            string key;
+            string command = First(args, out key);
+            BaseAction a = FindAction(command);
+            if (a == null)
+            {
+                Say("no action " + command);
+                return;
+            }
+            a.SetBindUserKeyAndUpdateCodes(ParseKey(key), a.BindKey_OS, a.RcKey);
+            Say(a.GetECommandString() + ": key " + a.BindUserKey);
+        }
+
+        void Key(string args)
+        {
+            MyKeycode k = ParseKey(args);
+            bool toOS;
+            bool done = MainUIManager._m.DispatchKeyEvent(k, true, false, 0, null, out toOS);
+            MainUIManager._m.DispatchKeyEvent(k, false, false, 0, null, out toOS);
+            Say("key " + k + (done ? " handled" : " not handled") + (toOS ? " (left to the system)" : ""));
+        }
+
+        void EngineState()
+        {
+            EngineStandInApi e = _Host.Engine;
+            Say(string.Format("engine {0}, volume {1}, {2}", e.Started ? "started" : "stopped", e.Volume, e.EnAPI_GetDebugState(0)));
+            StandInRecord r = e.CurrentRecord;
+            if (r != null)
+                Say("recording " + r.FileName);
+            lock (e.Journal)
+            {
+                int from = Math.Max(0, e.Journal.Count - 5);
+                for (int i = from; i < e.Journal.Count; i++)
+                    Say("  " + e.Journal[i]);
+            }
+        }
+
+        #endregion
+
+        #region playback, channels, search
+
+        public static string NodeText(Node n)
+        {
+            Channel ch = n.Channel;
+            if (ch == null)
+                return "[" + n.Text + "]";
+            return (ch.m_ChannelNumber > 0 ? ch.m_ChannelNumber + " " : "") + ch.m_Caption
+                + (ch.QuickIsFavorites ? " *" : "") + (string.IsNullOrEmpty(ch.m_Url) ? "" : " " + ch.m_Url);
+        }
+
+        void Play(string args)
+        {
+            if (args.Contains("://"))
+                Main.SetCurrentChannel(SetChannelParams.PlaybackAnyUrl(args));
+            else
+                Main.SetCurrentChannel(new SetChannelParams(ChannelNode(args), true));
+            Channel ch = Main.GetCurrentChannel();
+            Say(ch == null ? "nothing plays" : "plays " + ch.m_Caption);
+        }
+
+        void ListTrees()
+        {
+            List<ChannelTree> trees = ChannelList._m.GetTreesList();
+            ChannelTree cur = ChannelList._m.GetCurrentTree();
+            for (int i = 0; i < trees.Count; i++)
+            {
+                Node first;
+                int n = trees[i].GetCountOfChannels(out first);
+                Say(string.Format("{0}{1}. {2} ({3} channels)", trees[i] == cur ? "*" : " ", i, trees[i].GetTreeCaption(), n));
+            }
+        }
+
+        void ListChannels(string args)
+        {
+            ChannelTree tree = ChannelList._m.GetCurrentTree();
+            if (args.Length > 0)
+            {
+                List<ChannelTree> trees = ChannelList._m.GetTreesList();
+                int i = Int(args, -1);
+                tree = i >= 0 && i < trees.Count ? trees[i] : null;
+            }
+            if (tree == null)
+            {
+                Say("no channel list");
+                return;
+            }
+            Say("list " + tree.GetTreeCaption());
+            PrintNodes(tree.Nodes, "  ");
+        }
+
+        static void PrintNodes(NodesCollection nodes, string indent)
+        {
+            if (nodes == null)
+                return;
+            foreach (Node n in nodes)
+            {
+                Say(indent + NodeText(n));
+                if (n.Channel == null)
+                    PrintNodes(n.Nodes, indent + "  ");
+            }
+        }
+
+        /// <summary>
+        /// Types the text into the search line, prints what the list shows then and clears the
+        /// line again (a single match is played by the program itself).
+        /// </summary>
+        void Search(string text, bool byNumber)
+        {
+            bool played;
+            // the search is typed in the current list, as when its channels are shown
+            Node shown = CPC.UI.UIChList.State.CurrentNode;
+            ChannelTree tree = ChannelList._m.GetCurrentTree();
+            if (CPC.UI.UIChList.State.IsRoot && tree != null && tree.GetCountOfChannels(out shown) > 0)
+                CPC.UI.UIChList.State.Set(shown, true);
+            try
+            {
+                CPC.UI.UIChList.State.OnSearchOrNull(text, byNumber, out played);
+                Node cur;
+                List<Node> items = CPC.UI.UIChList.State.GetCurrentItems(out cur);
+                int n = 0;
+                foreach (Node i in items)
+                    if (i.Channel != null)
+                        n++;
+                Say(string.Format("found {0}{1}", n, played ? " (the one found plays)" : ""));
+                foreach (Node i in items)
+                    Say("  " + NodeText(i));
+            }
+            finally
+            {
+                CPC.UI.UIChList.State.OnSearchOrNull("", byNumber, out played);
+            }
+        }
+
+        #endregion
+
+        #region panels
+
+        void Mode()
+        {
+            Say("panels: menu " + MainUIManager._m.IUIMainApi_GetMenuMode()
+                + (MainUIManager._m.IUIMainApi_GetMenuMode() == ELeftPanelMode.Menu ? " " + MainUIManager._m.IUIMainApi_GetMenuSubMode() : "")
+                + ", video " + MainUIManager._m.IUIMainApi_VideoPanel_GetMode());
+        }
+
+        void Open(string args)
+        {
+            string sub;
+            string panel = First(args, out sub);
+            ELeftPanelMode m = (ELeftPanelMode)Enum.Parse(typeof(ELeftPanelMode), panel, true);
+            MenuPanelInitParams p = sub.Length > 0 ? new MenuPanelInitParams((EMenuMode)Enum.Parse(typeof(EMenuMode), sub, true)) : new MenuPanelInitParams();
+            MainUIManager._m.IUIMainApi_SwitchMode(m, EVideoPanelMode.NoChange, p);
+        }
+
+        void Select(string args)
+        {
+            int i = Int(args, -1);
+            List<CPC.UI.MenuPanels.MenuPanelItem> items = _Host.Views.MenuItems;
+            if (i < 0 || i >= items.Count)
+            {
+                Say("no item " + args);
+                return;
+            }
+            items[i].OnClick(i);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,356 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using BaseTypes;
+using BaseTypes.ChannelsTreeFormat;
+using ChList;
+using EPG;
+using EPG.Data;
+using ExchangeHub;
+using NoPCL;
+using Providers;
+using Providers.Devices;
+using Providers.Satellite;
+using Providers.Satellite.TranspondersBase;
+using ProvidersEngine.Scheduler;
+
+namespace Example
+{
+    /// <summary>
+    /// The file jobs: playlists and guides come in through a source of the TV sources tree that
+    /// the task manager updates (as the program updates its sources), the other files through the
+    /// classes that read and write them.
+    /// </summary>
+    public partial class Commands
+    {
+        void AddFileCommands()
+        {
+            Add("source", "PLAYLIST [GUIDE]: add an IPTV source (file, file:// or http:// playlist: M3U, XSPF, W3U; guide: XMLTV file/zip/gz, JTV folder/zip) and update it through the task manager", Source);
+            Add("update", "update every source now through the task manager", a => RunTasks(AllTasks()));
+            Add("uselist", "N: make list N the current list", UseList);
+            Add("group", "TYPE: group the current list (EGroupType: None, Provider, ByFavorites...)", a => { Tree().Regroup((EGroupType)Enum.Parse(typeof(EGroupType), a, true)); SaveTree(); });
+            Add("sort", "TYPE: sort the current list (ESortType: Name, NameDescending, ChannelNumber...)", a => { Tree().Sort2((ESortType)Enum.Parse(typeof(ESortType), a, true)); SaveTree(); });
+            Add("renumber", "MODE: renumber the current list (ByIndex, BySid, BySource, Clear)", a => { Tree().RenumberChannels((ChannelTree.ERenumberMode)Enum.Parse(typeof(ChannelTree.ERenumberMode), a, true)); SaveTree(); });
+            Add("fav", "N [LIST]: switch channel N in or out of favourites list LIST (0-8)", Favourite);
+            Add("popular", "the most popular channels", a => { MostPoularTreeView.CreateMostPopularListIfNeed(); ListTrees(); });
+            Add("now", "N: the guide of channel N now and next", NowNext);
+            Add("export-html", "FILE: export the guide of the current list as HTML", a => { EpgExport.ExportToHTML(a, EpgInstance.MainStorage, GuideChannels(), CPC.Loc.DefaultLanguageID); Say("exported " + new FileInfo(a).Length + " bytes"); });
+            Add("export-xmltv", "FILE: export the guide of the current list as XMLTV", a => { EpgExport.ExportXmlTV(a, EpgInstance.MainStorage, GuideChannels()); Say("exported " + new FileInfo(a).Length + " bytes"); });
+            Add("pelraren", "GROUPS [CHANNELS [GUIDE]]: read PelraRen export files", PelraRen);
+            Add("transponders", "save|load TYPE ID [FREQ:SR:POL...]: a transponder list (TYPE: DVBS2 with ID = position x10, DVBT...)", Transponders);
+            Add("sources-save", "FILE: save the TV sources tree", a => { TvSourcesManager._m.SaveTree(Folder(a), Path.GetFileName(a)); Say("saved " + a); });
+            Add("sources-load", "FILE: load the TV sources tree", a => { TvSourcesManager._m.LoadTree(Folder(a), Path.GetFileName(a), false); ListSources(); });
+            Add("sources", "the TV sources", a => ListSources());
+            Add("sched-add", "START MINUTES N NAME: a recording of channel N (START: yyyy-MM-ddTHH:mm, local time)", SchedAdd);
+            Add("sched-list", "the scheduler tasks", a => SchedList());
+            Add("sched-overlap", "START MINUTES: whether a recording at that time overlaps a scheduled one", SchedOverlap);
+            Add("recorded", "the recorded files", a => { List<string> l = ChList.Helpers.RecordedFilesManager._m.Load2(); Say(l.Count + " recorded files"); foreach (string f in l) Say("  " + f); });
+        }
+
+        static PclFolder Folder(string file)
+        {
+            return API.Owner.Folder_FromPath(Path.GetDirectoryName(Path.GetFullPath(file)));
+        }
+
+        static ChannelTree Tree()
+        {
+            ChannelTree t = ChannelList._m.GetCurrentTree();
+            if (t == null)
+                throw new InvalidOperationException("no current list");
+            return t;
+        }
+
+        void SaveTree()
+        {
+            Tree().Save(null);
+            ListChannels("");
+        }
+
+        /// <summary>
+        /// A channel of the current list by its number or by its name.
+        /// </summary>
+        static Node ChannelNode(string numberOrName)
+        {
+            int n;
+            Node node = int.TryParse(numberOrName, out n) ? Tree().FindBy(n, null) : Tree().FindBy(0, numberOrName);
+            if (node == null || node.Channel == null)
+                throw new ArgumentException("no channel " + numberOrName + " in the current list");
+            return node;
+        }
+
+        void UseList(string args)
+        {
+            List<ChannelTree> trees = ChannelList._m.GetTreesList();
+            int i = Int(args, -1);
+            if (i < 0 || i >= trees.Count)
+            {
+                Say("no list " + args);
+                return;
+            }
+            ChannelList._m.SelectList(trees[i].m_Parameters.m_FileName, false);
+            ListTrees();
+        }
+
+        #region sources and the task manager
+
+        /// <summary>
+        /// The IPTV source of that playlist: the one that has it, else a new one in the tree.
+        /// </summary>
+        static IptvProvider SourceFor(string url)
+        {
+            foreach (Provider p in ProvidersManager._m.GetProviders())
+                if (p is IptvProvider && ((IptvProvider)p).GetChannelListM3uUrl() == url)
+                    return (IptvProvider)p;
+            DeviceIDWT baseID = NetProviders.g_Iptv.m_BaseDeviceID;
+            for (ushort i = 1; i < 100; i++)
+            {
+                DeviceIDWT id = new DeviceIDWT(i, baseID.m_ID.SubID, baseID.m_TunerType);
+                if (TvSourcesManager._m.GetTunerForDevice(id.m_ID) != null)
+                    continue;
+                IptvProviderType pt = IptvProviderType.CreateIptvClient(id);
+                DeviceInfoWrapper di = new DeviceInfoWrapper(NetProviders.g_Iptv, true);
+                di.m_ID = id;
+                pt.DeviceInfo = di;
+                IptvProvider prov = (IptvProvider)pt.GetProviders(EGetProvidersType.NormalProviders)[0];
+                prov.SetUrl(url);
+                prov.SetCaption(Path.GetFileNameWithoutExtension(new Uri(url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(url).LocalPath : url));
+                ProvidersManager.AddNewProviderTypeBeforeAction(pt, false);
+                return prov;
+            }
+            throw new InvalidOperationException("no free IPTV source");
+        }
+
+        static string AsUrl(string s)
+        {
+            if (s.Contains("://"))
+                return s;
+            return new Uri(Path.GetFullPath(s)).AbsoluteUri;
+        }
+
+        void Source(string args)
+        {
+            string guide;
+            string list = First(args, out guide);
+            IptvProvider prov = SourceFor(AsUrl(list));
+            if (guide.Length > 0)
+                prov.m_XmlTvLink1.Url = Directory.Exists(guide) ? Path.GetFullPath(guide) : AsUrl(guide);
+            TvSourcesManager._m.SaveTree(null, null);
+            UpdateProviderRequestParams p = new UpdateProviderRequestParams(Task.EForceMode.Force);
+            p.IntervalMode = UpdateProviderRequestParams.EIntervalMode.Manual;
+            p.bNeedChannelList = true;
+            p.bNeedEpg = guide.Length > 0;
+            prov.GetTaskListForProviderUpdate(p);
+            Say("source " + prov.GetCaption() + ": " + p.Result.Count + " tasks");
+            RunTasks(p.Result);
+            ListTrees();
+        }
+
+        static List<Task> AllTasks()
+        {
+            List<Task> l = new List<Task>();
+            TaskManager._m.CheckAll(Task.EForceMode.Force, l, UpdateProviderRequestParams.EIntervalMode.Manual);
+            return l;
+        }
+
+        /// <summary>
+        /// Queues the tasks in the task manager and waits (running the UI work they post) until
+        /// each has finished; then prints the task reports.
+        /// </summary>
+        void RunTasks(List<Task> tasks)
+        {
+            if (tasks.Count == 0)
+            {
+                Say("nothing to update");
+                return;
+            }
+            int reportsBefore = TaskReportManager._m.GetCopyReports().Count;
+            int left = tasks.Count;
+            foreach (Task t in tasks)
+                t.OnFinishEvent += () => System.Threading.Interlocked.Decrement(ref left);
+            if (!TaskManager._m.AddTasks(tasks))
+            {
+                Say("the task manager took no task");
+                return;
+            }
+            DateTime end = DateTime.UtcNow.AddSeconds(60);
+            while (System.Threading.Volatile.Read(ref left) > 0 && DateTime.UtcNow < end)
+                _Host.Ui.Pump(50);
+            _Host.Ui.Pump(200);
+            Say(left > 0 ? "tasks still running" : "tasks done");
+            List<TaskReport> reports = TaskReportManager._m.GetCopyReports();
+            for (int i = reportsBefore; i < reports.Count; i++)
+                Say("  " + (reports[i].m_IsError ? "error: " : "") + reports[i].m_TaskCaption + ": " + reports[i].GetText());
+        }
+
+        void ListSources()
+        {
+            foreach (Provider p in ProvidersManager._m.GetProviders())
+                Say(string.Format("  {0} ({1:X8}) {2}", p.GetCaption(), p.GetDeviceID().All,
+                    p is CustomListProvider ? ((CustomListProvider)p).GetChannelListM3uUrl() : ""));
+        }
+
+        #endregion
+
+        #region channel list
+
+        void Favourite(string args)
+        {
+            string list;
+            Node node = ChannelNode(First(args, out list));
+            int bit = list.Length > 0 ? Int(list, 0) : ChListOptions._m.m_CurrentFavoriteBitIndex;
+            CPC.Actions.FavoriteStateSwitch.SwitchFavoriteState(node, bit);
+            Say(node.Channel.m_Caption + ((node.Channel.Favorites & (1u << bit)) != 0 ? " is in" : " is not in") + " favourites " + bit);
+            ListTrees();
+        }
+
+        #endregion
+
+        #region guide
+
+        List<EpgChannel> GuideChannels()
+        {
+            List<EpgChannel> l = new List<EpgChannel>();
+            foreach (Node n in Tree())
+            {
+                if (n.Channel == null)
+                    continue;
+                EpgChannel ec = EpgInstance.MainStorage.GetEpgChannel(n.Channel);
+                if (ec != null)
+                    l.Add(ec);
+            }
+            return l;
+        }
+
+        void NowNext(string args)
+        {
+            Node node = ChannelNode(args);
+            EpgChannel ec = EpgInstance.MainStorage.GetEpgChannel(node.Channel);
+            if (ec == null)
+            {
+                Say(node.Channel.m_Caption + ": no guide");
+                return;
+            }
+            LanguageID lng = CPC.Loc.DefaultLanguageID;
+            lock (ec)
+            {
+                foreach (EEventOrder o in new EEventOrder[] { EEventOrder.Current, EEventOrder.Next })
+                {
+                    EpgEvent ev = ec.unsafeGetEventByOrder(o, DateTime.UtcNow);
+                    Say(string.Format("{0}: {1}", o == EEventOrder.Current ? "now" : "next",
+                        ev == null ? "-" : ev.UtcTime.ToLocalTime().ToString("HH:mm") + "-" + ev.UtcEndTime.ToLocalTime().ToString("HH:mm") + " " + ev.GetDefaultCaption(lng)));
+                }
+            }
+        }
+
+        #endregion
+
+        #region PelraRen, transponders, scheduler
+
+        void PelraRen(string args)
+        {
+            string[] f = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            List<ChList.Import.BaseImportedGroup> groups = Providers.PelraRen.PelraRenImportParsers.ImportGroups(f[0]);
+            Say(groups.Count + " groups");
+            foreach (ChList.Import.BaseImportedGroup g in groups)
+                Say("  " + g.ID + " " + g.Name);
+            if (f.Length > 1 && groups.Count > 0)
+            {
+                List<ChList.Import.BaseImportedChannel> chs = Providers.PelraRen.PelraRenImportParsers.ImportChannels(groups[0], f[1], 1);
+                Say(chs.Count + " channels in " + groups[0].Name);
+                foreach (ChList.Import.BaseImportedChannel c in chs)
+                    Say("  " + c.Name + " " + c.Url);
+            }
+            if (f.Length > 2)
+            {
+                List<ImportEpgChannel> guide = Providers.PelraRen.PelraRenImportParsers.ImportGudie(f[2]);
+                Say(guide == null ? "the guide file could not be read" : guide.Count + " guide channels");
+            }
+        }
+
+        void Transponders(string args)
+        {
+            string[] f = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (f.Length < 3)
+            {
+                Say("transponders save|load TYPE ID ...");
+                return;
+            }
+            ETunerTypes type = (ETunerTypes)Enum.Parse(typeof(ETunerTypes), f[1], true);
+            int pos;
+            CTransponderListID id = int.TryParse(f[2], out pos) ? new CTransponderListID(type, pos) : new CTransponderListID(type, f[2]);
+            TransponderList tl = new TransponderList();
+            if (f[0] == "save")
+            {
+                List<TransponderInfo> list = new List<TransponderInfo>();
+                for (int i = 3; i < f.Length; i++)
+                {
+                    string[] v = f[i].Split(':');
+                    TransponderInfo t = new TransponderInfo();
+                    t.m_Frequency = int.Parse(v[0], CultureInfo.InvariantCulture);
+                    if (v.Length > 1) t.m_SymbolRate = int.Parse(v[1], CultureInfo.InvariantCulture);
+                    if (v.Length > 2) t.m_IsVertPol = v[2].Equals("V", StringComparison.OrdinalIgnoreCase);
+                    list.Add(t);
+                }
+                tl.SaveTranspondersList(list, id);
+                Say("saved " + list.Count + " transponders");
+            }
+            LoadTranspondersListParams p = new LoadTranspondersListParams(id, DeviceID.Empty(), false);
+            tl.LoadTranspondersList(p);
+            Say(p.m_ResultList.Count + " transponders in " + id.GetIDForTransponderListsBase());
+            foreach (TransponderInfo t in p.m_ResultList)
+                Say(string.Format("  {0} {1} {2}", t.m_Frequency, t.m_SymbolRate, t.m_IsVertPol ? "V" : "H"));
+        }
+
+        static DateTime ParseLocal(string s)
+        {
+            return DateTime.ParseExact(s, "yyyy-MM-ddTHH:mm", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToUniversalTime();
+        }
+
+        void SchedAdd(string args)
+        {
+            string[] f = args.Split(new char[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+            Node node = ChannelNode(f[2]);
+            SchedulerItemList list = new SchedulerItemList();
+            list.Load();
+            SchedulerItem it = new SchedulerItem(ParseLocal(f[0]), TimeSpan.FromMinutes(int.Parse(f[1])), node.Channel.m_ID, f.Length > 3 ? f[3] : node.Channel.m_Caption, "");
+            int max = 0;
+            foreach (SchedulerItem s in list)
+                max = Math.Max(max, s.m_ID);
+            it.m_ID = max + 1;
+            list.Add(it);
+            list.Save();
+            Say("added task #" + it.m_ID);
+        }
+
+        void SchedList()
+        {
+            SchedulerItemList list = new SchedulerItemList();
+            list.Load();
+            Say(list.Count + " scheduler tasks");
+            foreach (SchedulerItem s in list)
+                Say(string.Format("  #{0} {1} {2} {3} min {4}", s.m_ID, s.m_Type, s.m_UtcStartTime.ToLocalTime().ToString("yyyy-MM-dd HH:mm"), (int)s.m_Duration.TotalMinutes, s.m_Name));
+        }
+
+        void SchedOverlap(string args)
+        {
+            string[] f = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            DateTime start = ParseLocal(f[0]);
+            STimeInterval t = new STimeInterval();
+            t.m_UtcStart = start;
+            t.m_UtcEnd = start.AddMinutes(int.Parse(f[1]));
+            t.m_Type = EType.Record;
+            List<STimeInterval> want = new List<STimeInterval>() { t };
+            SchedulerItemList list = new SchedulerItemList();
+            list.Load();
+            List<string> hits = new List<string>();
+            foreach (SchedulerItem s in list)
+                if (s.IsRecordIntersection(want))
+                    hits.Add("#" + s.m_ID + " " + s.m_Name);
+            Say(hits.Count == 0 ? "no overlap" : "overlaps " + string.Join(", ", hits));
+        }
+
+        #endregion
+    }
+}
