@@ -27,8 +27,9 @@ namespace Example
     {
         void AddFileCommands()
         {
-            Add("source", "PLAYLIST [GUIDE]: add an IPTV source (file, file:// or http:// playlist: M3U, XSPF, W3U; guide: XMLTV file/zip/gz, JTV folder/zip) and update it through the task manager", Source);
+            Add("source", "PLAYLIST [GUIDE]: set the playlist of the IPTV source (file, file:// or http:// playlist: M3U, XSPF, W3U; guide: XMLTV file/zip/gz, JTV folder/zip) and update it through the task manager", Source);
             Add("update", "update every source now through the task manager", a => RunTasks(AllTasks()));
+            Add("xspf", "FILE: read an XSPF playlist (XspfImport)", Xspf);
             Add("uselist", "N: make list N the current list", UseList);
             Add("group", "TYPE: group the current list (EGroupType: None, Provider, ByFavorites...)", a => { Tree().Regroup((EGroupType)Enum.Parse(typeof(EGroupType), a, true)); SaveTree(); });
             Add("sort", "TYPE: sort the current list (ESortType: Name, NameDescending, ChannelNumber...)", a => { Tree().Sort2((ESortType)Enum.Parse(typeof(ESortType), a, true)); SaveTree(); });
@@ -96,30 +97,20 @@ namespace Example
         #region sources and the task manager
 
         /// <summary>
-        /// The IPTV source of that playlist: the one that has it, else a new one in the tree.
+        /// The IPTV source of the TV sources tree (one per family), added when it is missing.
         /// </summary>
-        static IptvProvider SourceFor(string url)
+        static IptvProvider IptvSource()
         {
             foreach (Provider p in ProvidersManager._m.GetProviders())
-                if (p is IptvProvider && ((IptvProvider)p).GetChannelListM3uUrl() == url)
+                if (p is IptvProvider && p.GetDeviceID().IsSameNetBase(NetProviders.g_Iptv.m_BaseDeviceID.m_ID))
                     return (IptvProvider)p;
-            DeviceIDWT baseID = NetProviders.g_Iptv.m_BaseDeviceID;
-            for (ushort i = 1; i < 100; i++)
-            {
-                DeviceIDWT id = new DeviceIDWT(i, baseID.m_ID.SubID, baseID.m_TunerType);
-                if (TvSourcesManager._m.GetTunerForDevice(id.m_ID) != null)
-                    continue;
-                IptvProviderType pt = IptvProviderType.CreateIptvClient(id);
-                DeviceInfoWrapper di = new DeviceInfoWrapper(NetProviders.g_Iptv, true);
-                di.m_ID = id;
-                pt.DeviceInfo = di;
-                IptvProvider prov = (IptvProvider)pt.GetProviders(EGetProvidersType.NormalProviders)[0];
-                prov.SetUrl(url);
-                prov.SetCaption(Path.GetFileNameWithoutExtension(new Uri(url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(url).LocalPath : url));
-                ProvidersManager.AddNewProviderTypeBeforeAction(pt, false);
-                return prov;
-            }
-            throw new InvalidOperationException("no free IPTV source");
+            IptvProviderType pt = IptvProviderType.CreateIptvClient(NetProviders.g_Iptv.m_BaseDeviceID);
+            pt.DeviceInfo = new DeviceInfoWrapper(NetProviders.g_Iptv, true);
+            ProvidersManager.AddNewProviderTypeBeforeAction(pt, false);
+            foreach (Provider p in ProvidersManager._m.GetProviders())
+                if (p is IptvProvider && p.GetDeviceID().IsSameNetBase(NetProviders.g_Iptv.m_BaseDeviceID.m_ID))
+                    return (IptvProvider)p;
+            throw new InvalidOperationException("the IPTV source could not be added");
         }
 
         static string AsUrl(string s)
@@ -133,18 +124,35 @@ namespace Example
         {
             string guide;
             string list = First(args, out guide);
-            IptvProvider prov = SourceFor(AsUrl(list));
-            if (guide.Length > 0)
-                prov.m_XmlTvLink1.Url = Directory.Exists(guide) ? Path.GetFullPath(guide) : AsUrl(guide);
+            IptvProvider prov = IptvSource();
+            prov.SetUrl(AsUrl(list));
+            prov.m_XmlTvLink1.Url = guide.Length == 0 ? "" : Directory.Exists(guide) ? Path.GetFullPath(guide) : AsUrl(guide);
             TvSourcesManager._m.SaveTree(null, null);
+            // the settings of the source changed: it is due whatever its interval
             UpdateProviderRequestParams p = new UpdateProviderRequestParams(Task.EForceMode.Force);
-            p.IntervalMode = UpdateProviderRequestParams.EIntervalMode.Manual;
+            p.IntervalMode = UpdateProviderRequestParams.EIntervalMode.FromSettings;
             p.bNeedChannelList = true;
             p.bNeedEpg = guide.Length > 0;
             prov.GetTaskListForProviderUpdate(p);
             Say("source " + prov.GetCaption() + ": " + p.Result.Count + " tasks");
             RunTasks(p.Result);
             ListTrees();
+        }
+
+        void Xspf(string file)
+        {
+            PclFile f = API.Owner.File_FromUri(Path.GetFullPath(file));
+            if (!ChList.Import.XspfImport.IsXspf(f))
+            {
+                Say("not an XSPF playlist");
+                return;
+            }
+            string caption;
+            List<Channel> l = ChList.Import.XspfImport.Import(f, IptvSource().GetDeviceIDWT(), out caption);
+            Say(caption + ": " + (l == null ? 0 : l.Count) + " channels");
+            if (l != null)
+                foreach (Channel c in l)
+                    Say("  " + c.m_Caption + " " + c.m_Url);
         }
 
         static List<Task> AllTasks()
