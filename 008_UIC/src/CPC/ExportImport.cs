@@ -9,18 +9,46 @@ namespace CPC
     public static class ExportImport
     {
         /// <summary>
+        /// The settings files of the data folder: every options file (*.ini), the key bindings,
+        /// the scheduler's tasks. The licence files stay with the device.
+        /// </summary>
+        static readonly string[] SETTINGS_MASKS = new string[] { "*.ini", "ActionsKeys.bin", "scheduler.dat" };
+
+        /// <summary>
+        /// The folders of the data folder with the user's TV sources templates and, with the
+        /// channels, the channel base and lists.
+        /// </summary>
+        const string TEMPLATES_FOLDER = "Templates";
+        const string CHANNELS_FOLDER = "Channels";
+
+        /// <summary>
         /// Copies the settings and channel files of the data folder into dest; null on success,
         /// else the error text. withChannels adds the channel lists.
         /// </summary>
         public static string ExportConfigsAndChannels(PclFolder dataFolder, PclFolder dest, bool withChannels)
         {
-            // FILL: caller ExportImportOptions.cs:131 (worker thread). Copy into dest the options
-            // ini (Helpers.MyFolders.IniFileName), the key bindings (ActionsKeys.bin), the providers
-            // config files and, with withChannels, the channel storage and tree files of the data
-            // folder (the "Channels" folder with its files, ChList.ChannelList.TREES_LIST_FILE_NAME).
-            // Save the current state first (UIOptions.Ini.Save(), ChList.ChannelList._m.Save(null)).
-            // Any IO error returns its message.
-            throw new System.NotImplementedException("FILL");
+            if (dataFolder == null || dest == null || string.IsNullOrEmpty(dest.GetPath()))
+                return Loc.GetString("Some file error");
+            try
+            {
+                // What is in memory goes to the files first.
+                UIOptions.Ini.Save();
+                if (withChannels && ChList.ChannelList._m != null)
+                    ChList.ChannelList._m.Save(new ChList.SaveParameters());
+
+                if (!dest.DirectoryExists())
+                    System.IO.Directory.CreateDirectory(dest.GetPath());
+                CopySettings(dataFolder, dest, false);
+                CopyFolder(dataFolder.OpenDirInfo(TEMPLATES_FOLDER), dest, TEMPLATES_FOLDER, false);
+                if (withChannels)
+                    CopyFolder(GetChannelsFolder(dataFolder), dest, CHANNELS_FOLDER, false);
+            }
+            catch (System.Exception e)
+            {
+                ProgDvbCommon.UILog.Log("ExportConfigsAndChannels: " + e.ToString());
+                return e.Message;
+            }
+            return null;
         }
 
         /// <summary>
@@ -29,12 +57,64 @@ namespace CPC
         /// </summary>
         public static string ImportConfigsAndChannels(PclFolder source, PclFolder dataFolder, bool withChannels, bool onlyIfNewer)
         {
-            // FILL: caller ExportImportOptions.cs:159 (worker thread; then the page reloads the
-            // options through UicApi.Owner.LoadSettingsAfterImportConfigs and the lists). Check that
-            // source holds an export (the options ini at least; none -> error text), copy its files
-            // over the data folder's (with onlyIfNewer only newer ones), channel files only with
-            // withChannels. Any IO error returns its message.
-            throw new System.NotImplementedException("FILL");
+            if (source == null || dataFolder == null || !source.DirectoryExists() || !source.FileExists(Helpers.MyFolders.IniFileName))
+                return Loc.GetString("No exported settings in this folder") + "\n" + (source == null ? "" : source.GetPath());
+            try
+            {
+                CopySettings(source, dataFolder, onlyIfNewer);
+                CopyFolder(source.OpenDirInfo(TEMPLATES_FOLDER), dataFolder, TEMPLATES_FOLDER, onlyIfNewer);
+                if (withChannels)
+                {
+                    PclFolder ch = source.OpenDirInfo(CHANNELS_FOLDER);
+                    if (ch.DirectoryExists())
+                        CopyFiles(ch, GetChannelsFolder(dataFolder), "*", onlyIfNewer);
+                }
+            }
+            catch (System.Exception e)
+            {
+                ProgDvbCommon.UILog.Log("ImportConfigsAndChannels: " + e.ToString());
+                return e.Message;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The folder of the channel base: the channel list's own, else "Channels" of the data
+        /// folder.
+        /// </summary>
+        static PclFolder GetChannelsFolder(PclFolder dataFolder)
+        {
+            if (ChList.ChannelList._m != null && ChList.ChannelList._m.CurrentPath != null && !string.IsNullOrEmpty(ChList.ChannelList._m.CurrentPath.GetPath()))
+                return ChList.ChannelList._m.CurrentPath;
+            return dataFolder.OpenOrCreateFolder(CHANNELS_FOLDER);
+        }
+
+        static void CopySettings(PclFolder source, PclFolder dest, bool onlyIfNewer)
+        {
+            foreach (string mask in SETTINGS_MASKS)
+                CopyFiles(source, dest, mask, onlyIfNewer);
+        }
+
+        static void CopyFolder(PclFolder source, PclFolder destParent, string name, bool onlyIfNewer)
+        {
+            if (source == null || !source.DirectoryExists() || source.GetShortFileNames("*").Length == 0)
+                return;
+            CopyFiles(source, destParent.OpenOrCreateFolder(name), "*", onlyIfNewer);
+        }
+
+        static void CopyFiles(PclFolder source, PclFolder dest, string mask, bool onlyIfNewer)
+        {
+            string[] names = source.GetShortFileNames(mask);
+            if (names.Length == 0)
+                return;
+            foreach (string name in names)
+            {
+                PclFile s = source.OpenFileInfo(name);
+                PclFile d = dest.OpenFileInfo(name);
+                if (onlyIfNewer && d.IsExists() && d.GetWriteDateTime() >= s.GetWriteDateTime())
+                    continue;
+                s.CopyTo(d);
+            }
         }
 
         /// <summary>

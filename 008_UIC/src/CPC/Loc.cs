@@ -46,22 +46,27 @@ namespace CPC
             }
         }
 
-        static void EnsureLoaded()
+        /// <summary>
+        /// The texts of the chosen localization; loaded once the host is there (before that no
+        /// text is known and nothing is kept).
+        /// </summary>
+        static Dictionary<string, string> EnsureLoaded()
         {
             lock (_Lock)
             {
                 if (_Strings != null)
-                    return;
+                    return _Strings;
                 Dictionary<string, string> d = new Dictionary<string, string>();
-                if (CpcApi.Owner != null)
+                if (CpcApi.Owner == null)
+                    return d;
+                _LanguageID = LanguageID.Default();
+                using (Stream s = CpcApi.Owner.CreateStreamWithLocalizationText(CurrentSelectedLocalization))
                 {
-                    using (Stream s = CpcApi.Owner.CreateStreamWithLocalizationText(CurrentSelectedLocalization))
-                    {
-                        if (s != null)
-                            Load(s, d, ref _LanguageID);
-                    }
+                    if (s != null)
+                        Load(s, d, ref _LanguageID);
                 }
                 _Strings = d;
+                return d;
             }
         }
 
@@ -70,23 +75,55 @@ namespace CPC
         /// </summary>
         static void Load(Stream s, Dictionary<string, string> d, ref LanguageID lng)
         {
-            // FILL: the text the host hands in through ICpcOwnerApi.CreateStreamWithLocalizationText
-            // (the localization files of the app, "English.txt" and the like; the name is
-            // UIOptions.Localization, "" for the default). Read it as UTF-8 (BOM allowed), one
-            // "key=text" per line; lines starting with ";" or "//" and blank lines are skipped; the
-            // key and text are trimmed; "\n" in a text stands for a line break; a later key wins.
-            // A header line "Language=xx" (two-letter code) sets lng (LanguageID.From2Chars);
-            // without one lng stays LanguageID.Default().
-            throw new System.NotImplementedException("FILL");
+            // One "key=text" a line; ";" and "//" start comments; "\n" in a text is a line break.
+            // A "LanguageID=xx" line (two-letter code) names the language the texts are written in.
+            bool langSet = false;
+            using (StreamReader sr = new StreamReader(s, System.Text.Encoding.UTF8, true))
+            {
+                string line;
+                while ((line = sr.ReadLine()) != null)
+                {
+                    string t = line.Trim();
+                    if (t.Length == 0 || t.StartsWith(";") || t.StartsWith("//"))
+                        continue;
+                    int i = t.IndexOf('=');
+                    if (i <= 0)
+                        continue;
+                    string key = t.Substring(0, i).Trim();
+                    string text = t.Substring(i + 1).Trim().Replace("\\n", "\n");
+                    if (key.Length == 0)
+                        continue;
+                    if (key == "LanguageID" && !langSet)
+                    {
+                        LanguageID id = LanguageID.From2Chars(text);
+                        if (id.UIntValue != 0)
+                        {
+                            lng = id;
+                            langSet = true;
+                            continue;
+                        }
+                    }
+                    d[key] = text;
+                }
+            }
+            if (!langSet)
+            {
+                // Without a header the name tells the language ("German.txt"); the default
+                // localization is English.
+                string name = Path.GetFileNameWithoutExtension(CurrentSelectedLocalization);
+                LanguageID id = new LanguageID();
+                id.SetFromLanguageName(string.IsNullOrEmpty(name) ? "English" : name);
+                if (id.UIntValue != 0)
+                    lng = id;
+            }
         }
 
         public static string GetString(string key)
         {
             if (key == null)
                 return "";
-            EnsureLoaded();
             string v;
-            if (_Strings.TryGetValue(key, out v) && v != null)
+            if (EnsureLoaded().TryGetValue(key, out v) && v != null)
                 return v;
             return key;
         }

@@ -21,12 +21,18 @@ namespace Tools
         public void SetPath(string path)
         {
             _UserLogosPath = path ?? "";
-            AfterChangeLogoFolder();
+            _bPathSet = true;
+            RefreshLogos();
         }
 
+        static bool _bPathSet = false;
+
+        /// <summary>
+        /// The folder set by SetPath; the options' one until then.
+        /// </summary>
         public static string UserLogosPath
         {
-            get { return _UserLogosPath; }
+            get { return _bPathSet ? _UserLogosPath : (CPC.UIOptions.UserLogosPath ?? ""); }
         }
 
         /// <summary>
@@ -34,11 +40,23 @@ namespace Tools
         /// </summary>
         public static void AfterChangeLogoFolder()
         {
-            // FILL: callers UIElemetModels/Folder/EnterLogosPath.cs:37, UIElemetModels/CheckBox/
-            // UserLogosMostPriority.cs:26, SetPath. Drop the cached logo look-ups (the channel list
-            // keeps one per channel) and make the channel list views load the logos again
-            // (ChList.ChannelList._m.OnLogoUpdate for the channels / m_UiChannelTree.TotalRecreate).
-            throw new System.NotImplementedException("FILL");
+            // The options page changed the folder in the options only.
+            if (_bPathSet)
+                _UserLogosPath = CPC.UIOptions.UserLogosPath ?? "";
+            RefreshLogos();
+        }
+
+        /// <summary>
+        /// The views drop the logos they keep and the current list is drawn again.
+        /// </summary>
+        static void RefreshLogos()
+        {
+            ChList.ChannelList list = ChList.ChannelList._m;
+            if (list == null)
+                return;
+            list.ResetLogoCache();
+            if (list.m_UiChannelTree != null)
+                list.m_UiChannelTree.TotalRecreate();
         }
 
         /// <summary>
@@ -51,9 +69,10 @@ namespace Tools
                 return false;
             if (!string.IsNullOrEmpty(ch.m_LogoUrl))
                 return true;
-            if (string.IsNullOrEmpty(_UserLogosPath) || string.IsNullOrEmpty(ch.m_Caption))
+            string path = UserLogosPath;
+            if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(ch.m_Caption))
                 return false;
-            string name = System.IO.Path.Combine(_UserLogosPath, ch.m_Caption);
+            string name = System.IO.Path.Combine(path, ch.m_Caption);
             return System.IO.File.Exists(name + ".png") || System.IO.File.Exists(name + ".jpg");
         }
     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BaseTypes;
 
 namespace CPC.Helpers
@@ -8,17 +9,27 @@ namespace CPC.Helpers
     public static class GetChannelDescription
     {
         /// <summary>
-        /// Adds the channel's format (resolution class, radio, crypted, archive) to the text given.
+        /// Adds the channel's format (radio, crypted, archive, the provider's description of the
+        /// stream) to the text given, separated by ", "; the text unchanged when nothing is known.
         /// </summary>
         public static string MakeChannelFormatDescription(Channel ch, string text)
         {
-            // FILL: caller UIElemetModels/LongList/ChListCommonNodeItem.cs:153 (second line of a
-            // channel in the list when no guide text is shown). Append to text, separated by ", ",
-            // the short format tags of the channel: "HD"/"SD" from ch.m_VideoFormat and the stream
-            // list, "Radio" for ch.GetChannelType() == Radio, "$" when crypted (m_ECM_PID != 0 or the
-            // crypted flag), "Archive" when ch.ArchiveRecordTime > 0, and the provider/network name
-            // when set; returns text unchanged when nothing is known.
-            throw new System.NotImplementedException("FILL");
+            if (ch == null)
+                return text;
+            List<string> tags = new List<string>();
+            if (ch.GetChannelType() == EChannelType.Radio)
+                tags.Add(Loc.GetString("Radio"));
+            if (ch.IsFlag(EChFlags.Scrambled) || ch.m_ECM_PID != 0)
+                tags.Add("$");
+            if (ch.ArchiveRecordTime > System.TimeSpan.Zero)
+                tags.Add(Loc.GetString("Archive"));
+            if (!string.IsNullOrEmpty(ch.m_Description))
+                tags.Add(ch.m_Description.Replace('\n', ' ').Trim());
+            tags.RemoveAll(string.IsNullOrEmpty);
+            if (tags.Count == 0)
+                return text;
+            string s = string.Join(", ", tags);
+            return string.IsNullOrEmpty(text) ? s : text + ", " + s;
         }
     }
 }

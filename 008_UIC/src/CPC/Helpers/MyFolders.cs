@@ -136,12 +136,17 @@ namespace CPC.Helpers
         /// </summary>
         public static void InstallTvstFile(string name, string text)
         {
-            // FILL: caller ObtaNixCustom.cs:16 ("MeldaTraInternetTV", "API=ott:ObtaNix||ProviderName=
-            // Force enable ObtaNix provider"). Write the text as the file name + ".tvst" into the
-            // folder Providers.TvSourcesTemplates.TvSourcesTemplateManager reads templates from (the
-            // data folder's templates), so that TvSourcesTemplateManager.Install picks it up and the
-            // preset provider is enabled on the next TV sources update; an existing file is replaced.
-            throw new System.NotImplementedException("FILL");
+            // The folder TvSourcesTemplateManager reads the user's templates from.
+            try
+            {
+                PclFolder folder = GetDataPath().OpenOrCreateFolder("Templates");
+                PclFile f = folder.OpenFileInfo(name + ".tvst");
+                f.WriteAllTextEnc(text ?? "", null);
+            }
+            catch (Exception e)
+            {
+                ProgDvbCommon.UILog.Log("InstallTvstFile: " + name + " " + e.Message);
+            }
         }
     }
 }

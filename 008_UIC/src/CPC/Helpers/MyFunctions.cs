@@ -28,25 +28,31 @@ namespace CPC.Helpers
         /// </summary>
         public static void Update()
         {
-            // FILL: caller PelroFenCustom.cs:328 (the "Update" main menu item). For every enabled
-            // provider of Providers.ProvidersManager._m build an ExchangeHub.UpdateProviderRequestParams
-            // (forced: Task.EForceMode forcing the download, bNeedChannelList and bNeedEpg true),
-            // let the provider fill it (Provider.GetTaskListForProviderUpdate) and queue the tasks
-            // with ExchangeHub.TaskManager._m.AddTasks; the updating status page shows the progress.
-            throw new System.NotImplementedException("FILL");
+            // Forced, so that every provider, the guide links and the DVB tables are due now.
+            ExchangeHub.UpdateProviderRequestParams p = new ExchangeHub.UpdateProviderRequestParams(ExchangeHub.Task.EForceMode.Force);
+            p.bNeedChannelList = true;
+            p.bNeedEpg = true;
+            p.IntervalMode = ExchangeHub.UpdateProviderRequestParams.EIntervalMode.ByForceMode;
+            ExchangeHub.TaskManager._m.GetAllTasks(p);
+            if (p.Result.Count > 0)
+                ExchangeHub.TaskManager._m.AddTasks(p.Result);
         }
 
         /// <summary>
-        /// The channels deleted from the lists that can still be brought back, as channel nodes.
+        /// The channels deleted from the current list that can still be brought back, as channel
+        /// nodes sorted by caption.
         /// </summary>
         public static List<Node> GetListForUndelete()
         {
-            // FILL: callers ChannelListUndeletePageModel.cs:28 (the undelete page lists them; a
-            // click asks and puts the node back into the current tree), GenChannelContextMenu.cs:1006
-            // (the "Undelete" item shows only when the list is not empty). The deleted channels are
-            // the channels of ChList.ChannelList._m (the storage) that are in no tree of
-            // GetTreesList() any more; each one as a new Node(channel, null), sorted by caption.
-            throw new System.NotImplementedException("FILL");
+            // The deleted channels of the current list, as the undelete page puts them back there.
+            List<Node> list = new List<Node>();
+            ChannelTree tree = ChannelList._m == null ? null : ChannelList._m.GetCurrentTree();
+            if (tree == null)
+                return list;
+            foreach (BaseTypes.Channel ch in tree.GetDeletedChannels())
+                list.Add(new Node(ch, null));
+            list.Sort((a, b) => string.Compare(a.Text, b.Text, System.StringComparison.CurrentCultureIgnoreCase));
+            return list;
         }
 
         /// <summary>

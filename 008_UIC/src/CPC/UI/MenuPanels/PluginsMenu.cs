@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using BaseEngine;
+using UIC.Engines.ProgEngine;
 
 namespace CPC.UI.MenuPanels
 {
@@ -7,18 +9,41 @@ namespace CPC.UI.MenuPanels
     /// </summary>
     public static class PluginsMenu
     {
+        static string _CurrentCaption = "";
+
+        /// <summary>
+        /// The engine's platform API: the default one, else the one the host runs.
+        /// </summary>
+        static EnginePlatformApi GetPlatformApi()
+        {
+            if (EnginePlatformApi.g_DefaultEnginePlatformApi != null)
+                return EnginePlatformApi.g_DefaultEnginePlatformApi;
+            if (UIC.UicApi.Owner == null || UIC.UicApi.Owner.GetAdcEngines() == null)
+                return null;
+            return UIC.UicApi.Owner.GetAdcEngines().GetEnginePlatformApi();
+        }
+
         /// <summary>
         /// Adds the "Plugins" item to a menu when the engine has plugin menus.
         /// </summary>
         public static void AddRootPluginMenuIfNeed(List<MenuPanelItem> list)
         {
-            // FILL: caller UIC/MenuPanels/GenChannelContextMenu.cs:472. Ask the engine for its
-            // plugin menu (UIC.Engines.ProgEngine.EnginePlatformApi.g_DefaultEnginePlatformApi, text
-            // parsed by JniTextConvertor.Text2PluginsMenues into a PluginMenuItem tree); when it has
-            // items add MenuPanelItem(Loc.GetString("Plugins")) that opens
-            // ELeftPanelMode.Menu with MenuPanelInitParams(EMenuMode.PluginsLevel1) and the root as
-            // ObjectParam.
-            throw new System.NotImplementedException("FILL");
+            EnginePlatformApi pa = GetPlatformApi();
+            if (pa == null)
+                return;
+            PluginMenuItem root = pa.GetPluginsMenu();
+            if (root == null || root.m_SubItems == null || root.m_SubItems.Count == 0)
+                return;
+            if (string.IsNullOrEmpty(root.m_Caption))
+                root.m_Caption = Loc.GetString("Plugins");
+            list.Add(new MenuPanelItem(Loc.GetString("Plugins"), () => OpenLevel(0, root)));
+        }
+
+        static void OpenLevel(int level, PluginMenuItem item)
+        {
+            MenuPanelInitParams p = new MenuPanelInitParams(EMenuMode.PluginsLevel1 + level);
+            p.ObjectParam = item;
+            CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode(ELeftPanelMode.Menu, EVideoPanelMode.NoChange, p);
         }
 
         /// <summary>
@@ -26,13 +51,48 @@ namespace CPC.UI.MenuPanels
         /// </summary>
         public static void CreateMenu(List<MenuPanelItem> list, int level, object param)
         {
-            // FILL: caller UIC/MenuPanels/GenMenuItems.cs:50 (level 0..2 from EMenuMode.PluginsLevel1..3).
-            // For each sub item of param (BaseEngine.PluginMenuItem): separators set IsDiv on the
-            // next item, checked items are checkable and checked, disabled ones are left out; an item
-            // with sub items opens the next level (EMenuMode.PluginsLevel1 + level + 1, ObjectParam
-            // the item), a leaf sends its m_ID to the engine (the platform API's plugin menu command)
-            // and closes the menu. Remember param's caption for GetCurrentCaption.
-            throw new System.NotImplementedException("FILL");
+            PluginMenuItem parent = param as PluginMenuItem;
+            if (parent == null)
+                return;
+            _CurrentCaption = string.IsNullOrEmpty(parent.m_Caption) ? Loc.GetString("Plugins") : parent.m_Caption;
+            if (parent.m_SubItems == null)
+                return;
+
+            bool div = false;
+            foreach (PluginMenuItem it in parent.m_SubItems)
+            {
+                if (it.m_bSeparator)
+                {
+                    div = true;
+                    continue;
+                }
+                if (it.m_bDisabled || string.IsNullOrEmpty(it.m_Caption))
+                    continue;
+
+                PluginMenuItem sub = it;
+                MenuPanelItem mpi;
+                if (sub.m_SubItems != null && sub.m_SubItems.Count > 0)
+                {
+                    // The deepest level shows no further sub menus.
+                    if (level >= EMenuMode.PluginsLevel3 - EMenuMode.PluginsLevel1)
+                        continue;
+                    mpi = new MenuPanelItem(sub.m_Caption, () => OpenLevel(level + 1, sub));
+                }
+                else
+                {
+                    mpi = new MenuPanelItem(sub.m_Caption, () =>
+                    {
+                        EnginePlatformApi pa = GetPlatformApi();
+                        if (pa != null)
+                            pa.SendPluginMenuCmd(sub.m_ID);
+                        CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode(ELeftPanelMode.None, EVideoPanelMode.NoChange, new MenuPanelInitParams());
+                    });
+                }
+                mpi.IsCheckable = mpi.Checked = sub.m_bChecked;
+                mpi.IsDiv = div;
+                div = false;
+                list.Add(mpi);
+            }
         }
 
         /// <summary>
@@ -40,9 +100,7 @@ namespace CPC.UI.MenuPanels
         /// </summary>
         public static string GetCurrentCaption()
         {
-            // FILL: caller UIC/OptionsPages/MenuPage.cs:138. The m_Caption of the PluginMenuItem
-            // the last CreateMenu showed ("Plugins" for the root).
-            throw new System.NotImplementedException("FILL");
+            return string.IsNullOrEmpty(_CurrentCaption) ? Loc.GetString("Plugins") : _CurrentCaption;
         }
     }
 }
