@@ -17,14 +17,28 @@ namespace CPC
 
         public void IChannelInformationFromStreamOwner_OnChannelUpdated(Channel ch, bool addToList)
         {
-            // FILL: called by ProgDvbCommon.EngineFunctions.OnChannelInformationFromStream (UI
-            // thread) when a URL opened by hand got its name/type from the stream. Store the channel
-            // in the channel storage (ChList.ChannelList._m.TryQuickChannelSave) so the lists show
-            // the new caption; with addToList put it into the user's list of opened URLs (the
-            // channel tree of Providers.Devices.VirtualDevID.g_InternetTVUserDeviceID, created when
-            // missing) and save it; then refresh the channel list view
-            // (ChList.ChannelList._m.m_UiChannelTree).
-            throw new System.NotImplementedException("FILL");
+            ChList.ChannelList list = ChList.ChannelList._m;
+            if (ch == null || list == null)
+                return;
+            Channel stored = list.FindChannel(ch.m_ID);
+            if (stored != null)
+                list.TryQuickChannelSave(ch.CloneMe(), stored.m_ID, true);
+            else if (addToList)
+            {
+                // the user's list of opened URLs gets it (a tree for it is made when missing)
+                Channel nc = ch.CloneMe();
+                nc.m_ID.m_DevID = Providers.Devices.VirtualDevID.g_InternetTVUserDeviceID.m_ID;
+                ChList.ImportChannelsParams p = new ChList.ImportChannelsParams(new System.Collections.Generic.List<Channel> { nc },
+                    Providers.ProvidersManager._m.UserItvFakeProvider, ChList.EUpdateChannelsMode.Add);
+                list.ImportChannels(p, true);
+            }
+            ChList.IUIChannelTree ui = list.m_UiChannelTree;
+            if (ui != null)
+            {
+                ChList.Node node = ProgDvbCommon.Functions.FindChannelNodeByChannel(ch);
+                if (node != null)
+                    ui.RefreshDataInNodes(node);
+            }
         }
     }
 }

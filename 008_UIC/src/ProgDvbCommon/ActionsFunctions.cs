@@ -16,17 +16,77 @@ namespace ProgDvbCommon
         /// </summary>
         public static RecordProcessID Record(bool scheduled, BaseXtvGraph graph, ref string fname, DateTime utcEnd, BaseEngineCP.ESchedulerCommand finishAction, string fileFormat, out ERecordResult result)
         {
-            // FILL: caller Actions/MyKeycodes.cs:194 (StartRecord action: scheduled false, the current
-            // graph, fname = the action's parameter, MinValue, None, UIOptions.RecordFormat), and the
-            // scheduler (CPCScheduler.ICommandPerformance_StartRecord). Refuse with
-            // ERecordResult.NoLicense when CpcEnginesManager.Owner.CheckAndShowLimitMessage() is
-            // false; make sure the record folder exists (CPC.Helpers.MyFolders.CheckAndCreateRecordPath,
-            // ErrorePath when it cannot be made, ErrorReadOnlyDevice when it is not writable); build
-            // the file name when empty with Tools.RecordFileNameGenerator._m from fileFormat and the
-            // current channel (CPC.Engines.Main.GetCurrentChannel()) inside EnginesSettings.RecordPath;
-            // then graph.StartRecord(fname, utcEnd, (int)finishAction, ref result) (MinValue gives the
-            // no-end form); result OK with the handle, else the engine's result.
-            throw new System.NotImplementedException("FILL");
+            result = ERecordResult.GraphNotStarted;
+            if (graph == null)
+                return null;
+
+            string folder = EnginesSettings.RecordPath;
+            CPC.Helpers.MyFolders.CheckAndCreateRecordPath();
+            if (!System.IO.Directory.Exists(folder))
+            {
+                result = ERecordResult.ErrorePath;
+                fname = folder;
+                return null;
+            }
+            if (!IsWritable(folder))
+            {
+                result = ERecordResult.ErrorReadOnlyDevice;
+                fname = folder;
+                return null;
+            }
+
+            if (string.IsNullOrEmpty(fname))
+            {
+                BaseTypes.Channel ch = Main.GetCurrentChannel();
+                string evName = null;
+                if (ch != null)
+                {
+                    BaseTypes.EpgEvent ev = FindEventNow(ch);
+                    BaseTypes.EpgEventText t = ev == null ? null : ev.GetDefaultEpgText(CPC.Loc.DefaultLanguageID);
+                    if (t != null)
+                        evName = t.Caption;
+                }
+                fname = System.IO.Path.Combine(folder, Tools.RecordFileNameGenerator._m.Generate(fileFormat, ch == null ? "" : ch.m_Caption, evName, DateTime.Now));
+            }
+            else if (!System.IO.Path.IsPathRooted(fname))
+                fname = System.IO.Path.Combine(folder, fname);
+
+            // the engine layer refuses without a licence (EnginePlatformApi.Record_ThStart)
+            ERecordResult rr = ERecordResult.Error;
+            RecordProcessID id = utcEnd == DateTime.MinValue && finishAction == BaseEngineCP.ESchedulerCommand.None
+                ? graph.StartRecord(fname, ref rr)
+                : graph.StartRecord(fname, utcEnd == DateTime.MinValue ? default(DateTime) : utcEnd, (int)finishAction, ref rr);
+            result = rr;
+            Log.WriteLine(string.Format("Record{0} {1}: {2}", scheduled ? " (scheduled)" : "", fname, result));
+            return result == ERecordResult.OK ? id : null;
+        }
+
+        /// <summary>
+        /// A file can be made in the folder.
+        /// </summary>
+        static bool IsWritable(string folder)
+        {
+            string test = System.IO.Path.Combine(folder, ".wrtest" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (System.IO.File.Create(test, 1, System.IO.FileOptions.DeleteOnClose))
+                {
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        static BaseTypes.EpgEvent FindEventNow(BaseTypes.Channel ch)
+        {
+            EPG.Data.EpgChannel ec = EPG.EpgInstance.MainStorage.CurrentEpgChannel;
+            if (ec == null)
+                return null;
+            int pos = ec.Events.FindEventForTime(CrossPlatformCpp.ChannelTime.UtcNow());
+            return pos >= 0 ? ec.Events[pos] : null;
         }
     }
 }

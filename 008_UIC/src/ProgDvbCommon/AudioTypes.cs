@@ -40,17 +40,61 @@ namespace ProgDvbCommon
         /// </summary>
         public static List<Item> GetAllAudioStreamsOfChannel(Channel ch, SubChannelsUrlCollection subChannels, out int current, bool subtitles, bool withDisabled)
         {
-            // FILL: callers ProgDvbEngineGraph.cs:215,222 (XtvGraph_GetAudioStreams/GetSubtitles,
-            // withDisabled false) -> Main.CurrentGraph_GetAudioStreams/GetSubtitles -> the stream menus
-            // (GenChannelContextMenu.cs:252,1320,1462, PopupStreamsSelectionDlg.cs). Go through
-            // ch.m_LngStreams (null channel: empty list): audio kinds (m_StreamType audio types) for
-            // subtitles false, subtitle/teletext-subtitle kinds for true; for each an Item with a text
-            // made of the language name (m_LanguageID.GetName) and the codec kind (e.g. "eng AC3"),
-            // numbered when names repeat; subChannels (the sub-channel URLs of an OTT stream) add
-            // their audio tracks the same way. current = the index of the stream stored for the
-            // channel (ch.m_rawCurrentAudio / m_rawCurrentSubtitle), else the first (audio) or -1
-            // (subtitles).
-            throw new System.NotImplementedException("FILL");
+            current = -1;
+            List<Item> res = new List<Item>();
+            if (ch == null)
+                return res;
+            List<int> rawIndexes = new List<int>();
+            if (ch.m_LngStreams != null)
+            {
+                for (int i = 0; i < ch.m_LngStreams.Length; i++)
+                {
+                    ChannelLngStream st = ch.m_LngStreams[i];
+                    if (subtitles ? !IsSubtitles(st) : !IsAudio(st))
+                        continue;
+                    Item it = new Item(st, GetStreamText(st, res.Count, subtitles));
+                    it.Channel = ch;
+                    res.Add(it);
+                    rawIndexes.Add(i);
+                }
+            }
+            int raw = subtitles ? ch.m_rawCurrentSubtitle : ch.m_rawCurrentAudio;
+            current = rawIndexes.IndexOf(raw);
+
+            // the audio renditions of an OTT stream (index + 100 stands for the PID, as the engine
+            // takes them)
+            if (!subtitles && subChannels != null && subChannels.m_SubChannels != null)
+            {
+                List<SubChannelUrl> flat = new List<SubChannelUrl>();
+                Flatten(subChannels.m_SubChannels, flat);
+                for (int i = 0; i < flat.Count; i++)
+                {
+                    if (!flat[i].m_IsRadio)
+                        continue;
+                    ChannelLngStream st = new ChannelLngStream();
+                    st.m_StreamType = EStreamTypes.AudioMPEG2;
+                    st.m_Pid = (ushort)(i + 100);
+                    Item it = new Item(st, string.IsNullOrEmpty(flat[i].m_Caption) ? GetStreamText(st, res.Count, false) : flat[i].m_Caption);
+                    it.Channel = ch;
+                    if (flat[i] == subChannels.m_Current)
+                        current = res.Count;
+                    res.Add(it);
+                }
+            }
+
+            // numbers tell apart streams of the same text
+            for (int i = 0; i < res.Count; i++)
+            {
+                int n = 1;
+                for (int j = i + 1; j < res.Count; j++)
+                {
+                    if (res[j].Text == res[i].Text)
+                        res[j].Text = res[j].Text + " (" + (++n).ToString() + ")";
+                }
+            }
+            if (current < 0 && !subtitles && res.Count > 0)
+                current = 0;
+            return res;
         }
 
         /// <summary>
@@ -59,11 +103,72 @@ namespace ProgDvbCommon
         /// </summary>
         public static void SetCurrentStream(Item item)
         {
-            // FILL: callers Actions/SwitchAudioTrack.cs:59,76 after the graph switched. Store the
-            // index of item.LngStream in item.Channel.m_LngStreams as the channel's current audio
-            // (m_rawCurrentAudio) or subtitle (m_rawCurrentSubtitle) stream, on the list copy too
-            // (ChList.ChannelList._m.FindChannel / TryQuickChannelSave).
-            throw new System.NotImplementedException("FILL");
+            if (item == null || item.Channel == null)
+                return;
+            bool subtitles = IsSubtitles(item.LngStream);
+            SetCurrentStreamOfChannel(item.Channel, item.LngStream, subtitles);
+            ChList.ChannelList list = ChList.ChannelList._m;
+            if (list == null)
+                return;
+            Channel listCh = list.FindChannel(item.Channel.m_ID);
+            if (listCh != null && (listCh == item.Channel || SetCurrentStreamOfChannel(listCh, item.LngStream, subtitles)))
+                list.TryQuickChannelSave(listCh, listCh.m_ID);
+        }
+
+        static bool SetCurrentStreamOfChannel(Channel ch, ChannelLngStream st, bool subtitles)
+        {
+            if (ch.m_LngStreams == null)
+                return false;
+            for (int i = 0; i < ch.m_LngStreams.Length; i++)
+            {
+                if (!ch.m_LngStreams[i].IsSameID(st))
+                    continue;
+                if (subtitles)
+                    ch.m_rawCurrentSubtitle = (sbyte)i;
+                else
+                    ch.SetAudioIndex(i);
+                return true;
+            }
+            return false;
+        }
+
+        static bool IsAudio(ChannelLngStream st)
+        {
+            return st.m_StreamType == EStreamTypes.AudioMPEG2 || st.m_StreamType == EStreamTypes.MPEG1_LAYER3;
+        }
+
+        static bool IsSubtitles(ChannelLngStream st)
+        {
+            return st.m_StreamType == EStreamTypes.Subtitle || (st.m_StreamType == EStreamTypes.Teletext && st.m_SubType == 1);
+        }
+
+        static void Flatten(List<SubChannelUrl> nodes, List<SubChannelUrl> flat)
+        {
+            foreach (SubChannelUrl u in nodes)
+            {
+                flat.Add(u);
+                if (u.m_Childs != null)
+                    Flatten(u.m_Childs, flat);
+            }
+        }
+
+        /// <summary>
+        /// The menu text of a stream: its language, with the codec of the audio (AC3, AAC) or the
+        /// teletext page of subtitles.
+        /// </summary>
+        static string GetStreamText(ChannelLngStream st, int index, bool subtitles)
+        {
+            string s = st.m_LanguageID.GetName(index);
+            if (subtitles)
+            {
+                if (st.m_SubType == 1)
+                    s += " (" + st.GetChannelNumber().ToString() + ")";
+            }
+            else if (st.m_SubType == 1)
+                s += " AC3";
+            else if (st.m_SubType == 4)
+                s += " AAC";
+            return s;
         }
     }
 }

@@ -85,17 +85,39 @@ namespace ProgDvbCommon
         }
 
         /// <summary>
-        /// Plays the channel played before the current one; null when done, else an error text.
+        /// Plays the channel played before the current one. The text tells what was done for the
+        /// log; it has a '!' when nothing could be played.
         /// </summary>
         public string DoLastChannel()
         {
-            // FILL: caller Actions/ChannelChange.cs (LastChannel action). Take the second entry of
-            // the history that is still in the channel list (the first one is the current channel),
-            // find its node (Functions.FindChannelNodeByChannel), select it in the list
-            // (CPC.UI.UIChList.State.Set) and play it through CPC.Engines.Main.SetCurrentChannel(new
-            // SetChannelParams(node, false)); return null, or Loc.GetString of the reason when the
-            // history has no earlier channel.
-            throw new System.NotImplementedException("FILL");
+            List<string> listIDs = new List<string>();
+            List<Channel> list = GetHistoryChannelList(listIDs);
+            Channel cur = CPC.Engines.Main.GetCurrentChannel();
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (cur != null && list[i].m_ID.CompareIDes(cur.m_ID) == 0)
+                    continue;
+                ChList.Node node = null;
+                if (ChList.ChannelList._m != null)
+                {
+                    ChList.ChannelTree tree = ChList.ChannelList._m.FindTreeForListID(listIDs[i]);
+                    if (tree != null)
+                        node = tree.FindChannel(list[i]);
+                }
+                if (node == null)
+                    node = Functions.FindChannelNodeByChannel(list[i]);
+                CPC.Engines.SetChannelParams p;
+                if (node != null)
+                {
+                    CPC.UI.UIChList.State.Set(node, false);
+                    p = new CPC.Engines.SetChannelParams(node, false);
+                }
+                else
+                    p = new CPC.Engines.SetChannelParams(list[i], false);
+                CPC.Engines.Main.SetCurrentChannel(p);
+                return "Set " + list[i].m_Caption;
+            }
+            return "Error! No earlier channel in the history";
         }
     }
 }

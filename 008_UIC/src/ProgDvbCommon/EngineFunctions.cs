@@ -40,15 +40,34 @@ namespace ProgDvbCommon
         /// </summary>
         public static void OnChannelInformationFromStream(ChannelTextInfo info, IChannelInformationFromStreamOwner owner, CPC.Engines.HybridTimeShift ts)
         {
-            // FILL: caller ProgDvbEngineGraph.cs:552 (UI thread, owner CPCMainManager._m, ts
-            // HybridTimeShift._m). For the current channel (CPC.Engines.Main.GetCurrentChannel(),
-            // same as info.m_Channel) whose URL is not in _Handled yet: set its caption from
-            // info.m_Name when it has none (or it is the URL), mark it radio when
-            // m_bAudioPresent && !m_bVideoPresent, remember the URL in _Handled, and call
-            // owner.IChannelInformationFromStreamOwner_OnChannelUpdated(ch,
-            // CPC.UI.OpenUrlManager.bCurrentAddChannelToList). A clip (info.IsClip()) makes the
-            // timeshift bar treat the playback as a file (ts raises AfterTimeShiftStateChanged).
-            throw new System.NotImplementedException("FILL");
+            if (info == null)
+                return;
+            CPC.Engines.SetChannelParams p = CPC.Engines.Main.GetCurrentPlaybackParams();
+            Channel ch = CPC.Engines.Main.GetCurrentChannel();
+            if (ch == null || p == null)
+                return;
+            if (info.m_Channel != null && info.m_Channel.m_ID.CompareIDes(ch.m_ID) != 0 && info.m_Channel.m_Url != ch.m_Url)
+                return;
+            // a clip has a length: the timeshift bar shows it as a file
+            if (info.IsClip() && ts != null)
+                ts.OnPlaybackIsClip();
+
+            // only a URL opened by hand learns its name from the stream, once
+            if (p.Opeation != CPC.Engines.SetChannelParams.EOpeation.Url || string.IsNullOrEmpty(ch.m_Url))
+                return;
+            lock (_Handled)
+            {
+                if (!_Handled.Add(ch.m_Url))
+                    return;
+            }
+            if (!string.IsNullOrEmpty(info.m_Name) && (string.IsNullOrEmpty(ch.m_Caption) || ch.m_Caption == ch.m_Url))
+                ch.m_Caption = info.m_Name.Trim();
+            if (!string.IsNullOrEmpty(info.m_Description) && string.IsNullOrEmpty(ch.m_Description))
+                ch.m_Description = info.m_Description;
+            if (info.m_bAudioPresent || info.m_bVideoPresent)
+                Tools.ItvFunctions.SetChannelFakeAudioVideoPids(ch, info.m_bVideoPresent);
+            if (owner != null)
+                owner.IChannelInformationFromStreamOwner_OnChannelUpdated(ch, CPC.UI.OpenUrlManager.bCurrentAddChannelToList);
         }
     }
 }

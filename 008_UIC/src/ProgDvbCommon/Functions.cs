@@ -51,16 +51,33 @@ namespace ProgDvbCommon
 
         /// <summary>
         /// The code pages an M3U list can be read in: their captions and numbers, with the index
-        /// of current in currentIndex (left as it is when it is not in the list).
+        /// of current in currentIndex (Auto when it is not in the list).
         /// </summary>
         public static void GetCodePages(int current, ref int currentIndex, List<string> captions, List<int> codepages)
         {
-            // FILL: caller UIElemetModels/ComboBox/Codepage.cs:24 (the M3U list properties). Fill
-            // codepages/captions with "Auto" (0, the text's own marks / Tools.Encodings detection),
-            // UTF-8 (65001) and the usual single-byte pages (1250..1257, 866, 28591..28605, 20866
-            // KOI8-R, 21866 KOI8-U) with their Encoding names; set currentIndex to the index of
-            // current.
-            throw new System.NotImplementedException("FILL");
+            codepages.Clear();
+            captions.Clear();
+            codepages.Add(0);
+            captions.Add(CPC.Loc.GetString("Auto"));
+            int[] pages = { 65001, 1250, 1251, 1252, 1253, 1254, 1255, 1256, 1257, 866, 20866, 21866,
+                28591, 28592, 28593, 28594, 28595, 28596, 28597, 28598, 28599, 28605 };
+            foreach (int cp in pages)
+            {
+                string name;
+                try
+                {
+                    name = Tools.Encodings.GetEncoding(cp).WebName;
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                codepages.Add(cp);
+                captions.Add(cp.ToString() + " " + name);
+            }
+            int i = codepages.IndexOf(current);
+            // a page not offered shows as Auto
+            currentIndex = i >= 0 ? i : 0;
         }
 
         /// <summary>
@@ -69,11 +86,14 @@ namespace ProgDvbCommon
         /// </summary>
         public static bool IsChannelDescriptionOrEpg(Channel ch, bool showGuideDescription, ref bool progressNeed)
         {
-            // FILL: caller UIElemetModels/LongList/ChListLayoutCreaterParams.cs:90 (layout of the
-            // channel list). True when the channel has a guide event now (EPG.EpgInstance.MainStorage
-            // .FindGlobal(ch.m_ID) with a current event: progressNeed = true) or, with
-            // showGuideDescription, a description text (ch's ChannelDescription).
-            throw new System.NotImplementedException("FILL");
+            if (ch == null)
+                return false;
+            if (GetEventNow(ch) != null)
+            {
+                progressNeed = true;
+                return true;
+            }
+            return showGuideDescription && !string.IsNullOrEmpty(ch.m_Description);
         }
 
         /// <summary>
@@ -82,12 +102,41 @@ namespace ProgDvbCommon
         /// </summary>
         public static string GetChannelDescriptionOrEpg(Channel ch, out int progress, bool showGuideDescription, out bool progressNeed)
         {
-            // FILL: caller UIElemetModels/LongList/ChListCommonNodeItem.cs:111. The current event of
-            // the channel's guide (EPG.EpgInstance.MainStorage.FindGlobal(ch.m_ID), event at
-            // CrossPlatformCpp.ChannelTime.UtcNow() shifted by ch.m_EpgShift): its title (and with
-            // showGuideDescription its short text), progress = elapsed percent, progressNeed = true;
-            // else the channel description, progress 0, progressNeed false.
-            throw new System.NotImplementedException("FILL");
+            progress = -1;
+            progressNeed = false;
+            if (ch == null)
+                return "";
+            EpgEvent ev = GetEventNow(ch);
+            if (ev != null)
+            {
+                progressNeed = true;
+                double total = ev.Duration.TotalSeconds;
+                double done = (DateTime.UtcNow - ev.UtcTime).TotalSeconds;
+                progress = total <= 0 ? 0 : (int)Math.Max(0, Math.Min(100, done * 100 / total));
+                EpgEventText t = ev.GetDefaultEpgText(EPG.EpgInstance.MainStorage.MainBaseDefaultLanguage);
+                string text = t == null ? "" : t.Caption;
+                if (showGuideDescription && t != null && !string.IsNullOrEmpty(t.Description))
+                    text = string.IsNullOrEmpty(text) ? t.Description : text + " - " + t.Description;
+                return text;
+            }
+            return ch.m_Description ?? "";
+        }
+
+        /// <summary>
+        /// The guide event of the channel running now, or null.
+        /// </summary>
+        static EpgEvent GetEventNow(Channel ch)
+        {
+            EPG.Data.EpgChannel ec = EPG.EpgInstance.MainStorage.GetEpgChannel(ch);
+            if (ec == null)
+                return null;
+            DateTime now = DateTime.UtcNow;
+            EpgEvent ev;
+            lock (ec)
+            {
+                ev = ec.unsafeGetEventByOrder(EPG.Data.EEventOrder.Current, now);
+            }
+            return ev != null && ev.UtcEndTime > now ? ev : null;
         }
 
         /// <summary>
@@ -147,12 +196,31 @@ namespace ProgDvbCommon
         /// </summary>
         public static Channel UpdateOldChannelAfterPmtScan(Channel engineCh, ChannelID listID)
         {
-            // FILL: caller ProgDvbEngineGraph.cs:438 (the engine reported new media properties).
-            // Take the list channel of listID (ChList.ChannelList._m.FindChannel), clone it
-            // (CloneMe) and copy from engineCh what the PMT gives: m_VideoPID, m_PCR_PID, m_PMT_PID,
-            // m_ECM_PID, m_VideoFormat, m_LngStreams (keeping the chosen stream indexes when the
-            // streams are the same), the teletext PID; without a list channel return engineCh.
-            throw new System.NotImplementedException("FILL");
+            if (engineCh == null)
+                return null;
+            Channel listCh = ChannelList._m == null ? null : ChannelList._m.FindChannel(listID);
+            if (listCh == null)
+                return engineCh;
+            Channel res = listCh.CloneMe();
+            res.m_VideoPID = engineCh.m_VideoPID;
+            res.m_PCR_PID = engineCh.m_PCR_PID;
+            res.m_PMT_PID = engineCh.m_PMT_PID;
+            res.m_ECM_PID = engineCh.m_ECM_PID;
+            res.m_VideoFormat = engineCh.m_VideoFormat;
+            if (engineCh.m_LngStreams != null)
+            {
+                bool same = listCh.m_LngStreams != null && listCh.m_LngStreams.Length == engineCh.m_LngStreams.Length;
+                for (int i = 0; same && i < engineCh.m_LngStreams.Length; i++)
+                    same = listCh.m_LngStreams[i].IsSameID(engineCh.m_LngStreams[i]);
+                res.m_LngStreams = (ChannelLngStream[])engineCh.m_LngStreams.Clone();
+                // other streams: the chosen ones are the engine's first
+                if (!same)
+                {
+                    res.m_rawCurrentAudio = 0;
+                    res.m_rawCurrentSubtitle = 0;
+                }
+            }
+            return res;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using NoPCL;
 
 namespace ProvidersEngine.Scheduler
@@ -53,9 +54,19 @@ namespace ProvidersEngine.Scheduler
         public static void Init(SCreateInstanceParams2 p)
         {
             g_CommandPerformance = p.m_pCommandPerformance;
+            g_Mode = p.m_Mode;
             if (p.m_DataPath != null)
                 g_DataPath = p.m_DataPath;
         }
+
+        public static bool IsServiceMode => g_Mode == ESchedulerMode.Service;
+
+        private static ESchedulerMode g_Mode = ESchedulerMode.Application;
+
+        /// <summary>
+        /// Raised after Clear emptied the list, so a list kept in memory is read again.
+        /// </summary>
+        public static event Action OnCleared;
 
         /// <summary>
         /// Deletes every scheduler item.
@@ -64,6 +75,92 @@ namespace ProvidersEngine.Scheduler
         {
             SchedulerItemList list = new SchedulerItemList();
             list.Save();
+            Action ev = OnCleared;
+            if (ev != null)
+                ev();
+        }
+
+        /// <summary>
+        /// Runs the next step of every item of the list that is due at utcNow (the items that
+        /// became due after utcLastCheck start); true when an item changed, so the list is to be
+        /// saved.
+        /// </summary>
+        internal static bool Execute(List<SchedulerItem> list, DateTime utcNow, DateTime utcLastCheck)
+        {
+            ICommandPerformance cp = g_CommandPerformance;
+            if (cp == null)
+                return false;
+            bool changed = false;
+            foreach (SchedulerItem item in list.ToArray())
+            {
+                EStage stage = item.m_Stage;
+                DateTime last = item.m_UtcLastExecute;
+                bool changedForUI;
+                try
+                {
+                    item.TryExecute(IsServiceMode, cp, utcNow, utcLastCheck, false, out changedForUI);
+                }
+                catch (Exception x)
+                {
+                    g_Log.WriteLine("Execute Error " + item.TextLogID + " " + x.ToString());
+                    changedForUI = false;
+                }
+                if (changedForUI || stage != item.m_Stage || last != item.m_UtcLastExecute)
+                {
+                    changed = true;
+                    UpdateNextExecute(item, utcNow);
+                }
+            }
+            return changed;
+        }
+
+        /// <summary>
+        /// True when a record item overlaps a record of the other items of list (its next ten
+        /// days of runs are checked).
+        /// </summary>
+        internal static bool IsRecordIntersection(List<SchedulerItem> list, SchedulerItem item)
+        {
+            if (item.m_Type != EType.Record)
+                return false;
+            List<STimeInterval> intervals = new List<STimeInterval>();
+            DateTime from = item.m_UtcStartTime;
+            DateTime to = item.m_UtcStartTime + TimeSpan.FromDays(11);
+            foreach (SchedulerItem other in list)
+            {
+                if (other == item || other.m_ID == item.m_ID || other.m_bDisabled || other.m_Type != EType.Record)
+                    continue;
+                other.GetIntervals(intervals, from, to);
+            }
+            return item.IsRecordIntersection(intervals);
+        }
+
+        /// <summary>
+        /// Sets when the item runs next (m_UtcNextExecute; MinValue when it does not run again).
+        /// </summary>
+        internal static void UpdateNextExecute(SchedulerItem item, DateTime utcNow)
+        {
+            item.m_UtcNextExecute = DateTime.MinValue;
+            if (item.m_bDisabled || item.m_Stage >= EStage.AfterError)
+                return;
+            if (item.m_Period == EPeriod.Once)
+            {
+                item.m_UtcNextExecute = item.m_UtcStartTime;
+                return;
+            }
+            DateTime localStart = item.m_UtcStartTime.ToLocalTime();
+            DateTime day = utcNow.ToLocalTime().Date;
+            for (int i = 0; i < 8; i++, day = day.AddDays(1))
+            {
+                if (item.m_Period == EPeriod.EveryWeek && (item.m_PeriodDays == null || !item.m_PeriodDays.Contains((int)day.DayOfWeek)))
+                    continue;
+                DateTime t = (day + localStart.TimeOfDay).ToUniversalTime();
+                if (t < utcNow || t < item.m_UtcStartTime)
+                    continue;
+                if (item.m_UtcEndPeriodDateTime != DateTime.MinValue && t > item.m_UtcEndPeriodDateTime)
+                    return;
+                item.m_UtcNextExecute = t;
+                return;
+            }
         }
     }
 }

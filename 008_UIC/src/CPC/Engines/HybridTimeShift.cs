@@ -91,14 +91,38 @@ namespace CPC.Engines
         {
             get
             {
-                // FILL: callers UIC.TimeShiftTrackBarModel.cs:286,370 (the left limit of a step or
-                // drag back). For a channel with an archive (Main.GetCurrentChannel().
-                // ArchiveRecordTime > 0, provider found by Providers.ProvidersManager._m.
-                // FindProviderForDeviceID) the limit is the archive start: the provider's
-                // GetArchiveBounds(channel, ..., ref begin, ref end) begin, or
-                // CrossPlatformCpp.ChannelTime.UtcNow() - ArchiveRecordTime; else UtcBeginTime.
-                throw new System.NotImplementedException("FILL");
+                DateTime begin = UtcBeginTime;
+                DateTime archBegin;
+                if (GetArchiveBegin(out archBegin) && (begin == DateTime.MinValue || archBegin < begin))
+                    return archBegin;
+                return begin;
             }
+        }
+
+        /// <summary>
+        /// The start of the provider's archive of the current channel; false when it has none.
+        /// </summary>
+        bool GetArchiveBegin(out DateTime utcBegin)
+        {
+            utcBegin = DateTime.MinValue;
+            Channel ch = Main.GetCurrentChannel();
+            if (ch == null || ch.ArchiveRecordTime <= TimeSpan.Zero)
+                return false;
+            Providers.Provider prov = Providers.ProvidersManager._m.FindProviderForDeviceID(ch.m_ID.m_DevID);
+            DateTime end = DateTime.MinValue;
+            if (prov != null && prov.GetArchiveBounds(ch, EPG.EpgInstance.MainStorage.CurrentEpgChannel, ref utcBegin, ref end))
+                return true;
+            TimeSpan t = ch.ArchiveRecordTime;
+            if (t > TimeSpan.FromDays(365))
+                t = TimeSpan.FromDays(365);
+            utcBegin = DateTime.UtcNow - t;
+            return true;
+        }
+
+        bool IsInArchive(DateTime utcTime)
+        {
+            DateTime b;
+            return GetArchiveBegin(out b) && utcTime >= b;
         }
 
         /// <summary>
@@ -107,15 +131,41 @@ namespace CPC.Engines
         /// </summary>
         public bool NavChangePosition(DateTime utcTime, int generation)
         {
-            // FILL: callers UIC.TimeShiftTrackBarModel.cs:537,601 (end of a drag or of key
-            // stepping). Inside the local buffer (UtcBeginTime..UtcEndTime): graph.
-            // XtvGraph_NavChangePosition(utcTime - UtcViewTime, generation). Before the local buffer
-            // on a channel with a provider archive: play the archive from utcTime
-            // (Main.GetCurrentPlaybackParams() clone with utcTime set, Main.SetCurrentChannel).
-            // After now: back to live (utcTime = MinValue through SetCurrentChannel when in the
-            // archive, else a seek to UtcEndTime). On success DoAfterTimeShiftStateChanged(generation)
-            // and return true; false when nothing plays or the engine refuses.
-            throw new System.NotImplementedException("FILL");
+            BaseXtvGraph g = Main.GetCurrentGraph();
+            SetChannelParams cur = Main.GetCurrentPlaybackParams();
+            if (g == null || cur == null || !cur.IsPlayback)
+                return false;
+            DateTime now = DateTime.UtcNow;
+            bool toLive = utcTime >= now;
+            if (toLive)
+                utcTime = now;
+            TimeShiftStatus tss = GetStatus();
+            bool inBuffer = tss.m_UtcBeginTime != DateTime.MinValue && utcTime >= tss.m_UtcBeginTime && utcTime <= tss.m_UtcEndTime;
+            bool archive = cur.utcTime != DateTime.MinValue;
+
+            if ((archive && (toLive || !inBuffer)) || (!archive && !inBuffer && !toLive && IsInArchive(utcTime)))
+            {
+                // the provider's archive plays from that time (or live again)
+                SetChannelParams p = cur.Clone();
+                p.utcTime = toLive ? DateTime.MinValue : utcTime;
+                p.bForceShowChannelInfo = false;
+                Main.SetCurrentChannel(p);
+                if (Main.GetCurrentPlaybackParams() != p)
+                    return false;
+                DoAfterTimeShiftStateChanged(generation);
+                return true;
+            }
+
+            if (tss.m_UtcBeginTime != DateTime.MinValue && utcTime < tss.m_UtcBeginTime)
+                utcTime = tss.m_UtcBeginTime;
+            if (toLive && tss.m_UtcEndTime != DateTime.MinValue)
+                utcTime = tss.m_UtcEndTime;
+            if (!g.XtvGraph_NavChangePosition(utcTime - tss.m_UtcViewTime, generation))
+                return false;
+            // the channel clock shows the time that is viewed
+            CrossPlatformCpp.ChannelTime.OnTimeShiftUpdate(toLive ? DateTime.MinValue : utcTime, tss.m_UtcEngineStartTime, tss.m_UtcProviderStartTime);
+            DoAfterTimeShiftStateChanged(generation);
+            return true;
         }
 
         /// <summary>
@@ -123,12 +173,27 @@ namespace CPC.Engines
         /// </summary>
         public void Pause()
         {
-            // FILL: caller Actions/Pause.cs:61 (only when Enabled). The graph pauses through
-            // XtvGraph_Pause() (the engine keeps recording into the timeshift buffer, so resuming
-            // continues from the paused position); for a paused archive playback resume replays the
-            // archive from the view time. Raise DoAfterTimeShiftStateChanged with the current
-            // generation so the timeshift bar updates.
-            throw new System.NotImplementedException("FILL");
+            BaseXtvGraph g = Main.GetCurrentGraph();
+            if (g == null)
+                return;
+            if (!g.XtvGraph_Pause())
+            {
+                Log.WriteLine("Pause: refused by the engine");
+                return;
+            }
+            DoAfterTimeShiftStateChanged(GetStatus().m_Generation);
+        }
+
+        /// <summary>
+        /// The stream turned out to be a clip of known length: it is shown as a file.
+        /// </summary>
+        public void OnPlaybackIsClip()
+        {
+            PlaybackState st = Main.GetCurrentState();
+            if (st == null || st.IsFile)
+                return;
+            st.IsFile = true;
+            DoAfterTimeShiftStateChanged(GetStatus().m_Generation);
         }
 
         /// <summary>

@@ -234,33 +234,164 @@ namespace CPC.Engines
         /// </summary>
         public static void SetCurrentChannel(SetChannelParams p)
         {
-            // FILL: the heart of playback, called on the UI thread by the channel actions
-            // (Stop.cs, ChannelChange.cs through FastSetChannelFilter, AndroidBackApiImplementation
-            // Stop/RefreshCurrentChannel), the channel list (UIChannelTree.cs, ChannelListPageModel),
-            // the menus (GenChannelContextMenu, GenMenuItems), PopupOpenUrlDlg.cs:60 (PlaybackAnyUrl),
-            // DebugOptions.cs:191 (ForSpeedPlayback), PelroFenCustom.cs:127/504, ScanerPage,
-            // ProgDvbEngineGraph.cs:483 (stop after a speed test), MainUIManager, LeftMenuPanelManager.
-            // Expected:
-            //  - p == null or p.Opeation == Stop: refuse while recording (CpcEnginesManager.Owner
-            //    .Dlg_ImpossibleInRecord(), nothing changes); else Engine.Engine_SetChannel(null, null,
-            //    Auto) so the engine stops, clear _CurrentParams/_CurrentChannel/_PlaybackFileName.
-            //  - Channel / Url: make sure an engine exists for the channel's playback way
-            //    (CreatePlaybackWayEngineIfNeed(ch.m_ID.m_DevID, ch, PlaybackEnginesManager.
-            //    GetChannelPlaybackTag(ch, Auto))); find the provider of the channel
-            //    (Providers.ProvidersManager._m.FindProviderForDeviceID(ch.m_ID.m_DevID)); no provider
-            //    for a list channel -> Owner.Dlg_NoSource(); take a clone of its ProviderParams
-            //    (archive: p.utcTime != MinValue goes to the provider's archive URL); call
-            //    Engine.Engine_SetChannel(ch, pp, (EChannelPlaybackModeTag)ch.m_PlaybackTag); a false
-            //    return means the engine is gone: recreate it once and retry.
-            //  - SpeedTestFile: Engine.Engine_PlaybackFile(p.FileName, true, ref ch); on false
-            //    Owner.Dlg_PlaybackError(p.FileName); the state's IsFile is set.
-            //  - on success: _CurrentParams = p, _LastNotStopedParams = p, _CurrentChannel = the
-            //    played channel, the history gets it when Owner.GetIsChannelsHistory()
-            //    (ProgDvbCommon.ChannelsHistory._m.Add(ch, ChList.ChannelList.GetListID(the tree of
-            //    p's node, else ChannelList._m.GetCurrentTree()))), g_IVideoWindow.IVideoWindow_OnSetChannel(ch), the window
-            //    caption (Owner.IAppMainWindow_SetAppCaption), Audio._m.UpdateVolume(), and last
-            //    OnSetChannel(ch, p.bForceShowChannelInfo) (also after a stop, with null).
-            throw new System.NotImplementedException("FILL");
+            ICpcEnginesManagerOwner owner = CpcEnginesManager.Owner;
+            if (p == null || !p.IsPlayback)
+            {
+                // a recording runs in the graph: stopping it would stop the recording too
+                if (IsAnyRecords())
+                {
+                    if (owner != null)
+                        owner.Dlg_ImpossibleInRecord();
+                    return;
+                }
+                BaseXtvEngine en = Engine;
+                if (en != null)
+                    en.Engine_SetChannel(null, null, EChannelPlaybackModeTag.Auto);
+                _CurrentParams = null;
+                _CurrentChannel = null;
+                _PlaybackFileName = null;
+                CrossPlatformCpp.ChannelTime.OnChangeChannel(DateTime.MinValue);
+                AfterSetChannel(null, null, false);
+                return;
+            }
+
+            if (p.Opeation == SetChannelParams.EOpeation.SpeedTestFile)
+            {
+                CreatePlaybackWayEngineIfNeedHelper(EPlaybackEngineType.MeldaTraEngine);
+                Channel chf = null;
+                if (Engine == null || !Engine.Engine_PlaybackFile(p.FileName, true, ref chf))
+                {
+                    if (owner != null)
+                        owner.Dlg_PlaybackError(p.FileName);
+                    return;
+                }
+                BaseXtvGraph gf = GetCurrentGraph();
+                if (gf != null)
+                    gf.Status.IsFile = true;
+                _CurrentParams = p;
+                _LastNotStopedParams = p;
+                _CurrentChannel = chf;
+                _PlaybackFileName = p.FileName;
+                CrossPlatformCpp.ChannelTime.OnChangeChannel(DateTime.MinValue);
+                AfterSetChannel(chf, p.FileName, p.bForceShowChannelInfo);
+                return;
+            }
+
+            Channel ch = p.Channel;
+            if (ch == null)
+                return;
+            Providers.Provider prov = Providers.ProvidersManager._m.FindProviderForDeviceID(ch.m_ID.m_DevID);
+            if (prov == null)
+            {
+                Log.WriteLine("SetCurrentChannel: no source for " + ch.m_Caption);
+                if (owner != null)
+                    owner.Dlg_NoSource();
+                return;
+            }
+
+            EChannelPlaybackModeTag tag = PlaybackEnginesManager.GetChannelPlaybackTag(ch, p.ForcePlaybackWay);
+            CreatePlaybackWayEngineIfNeed(ch.m_ID.m_DevID, ch, tag);
+            if (Engine == null)
+                return;
+
+            ProviderParams pp = prov.ProviderParams == null ? new ProviderParams() : prov.ProviderParams.Clone();
+            Channel chEngine = ch;
+            // an archive position: the channel's catch-up address for that time
+            if (p.utcTime != DateTime.MinValue && ch.m_CatchupType != ECatchupType.TypeNone)
+            {
+                chEngine = ch.CloneMe();
+                chEngine.m_Url = Providers.IPTV.CatchupUrlGenerator.Gen(ch.m_Url, ch, ch.m_CatchupType, p.utcTime);
+            }
+            CrossPlatformCpp.ChannelTime.OnChangeChannel(p.utcTime);
+
+            bool ok;
+            // a provider whose stream address is asked from its service hands it to the engine
+            // when it comes (ProgDvbEngine.IGetUrlBaseCommandResult_OnFinish)
+            if (prov.UpdateDynamicUrlBeforeOpenChannel(new Providers.OTTBase.GetUrlBaseParams(chEngine, p.utcTime, (int)p.ForcePlaybackWay), Engine as Providers.OTTBase.IGetUrlBaseCommandResult, false))
+                ok = true;
+            else
+            {
+                ok = Engine.Engine_SetChannel(chEngine, pp, tag);
+                if (!ok)
+                {
+                    // the engine is gone: a new one gets one more try
+                    Log.WriteLine("SetCurrentChannel: engine refused, restart it");
+                    EPlaybackEngineType mode = EngineMode;
+                    CreatePlaybackWayEngineIfNeedHelper(EPlaybackEngineType.None);
+                    CreatePlaybackWayEngineIfNeedHelper(mode);
+                    if (Engine != null)
+                        ok = Engine.Engine_SetChannel(chEngine, pp, tag);
+                }
+            }
+            if (!ok)
+            {
+                if (owner != null)
+                    owner.Dlg_PlaybackError(string.IsNullOrEmpty(ch.m_Url) ? ch.m_Caption : ch.m_Url);
+                return;
+            }
+
+            _CurrentParams = p;
+            _LastNotStopedParams = p;
+            _CurrentChannel = ch;
+            _PlaybackFileName = null;
+
+            string listID = "";
+            if (ChList.ChannelList._m != null)
+            {
+                ChList.ChannelTree tree = p.Node == null ? null : p.Node.ParentChannelTree;
+                listID = ChList.ChannelList.GetListID(tree ?? ChList.ChannelList._m.GetCurrentTree());
+            }
+            if (owner != null && owner.GetIsChannelsHistory())
+                ProgDvbCommon.ChannelsHistory._m.Add(ch, listID);
+            SaveLastChannel(ch, listID);
+            AfterSetChannel(ch, null, p.bForceShowChannelInfo);
+        }
+
+        static void AfterSetChannel(Channel ch, string fname, bool forceShowChannelInfo)
+        {
+            if (g_IVideoWindow != null)
+                g_IVideoWindow.IVideoWindow_OnSetChannel(ch);
+            if (CpcEnginesManager.Owner != null)
+                CpcEnginesManager.Owner.IAppMainWindow_SetAppCaption(ch, fname);
+            if (ch != null)
+                Audio._m.UpdateVolume();
+            OnSetChannelHandler ev = OnSetChannel;
+            if (ev != null)
+                ev(ch, forceShowChannelInfo);
+        }
+
+        const string StateSection = "State";
+
+        /// <summary>
+        /// The channel played keeps its ID (and the list it was played from) in the options, so
+        /// the start can play it again.
+        /// </summary>
+        static void SaveLastChannel(Channel ch, string listID)
+        {
+            Tools.NetIniFile ini = EnginesSettings._Ini;
+            if (ini == null)
+                return;
+            ini.WriteString(StateSection, "LastChannelID", ch.m_ID.GetAsString());
+            ini.WriteString(StateSection, "LastChannelList", listID ?? "");
+        }
+
+        /// <summary>
+        /// The channel played last, also in an earlier run (with the ID of the list it was played
+        /// from, see ChList.ChannelList.GetListID); false when none was played yet.
+        /// </summary>
+        public static bool GetLastChannelID(out ChannelID id, out string listID)
+        {
+            id = new ChannelID();
+            listID = "";
+            Tools.NetIniFile ini = EnginesSettings._Ini;
+            if (ini == null)
+                return false;
+            string s = ini.ReadString(StateSection, "LastChannelID", "");
+            if (string.IsNullOrEmpty(s))
+                return false;
+            id.PutFromString(s);
+            listID = ini.ReadString(StateSection, "LastChannelList", "");
+            return true;
         }
 
         /// <summary>
@@ -269,17 +400,42 @@ namespace CPC.Engines
         /// </summary>
         public static void CreatePlaybackWayEngineIfNeed(DeviceID devID, Channel chOrNull, EChannelPlaybackModeTag tag)
         {
-            // FILL: callers TvSourcesSettingsPage.cs:42 (Windows: (DeviceID.Empty(), null,
-            // ToMinimal) so the native engine runs for the device list) and SetCurrentChannel.
-            // Map the tag to an engine kind: Auto/NetworkProgEngine/FFmpegTV/MediaPlayer/
-            // AndroidMediaPlayer/AMLCodec/MediaPlayerPlus(2)/ExternalPlayerPlus/ChromecastPlus/ToMinimal
-            // -> MeldaTraEngine (the native engine handles these ways, chromecast plus via its
-            // Chromecast flag), External/MxPlayer* -> ExternalPlayer (or ExternalPlayerPlus when
-            // EnginesSettings.bUseEngineForExternalPlayer), Chromecast -> Chromecast, ExoPlayer ->
-            // UiExoPlayer; Auto on a device the options give to another engine follows
-            // EnginesSettings.UsedEngine (MediaPlayer -> MediaPlayer, ExoPlayer -> UiExoPlayer,
-            // ExternalPlayer -> ExternalPlayer). Then CreatePlaybackWayEngineIfNeedHelper(kind).
-            throw new System.NotImplementedException("FILL");
+            EPlaybackEngineType way = EPlaybackEngineType.MeldaTraEngine;
+            switch (tag)
+            {
+                case EChannelPlaybackModeTag.External:
+                case EChannelPlaybackModeTag.MxPlayerFree:
+                case EChannelPlaybackModeTag.MxPlayerPro:
+                    way = EnginesSettings.bUseEngineForExternalPlayer ? EPlaybackEngineType.ExternalPlayerPlus : EPlaybackEngineType.ExternalPlayer;
+                    break;
+                case EChannelPlaybackModeTag.Chromecast:
+                    way = EPlaybackEngineType.Chromecast;
+                    break;
+                case EChannelPlaybackModeTag.ExoPlayer:
+                case EChannelPlaybackModeTag.ExoplayerEngine:
+                    way = EPlaybackEngineType.UiExoPlayer;
+                    break;
+                case EChannelPlaybackModeTag.Auto:
+                    // a stream address may go to the player the options choose; tuners always
+                    // need the native engine
+                    if (devID.IsNetDevice || (chOrNull != null && !string.IsNullOrEmpty(chOrNull.m_Url)))
+                    {
+                        switch (EnginesSettings.UsedEngine)
+                        {
+                            case EnginesSettings.EEngine.MediaPlayer:
+                                way = EPlaybackEngineType.MediaPlayer;
+                                break;
+                            case EnginesSettings.EEngine.ExoPlayer:
+                                way = EPlaybackEngineType.UiExoPlayer;
+                                break;
+                            case EnginesSettings.EEngine.ExternalPlayer:
+                                way = EPlaybackEngineType.ExternalPlayer;
+                                break;
+                        }
+                    }
+                    break;
+            }
+            CreatePlaybackWayEngineIfNeedHelper(way);
         }
 
         /// <summary>
@@ -300,6 +456,8 @@ namespace CPC.Engines
                 Engine = null;
                 EngineMode = EPlaybackEngineType.None;
             }
+            if (way == EPlaybackEngineType.None)
+                return;
             string err = "";
             BaseXtvEngine en = CpcEnginesManager.CreateEngine(way, ref err);
             if (en == null)
@@ -320,13 +478,23 @@ namespace CPC.Engines
         /// </summary>
         public static void SwitchSubChannel(ushort subChannelID, bool permanent)
         {
-            // FILL: callers GenChannelContextMenu.cs:1419 (stream menu, permanent true) and
-            // PopupStreamsSelectionDlg.cs:58. The stream IDs come from ProgDvbCommon.MultiLink
-            // .GetListForMenu (the channel's m_AdditionLinks / sub channels). Set the current
-            // channel's m_SubChannelID to subChannelID (on the list copy too, saved with
-            // ChList.ChannelList._m.TryQuickChannelSave when permanent) and play the channel again
-            // through SetCurrentChannel with the current params.
-            throw new System.NotImplementedException("FILL");
+            Channel cur = _CurrentChannel;
+            SetChannelParams p = _CurrentParams;
+            if (cur == null || p == null || p.Channel == null)
+                return;
+            SetChannelParams np = p.Clone();
+            np.Channel = p.Channel.CloneMe();
+            np.Channel.m_SubChannelID = subChannelID;
+            if (permanent && ChList.ChannelList._m != null)
+            {
+                Channel listCh = ChList.ChannelList._m.FindChannel(cur.m_ID);
+                if (listCh != null)
+                {
+                    listCh.m_SubChannelID = subChannelID;
+                    ChList.ChannelList._m.TryQuickChannelSave(listCh, listCh.m_ID);
+                }
+            }
+            SetCurrentChannel(np);
         }
 
         /// <summary>
@@ -335,12 +503,39 @@ namespace CPC.Engines
         /// </summary>
         public static void UpdateCurrentChannelAfterPmtParse(Channel engineChannel, Channel chNew)
         {
-            // FILL: caller ProgDvbEngineGraph.cs:440 (UI thread). When chNew is still the current
-            // channel (same m_ID), replace _CurrentChannel by chNew (and the channel in
-            // _CurrentParams), update the list copy through ChList.ChannelList._m.TryQuickChannelSave
-            // when the PIDs/streams changed, and raise OnSetChannel(chNew, false) so the OSD and the
-            // channel list show the new streams.
-            throw new System.NotImplementedException("FILL");
+            Channel cur = _CurrentChannel;
+            if (cur == null || chNew == null || cur.m_ID.CompareIDes(chNew.m_ID) != 0)
+                return;
+            _CurrentChannel = chNew;
+            if (_CurrentParams != null && _CurrentParams.Channel == cur)
+                _CurrentParams.Channel = chNew;
+            if (_LastNotStopedParams != null && _LastNotStopedParams.Channel == cur)
+                _LastNotStopedParams.Channel = chNew;
+            if (ChList.ChannelList._m != null && !IsSameStreams(cur, chNew))
+            {
+                Channel listCh = ChList.ChannelList._m.FindChannel(chNew.m_ID);
+                if (listCh != null)
+                    ChList.ChannelList._m.TryQuickChannelSave(chNew.CloneMe(), listCh.m_ID);
+            }
+            OnSetChannelHandler ev = OnSetChannel;
+            if (ev != null)
+                ev(chNew, false);
+        }
+
+        static bool IsSameStreams(Channel a, Channel b)
+        {
+            if (a.m_VideoPID != b.m_VideoPID || a.m_PCR_PID != b.m_PCR_PID || a.m_PMT_PID != b.m_PMT_PID)
+                return false;
+            int na = a.m_LngStreams == null ? 0 : a.m_LngStreams.Length;
+            int nb = b.m_LngStreams == null ? 0 : b.m_LngStreams.Length;
+            if (na != nb)
+                return false;
+            for (int i = 0; i < na; i++)
+            {
+                if (a.m_LngStreams[i].m_Pid != b.m_LngStreams[i].m_Pid || a.m_LngStreams[i].m_StreamType != b.m_LngStreams[i].m_StreamType)
+                    return false;
+            }
+            return true;
         }
 
         /// <summary>

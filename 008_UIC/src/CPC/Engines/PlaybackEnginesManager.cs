@@ -41,15 +41,32 @@ namespace CPC.Engines
         /// </summary>
         public static void SetPlaybackTagOfChannelAndSetChannel(SetChannelParams p, EChannelPlaybackModeTag tag, bool permanent, bool setChannel)
         {
-            // FILL: callers GenChannelContextMenu.cs:824 (playback way menu, permanent true),
-            // ChannelContextPlaybackWayCombobox.cs:157 (permanent true, setChannel false: the page
-            // applies it later), ProgDvbEngineGraph.cs:459-471 (engine asks for a fallback player,
-            // permanent false). With permanent: set p.Channel.m_PlaybackTag = (byte)tag and store it
-            // in the channel list (ChList.ChannelList._m.FindChannel(p.Channel.m_ID) copy,
-            // TryQuickChannelSave). Without: play once with that way (a clone of the channel with
-            // m_PlaybackTag set, so the list keeps its tag). With setChannel: Main.SetCurrentChannel
-            // with the channel (Main creates the engine the way needs).
-            throw new System.NotImplementedException("FILL");
+            if (p == null || p.Channel == null)
+                return;
+            SetChannelParams np = p.Clone();
+            if (permanent)
+            {
+                p.Channel.m_PlaybackTag = (byte)tag;
+                if (ChList.ChannelList._m != null)
+                {
+                    Channel listCh = ChList.ChannelList._m.FindChannel(p.Channel.m_ID);
+                    if (listCh != null)
+                    {
+                        listCh.m_PlaybackTag = (byte)tag;
+                        ChList.ChannelList._m.TryQuickChannelSave(listCh, listCh.m_ID);
+                    }
+                }
+                np.ForcePlaybackWay = EChannelPlaybackModeTag.Unknown;
+            }
+            else
+            {
+                // this playback only: the list copy keeps its own tag
+                np.Channel = p.Channel.CloneMe();
+                np.Channel.m_PlaybackTag = (byte)tag;
+                np.ForcePlaybackWay = tag;
+            }
+            if (setChannel)
+                Main.SetCurrentChannel(np);
         }
     }
 }

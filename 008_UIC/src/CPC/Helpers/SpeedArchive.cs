@@ -1,3 +1,4 @@
+using System;
 using BaseEngine;
 
 namespace CPC.Helpers
@@ -9,13 +10,26 @@ namespace CPC.Helpers
     public static class SpeedArchive
     {
         /// <summary>
+        /// Samples in a row that buffer slower than the stream's own average before it is logged.
+        /// </summary>
+        const int SLOW_SAMPLES = 3;
+
+        static readonly object _Sync = new object();
+        static long _LastCounter = -1;
+        static DateTime _LastTime = DateTime.MinValue;
+        static int _SlowCount = 0;
+
+        /// <summary>
         /// A channel was set: the statistics start again.
         /// </summary>
         public static void OnSetChannel()
         {
-            // FILL: caller ProgDvbEngine.cs:119 after every Engine_SetChannel. Reset the samples
-            // kept by OnUpdate (last traffic counter, time of the last sample, slow-count).
-            throw new System.NotImplementedException("FILL");
+            lock (_Sync)
+            {
+                _LastCounter = -1;
+                _LastTime = DateTime.MinValue;
+                _SlowCount = 0;
+            }
         }
 
         /// <summary>
@@ -24,12 +38,37 @@ namespace CPC.Helpers
         /// </summary>
         public static void OnUpdate(SignalInfo signal, bool force)
         {
-            // FILL: callers ProgDvbEngineGraph.cs:283,290 (every state read, about once a second).
-            // While an archive plays (Main.GetCurrentPlaybackParams().utcTime != MinValue), compute
-            // the traffic speed from signal.m_TrafficCounter deltas over time and, when it stays
-            // under the stream's bitrate for several samples while buffering, log it
-            // (CPC.Engines.Log) so the buffering cause shows in the engine log.
-            throw new System.NotImplementedException("FILL");
+            Engines.SetChannelParams p = Engines.Main.GetCurrentPlaybackParams();
+            if (signal == null || p == null || p.utcTime == DateTime.MinValue)
+            {
+                OnSetChannel();
+                return;
+            }
+            DateTime now = DateTime.UtcNow;
+            lock (_Sync)
+            {
+                if (_LastCounter < 0 || signal.m_TrafficCounter < _LastCounter)
+                {
+                    _LastCounter = signal.m_TrafficCounter;
+                    _LastTime = now;
+                    return;
+                }
+                double sec = (now - _LastTime).TotalSeconds;
+                if (sec < 0.5)
+                    return;
+                long speed = (long)((signal.m_TrafficCounter - _LastCounter) / sec);
+                _LastCounter = signal.m_TrafficCounter;
+                _LastTime = now;
+                if (signal.m_NetworkStatus == ENetworkConnectionStatus.Buffering && speed < signal.m_TrafficSpeedMiddle)
+                {
+                    _SlowCount++;
+                    if (_SlowCount == SLOW_SAMPLES)
+                        Engines.Log.WriteLine(string.Format("Archive: source slower than the stream: {0} B/s (stream {1} B/s), buffering {2}%",
+                            speed, signal.m_TrafficSpeedMiddle, signal.m_LevelOrBufferingPercent));
+                }
+                else
+                    _SlowCount = 0;
+            }
         }
     }
 }

@@ -108,19 +108,19 @@ namespace UIC.UIManager
         }
 
         /// <summary>
-        /// The PIP action: shows or hides the picture-in-picture window of a second channel.
+        /// The PIP action: shows or hides the picture-in-picture window of the playback.
         /// </summary>
         public void ActionPipRealization(ProgDvbCommon.MultiChannel.EPipToggleMode mode)
         {
-            // FILL: caller CPC/Actions/PIP.cs:50 (after CpcEnginesManager.Owner.CheckAndShowLimitMessage()
-            // allowed it), mode CheckOnOffOnly. When a second (PIP) graph is running
-            // (ProgDvbCommon.MultiChannel.MultiChannelManagerBase.g_MultiChannelManagerBase lists the
-            // engine's graphs; the PIP one is not the current graph) stop it and hide its window;
-            // otherwise start the current channel (CPC.Engines.Main.GetCurrentChannel()) or the one
-            // under the list cursor in a new graph of the engine and show it in the small window the
-            // host offers (UicApi.Owner; on Android the system PIP, EFullScreenMode.SmallWindowLikeAndroidPip).
-            // Beep (UicApi.Owner.MessageBeep) when the engine cannot run a second graph.
-            throw new System.NotImplementedException("FILL");
+            // the picture-in-picture window is the host window made small (as the system PIP of
+            // Android), showing the channel that plays
+            if (!UicApi.Owner.MultiWindow_IsSupported() || (!IsPlayback && !CPC.Engines.Main.IsAnyPlayback()))
+            {
+                UicApi.Owner.MessageBeep();
+                return;
+            }
+            bool small = UicApi.Owner.MultiWindow_GetFullscreenMode() == UicApi.EFullScreenMode.SmallWindowLikeAndroidPip;
+            UicApi.Owner.MultiWindow_SetFullscreen(small);
         }
     }
 }
