@@ -55,8 +55,8 @@ namespace CPC
         }
 
         /// <summary>
-        /// Starts running the tasks at their time (the program's start calls it); the tasks due
-        /// in the last minute before it still run.
+        /// Starts running the tasks at their time (the program's start calls it); the list is read
+        /// again from its file, and the tasks due in the last minute before it still run.
         /// </summary>
         public void Start()
         {
@@ -65,6 +65,7 @@ namespace CPC
                 SchedulerCreateParams();
                 if (_Timer != null)
                     return;
+                _List = null;
                 _UtcLastCheck = DateTime.UtcNow - TimeSpan.FromTicks(SchedulerProcessor.EXECUTE_WINDOW_TIME_DOUBLE.Ticks / 2);
                 _Timer = new Timer(OnTimer, null, CheckPeriodMS, CheckPeriodMS);
             }
@@ -114,7 +115,12 @@ namespace CPC
                 SchedulerCreateParams();
                 DateTime last = _UtcLastCheck == DateTime.MinValue ? utcNow - TimeSpan.FromTicks(SchedulerProcessor.EXECUTE_WINDOW_TIME_DOUBLE.Ticks / 2) : _UtcLastCheck;
                 if (utcNow <= last)
+                {
+                    // the clock went back: the check goes on from now
+                    if (last - utcNow > SchedulerProcessor.EXECUTE_WINDOW_TIME_DOUBLE)
+                        _UtcLastCheck = utcNow;
                     return;
+                }
                 _UtcLastCheck = utcNow;
                 if (SchedulerProcessor.Execute(List, utcNow, last))
                     List.Save();

@@ -28,13 +28,6 @@ namespace ProgDvbCommon
                 fname = folder;
                 return null;
             }
-            if (!IsWritable(folder))
-            {
-                result = ERecordResult.ErrorReadOnlyDevice;
-                fname = folder;
-                return null;
-            }
-
             if (string.IsNullOrEmpty(fname))
             {
                 BaseTypes.Channel ch = Main.GetCurrentChannel();
@@ -55,29 +48,10 @@ namespace ProgDvbCommon
             ERecordResult rr = ERecordResult.Error;
             RecordProcessID id = utcEnd == DateTime.MinValue && finishAction == BaseEngineCP.ESchedulerCommand.None
                 ? graph.StartRecord(fname, ref rr)
-                : graph.StartRecord(fname, utcEnd == DateTime.MinValue ? default(DateTime) : utcEnd, (int)finishAction, ref rr);
+                : graph.StartRecord(fname, utcEnd, (int)finishAction, ref rr);
             result = rr;
             Log.WriteLine(string.Format("Record{0} {1}: {2}", scheduled ? " (scheduled)" : "", fname, result));
             return result == ERecordResult.OK ? id : null;
-        }
-
-        /// <summary>
-        /// A file can be made in the folder.
-        /// </summary>
-        static bool IsWritable(string folder)
-        {
-            string test = System.IO.Path.Combine(folder, ".wrtest" + Guid.NewGuid().ToString("N"));
-            try
-            {
-                using (System.IO.File.Create(test, 1, System.IO.FileOptions.DeleteOnClose))
-                {
-                }
-                return true;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
         }
 
         static BaseTypes.EpgEvent FindEventNow(BaseTypes.Channel ch)

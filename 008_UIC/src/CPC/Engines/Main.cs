@@ -343,7 +343,6 @@ namespace CPC.Engines
             }
             if (owner != null && owner.GetIsChannelsHistory())
                 ProgDvbCommon.ChannelsHistory._m.Add(ch, listID);
-            SaveLastChannel(ch, listID);
             AfterSetChannel(ch, null, p.bForceShowChannelInfo);
         }
 
@@ -358,40 +357,6 @@ namespace CPC.Engines
             OnSetChannelHandler ev = OnSetChannel;
             if (ev != null)
                 ev(ch, forceShowChannelInfo);
-        }
-
-        const string StateSection = "State";
-
-        /// <summary>
-        /// The channel played keeps its ID (and the list it was played from) in the options, so
-        /// the start can play it again.
-        /// </summary>
-        static void SaveLastChannel(Channel ch, string listID)
-        {
-            Tools.NetIniFile ini = EnginesSettings._Ini;
-            if (ini == null)
-                return;
-            ini.WriteString(StateSection, "LastChannelID", ch.m_ID.GetAsString());
-            ini.WriteString(StateSection, "LastChannelList", listID ?? "");
-        }
-
-        /// <summary>
-        /// The channel played last, also in an earlier run (with the ID of the list it was played
-        /// from, see ChList.ChannelList.GetListID); false when none was played yet.
-        /// </summary>
-        public static bool GetLastChannelID(out ChannelID id, out string listID)
-        {
-            id = new ChannelID();
-            listID = "";
-            Tools.NetIniFile ini = EnginesSettings._Ini;
-            if (ini == null)
-                return false;
-            string s = ini.ReadString(StateSection, "LastChannelID", "");
-            if (string.IsNullOrEmpty(s))
-                return false;
-            id.PutFromString(s);
-            listID = ini.ReadString(StateSection, "LastChannelList", "");
-            return true;
         }
 
         /// <summary>

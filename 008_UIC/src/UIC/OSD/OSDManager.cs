@@ -72,6 +72,7 @@ namespace UIC.OSD
 
         public OSDManager()
         {
+            _m = this;
             _mBase = this;
         }
         
@@ -568,7 +569,7 @@ namespace UIC.OSD
                     Audio._m.VolumeManualChanging -= Audio_VolumeManualChanging;
                     GraphStatus.OnPlaybackStatusChanged -= OnPlaybackStatusChanged;
                     Main.OnSetChannel -= OnSetChannel;
-                    StaticProgEngineEvents.UpdateRecordState_AddEvent(BackAPI_OnRecordUpdate);
+                    StaticProgEngineEvents.UpdateRecordState_RemoveEvent(BackAPI_OnRecordUpdate);
                 }
                 DisposeAnimationPanels();
                 if (_TopPanel != null)
