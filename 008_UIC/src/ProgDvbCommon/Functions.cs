@@ -192,7 +192,8 @@ namespace ProgDvbCommon
 
         /// <summary>
         /// The channel the engine found by parsing the stream tables, with the identity (ID and
-        /// user data) of the list channel it plays: the PIDs and streams come from engineCh.
+        /// user data) of the list channel it plays (of the playing channel when the list has none):
+        /// the PIDs and streams come from engineCh.
         /// </summary>
         public static Channel UpdateOldChannelAfterPmtScan(Channel engineCh, ChannelID listID)
         {
@@ -200,7 +201,12 @@ namespace ProgDvbCommon
                 return null;
             Channel listCh = ChannelList._m == null ? null : ChannelList._m.FindChannel(listID);
             if (listCh == null)
-                return engineCh;
+            {
+                // a URL played by itself keeps what the program knows of it
+                listCh = CPC.Engines.Main.GetCurrentChannel();
+                if (listCh == null || listCh.m_ID.CompareIDes(listID) != 0)
+                    return engineCh;
+            }
             Channel res = listCh.CloneMe();
             res.m_VideoPID = engineCh.m_VideoPID;
             res.m_PCR_PID = engineCh.m_PCR_PID;
