@@ -302,8 +302,6 @@ namespace CPC.Engines
                 chEngine = ch.CloneMe();
                 chEngine.m_Url = Providers.IPTV.CatchupUrlGenerator.Gen(ch.m_Url, ch, ch.m_CatchupType, p.utcTime);
             }
-            CrossPlatformCpp.ChannelTime.OnChangeChannel(p.utcTime);
-
             bool ok;
             // a provider whose stream address is asked from its service hands it to the engine
             // when it comes (ProgDvbEngine.IGetUrlBaseCommandResult_OnFinish)
@@ -334,6 +332,8 @@ namespace CPC.Engines
             _LastNotStopedParams = p;
             _CurrentChannel = ch;
             _PlaybackFileName = null;
+            // the channel clock runs at the archive time (live: now)
+            CrossPlatformCpp.ChannelTime.OnChangeChannel(p.utcTime);
 
             string listID = "";
             if (ChList.ChannelList._m != null)
