@@ -139,6 +139,8 @@ namespace CPC.Engines
             bool toLive = utcTime >= now;
             if (toLive)
                 utcTime = now;
+            // the view time now (not the one of the last timer read)
+            BaseEngineCP.GraphPlaybackInfo.UpdateStaticByTimer();
             TimeShiftStatus tss = GetStatus();
             bool inBuffer = tss.m_UtcBeginTime != DateTime.MinValue && utcTime >= tss.m_UtcBeginTime && utcTime <= tss.m_UtcEndTime;
             bool archive = cur.utcTime != DateTime.MinValue;
@@ -160,7 +162,9 @@ namespace CPC.Engines
                 utcTime = tss.m_UtcBeginTime;
             if (toLive && tss.m_UtcEndTime != DateTime.MinValue)
                 utcTime = tss.m_UtcEndTime;
-            if (!g.XtvGraph_NavChangePosition(utcTime - tss.m_UtcViewTime, generation))
+            // the engine moves by whole seconds
+            TimeSpan delta = TimeSpan.FromSeconds(Math.Round((utcTime - tss.m_UtcViewTime).TotalSeconds));
+            if (!g.XtvGraph_NavChangePosition(delta, generation))
                 return false;
             // the channel clock shows the time that is viewed
             CrossPlatformCpp.ChannelTime.OnTimeShiftUpdate(toLive ? DateTime.MinValue : utcTime, tss.m_UtcEngineStartTime, tss.m_UtcProviderStartTime);

@@ -405,7 +405,7 @@ namespace CPC.Engines
 
         /// <summary>
         /// Makes the engine in use one of that kind: a running engine of another kind is stopped
-        /// and a new one created through CpcEnginesManager.
+        /// and a new one created through CpcEnginesManager; None only stops the engine.
         /// </summary>
         public static void CreatePlaybackWayEngineIfNeedHelper(EPlaybackEngineType way)
         {
@@ -420,6 +420,10 @@ namespace CPC.Engines
                 old.Engine_Stop();
                 Engine = null;
                 EngineMode = EPlaybackEngineType.None;
+                // what played went with the engine
+                _CurrentParams = null;
+                _CurrentChannel = null;
+                _PlaybackFileName = null;
             }
             if (way == EPlaybackEngineType.None)
                 return;
