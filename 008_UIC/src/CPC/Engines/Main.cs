@@ -20,6 +20,15 @@ namespace CPC.Engines
         /// </summary>
         public static event OnSetChannelHandler OnSetChannel;
 
+        public delegate void OnVideoVideoRequestHandler(EPlaybackMode mode, bool notChangeUI);
+
+        /// <summary>
+        /// Raised on the UI thread before OnSetChannel: the UI shows the panel of what plays now
+        /// (TV or radio, channel or file; None after a stop). The UI's main manager takes it
+        /// (UIC.UIManager.MainUIManager.Main_OnVideoVideoRequest).
+        /// </summary>
+        public static event OnVideoVideoRequestHandler OnVideoVideoRequest;
+
         /// <summary>
         /// The engine in use, or null before the first playback.
         /// </summary>
@@ -348,6 +357,15 @@ namespace CPC.Engines
 
         static void AfterSetChannel(Channel ch, string fname, bool forceShowChannelInfo)
         {
+            OnVideoVideoRequestHandler vr = OnVideoVideoRequest;
+            if (vr != null)
+            {
+                bool radio = ch != null && ch.GetChannelType() == EChannelType.Radio;
+                EPlaybackMode mode = ch == null ? EPlaybackMode.None
+                    : fname != null ? (radio ? EPlaybackMode.RadioFile : EPlaybackMode.TvFile)
+                    : (radio ? EPlaybackMode.RadioChannel : EPlaybackMode.TVChannel);
+                vr(mode, false);
+            }
             if (g_IVideoWindow != null)
                 g_IVideoWindow.IVideoWindow_OnSetChannel(ch);
             if (CpcEnginesManager.Owner != null)
