@@ -28,7 +28,9 @@ namespace Example
         void AddFileCommands()
         {
             Add("source", "PLAYLIST [GUIDE]: set the playlist of the IPTV source (file, file:// or http:// playlist: M3U, XSPF, W3U; guide: XMLTV file/zip/gz, JTV folder/zip) and update it through the task manager", Source);
-            Add("update", "update every source now through the task manager", a => RunTasks(AllTasks()));
+            Add("update", "update through the task manager every source that is due (as its timer does)", a => RunTasks(AllTasks()));
+            Add("itv", "URL: the internet TV list at URL (the address an edition gives), switched on and updated through the task manager", Itv);
+            Add("playlist", "FILE: the playlist tree made from a file of addresses or file paths, one a line", a => { PlaylistTreeView.CreatePlaylist(Path.GetFullPath(a), null); ListTrees(); });
             Add("xspf", "FILE: read an XSPF playlist (XspfImport)", Xspf);
             Add("uselist", "N: make list N the current list", UseList);
             Add("group", "TYPE: group the current list (EGroupType: None, Provider, ByFavorites...)", a => { Tree().Regroup((EGroupType)Enum.Parse(typeof(EGroupType), a, true)); SaveTree(); });
@@ -40,7 +42,7 @@ namespace Example
             Add("export-html", "FILE: export the guide of the current list as HTML", a => { EpgExport.ExportToHTML(a, EpgInstance.MainStorage, GuideChannels(), CPC.Loc.DefaultLanguageID); Say("exported " + new FileInfo(a).Length + " bytes"); });
             Add("export-xmltv", "FILE: export the guide of the current list as XMLTV", a => { EpgExport.ExportXmlTV(a, EpgInstance.MainStorage, GuideChannels()); Say("exported " + new FileInfo(a).Length + " bytes"); });
             Add("pelraren", "GROUPS [CHANNELS [GUIDE]]: read PelraRen export files", PelraRen);
-            Add("transponders", "save|load TYPE ID [FREQ:SR:POL...]: a transponder list (TYPE: DVBS2 with ID = position x10, DVBT...)", Transponders);
+            Add("transponders", "save|load TYPE ID [FREQ:SR:POL...]: a transponder list (TYPE: DVBS2 with ID = position x10, DVBT with ID = region; FREQ in kHz, SR in symbols/s or, for DVBT, the bandwidth in Hz)", Transponders);
             Add("sources-save", "FILE: save the TV sources tree", a => { TvSourcesManager._m.SaveTree(Folder(a), Path.GetFileName(a)); Say("saved " + a); });
             Add("sources-load", "FILE: load the TV sources tree", a => { TvSourcesManager._m.LoadTree(Folder(a), Path.GetFileName(a), false); ListSources(); });
             Add("sources", "the TV sources", a => ListSources());
@@ -136,6 +138,21 @@ namespace Example
             prov.GetTaskListForProviderUpdate(p);
             Say("source " + prov.GetCaption() + ": " + p.Result.Count + " tasks");
             RunTasks(p.Result);
+            ListTrees();
+        }
+
+        void Itv(string url)
+        {
+            NetProviders.m_ItvTvUrl = AsUrl(url);
+            List<Provider> all = new List<Provider>();
+            TvSourcesManager._m.GetProviders(all, EGetProvidersType.All);
+            InternetTVProvider prov = (InternetTVProvider)all.Find(p => p is InternetTVProvider && p.GetDeviceID().Compare(VirtualDevID.g_InternetTVDeviceID.m_ID) == 0);
+            prov.Enabled = true;
+            TvSourcesManager._m.SaveTree(null, null);
+            List<Task> tasks = new List<Task>();
+            prov.ScanOrUpdate(null, tasks, false);
+            Say("source " + prov.GetCaption() + ": " + tasks.Count + " tasks");
+            RunTasks(tasks);
             ListTrees();
         }
 

@@ -330,6 +330,7 @@ namespace ChList
             if (tree == null)
                 return;
             UpdateUiBeforeDelete(tree);
+            bool wasCurrent = GetCurrentTree() == tree;
             lock (m_Trees)
             {
                 if (!m_Trees.m_TreeList.Remove(tree))
@@ -337,6 +338,9 @@ namespace ChList
             }
             if (m_CurrentTree == tree)
                 m_CurrentTree = null;
+            // the list shown goes: the first list left is shown instead
+            if (wasCurrent)
+                SelectByFileNameOrFirst(null);
             if (tree.m_Parameters != null && !string.IsNullOrEmpty(tree.m_Parameters.m_FileName) && !PEMain.st.g_bSkipAnyDataSaving)
             {
                 try

@@ -474,8 +474,19 @@ namespace ChList
 		public int Compare(Node n1, Node n2)
 		{
 			// Folders are ordered by their first channel only under Stirred and Ordinary. Any
-			// other sort type orders them by caption. A folder compared with a channel counts as
-			// equal.
+			// other sort type orders them by caption. A folder and a channel are ordered by the
+			// folder's first channel under Stirred and Ordinary; otherwise the folder comes first.
+			if ((n1.Type == Node.EType.Folder && n2.Type == Node.EType.Channel) || (n1.Type == Node.EType.Channel && n2.Type == Node.EType.Folder)) {
+				Node f = n1.Type == Node.EType.Folder ? n1 : n2;
+				if (f.Nodes.Count > 0 && f.Nodes[0].Type == EType.Channel) {
+					Channel c1 = n1 == f ? f.Nodes[0].Channel : n1.Channel, c2 = n2 == f ? f.Nodes[0].Channel : n2.Channel;
+					if ((ChannelsTreeFormat.ESortType)m_Parameters.m_SortType == ChannelsTreeFormat.ESortType.Stirred)
+						return c1.m_TempPositionInTree - c2.m_TempPositionInTree;
+					if ((ChannelsTreeFormat.ESortType)m_Parameters.m_SortType == ChannelsTreeFormat.ESortType.Ordinary)
+						return c1.m_IndexInSourceList - c2.m_IndexInSourceList;
+				}
+				return n1 == f ? -1 : 1;
+			}
 			if (n1.Type == Node.EType.Folder && n2.Type == Node.EType.Folder)
 				if (n1.Nodes.Count > 0 && n2.Nodes.Count > 0 && n1.Nodes[0].Type == EType.Channel && n2.Nodes[0].Type == EType.Channel)
 					switch ((ChannelsTreeFormat.ESortType)m_Parameters.m_SortType) {

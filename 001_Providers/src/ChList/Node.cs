@@ -15,6 +15,9 @@ namespace ChList
             Folder,
             Url,
             Root,
+            // The UI names the root of a ChannelTree also Tree or Record.
+            Tree = Root,
+            Record = Root,
             Empty,
             Event,
             File,
@@ -23,9 +26,7 @@ namespace ChList
             MenuFolder,
             Pan,
             Transponder,
-            Tree,
             // Kinds the UI lists show besides channels and folders.
-            Record,
             DiskCategory,
             Group,
             Media,

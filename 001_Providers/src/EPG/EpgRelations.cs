@@ -14,7 +14,7 @@ namespace EPG
     /// "channel ID=source|guide channel ID|guide channel name" (ChannelID.GetAsString and
     /// EpgAlias.PackToString forms). A guide channel is found for a channel of the list by, in
     /// this order: the user's relation for that source, the channel's own EPG alias for that
-    /// source, its name.
+    /// source (any of its aliases for a guide of its provider), its name.
     /// </summary>
     public class EpgRelations
     {
@@ -193,8 +193,10 @@ namespace EPG
                         result.Add(new KeyValuePair<Channel, ImportEpgChannel>(ch, found));
                     continue;
                 }
+                // a provider's guide is for its own channels: their aliases (M3U tvg-id) name
+                // it, whatever the file that the playlist was read from
                 string[] alias = ch.m_EpgAlias == null ? null : SplitAlias(ch.m_EpgAlias.PackToString());
-                if (alias != null && IsSameSource(alias[0], sourceID))
+                if (alias != null && (IsSameSource(alias[0], sourceID) || !devID.IsEmpty()))
                     found = Find(byID, alias[1]) ?? Find(byName, NormName(alias[2]));
                 if (found == null)
                     found = Find(byName, NormName(ch.m_Caption)) ?? Find(byID, ch.m_Caption) ?? Find(byLooseName, LooseName(ch.m_Caption));

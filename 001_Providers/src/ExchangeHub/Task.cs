@@ -193,18 +193,23 @@ namespace ExchangeHub
             RaiseFinishEvent();
         }
 
+        bool m_bFinishEventRaised = false;
+
         protected void RaiseFinishEvent()
         {
+            m_bFinishEventRaised = true;
             OnFinishEventHandler ev = OnFinishEvent;
             if (ev != null)
                 ev();
         }
 
         /// <summary>
-        /// Runs OnFinish; an exception of the task is logged and does not reach the queue thread.
+        /// Runs OnFinish; an exception of the task is logged (and reported for ShowError) and does
+        /// not reach the queue thread; the task counts as finished all the same.
         /// </summary>
         public void DoOnFinish(EResult result, List<Task> newTasks)
         {
+            m_bFinishEventRaised = false;
             try
             {
                 OnFinish(result, newTasks);
@@ -214,6 +219,10 @@ namespace ExchangeHub
                 Tools.Log log = TaskManager._m.m_Log;
                 if (log != null)
                     log.WriteLine("Task OnFinish error " + GetUICaption() + ": " + e.ToString());
+                if ((GetForceMode() & EForceMode.ShowError) != 0)
+                    TaskReportManager._m.AddItem(true, GetUICaption(), e.Message, null, null);
+                if (!m_bFinishEventRaised)
+                    RaiseFinishEvent();
             }
         }
 

@@ -321,7 +321,7 @@ namespace EPG.Data
                          int ss = 0;
 
                          // A date with no time part is taken as midnight with no zone offset.
-                         if (timeStr.Length >= 8 + 6)
+                         if (timeStr.Length >= 8 + 4)
                          {
                              timeZone = 0;
                              hh = int.Parse(timeStr.Substring(8, 2));
@@ -329,7 +329,7 @@ namespace EPG.Data
                              int offset = 0;
                              ss = 0;
                              // If there are no seconds digits, the zone starts at position 12.
-                             if(Char.IsDigit(timeStr[12]))
+                             if(timeStr.Length > 12 && Char.IsDigit(timeStr[12]))
                              {
                                  ss = int.Parse(timeStr.Substring(12, 2));
                                  offset = 2;

@@ -5,12 +5,13 @@ using Providers.Satellite;
 namespace Providers.IPTV
 {
     /// <summary>
-    /// Local copies of the playlists of the custom list providers ("&lt;list ID&gt;.m3u" in the
-    /// folder "M3uCopies" of the application data).
+    /// Local copies of the playlists of the custom list providers ("&lt;list ID&gt;" in the
+    /// folder "M3uCopies" of the application data). The copy has no extension, so that the
+    /// reader tells its format (M3U, XSPF, W3U) by its content.
     /// </summary>
     public class M3uLocalCopes
     {
-        const string EXT = ".m3u";
+        const string EXT = "";
 
         private static PclFolder GetFolder()
         {

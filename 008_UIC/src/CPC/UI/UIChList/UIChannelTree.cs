@@ -255,6 +255,10 @@ namespace CPC.UI.UIChList {
 
 
     private static bool SetMask(String text, bool onlyNum) {
+      // The level decides whether the mask filters the shown list, so it is known first.
+      if (Level == ELevel.Unknow)
+        RestoreState3();
+
       // Despite the name this is true when the text changed; null and empty count as equal.
       bool bTextsEquals = (string.IsNullOrEmpty(text) ? "" : text) != (string.IsNullOrEmpty(_SearchText) ? "" : _SearchText);
 
@@ -269,7 +273,8 @@ namespace CPC.UI.UIChList {
         SetRequestMode(ERequestMode.Search);
       }
 
-      if (Level != ELevel.Root) {
+      // A cleared mask gives back the unfiltered list at any level.
+      if (Level != ELevel.Root || String.IsNullOrEmpty(text)) {
         if (ChannelList._m.m_UiChannelTree != null) {
           ((UIChList.UiChannelTreeApi)ChannelList._m.m_UiChannelTree).UpdateMask(text, onlyNum, ref _SearchStrictNode);
         }
