@@ -80,6 +80,7 @@ namespace Example
             Add("path", "P: answer the folder or file dialog", a => { var d = Take(); if (d != null && d.Path != null) d.Path(a); });
 
             AddFileCommands();
+            AddProviderCommands();
         }
 
         public void Run(string line)

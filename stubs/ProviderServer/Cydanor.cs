@@ -202,16 +202,18 @@ namespace ProviderServer
                     return;
                 }
             }
-            c.Xml(Response(new XElement("url", StreamUrlWithOptions(c, prov, t.Login, ch.Id, start))));
+            c.Xml(Response(new XElement("url", StreamUrlWithOptions(c, prov, d, t.Login, ch.Id, start))));
         }
 
         /// <summary>A stream link reflecting the account's stream settings, with player options after a space.</summary>
-        static string StreamUrlWithOptions(Ctx c, string prov, string login, string item, DateTime start)
+        static string StreamUrlWithOptions(Ctx c, string prov, EDialect d, string login, string item, DateTime start)
         {
+            // SovokTV and the file-teleport family keep the SovokTV settings (streamer, buffer)
+            bool sovok = d == EDialect.Sovok || d == EDialect.Teleport;
             bool hls = Data.Setting(prov, login, "stream_standard").StartsWith("hls");
-            string extra = string.Format("&bitrate={0}&srv={1}", Data.Setting(prov, login, "bitrate"), Uri.EscapeDataString(Data.Setting(prov, login, prov == "sovok" ? "streamer" : "stream_server")));
+            string extra = string.Format("&bitrate={0}&srv={1}", Data.Setting(prov, login, "bitrate"), Uri.EscapeDataString(Data.Setting(prov, login, sovok ? "streamer" : "stream_server")));
             string url = Tokens.StreamUrl(c.Base, prov, login, item, hls ? "m3u8" : "ts", start, extra);
-            string caching = Data.Setting(prov, login, prov == "sovok" ? "buffer" : "http_caching");
+            string caching = Data.Setting(prov, login, sovok ? "buffer" : "http_caching");
             return url + " :http-caching=" + caching + " :no-http-reconnect";
         }
 

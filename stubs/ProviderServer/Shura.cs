@@ -32,12 +32,14 @@ namespace ProviderServer
                 c.Xml(new XElement("error", "Unknown server " + srv), 400);
                 return true;
             }
-            string q = "?uid=" + Uri.EscapeDataString(u.Login) + "&srv=" + srv;
+            // Plain links (the subscriber and server in the path): the client appends its own
+            // "?archive=<unix>" for the archive.
+            string path = c.Base + "/stream/shura/" + Uri.EscapeDataString(u.Login) + "/" + srv + "/";
             c.Xml(new XElement("list", Data.g.Channels.Select(ch => new XElement("feed",
                 new XAttribute("id", ch.Id),
                 new XElement("name", ch.Name),
-                new XElement("url", c.Base + "/stream/shura/" + ch.Id + ".ts" + q),
-                new XElement("url_hls", c.Base + "/stream/shura/" + ch.Id + ".m3u8" + q),
+                new XElement("url", path + ch.Id + ".ts"),
+                new XElement("url_hls", path + ch.Id + ".m3u8"),
                 new XElement("archive", ch.ArchiveDays)))));
             return true;
         }

@@ -320,7 +320,7 @@ namespace ProviderServer
                 else if (season == "" || season == "0")
                     items = f.Files.Select(ff => ff.Season).Distinct().OrderBy(s => s).Select(s => (object)new
                     {
-                        id = f.Id + ":" + s, movie_id = f.Id, season_id = s.ToString(), name = "Season " + s, is_season = true, cmd = "/media/" + f.Id + ".mpg",
+                        id = f.Id + ":" + s, movie_id = f.Id, season_id = s.ToString(), name = "Season " + s, is_season = true, cmd = "/media/" + f.Id + "_s" + s + ".mpg",
                         series = f.Files.Where(ff => ff.Season == s).OrderBy(ff => ff.Episode).Select(ff => ff.Episode).ToList(),
                     }).ToList();
                 else if (episode == "" || episode == "0")
@@ -347,7 +347,8 @@ namespace ProviderServer
             Page(c, films.Select(f => FilmJson(c, f)).ToList());
         }
 
-        /// <summary>cmd=/media/{film}.mpg (with series=episode) or /media/file_{file}.mpg.</summary>
+        /// <summary>cmd=/media/{film}.mpg, /media/{film}_s{season}.mpg (a season's command, with
+        /// series=episode) or /media/file_{file}.mpg.</summary>
         static void VodLink(Ctx c, Token t)
         {
             string cmd = c["cmd"];
@@ -357,13 +358,13 @@ namespace ProviderServer
                 Data.FindFilmByFile(m.Groups[1].Value, out ff);
             else
             {
-                m = Regex.Match(cmd, @"/media/(\w+)\.mpg");
+                m = Regex.Match(cmd, @"/media/([0-9A-Za-z]+)(?:_s(\d+))?\.mpg");
                 Film f = m.Success ? Data.FindFilm(m.Groups[1].Value) : null;
                 if (f != null)
                 {
-                    int ep;
+                    int ep, season = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 1;
                     ff = int.TryParse(c["series"], out ep) && ep > 0
-                        ? f.Files.FirstOrDefault(x => x.Episode == ep && x.Season <= 1)
+                        ? f.Files.FirstOrDefault(x => x.Episode == ep && Math.Max(x.Season, 1) == season)
                         : f.Files.FirstOrDefault();
                 }
             }

@@ -15,11 +15,18 @@ namespace ProviderServer
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
         /// <summary>
-        /// /stream/{service}/{item}.{ts|m3u8|mp4}?t=token[&amp;start=unix]
+        /// /stream/{service}/{item}.{ts|m3u8|mp4}?t=token[&amp;start=unix];
+        /// ShuraTV: /stream/shura/{uid}/{srv}/{item}.{ts|m3u8}[?archive=unix]
         /// </summary>
         public static bool HandleStream(Ctx c)
         {
             string[] parts = c.Rest.Split('/');
+            string uid = null;
+            if (parts.Length == 4 && parts[0] == "shura")
+            {
+                uid = parts[1];
+                parts = new string[] { parts[0], parts[3] };
+            }
             if (parts.Length != 2)
                 return false;
             string prov = parts[0];
@@ -39,8 +46,8 @@ namespace ProviderServer
                     }
                     break;
                 case "shura":
-                    // The feed links carry the subscriber id.
-                    if (Data.FindUser(c["uid"]) == null || Data.FindChannel(item) == null)
+                    // The feed links carry the subscriber id in their path.
+                    if (Data.FindUser(uid) == null || Data.FindChannel(item) == null)
                     {
                         c.Text(403, "text/plain", "unknown subscriber or channel");
                         return true;

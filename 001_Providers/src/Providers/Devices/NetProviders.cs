@@ -171,15 +171,16 @@ namespace Providers.Devices
         public static MetaProvider g_Tricolor = new MetaProvider("Tricolor receiver", new DeviceIDWT(0, SUB_TRICOLOR, ETunerTypes.IPTV), "Tricolor", false, id => new TricolorTVProviderType());
 
         /// <summary>
-        /// The built-in families, the templates and the families the host adds (the host adds
-        /// g_BlindSearchIPTV and customization families such as g_ObtaNix itself).
+        /// The built-in families (Xtream Codes among them: its editions only make it the default),
+        /// the templates and the families the host adds (the host adds g_BlindSearchIPTV and
+        /// customization families such as g_ObtaNix itself).
         /// </summary>
         public static List<MetaProvider> GetAllMetaProviders()
         {
             List<MetaProvider> list = new List<MetaProvider>
             {
                 g_InternetTV, g_Iptv, g_FileTeleport, g_NascheTV, g_RodnoeTV,
-                g_TorrentTV, g_CydanorTV, g_RodinaTV, g_ShuraTV, g_LanviTix, g_SovokTV, g_Stalker, g_Tricolor
+                g_TorrentTV, g_CydanorTV, g_RodinaTV, g_ShuraTV, g_LanviTix, g_SovokTV, g_Stalker, g_Tricolor, g_XtreamCodes
             };
             list.AddRange(TvSourcesTemplates.TvSourcesTemplateManager.GetMetaProviders());
             if (PEMain.st.BackApi != null)

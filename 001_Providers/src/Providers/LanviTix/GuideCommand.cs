@@ -105,7 +105,18 @@ namespace Providers.LanviTix
 						_LastEventInBase = _CurrentEpgChannel.LastTime;
 						_LastEventInBase = _LastEventInBase.Date;
 
-						_EpgItems.AddRange(_CurrentEpgChannel.EpgChannel.Events);
+						// The stored events carry the channel's guide shift, which the import adds
+						// again: they go in with it taken back.
+						TimeSpan shift = _CurrentEpgChannel.Channel == null ? TimeSpan.Zero : _CurrentEpgChannel.Channel.m_EpgShift;
+						lock (_CurrentEpgChannel.EpgChannel)
+						{
+							foreach (EpgEvent stored in _CurrentEpgChannel.EpgChannel.Events)
+							{
+								EpgEvent ev = stored.Clone();
+								ev.UtcTime -= shift;
+								_EpgItems.Add(ev);
+							}
+						}
 
 						// Stored events later than the start of the last stored day are dropped,
 						// so that day and the following ones are reloaded from the server.
@@ -119,12 +130,12 @@ namespace Providers.LanviTix
 					}
 				}
 
-				// Odd slots go forward and even slots go back: slot 1 is +0 days, 2 is -1, 3 is +1
+				// Odd slots go forward and even slots go back: slot 1 is +1 day, 2 is -1, 3 is +2
 				// and 4 is -2.
 				if (epgDay > 0)
 				{
 					if ((epgDay%2) == 1)
-						time += TimeSpan.FromDays(epgDay/2);
+						time += TimeSpan.FromDays((epgDay + 1)/2);
 					else
 					{
 						time -= TimeSpan.FromDays(epgDay/2);

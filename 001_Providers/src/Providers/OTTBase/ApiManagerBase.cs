@@ -199,7 +199,27 @@ namespace Providers.OTTBase
                 m_bWaitLoginDialog = PEMain.st.Dialogs != null && GetProviderType() != null;
             }
             if (m_bWaitLoginDialog)
-                PEMain.st.Dialogs.CydanorOptionsTvDlg(null, GetProviderType(), err, new LoginDialogResult(this));
+            {
+                // the answer came on a download thread: the dialog opens on the UI thread, which
+                // this thread waits for
+                OTTBaseProviderType pt = GetProviderType();
+                Action show = () =>
+                {
+                    try
+                    {
+                        PEMain.st.Dialogs.CydanorOptionsTvDlg(null, pt, err, new LoginDialogResult(this));
+                    }
+                    catch (Exception e)
+                    {
+                        m_Log.WriteLine("Login dialog crash: " + e.ToString());
+                    }
+                };
+                BaseTypes.ISyncController sync = ExchangeHub.TaskManager._m == null ? null : ExchangeHub.TaskManager._m.m_SyncControl;
+                if (sync != null)
+                    sync.SyncController_Invoke(show);
+                else
+                    show();
+            }
             else
                 ProviderExtApi_ClearStackAfterLoginCancel();
         }
@@ -226,7 +246,8 @@ namespace Providers.OTTBase
                     lock (m_Api.m_StackLock)
                     {
                         m_Api.m_bWaitLoginDialog = false;
-                        m_Api.m_SessionState = ESessionState.None;
+                        if (!m_Api.IsSessionReady)
+                            m_Api.m_SessionState = ESessionState.None;
                     }
                     m_Api.StepRouter();
                 }
@@ -444,6 +465,16 @@ namespace Providers.OTTBase
             GetSettingsBaseCommand cmd = MakeGetSettingsCommand(proc);
             if (cmd == null)
                 return false;
+            // the settings page asks (also while it is open after a failed login): the service
+            // is logged in again with the account as the page has it
+            lock (m_StackLock)
+            {
+                if (m_bWaitLoginDialog)
+                {
+                    m_bWaitLoginDialog = false;
+                    m_SessionState = ESessionState.None;
+                }
+            }
             PushAndStepRouter(cmd);
             return true;
         }

@@ -332,18 +332,13 @@ namespace Providers.Stalker
 
 		/// <summary>
 		/// The portal plays a title by its command (create_link) and finds its files by the film's
-		/// ID; an episode file carries the command of its season ("cmd|episode").
+		/// ID; an episode file carries the command of its season and its number ("cmd|episode"),
+		/// which the link request sends as cmd and series.
 		/// </summary>
 		internal override Channel MakeChannel(VodFilm film, VodFilmFile file)
 		{
 			Channel ch = base.MakeChannel(film, file);
-			string cmd = film.Url ?? "";
-			if (file != null)
-			{
-				string id = file.ID.AsString();
-				int bar = id.LastIndexOf('|');
-				cmd = bar >= 0 ? id.Substring(0, bar) : id;
-			}
+			string cmd = file != null ? file.ID.AsString() : film.Url ?? "";
 			ch.m_Url = StalkerApiManager.TMP_LINK_MARKER + cmd;
 			ch.m_ID = new ChannelID(new OttID(EOttIdType.Ch_id, film.ID.AsString()), ch.m_ID.m_DevID);
 			return ch;

@@ -11,7 +11,7 @@ namespace Providers.TorrentTV
         /// <summary>
         /// Root address of the site, ending with '/'.
         /// </summary>
-        internal static string g_SiteUrl = "http://torrent-tv.ru/";
+        public static string g_SiteUrl = "http://torrent-tv.ru/";
 
         public TorrentTVProviderType()
             : base(NetProviders.g_TorrentTV.m_BaseDeviceID)

@@ -215,8 +215,9 @@ namespace UIC.TVSources
                 foreach (var panel in _Panels)
                 {
                     var devId = panel.GetDeviceID();
-                    // Every panel on the same network base is clicked, so several rows may open.
-                    if (devId.IsNetDevice && devId.IsSameNetBase(_DeviceIDForOpen))
+                    // Every panel of the same family is clicked (a template is a family of its
+                    // own), so several rows may open.
+                    if (devId.IsNetDevice && Providers.Devices.NetProviders.GetFamilyBaseID(devId).Compare(Providers.Devices.NetProviders.GetFamilyBaseID(_DeviceIDForOpen)) == 0)
                     {
                         UicApi.Owner.Threads_AlwaysAsyncUIRun(() =>
                         {

@@ -159,7 +159,7 @@ namespace Providers.CydanorTV.API
 										break;
 
 									case "error":
-										((ApiManager)ApiManagerBase).ErrorXmlHelper(reader);
+										err = ((ApiManager)ApiManagerBase).ErrorXmlHelper(reader);
 										break;
 									// Other elements are checked against the shared film fields.
 									// Unknown names return false and are skipped.

@@ -42,6 +42,14 @@ namespace Providers.Stalker.API
             // The first request uses the channel URL without its first character; later ones use
             // the command returned by the server.
             string cmd = m_NextUrl == "" ? channel.m_Url.Substring(1) : m_NextUrl;
+            // An episode of a series goes as its season's command and its number ("cmd|episode").
+            string series = "";
+            int bar = m_NextUrl == "" ? cmd.LastIndexOf('|') : -1;
+            if (bar >= 0)
+            {
+                series = cmd.Substring(bar + 1);
+                cmd = cmd.Substring(0, bar);
+            }
             // Spaces are removed after the ffmpeg or ffrt prefix before the command is
             // URL-encoded.
             if (cmd.Length > 7 && cmd.Substring(0, 7) == "ffmpeg ")
@@ -63,7 +71,7 @@ namespace Providers.Stalker.API
                 case EOttIdType.Ch_id:
                     if (m_Step == 0 || m_Step == 2)
                     {
-                        url = string.Format(@"{0}/server/load.php?type=vod&action=create_link&cmd={1}&series=&forced_storage=&disable_ad=0&download=0&force_ch_link_check=0&JsHttpRequest=1-xml", ApiManager.GetStalkerAPIUrl(), cmd);
+                        url = string.Format(@"{0}/server/load.php?type=vod&action=create_link&cmd={1}&series={2}&forced_storage=&disable_ad=0&download=0&force_ch_link_check=0&JsHttpRequest=1-xml", ApiManager.GetStalkerAPIUrl(), cmd, series);
                     }
                     else
                     {
