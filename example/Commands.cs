@@ -38,7 +38,7 @@ namespace Example
             _Host = host;
             Add("help", "the commands", a => { foreach (var kv in _Table) Say(kv.Key + " " + kv.Value.Item1); });
             Add("quit", "end the program (MainLifeCycle.DoCloseApplication)", a => UIC.MainLifeCycle._m.DoCloseApplication());
-            Add("wait", "MS: let the work of other threads run that long", a => _Host.Ui.Pump(Math.Max(1, Int(a, 500))));
+            Add("wait", "MS: let the work of other threads run that long", a => _Host.Ui.PumpFor(Math.Max(1, Int(a, 500))));
 
             // options, edition
             Add("opt", "NAME [VALUE]: read or set an option (UIOptions)", Option);
@@ -80,6 +80,7 @@ namespace Example
             Add("path", "P: answer the folder or file dialog", a => { var d = Take(); if (d != null && d.Path != null) d.Path(a); });
 
             AddFileCommands();
+            AddEngineCommands();
         }
 
         public void Run(string line)

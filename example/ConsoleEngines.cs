@@ -158,3 +158,42 @@ namespace Example
         #endregion
     }
 }
+
+namespace Example
+{
+    /// <summary>
+    /// The console's media player (the platform player that MediaPlayerPlus drives): it prints
+    /// what it is asked to play and reports that it plays.
+    /// </summary>
+    public class ConsoleMediaPlayer : CPC.Engines.MP.BaseUIPlayerImplementation
+    {
+        public static string LastUrl;
+        public float Volume = 1;
+
+        public ConsoleMediaPlayer(IMediaPlayerImpOwner owner) : base(owner)
+        {
+        }
+
+        public override void Play(PlayParams p)
+        {
+            LastUrl = p.Url;
+            ConsoleHost.Say("[media player] plays " + p.Url);
+            _Owner.IMediaPlayerImpOwner_SetState(false, BaseEngine.ENetworkConnectionStatus.Ready, 0);
+        }
+
+        public override void DoPlay() { ConsoleHost.Say("[media player] play"); }
+        public override void DoPause() { ConsoleHost.Say("[media player] pause"); }
+        public override void MPStop() { ConsoleHost.Say("[media player] stopped"); }
+        public override void DestroyMediaPlayer(string reason) { ConsoleHost.Say("[media player] closed"); }
+        public override void SetSurface(BaseEngineCP.MySurfaceWrapper surface, bool fake) { }
+        public override void OnDestorySurface() { }
+        public override void SetVolume(float volume) { Volume = volume; }
+        public override void intSetVideoPanelInterface(IVideoPanelOfPlayer ipi) { }
+
+        public override IEqualizerImplementation GetOrCreaeteEqualizer(bool force, out bool isPossibleNow)
+        {
+            isPossibleNow = false;
+            return null;
+        }
+    }
+}

@@ -61,6 +61,8 @@ namespace Example
             p.LeftMenuPanelManager = new ConsoleLeftMenuPanelManager(Views);
             p.VideoPanelManager = new ConsoleVideoPanelManager();
             p.ChannelSearchManager = new ConsoleChannelSearchManager();
+            p.OSDManager = new ConsoleOsdManager();
+            p.LeftMenuPanelCaption = new ConsoleMenuCaption();
             p.Store = new StoreStandIn.StoreStandInManager();
             MainLifeCycle._m.Start(p);
         }
@@ -341,10 +343,13 @@ namespace Example
         }
 
         /// <summary>
-        /// The console has no media players of its own: the engine plays in every mode.
+        /// The engine plays itself, or hands the stream to the console's media player
+        /// (MediaPlayerPlus); there are no external players or cast devices.
         /// </summary>
         public IEnginePlusImpBase IMediaPlayerPlusOwner_CreatePlusPlayer(MediaPlayerPlus.IMediaPlayerPlusOwner owner, EUIPlayerType type)
         {
+            if (type == EUIPlayerType.MediaPlayerPlus)
+                return new MediaPlayerPlus(owner, ((UIC.Engines.UIPlayerForProgEngineManager)owner)._Engine);
             if (type != EUIPlayerType.InEngine)
                 Say("[player] " + type + " is not available, the engine plays");
             return new InEngine(Engine);
@@ -352,7 +357,7 @@ namespace Example
 
         public CPC.Engines.MP.BaseUIPlayerImplementation IMediaPlayerPlusOwner_CreatePlayerImplementation(MediaPlayerPlus.MediaPlayerOwnerForEngine owner)
         {
-            return null;
+            return new ConsoleMediaPlayer(owner);
         }
 
         public CPCEngineCodecsCaps GetEngineCodecsCaps()

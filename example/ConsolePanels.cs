@@ -36,7 +36,8 @@ namespace Example
             string error = null;
             try
             {
-                Page = LeftMenuPageModelContext.Create(mode, null, new MyBundle(), _Views.BeginPage(), imps, ref focus);
+                // a new page (a saved state would make the page restore itself from it)
+                Page = LeftMenuPageModelContext.Create(mode, null, null, _Views.BeginPage(), imps, ref focus);
             }
             catch (Exception e)
             {
@@ -61,7 +62,19 @@ namespace Example
             foreach (string l in _Views.RenderLines())
                 ConsoleHost.Say("  " + l);
             if (Page != null)
+            {
                 _MenuPanel = new ConsoleLeftPage(Page);
+                // the views exist: the page starts its work
+                try
+                {
+                    Page.AfterCreateLeftPanel();
+                    Page.bAfterCreateLeftPanelCalled = true;
+                }
+                catch (Exception e)
+                {
+                    ConsoleHost.Say("  (page not started: " + Program.ErrorText(e) + ")");
+                }
+            }
         }
 
         public override void SetMenuCaption(string s)
@@ -100,6 +113,24 @@ namespace Example
             if (btn == EMenuPanelDialogButton.Cancel)
                 return _Page.OnCancel();
             return false;
+        }
+    }
+
+    /// <summary>
+    /// The caption over the menu panel: a page that sets its caption prints it.
+    /// </summary>
+    public class ConsoleMenuCaption : LeftMenuPanelCaptionModel
+    {
+        public string LastCaption;
+
+        public ConsoleMenuCaption() : base(MainUIManager._m)
+        {
+        }
+
+        public override void SetCaption(string s)
+        {
+            LastCaption = s;
+            ConsoleHost.Say("[menu caption] " + s);
         }
     }
 
@@ -148,5 +179,63 @@ namespace Example
         public bool OnResume() { return true; }
         public void OnSuspend() { }
         public void OnRotate() { }
+    }
+}
+
+namespace Example
+{
+    /// <summary>
+    /// The OSD over the console's video panel: the panels it would draw are printed; the
+    /// timeshift bar is the program's own model, driven by the OSD's keys.
+    /// </summary>
+    public class ConsoleOsdManager : UIC.OSD.OSDManager
+    {
+        /// <summary>
+        /// No animation on a console: a panel that would fade out goes at once.
+        /// </summary>
+        protected override void DoHideWithAnimation(AnimationManager.EEffect effect)
+        {
+            ToNoneOrRecordMode();
+        }
+
+        protected override void CreateAndSetPanels(EMode m, EAction initParam, AnimationManager.EEffect effect)
+        {
+            if (_BottomPanel != null)
+                _BottomPanel.OnDestroy();
+            _BottomPanel = null;
+            if (m == EMode.None || m == EMode.NoneButHideAnimation)
+                return;
+            ConsoleHost.Say("[osd] " + m + (m == EMode.InfoTextMsg || m == EMode.InfoTextNetStatus ? ": " + g_LastTextInfoLine : ""));
+            if (m == EMode.Timeshift_Auto || m == EMode.Timeshift_Manual)
+            {
+                _BottomPanel = new ConsoleTimeshiftPanel(this);
+                _BottomPanel.OnInitParamEvent(initParam);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The timeshift bar of the OSD (UIC.OSD.TimeShiftTrackBarModel).
+    /// </summary>
+    class ConsoleTimeshiftPanel : UIC.OSD.BaseBottomPanel, UIC.OSD.ITimeShiftTrackBarView
+    {
+        readonly UIC.OSD.TimeShiftTrackBarModel _Model;
+
+        public ConsoleTimeshiftPanel(UIC.OSD.IOSDPanelOwner osd) : base(osd)
+        {
+            _Model = new UIC.OSD.TimeShiftTrackBarModel(this);
+            _Model._Inited = true;
+        }
+
+        public void InvalidateFromModel() { }
+        public override bool IsTimeShiftVisible() { return true; }
+        public override bool IsPossibleForAutoHide() { return !_Model.IsTrakingMode; }
+        public override void OnInitParamEvent(EAction action) { _Model.OnInitParamEvent(action); }
+        public override void OnDestroy() { _Model.OnDestroy2(); }
+
+        public override bool OsdOnKeypress(MyKeycode key, bool isDown, ref bool ProcessByGui)
+        {
+            return _Model.OsdOnKeypress(key, isDown);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace Example
     /// sets (caption, value, visibility) and the page prints its views in order. Menu items keep
     /// their item so that "select N" can click them.
     /// </summary>
-    public class ConsoleViewCreator : UIElemetModelsViewCreator
+    public class ConsoleViewCreator : UIElemetModelsViewCreator, UIElemetModelsViewCreator.ILeftMenuPageOwnerApi, UIElemetModelsViewCreator.IButtonsControl
     {
         readonly List<ConsoleView> _Views = new List<ConsoleView>();
         public readonly List<MenuPanelItem> MenuItems = new List<MenuPanelItem>();
@@ -27,7 +27,16 @@ namespace Example
         public ConsoleViewCreator()
         {
             RootGroup = new ConsoleGroup();
+            LeftMenuPageOwnerApi = this;
+            ButtonsControl = this;
         }
+
+        // a page's buttons are the console's commands (ok, cancel, custom), always at hand
+        public void ILeftMenuPageOwnerApi_SetFocus(int index) { }
+        public void ILeftMenuPageOwnerApi_UpdateAfterVisibleChange() { }
+        public void ILeftMenuPageOwnerApi_AddButtonsTo(UIC.LeftMenuPages.LeftMenuPageModelContext context, IGroup panel) { }
+        public void SetButtonVissible(CPC.UI.EMenuPanelDialogButton btn, bool visible) { }
+        public void SetButtonText(CPC.UI.EMenuPanelDialogButton btn, string text) { }
 
         /// <summary>
         /// A new page: the views of the last one are dropped.

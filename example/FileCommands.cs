@@ -44,9 +44,9 @@ namespace Example
             Add("sources-save", "FILE: save the TV sources tree", a => { TvSourcesManager._m.SaveTree(Folder(a), Path.GetFileName(a)); Say("saved " + a); });
             Add("sources-load", "FILE: load the TV sources tree", a => { TvSourcesManager._m.LoadTree(Folder(a), Path.GetFileName(a), false); ListSources(); });
             Add("sources", "the TV sources", a => ListSources());
-            Add("sched-add", "START MINUTES N NAME: a recording of channel N (START: yyyy-MM-ddTHH:mm, local time)", SchedAdd);
-            Add("sched-list", "the scheduler tasks", a => SchedList());
-            Add("sched-overlap", "START MINUTES: whether a recording at that time overlaps a scheduled one", SchedOverlap);
+            Add("sched-add", "START LENGTH N [NAME]: a recording of channel N through the scheduler (START: yyyy-MM-ddTHH:mm local time, or +S seconds from now; LENGTH: minutes, or Ns seconds)", SchedAdd);
+            Add("sched-list", "the scheduler tasks and their stage", a => SchedList());
+            Add("sched-overlap", "START LENGTH: whether a recording at that time overlaps a scheduled one", SchedOverlap);
             Add("recorded", "the recorded files", a => { List<string> l = ChList.Helpers.RecordedFilesManager._m.Load2(); Say(l.Count + " recorded files"); foreach (string f in l) Say("  " + f); });
         }
 
@@ -313,50 +313,38 @@ namespace Example
 
         static DateTime ParseLocal(string s)
         {
+            if (s.StartsWith("+"))
+                return DateTime.UtcNow.AddSeconds(int.Parse(s.Substring(1), CultureInfo.InvariantCulture));
             return DateTime.ParseExact(s, "yyyy-MM-ddTHH:mm", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToUniversalTime();
+        }
+
+        static TimeSpan ParseLength(string s)
+        {
+            return s.EndsWith("s") ? TimeSpan.FromSeconds(int.Parse(s.TrimEnd('s'), CultureInfo.InvariantCulture)) : TimeSpan.FromMinutes(int.Parse(s, CultureInfo.InvariantCulture));
         }
 
         void SchedAdd(string args)
         {
             string[] f = args.Split(new char[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
             Node node = ChannelNode(f[2]);
-            SchedulerItemList list = new SchedulerItemList();
-            list.Load();
-            SchedulerItem it = new SchedulerItem(ParseLocal(f[0]), TimeSpan.FromMinutes(int.Parse(f[1])), node.Channel.m_ID, f.Length > 3 ? f[3] : node.Channel.m_Caption, "");
-            int max = 0;
-            foreach (SchedulerItem s in list)
-                max = Math.Max(max, s.m_ID);
-            it.m_ID = max + 1;
-            list.Add(it);
-            list.Save();
+            SchedulerItem it = new SchedulerItem(ParseLocal(f[0]), ParseLength(f[1]), node.Channel.m_ID, f.Length > 3 ? f[3] : node.Channel.m_Caption, "");
+            CPC.CPCScheduler._m.AddSchedulerItem(it);
             Say("added task #" + it.m_ID);
         }
 
         void SchedList()
         {
-            SchedulerItemList list = new SchedulerItemList();
-            list.Load();
+            List<SchedulerItem> list = CPC.CPCScheduler._m.GetItems();
             Say(list.Count + " scheduler tasks");
             foreach (SchedulerItem s in list)
-                Say(string.Format("  #{0} {1} {2} {3} min {4}", s.m_ID, s.m_Type, s.m_UtcStartTime.ToLocalTime().ToString("yyyy-MM-dd HH:mm"), (int)s.m_Duration.TotalMinutes, s.m_Name));
+                Say(string.Format("  #{0} {1} {2} {3} {4} {5}", s.m_ID, s.m_Type, s.m_UtcStartTime.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss"), s.m_Duration, s.m_Name, s.m_Stage));
         }
 
         void SchedOverlap(string args)
         {
             string[] f = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            DateTime start = ParseLocal(f[0]);
-            STimeInterval t = new STimeInterval();
-            t.m_UtcStart = start;
-            t.m_UtcEnd = start.AddMinutes(int.Parse(f[1]));
-            t.m_Type = EType.Record;
-            List<STimeInterval> want = new List<STimeInterval>() { t };
-            SchedulerItemList list = new SchedulerItemList();
-            list.Load();
-            List<string> hits = new List<string>();
-            foreach (SchedulerItem s in list)
-                if (s.IsRecordIntersection(want))
-                    hits.Add("#" + s.m_ID + " " + s.m_Name);
-            Say(hits.Count == 0 ? "no overlap" : "overlaps " + string.Join(", ", hits));
+            SchedulerItem want = new SchedulerItem(ParseLocal(f[0]), ParseLength(f[1]), new ChannelID(), "", "");
+            Say(CPC.CPCScheduler._m.IsRecordIntersection(want) ? "overlaps a scheduled recording" : "no overlap");
         }
 
         #endregion

@@ -10,13 +10,14 @@ namespace Example
     /// The host: hands a data folder (and the package it runs as) to the program's start, then
     /// reads one command per line on standard input and prints the result.
     ///   dotnet run --project example -- [--data FOLDER] [--package NAME] [--app NAME]
+    ///       [--platform Android|Window|iOS] [--air FILE]
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
             string data = Path.Combine(Directory.GetCurrentDirectory(), "example-data");
-            string package = "", app = "", longName = "";
+            string package = "", app = "", longName = "", air = null;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -25,6 +26,8 @@ namespace Example
                     case "--package": package = args[i + 1]; break;
                     case "--app": app = args[i + 1]; break;
                     case "--long-name": longName = args[i + 1]; break;
+                    case "--platform": CPC.Customization.GlobalUI.CpcPlatform = (CPC.Customization.ECpcPlatform)Enum.Parse(typeof(CPC.Customization.ECpcPlatform), args[i + 1], true); break;
+                    case "--air": air = args[i + 1]; break;
                     default:
                         Console.WriteLine("unknown option " + args[i]);
                         return 2;
@@ -33,6 +36,9 @@ namespace Example
             Directory.CreateDirectory(data);
 
             ConsoleHost host = new ConsoleHost(Path.GetFullPath(data));
+            // what the engine stand-in's tuners and network receive
+            if (air != null)
+                host.Engine.Air.Load(File.ReadAllText(air));
             host.Ui.Attach();
             try
             {
@@ -79,7 +85,7 @@ namespace Example
         }
 
         /// <summary>
-        /// An exception as one line; a part of the program that is not written yet names itself.
+        /// An exception as one line, with the method it came from.
         /// </summary>
         public static string ErrorText(Exception e)
         {
@@ -92,8 +98,6 @@ namespace Example
                 var m = st.GetFrame(0).GetMethod();
                 where = (m.DeclaringType == null ? "" : m.DeclaringType.FullName + ".") + m.Name;
             }
-            if (e is NotImplementedException && e.Message == "FILL")
-                return "blocked: not written yet (FILL) in " + where;
             return "error: " + e.GetType().Name + ": " + e.Message + (where.Length > 0 ? " (at " + where + ")" : "");
         }
     }

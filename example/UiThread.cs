@@ -53,6 +53,19 @@ namespace Example
         }
 
         /// <summary>
+        /// Runs queued work for that long (timers and engines post work all the time).
+        /// </summary>
+        public void PumpFor(int ms)
+        {
+            DateTime end = DateTime.UtcNow.AddMilliseconds(ms);
+            Action a;
+            TimeSpan left;
+            while ((left = end - DateTime.UtcNow) > TimeSpan.Zero)
+                if (_Queue.TryTake(out a, left))
+                    Safe(a);
+        }
+
+        /// <summary>
         /// Runs queued work until the line reader hands in the next line.
         /// </summary>
         public string WaitLine(Func<string> tryGetLine)

@@ -4,8 +4,9 @@
 // calls set (graphs, the current channel or URL, play/pause/stop, volume, audio tracks,
 // subtitles, recordings, timeshift position, scan, teletext pages) and answers from it in the
 // engine's own text forms (read back by UIC.Engines.ProgEngine.JniTextConvertor). It decodes
-// nothing and has no tuners. It reports the licence state of an unregistered engine and accepts
-// no registration key.
+// nothing and has no tuners or network: what they would receive is the air (StandInAir) that the
+// host hands in. Its events come in order from one event thread (StandInEvents). It reports the
+// licence state of an unregistered engine and accepts no registration key.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -29,8 +30,19 @@ namespace EngineStandIn
         int _NextGraphID = 1;
         int _NextRecordID = 1;
 
-        public readonly StandInScanner Scanner = new StandInScanner();
+        public readonly StandInAir Air = new StandInAir();
+        public readonly StandInScanner Scanner;
         public readonly StandInTeletext Teletext = new StandInTeletext();
+        readonly StandInEvents _Events;
+        /// <summary>
+        /// The UI player side of the engine's graph (CreatePlayerForProgEngineManager): streams
+        /// played by the UI player are handed to it.
+        /// </summary>
+        UIC.Engines.ProgEngine.UIPlayerForProgEngine.Manager _PlayerManager;
+        /// <summary>
+        /// The address last handed to the UI player, or null.
+        /// </summary>
+        public string UiPlayerUrl;
 
         // state set by the calls
         public string LogPath;
@@ -69,6 +81,20 @@ namespace EngineStandIn
         /// </summary>
         public readonly List<string> Journal = new List<string>();
 
+        public EngineStandInApi()
+        {
+            _Events = new StandInEvents(Note);
+            Scanner = new StandInScanner(Air, _Events);
+        }
+
+        /// <summary>
+        /// Waits until the events told so far were delivered.
+        /// </summary>
+        public bool FlushEvents(int timeoutMs)
+        {
+            return _Events.Flush(timeoutMs);
+        }
+
         void Note(string s)
         {
             lock (Journal)
@@ -103,7 +129,8 @@ namespace EngineStandIn
 
         public override UIC.Engines.ProgEngine.UIPlayerForProgEngine.Manager CreatePlayerForProgEngineManager(ProgDvbEngineGraph en)
         {
-            return new UIC.CPCOwnerManager().CreatePlayerForProgEngineManager(en, this);
+            _PlayerManager = new UIC.CPCOwnerManager().CreatePlayerForProgEngineManager(en, this);
+            return _PlayerManager;
         }
 
         public override bool IsPossible()
@@ -314,11 +341,37 @@ namespace EngineStandIn
 
         public override int EnAPI_SetChannel(string chParams, string provParams, string extFields, int setmode, int forcePlaybackMode, int IDOfSetChannelOperation)
         {
-            Channel ch = JniTextConvertor.JniToChannel(chParams);
+            Channel ch = StandInChannelText.Read(chParams);
             if (ch == null)
             {
                 Note("SetChannel error: no channel");
                 return -1;
+            }
+            StandInAir.Stream air = Air.Find(ch);
+            EEnginePlayBackMode mode = (EEnginePlayBackMode)forcePlaybackMode;
+            // MediaPlayerPlus: the UI player plays the stream. AC3 audio, which the engine does not
+            // decode, goes the way the options tell (pwac3 of the codec settings) unless the
+            // channel is played some other way already.
+            bool toUiPlayer = mode == EEnginePlayBackMode.MediaPlayerPlus && !string.IsNullOrEmpty(ch.m_Url);
+            bool switchToUiPlayer = false;
+            int notSupported = -1;
+            if (!toUiPlayer && air != null && air.Ac3 && mode == EEnginePlayBackMode.None && ch.m_PlaybackTag == 0)
+            {
+                switch (Ac3Way)
+                {
+                    case CPC.Engines.EnginesSettings.EAc3PlaybackWay.MediaPlayerPlus:
+                        switchToUiPlayer = toUiPlayer = !string.IsNullOrEmpty(ch.m_Url);
+                        break;
+                    case CPC.Engines.EnginesSettings.EAc3PlaybackWay.MediaPlayer:
+                        notSupported = (int)EngineBackApi.ENotSupportOperation.TryMediaPlayer;
+                        break;
+                    case CPC.Engines.EnginesSettings.EAc3PlaybackWay.ExternalPlayer:
+                        notSupported = (int)EngineBackApi.ENotSupportOperation.ExternalPlayer;
+                        break;
+                    case CPC.Engines.EnginesSettings.EAc3PlaybackWay.AsUsual:
+                        notSupported = (int)EngineBackApi.ENotSupportOperation.ErrorMessageAc3;
+                        break;
+                }
             }
             StandInGraph g;
             lock (_cs)
@@ -328,12 +381,33 @@ namespace EngineStandIn
                 g.ProviderParamsText = provParams ?? "";
                 g.ExtFieldsText = extFields ?? "";
                 g.SetMode = setmode;
-                g.PlaybackMode = (EEnginePlayBackMode)forcePlaybackMode;
+                g.PlaybackMode = switchToUiPlayer ? EEnginePlayBackMode.MediaPlayerPlus : mode;
                 g.SetChannelOperationID = IDOfSetChannelOperation;
-                g.Play(ch, null);
+                g.Play(ch, null, air);
+                if (notSupported >= 0)
+                    g.State = ENetworkConnectionStatus.NetError_NotSupported;
             }
             Teletext.Clear();
-            Note("SetChannel " + ch.m_Caption + " " + ch.m_Url);
+            UiPlayerUrl = null;
+            Note("SetChannel " + ch.m_Caption + " " + ch.m_Url + (g.PlaybackMode != EEnginePlayBackMode.None ? " (" + g.PlaybackMode + ")" : ""));
+            UIC.Engines.ProgEngine.UIPlayerForProgEngine.Manager m = _PlayerManager;
+            string url = ch.m_Url;
+            int op = IDOfSetChannelOperation;
+            if (notSupported >= 0)
+                _Events.Post(() => _BackApi.DoNotSupportedChannel(url, "AC3", notSupported, false));
+            if (toUiPlayer && m != null)
+            {
+                // the engine hands the stream to the UI player (switching the player first when
+                // it chose it itself)
+                _Events.Post(() =>
+                {
+                    if (switchToUiPlayer)
+                        m.ChangePlaybackMode(op, EChannelPlaybackModeTag.MediaPlayerPlus);
+                    UiPlayerUrl = url;
+                    Note("UI player " + url);
+                    ((UIC.Engines.UIPlayerForProgEngineManager)m).PlayUrl(op, url, false);
+                });
+            }
             RaisePlaybackEvents(g);
             return g.ID;
         }
@@ -356,7 +430,7 @@ namespace EngineStandIn
                 StopRecordLocked(g);
                 g.ProviderParamsText = "";
                 g.ExtFieldsText = "";
-                g.Play(ch, fname);
+                g.Play(ch, fname, null);
             }
             Teletext.Clear();
             Note("PlaybackFile " + fname + (isTest ? " test" : ""));
@@ -365,29 +439,49 @@ namespace EngineStandIn
         }
 
         /// <summary>
-        /// What the engine tells after it opened a stream, from its own thread: the tuner state,
-        /// the media properties and the start of rendering.
+        /// The way AC3 audio is played (pwac3 of the codec settings).
+        /// </summary>
+        public CPC.Engines.EnginesSettings.EAc3PlaybackWay Ac3Way
+        {
+            get
+            {
+                foreach (string f in JniTextConvertor.MySplit(Codecs ?? ""))
+                    if (f.StartsWith("pwac3="))
+                        return (CPC.Engines.EnginesSettings.EAc3PlaybackWay)Tools.MyStrings.SafeToInt(f.Substring(6));
+                return CPC.Engines.EnginesSettings.EAc3PlaybackWay.AsUsual;
+            }
+        }
+
+        /// <summary>
+        /// What the engine tells after it opened a stream, on its event thread: the tuner state,
+        /// what the stream tells about itself (its headers), the media properties (its tables were
+        /// read) and the start of rendering.
         /// </summary>
         void RaisePlaybackEvents(StandInGraph g)
         {
             int id = g.ID;
             ENetworkConnectionStatus st = g.State;
             string mp = g.MediaPropertiesText();
-            System.Threading.ThreadPool.QueueUserWorkItem(_ =>
+            StandInAir.Stream air = g.Air;
+            Channel ch = g.Channel;
+            _Events.Post(() =>
             {
-                try
+                _BackApi.DoChangeTunerState((int)st, st == ENetworkConnectionStatus.Playing ? 100 : 0, 0);
+                if (st != ENetworkConnectionStatus.Playing)
+                    return;
+                if (air != null && (air.Name.Length > 0 || air.Description.Length > 0))
                 {
-                    _BackApi.DoChangeTunerState((int)st, st == ENetworkConnectionStatus.Playing ? 100 : 0, 0);
-                    if (st == ENetworkConnectionStatus.Playing)
-                    {
-                        _BackApi.DoMediaProperties(id, mp);
-                        _BackApi.DoAfterInitPlayback();
-                    }
+                    BaseEngine.ChannelTextInfo info = new BaseEngine.ChannelTextInfo();
+                    info.m_Channel = ch;
+                    info.m_Name = air.Name;
+                    info.m_Description = air.Description;
+                    info.m_bAudioPresent = true;
+                    info.m_bVideoPresent = !air.Radio;
+                    info.m_bFirstMarkOnChannel = true;
+                    _BackApi.DoChannelTextInfo2(info);
                 }
-                catch (Exception e)
-                {
-                    Note("event error " + e.Message);
-                }
+                _BackApi.DoMediaProperties(id, mp);
+                _BackApi.DoAfterInitPlayback();
             });
         }
 
@@ -399,7 +493,7 @@ namespace EngineStandIn
                 if (g == null || g.Channel == null)
                     return null;
                 // a fresh copy, as read from the engine's text form
-                return JniTextConvertor.JniToChannel(JniTextConvertor.JniFromChannel(g.Channel));
+                return JniTextConvertor.JniToChannel(StandInChannelText.Write(g.Channel));
             }
         }
 
@@ -468,6 +562,7 @@ namespace EngineStandIn
                 g.SubtitlesEnabled = en;
                 g.SubtitlesPid = pid;
                 g.SubtitlesTeletext = isTeletext;
+                g.Channel.m_rawCurrentSubtitle = (sbyte)(en ? g.TrackIndex(pid, true) : -1);
             }
             Note("SetSubtitles " + (en ? pid.ToString() : "off"));
             return true;
@@ -482,6 +577,9 @@ namespace EngineStandIn
                     return false;
                 g.AudioType = type;
                 g.AudioPid = pid;
+                int i = g.TrackIndex(pid, false);
+                if (i >= 0)
+                    g.Channel.SetAudioIndex(i);
             }
             Note("SetAudioPid " + pid);
             return true;
@@ -523,6 +621,10 @@ namespace EngineStandIn
         /// </summary>
         public string GetAllStateText()
         {
+            // while the scanner works, the signal of the transponder it tunes
+            string scan = Scanner.SignalStateText();
+            if (scan != null)
+                return scan;
             lock (_cs)
             {
                 StandInGraph g = FindGraph(Graph_Current);
@@ -598,24 +700,24 @@ namespace EngineStandIn
         }
 
         /// <summary>
-        /// The graph list in the engine's text form ("||" separated; "ed" ends each graph).
+        /// The graph list in the engine's text form (comma separated; "ed" ends each graph).
         /// </summary>
         public string GraphsListText()
         {
             lock (_cs)
             {
                 StringBuilder sb = new StringBuilder();
-                sb.AppendFormat("mx4||wl{0}||wt{1}||wr{2}||wb{3}||ct{4}||cu{5}", VideoX, VideoY, VideoX + VideoW, VideoY + VideoH, _Graphs.Count, _CurrentGraph);
+                sb.AppendFormat("ct{0},cu{1}", _Graphs.Count, _CurrentGraph);
                 foreach (StandInGraph g in _Graphs.Values)
                 {
                     Channel ch = g.Channel;
                     GraphDescription.EType t = ch == null ? GraphDescription.EType.Blank
                         : g.FileName != null ? GraphDescription.EType.File
                         : g.Record != null ? GraphDescription.EType.BackgroundRecord : GraphDescription.EType.DsChannel;
-                    sb.AppendFormat("||id{0}||tp{1}", g.ID, (int)t);
+                    sb.AppendFormat(",id{0},tp{1}", g.ID, (int)t);
                     if (ch != null)
-                        sb.AppendFormat("||dv{0}||si{1}||tr{2}||nm{3}", ch.m_ID.m_DevID.All, ch.m_ID.m_SID, ch.m_ID.m_TransponderID, ch.m_Caption);
-                    sb.Append("||ed");
+                        sb.AppendFormat(",dv{0},si{1},tr{2},nm{3}", ch.m_ID.m_DevID.All, ch.m_ID.m_SID, ch.m_ID.m_TransponderID, ch.m_Caption.Replace(',', ' '));
+                    sb.Append(",ed");
                 }
                 return sb.ToString();
             }
@@ -623,8 +725,7 @@ namespace EngineStandIn
 
         public override GraphDescriptionList EnAPI_GraphsGetList()
         {
-            // the reader of the "||" form that fills every slot of the list
-            return EngineWrapper.ProgEngine.JniTextConvertor.JniToGraphDescriptionList(GraphsListText());
+            return JniTextConvertor.JniToGraphDescriptionList(GraphsListText());
         }
 
         #endregion
@@ -730,17 +831,7 @@ namespace EngineStandIn
         /// </summary>
         void RaiseRecordState(StandInRecord r, BaseEngineCP.ERecordUpdateType t)
         {
-            System.Threading.ThreadPool.QueueUserWorkItem(_ =>
-            {
-                try
-                {
-                    StaticProgEngineEvents.DoUpdateRecordState(r.GraphID, t, r.FileName, (BaseEngineCP.ESchedulerCommand)r.FinishAction);
-                }
-                catch (Exception e)
-                {
-                    Note("event error " + e.Message);
-                }
-            });
+            _Events.Post(() => StaticProgEngineEvents.DoUpdateRecordState(r.GraphID, t, r.FileName, (BaseEngineCP.ESchedulerCommand)r.FinishAction));
         }
 
         /// <summary>
@@ -793,20 +884,28 @@ namespace EngineStandIn
         #region devices and codecs
 
         /// <summary>
-        /// No tuners, plugins or remote control modules: every list is empty.
+        /// The device ID of the DVB-T tuner (a local device: bit 31 clear).
+        /// </summary>
+        public const uint DvbTunerID = 0x00010001;
+
+        /// <summary>
+        /// A DVB-T tuner while DVB channels are on the air (records "hexID,tuner type,state,hex
+        /// caps,DLL name,hex sub ID,name"); no plugins or remote control modules.
         /// </summary>
         public override string EnAPI_Devices_GetList(EDeviceListType typeofList)
         {
-            return "";
+            if (!Air.HasDvb || (typeofList != EDeviceListType.AllDevices && typeofList != EDeviceListType.OnlyStartedDevices))
+                return "";
+            return string.Format("{0:X8},{1},{2},0,standin,1,Stand-in DVB-T tuner", DvbTunerID, (int)ETunerTypes.Terrestrial, (int)BaseEngine.DeviceInfo.EState.Started);
         }
 
         /// <summary>
-        /// None of the named devices exists here.
+        /// The tuner is always started; other devices do not exist here.
         /// </summary>
         public override bool EnAPI_Devices_StartDevices(string devices)
         {
             StartedDevices = devices ?? "";
-            return string.IsNullOrEmpty(devices);
+            return string.IsNullOrEmpty(devices) || (Air.HasDvb && devices.Contains("standin"));
         }
 
         public override string EnAPI_EnumCodecs(string type, Dictionary<string, string> list)

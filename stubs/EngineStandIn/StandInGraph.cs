@@ -42,6 +42,10 @@ namespace EngineStandIn
         public bool SubtitlesTeletext;
 
         public StandInRecord Record;
+        /// <summary>
+        /// What the channel receives from the air (StandInAir), or null.
+        /// </summary>
+        public StandInAir.Stream Air;
 
         public StandInGraph(int id)
         {
@@ -53,25 +57,37 @@ namespace EngineStandIn
             get { return Channel != null && State == ENetworkConnectionStatus.Playing; }
         }
 
-        public void Play(Channel ch, string fileName)
+        public void Play(Channel ch, string fileName, StandInAir.Stream air)
         {
             Channel = ch;
             FileName = fileName;
+            Air = air;
+            if (air != null)
+            {
+                // the stream's tables give its PIDs and tracks
+                Channel a = air.ToChannel();
+                ch.m_VideoPID = a.m_VideoPID;
+                ch.m_PCR_PID = a.m_PCR_PID;
+                ch.m_PMT_PID = a.m_PMT_PID;
+                ch.m_LngStreams = a.m_LngStreams;
+            }
             Paused = false;
             UtcPausedAt = DateTime.MinValue;
-            UtcStart = DateTime.UtcNow;
+            // a stream with its own timeshift window (DVR) can be viewed back that far
+            UtcStart = DateTime.UtcNow.AddSeconds(air == null ? 0 : -air.DvrSeconds);
             Delay = TimeSpan.Zero;
             TimeshiftGeneration++;
             AudioPid = -1;
             AudioType = -1;
             SubtitlesEnabled = false;
-            // Without tuners only channels with an address (IPTV, files) can be opened.
-            State = (fileName != null || !string.IsNullOrEmpty(ch.m_Url)) ? ENetworkConnectionStatus.Playing : ENetworkConnectionStatus.NetError_NotSupported;
+            // An address (IPTV, files) always opens; a tuner channel only when it is on the air.
+            State = (fileName != null || !string.IsNullOrEmpty(ch.m_Url) || air != null) ? ENetworkConnectionStatus.Playing : ENetworkConnectionStatus.NetError_NotSupported;
         }
 
         public void Stop()
         {
             Channel = null;
+            Air = null;
             FileName = null;
             Paused = false;
             UtcPausedAt = DateTime.MinValue;
@@ -138,6 +154,24 @@ namespace EngineStandIn
                 Delay = TimeSpan.Zero;
             TimeshiftGeneration = generation > TimeshiftGeneration ? generation : TimeshiftGeneration + 1;
             return true;
+        }
+
+        /// <summary>
+        /// The index in the channel's streams of the audio (or subtitle) stream with that PID,
+        /// or -1.
+        /// </summary>
+        public int TrackIndex(int pid, bool subtitles)
+        {
+            if (Channel == null || Channel.m_LngStreams == null)
+                return -1;
+            for (int i = 0; i < Channel.m_LngStreams.Length; i++)
+            {
+                ChannelLngStream s = Channel.m_LngStreams[i];
+                bool sub = s.m_StreamType == EStreamTypes.Subtitle || s.m_StreamType == EStreamTypes.Teletext;
+                if (sub == subtitles && (s.m_Pid == pid || (subtitles && s.GetChannelNumber() == pid)))
+                    return i;
+            }
+            return -1;
         }
 
         public int AudioStreamsCount()

@@ -1,18 +1,21 @@
 // Stands in for the native playback engine: its channel scanner. The engine scans one
-// transponder at a time on its own thread and tells the end through the scanner API's
-// AfterScanTransponder event; the found channels are read back in the engine's text form.
-// Without tuners the stand-in finds nothing on DVB transponders (no lock); an address
-// (IPTV transponder) gives the one channel it names.
+// transponder at a time and tells the end on its event thread through the scanner API's
+// AfterScanTransponder event; the found channels are read back in the engine's text form. What a
+// transponder holds comes from the air (StandInAir): a DVB frequency locks when channels are on
+// it; an address locks when it is on the air, and outside a blind search any address locks and
+// gives the one channel it names. While the scanner exists, the engine state tells the signal of
+// the transponder it tunes.
 using System;
 using System.Collections.Generic;
-using System.Text;
-using System.Threading;
 using BaseTypes;
 
 namespace EngineStandIn
 {
     public class StandInScanner
     {
+        readonly StandInAir _Air;
+        readonly StandInEvents _Events;
+
         public bool Created;
         public bool BlindSearchMode;
         public string ProviderParamsText = "";
@@ -30,6 +33,32 @@ namespace EngineStandIn
         readonly object _cs = new object();
         int _Generation;
 
+        // the transponder tuned last: its frequency or address, and its signal
+        string _Tuned;
+        bool _Locked;
+        int _Level, _Quality;
+        DateTime _UtcLocked;
+
+        /// <summary>
+        /// The frequency (kHz) or address tuned last, or null.
+        /// </summary>
+        public string Tuned
+        {
+            get
+            {
+                lock (_cs)
+                {
+                    return _Tuned;
+                }
+            }
+        }
+
+        public StandInScanner(StandInAir air, StandInEvents events)
+        {
+            _Air = air;
+            _Events = events;
+        }
+
         public void Create(string providerParams, bool blind)
         {
             lock (_cs)
@@ -42,6 +71,7 @@ namespace EngineStandIn
                 TranspondersScanned = 0;
                 Running = false;
                 Aborted = false;
+                _Tuned = null;
             }
         }
 
@@ -53,6 +83,7 @@ namespace EngineStandIn
                 Created = false;
                 Running = false;
                 _Records.Clear();
+                _Tuned = null;
             }
         }
 
@@ -73,17 +104,22 @@ namespace EngineStandIn
             {
                 lock (_cs)
                 {
-                    int n = 0;
-                    foreach (string r in _Records)
-                        if (!r.StartsWith("lock"))
-                            n++;
-                    return n;
+                    return FoundCountLocked();
                 }
             }
         }
 
+        int FoundCountLocked()
+        {
+            int n = 0;
+            foreach (string r in _Records)
+                if (!r.StartsWith("lock"))
+                    n++;
+            return n;
+        }
+
         /// <summary>
-        /// Starts the scan of one transponder; done is called on the engine's thread when it ends
+        /// Starts the scan of one transponder; done is called on the event thread when it ends
         /// (with the lock of the signal), unless the scan was aborted or destroyed first.
         /// </summary>
         public bool ScanTransponder(string url, string chName, string groupName, int freq, int symbolrate, bool isVertPol,
@@ -96,27 +132,56 @@ namespace EngineStandIn
                     return false;
                 Running = true;
                 gen = _Generation;
+                _Tuned = string.IsNullOrEmpty(url) ? freq.ToString() : url;
+                _Locked = false;
             }
-            ThreadPool.QueueUserWorkItem(_ =>
+            _Events.Post(() =>
             {
-                Thread.Sleep(20);
                 bool locked;
                 lock (_cs)
                 {
                     if (gen != _Generation)
                         return;
-                    locked = !string.IsNullOrEmpty(url);
-                    _Records.Add(locked ? "lock1" : "lock0");
-                    if (locked)
+                    List<Channel> found = new List<Channel>();
+                    StandInAir.Stream air = null;
+                    if (string.IsNullOrEmpty(url))
                     {
-                        Channel ch = new Channel();
-                        ch.m_TunerType = ETunerTypes.IPTV;
-                        ch.m_Url = url;
-                        ch.m_Caption = string.IsNullOrEmpty(chName) ? url : chName;
-                        ch.m_ProviderName = groupName ?? "";
-                        ch.m_ID.m_SID = (ushort)(FoundCountLocked() + 1);
-                        _Records.Add(UIC.Engines.ProgEngine.JniTextConvertor.JniFromChannel(ch));
+                        foreach (StandInAir.Stream s in _Air.OnFrequency(freq))
+                        {
+                            Channel ch = s.ToChannel();
+                            ch.m_SymbolRate = symbolrate;
+                            ch.m_IsVertPol = isVertPol;
+                            ch.m_DvbModulationPack.Value = (uint)dvbpack;
+                            ch.m_ID.m_TransponderID = (ulong)s.FrequencyKHz;
+                            ch.m_ProviderName = groupName ?? "";
+                            found.Add(ch);
+                            if (air == null)
+                                air = s;
+                        }
                     }
+                    else
+                    {
+                        air = _Air.FindUrl(url);
+                        if (air != null || !BlindSearchMode)
+                        {
+                            Channel ch = air != null ? air.ToChannel() : new Channel();
+                            ch.m_TunerType = ETunerTypes.IPTV;
+                            ch.m_Url = url;
+                            if (string.IsNullOrEmpty(ch.m_Caption))
+                                ch.m_Caption = string.IsNullOrEmpty(chName) ? url : chName;
+                            ch.m_ProviderName = groupName ?? "";
+                            ch.m_ID.m_SID = (ushort)(FoundCountLocked() + 1);
+                            found.Add(ch);
+                        }
+                    }
+                    locked = found.Count > 0;
+                    _Records.Add(locked ? "lock1" : "lock0");
+                    foreach (Channel ch in found)
+                        _Records.Add(StandInChannelText.Write(ch));
+                    _Locked = locked;
+                    _Level = air == null ? (locked ? 100 : 0) : air.Level;
+                    _Quality = air == null ? (locked ? 100 : -1) : air.Quality;
+                    _UtcLocked = DateTime.UtcNow;
                     TranspondersScanned++;
                     Running = false;
                 }
@@ -125,13 +190,22 @@ namespace EngineStandIn
             return true;
         }
 
-        int FoundCountLocked()
+        /// <summary>
+        /// The signal of the transponder tuned last in the engine state's form (dn: 7 locked, 2
+        /// tuning; dt: bytes received; db: level; dq: quality, -1 none; dl: lock), or null while
+        /// the scanner does not exist or has tuned nothing.
+        /// </summary>
+        public string SignalStateText()
         {
-            int n = 0;
-            foreach (string r in _Records)
-                if (!r.StartsWith("lock"))
-                    n++;
-            return n;
+            lock (_cs)
+            {
+                if (!Created || _Tuned == null)
+                    return null;
+                if (Running || !_Locked)
+                    return string.Format("dn2,dt0,ds0,db{0},dq-1,dl0,dp0,dr0", Running ? 0 : _Level);
+                long traffic = (long)(DateTime.UtcNow - _UtcLocked).TotalMilliseconds * 250;
+                return string.Format("dn7,dt{0},ds0,db{1},dq{2},dl1,dp0,dr0", traffic, _Level, _Quality);
+            }
         }
 
         /// <summary>

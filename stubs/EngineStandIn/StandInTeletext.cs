@@ -18,6 +18,8 @@ namespace EngineStandIn
             public uint Update;
         }
 
+        public const int SubPagesCount = 100;
+
         public bool ParserEnabled;
         public int CodePage;
         readonly Dictionary<long, Page> _Pages = new Dictionary<long, Page>();
@@ -105,21 +107,23 @@ namespace EngineStandIn
             }
         }
 
+        /// <summary>
+        /// One character for each of the 100 subpages (0-99); null when the page was not received.
+        /// </summary>
         public string GetSubPagesAccessMask(int pagenum)
         {
             lock (_cs)
             {
-                int max = -1;
+                bool any = false;
                 foreach (Page p in _Pages.Values)
-                    if (p.Number == pagenum && p.SubPage > max)
-                        max = p.SubPage;
-                if (max < 0)
+                    any |= p.Number == pagenum;
+                if (!any)
                     return null;
-                char[] m = new char[max + 1];
+                char[] m = new char[SubPagesCount];
                 for (int i = 0; i < m.Length; i++)
                     m[i] = '0';
                 foreach (Page p in _Pages.Values)
-                    if (p.Number == pagenum)
+                    if (p.Number == pagenum && p.SubPage < SubPagesCount)
                         m[p.SubPage] = '1';
                 return new string(m);
             }

@@ -63,6 +63,14 @@ namespace UIC
             public VideoPanelManager VideoPanelManager = null;
             public ChannelSearchManager ChannelSearchManager = null;
             public PanelsLayoutManager PanelsLayout = null;
+            /// <summary>
+            /// The host's OSD manager (its subclass draws the panels); null: the plain one.
+            /// </summary>
+            public UIC.OSD.OSDManager OSDManager = null;
+            /// <summary>
+            /// The host's caption of the menu panel; null: the plain one.
+            /// </summary>
+            public LeftMenuPanelCaptionModel LeftMenuPanelCaption = null;
 
             /// <summary>
             /// The platform's store (a CPC.UI.PurchasesManager); null: none.
@@ -118,6 +126,7 @@ namespace UIC
                 UIOptions.LoadSettingsIfFirstTime(false);
             _Starts++;
             Tools.Log.bEnabledLogs = UIOptions.bLogEnabled;
+            CPC.Engines.Log.Init(MyFolders.GetLogsPath(), UIOptions.bLogEnabled);
             if (p.MainWindow != null)
                 MainUIManager.AppMainWindow = p.MainWindow;
 
@@ -149,11 +158,15 @@ namespace UIC
 
             // 6. The UI: the host's activity and panels, then the UI-dependent part of the data.
             MainUIManager._m.InitActivity(p.Activity);
-            MainUIManager.LeftMenuPanelCaptionModel = new LeftMenuPanelCaptionModel(MainUIManager._m);
+            MainUIManager.LeftMenuPanelCaptionModel = p.LeftMenuPanelCaption ?? new LeftMenuPanelCaptionModel(MainUIManager._m);
             MainUIManager.PanelsLayout = p.PanelsLayout ?? new PanelsLayoutManager();
             MainUIManager.LeftMenuPanelManager = p.LeftMenuPanelManager ?? new LeftMenuPanelManager();
             MainUIManager.VideoPanelManager = p.VideoPanelManager ?? new VideoPanelManager();
             MainUIManager.ChannelSearchManager = p.ChannelSearchManager ?? new ChannelSearchManager();
+            // the OSD over the video panel, and the panel of what plays chosen by the UI
+            (p.OSDManager ?? new UIC.OSD.OSDManager()).OnInitParentPanel();
+            Main.OnVideoVideoRequest -= MainUIManager._m.Main_OnVideoVideoRequest;
+            Main.OnVideoVideoRequest += MainUIManager._m.Main_OnVideoVideoRequest;
             ProvidersEngineInterface.AfterInitOfUI();
 
             // 7. The playback engine the options choose; the last played channel is remembered
@@ -164,8 +177,9 @@ namespace UIC
             Main.OnSetChannel -= OnSetChannel;
             Main.OnSetChannel += OnSetChannel;
 
-            // 8. Run: the host's engines and store, then the edition's first panel, or the last
-            // channel, or the root panel.
+            // 8. Run: the scheduler, the host's engines and store, then the edition's first panel,
+            // or the last channel, or the root panel.
+            CPC.CPCScheduler._m.Start();
             UicApi.Owner.GetAdcEngines().OnStart();
             if (p.Store != null)
                 CPC.UI.PurchasesManager._m = p.Store;
@@ -278,17 +292,15 @@ namespace UIC
         {
             bForceTotalExit = true;
             Main.OnSetChannel -= OnSetChannel;
+            CPC.CPCScheduler._m.Stop();
             if (UicApi.Owner != null)
                 UicApi.Owner.GetAdcEngines().OnStop();
             if (CPC.UI.PurchasesManager._m != null)
                 CPC.UI.PurchasesManager._m.OnStop();
-            BaseXtvEngine en = Main.Engine;
-            if (en != null)
-            {
-                en.Engine_Stop();
-                Main.Engine = null;
-                Main.EngineMode = EPlaybackEngineType.None;
-            }
+            Main.CreatePlaybackWayEngineIfNeedHelper(EPlaybackEngineType.None);
+            if (UIC.OSD.OSDManager._m != null)
+                UIC.OSD.OSDManager._m.OnDoneParentPanel();
+            Main.OnVideoVideoRequest -= MainUIManager._m.Main_OnVideoVideoRequest;
             UIOptions.OnFinish();
             ProvidersEngineInterface.Done();
             if (CpcApi.Owner != null)

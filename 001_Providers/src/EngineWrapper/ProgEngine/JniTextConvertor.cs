@@ -251,7 +251,8 @@ namespace EngineWrapper.ProgEngine
         }//Channel JniToChannel(string text)
 
         /// <summary>
-        /// Writes the format JniToChannel reads. The identity fields sid, dev, tun and tri are
+        /// Writes a channel for the engine (dev, tri and dvb in hex; the engine answers them in
+        /// decimal, as JniToChannel reads them). The identity fields sid, dev, tun and tri are
         /// always written, while other fields are written only when non-zero or non-empty, so the
         /// reader falls back to its defaults for them.
         /// </summary>

@@ -166,8 +166,10 @@ namespace CPC.Engines
             TimeSpan delta = TimeSpan.FromSeconds(Math.Round((utcTime - tss.m_UtcViewTime).TotalSeconds));
             if (!g.XtvGraph_NavChangePosition(delta, generation))
                 return false;
-            // the channel clock shows the time that is viewed
+            // the channel clock shows the time that is viewed; the listeners read the state after
+            // the seek
             CrossPlatformCpp.ChannelTime.OnTimeShiftUpdate(toLive ? DateTime.MinValue : utcTime, tss.m_UtcEngineStartTime, tss.m_UtcProviderStartTime);
+            BaseEngineCP.GraphPlaybackInfo.UpdateStaticByTimer();
             DoAfterTimeShiftStateChanged(generation);
             return true;
         }
@@ -185,6 +187,7 @@ namespace CPC.Engines
                 Log.WriteLine("Pause: refused by the engine");
                 return;
             }
+            BaseEngineCP.GraphPlaybackInfo.UpdateStaticByTimer();
             DoAfterTimeShiftStateChanged(GetStatus().m_Generation);
         }
 

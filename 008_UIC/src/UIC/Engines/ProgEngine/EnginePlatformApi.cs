@@ -908,7 +908,7 @@ namespace UIC.Engines.ProgEngine
         {
             return
                 _EnginePlatformApi.EnAPI_Scanner_ScanTransponder(
-                    url, grName, chName, freq, symbolrate, isVertPol, dvbpack.Value, s2pack.Value);
+                    url, chName, grName, freq, symbolrate, isVertPol, dvbpack.Value, s2pack.Value);
         }
 
         public override List<BaseTypes.Channel> GetChannels(int fromIndex, ref bool _lock)

@@ -208,8 +208,8 @@ namespace UIC.Engines.ProgEngine {
                         ch.m_IndexInSourceList = Tools.MyStrings.SafeToUInt16(value);
                         break;
 
-                        // Uses decimal parsing here, but JniFromChannel writes "tri" in hex
-                        // ({3:X}). If parsing fails, TryParse sets the field to 0.
+                        // The engine answers in decimal (the program writes "tri" to it in hex,
+                        // JniFromChannel). If parsing fails, TryParse sets the field to 0.
                         case "tri":
                         UInt64.TryParse(value, out ch.m_ID.m_TransponderID);
                         break;
@@ -746,6 +746,8 @@ namespace UIC.Engines.ProgEngine {
                             n = Tools.MyStrings.SafeToInt(value);
                             if (n > 0)
                                 gdl.m_List = new GraphDescription[n];
+                            for (int i = 0; i < n; i++)
+                                gdl.m_List[i] = new GraphDescription();
                             break;
                         case "cu":
                             gdl.m_CurrentGraph = new GraphID(Tools.MyStrings.SafeToInt(value));
