@@ -38,7 +38,7 @@ namespace Example
             _Host = host;
             Add("help", "the commands", a => { foreach (var kv in _Table) Say(kv.Key + " " + kv.Value.Item1); });
             Add("quit", "end the program (MainLifeCycle.DoCloseApplication)", a => UIC.MainLifeCycle._m.DoCloseApplication());
-            Add("wait", "MS: let the work of other threads run that long", a => _Host.Ui.Pump(Math.Max(1, Int(a, 500))));
+            Add("wait", "MS: let the work of other threads run that long", a => _Host.Ui.PumpFor(Math.Max(1, Int(a, 500))));
 
             // options, edition
             Add("opt", "NAME [VALUE]: read or set an option (UIOptions)", Option);
@@ -81,6 +81,7 @@ namespace Example
 
             AddFileCommands();
             AddProviderCommands();
+            AddEngineCommands();
         }
 
         public void Run(string line)
