@@ -167,6 +167,17 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void MostPopularListCountsThePlayedChannels()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "play News 2", "play News 2", "popular", "play News 2", "popular");
+            // a channel joins the list at its third play (the options' least count)
+            int p = Samples.Line(o, "> popular");
+            Assert.DoesNotContain("MostPopular", o.Substring(p, Samples.Line(o, "> play News 2", p) - p));
+            Assert.Contains("ChannelListCaption_MostPopular (1 channels)", o.Substring(p));
+        }
+
+        [Fact]
         public void PlaylistTreeIsMadeFromAFileAndKept()
         {
             string d = ExampleProcess.NewDataFolder();

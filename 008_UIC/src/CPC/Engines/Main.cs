@@ -352,6 +352,12 @@ namespace CPC.Engines
             }
             if (owner != null && owner.GetIsChannelsHistory())
                 ProgDvbCommon.ChannelsHistory._m.Add(ch, listID);
+            // a channel of the list counts a click for the most popular list
+            if (p.Node != null && p.Node.Channel != null)
+            {
+                p.Node.Channel.m_ChCounter++;
+                ChList.MostPoularTreeView.stAfterChannelClick(p.Node.Channel);
+            }
             AfterSetChannel(ch, null, p.bForceShowChannelInfo);
         }
 
