@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BaseTypes;
 using ChList.Import;
 using Providers.OTTBase;
+using Providers.Stalker.API;
 using Tools;
 
 namespace Providers.XtreamCodes
@@ -28,7 +29,7 @@ namespace Providers.XtreamCodes
 
 		protected override List<BaseImportedChannel> ParseText(string text, ref bool isrepeat)
 		{
-			JsonItems j = new JsonItems(text, null);
+			DataItems j = new DataItems(text, null);
 			if (!j.Recognized || (text ?? "").TrimStart().StartsWith("{"))
 			{
 				// An object instead of the list: the account was refused (user_info.auth 0).
@@ -41,8 +42,8 @@ namespace Providers.XtreamCodes
 				foreach (Dictionary<string, string> it in j.Items)
 				{
 					BaseImportedGroup g = new BaseImportedGroup();
-					g.ID = JsonItems.Get(it, "category_id");
-					g.Name = JsonItems.Get(it, "category_name");
+					g.ID = DataItems.GetNotNull(it, "category_id");
+					g.Name = DataItems.GetNotNull(it, "category_name");
 					if (g.ID != "")
 						m_Groups[g.ID] = g;
 				}
@@ -52,23 +53,23 @@ namespace Providers.XtreamCodes
 			}
 			foreach (Dictionary<string, string> it in j.Items)
 			{
-				string id = JsonItems.Get(it, "stream_id");
+				string id = DataItems.GetNotNull(it, "stream_id");
 				if (id == "")
 					continue;
 				BaseImportedChannel ch = new BaseImportedChannel();
 				ch.ID = new OttID(EOttIdType.Channel, id);
-				ch.Name = JsonItems.Get(it, "name");
-				ch.ChannelNumber = MyStrings.SafeToInt(JsonItems.Get(it, "num"));
-				ch.IconUrl = JsonItems.Get(it, "stream_icon");
-				ch.IsTV = JsonItems.Get(it, "stream_type") != "radio_streams";
+				ch.Name = DataItems.GetNotNull(it, "name");
+				ch.ChannelNumber = MyStrings.SafeToInt(DataItems.GetNotNull(it, "num"));
+				ch.IconUrl = DataItems.GetNotNull(it, "stream_icon");
+				ch.IsTV = DataItems.GetNotNull(it, "stream_type") != "radio_streams";
 				BaseImportedGroup g;
-				if (m_Groups.TryGetValue(JsonItems.Get(it, "category_id"), out g))
+				if (m_Groups.TryGetValue(DataItems.GetNotNull(it, "category_id"), out g))
 				{
 					ch.Group = g;
 					ch.Сategory = g.Name;
 				}
-				if (JsonItems.Get(it, "tv_archive") == "1")
-					ch.ArchiveRecordTime = TimeSpan.FromDays(Math.Max(1, MyStrings.SafeToInt(JsonItems.Get(it, "tv_archive_duration"))));
+				if (DataItems.GetNotNull(it, "tv_archive") == "1")
+					ch.ArchiveRecordTime = TimeSpan.FromDays(Math.Max(1, MyStrings.SafeToInt(DataItems.GetNotNull(it, "tv_archive_duration"))));
 				res.Add(ch);
 			}
 			return res;

@@ -4,6 +4,7 @@ using System.Text;
 using BaseTypes;
 using EPG.Data;
 using Providers.OTTBase;
+using Providers.Stalker.API;
 using Tools;
 
 namespace Providers.XtreamCodes
@@ -59,19 +60,19 @@ namespace Providers.XtreamCodes
 		{
 			if (m_Step >= m_Channels.Count)
 				return false;
-			JsonItems j = new JsonItems(text, "epg_listings");
+			DataItems j = new DataItems(text, "epg_listings");
 			if (!j.Recognized)
 				return false;
 			List<EpgEvent> events = new List<EpgEvent>();
 			foreach (Dictionary<string, string> it in j.Items)
 			{
 				long start, stop;
-				if (!long.TryParse(JsonItems.Get(it, "start_timestamp"), out start) || !long.TryParse(JsonItems.Get(it, "stop_timestamp"), out stop) || stop <= start)
+				if (!long.TryParse(DataItems.GetNotNull(it, "start_timestamp"), out start) || !long.TryParse(DataItems.GetNotNull(it, "stop_timestamp"), out stop) || stop <= start)
 					continue;
 				EpgEvent e = new EpgEvent();
 				e.UtcTime = DateTimeOffset.FromUnixTimeSeconds(start).UtcDateTime;
 				e.Duration = TimeSpan.FromSeconds(stop - start);
-				e.Strings.Add(m_LanguageID, new EpgEventText(FromBase64(JsonItems.Get(it, "title")), FromBase64(JsonItems.Get(it, "description"))));
+				e.Strings.Add(m_LanguageID, new EpgEventText(FromBase64(DataItems.GetNotNull(it, "title")), FromBase64(DataItems.GetNotNull(it, "description"))));
 				events.Add(e);
 			}
 			if (events.Count > 0)

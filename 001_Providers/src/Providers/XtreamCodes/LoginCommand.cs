@@ -1,4 +1,5 @@
 using Providers.OTTBase;
+using Providers.Stalker.API;
 
 namespace Providers.XtreamCodes
 {
@@ -20,7 +21,7 @@ namespace Providers.XtreamCodes
 
 		protected override Session ParseResult(string text, out string err)
 		{
-			JsonItems j = new JsonItems(text, "no items");
+			DataItems j = new DataItems(text, "no items");
 			string auth;
 			if (!j.Recognized || !j.Top.TryGetValue("auth", out auth))
 			{

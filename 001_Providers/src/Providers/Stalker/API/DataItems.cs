@@ -5,10 +5,10 @@ using Tools;
 namespace Providers.Stalker.API
 {
 	/// <summary>
-	/// The objects of one array of a portal answer (for example "data" of
-	/// {"js":{"total_items":..,"data":[{..},..]}}) as field maps: scalar fields as they are, arrays
-	/// of scalars joined with ','; objects nested in an item are skipped. Scalars outside the
-	/// items go to Top.
+	/// The objects of one array of a portal's or a panel's answer (for example "data" of
+	/// {"js":{"total_items":..,"data":[{..},..]}}; arrayName null: the top-level array) as field
+	/// maps: scalar fields as they are, arrays of scalars joined with ','; objects nested in an
+	/// item are skipped. Scalars outside the items go to Top under their innermost name.
 	/// </summary>
 	class DataItems
 	{
@@ -21,7 +21,7 @@ namespace Providers.Stalker.API
 
 		internal DataItems(string text, string arrayName)
 		{
-			JsonReader r = new JsonReader(text);
+			JsonReader r = new JsonReader(text ?? "");
 			Dictionary<string, string> item = null;
 			List<bool> containers = new List<bool>();
 			int itemDepth = -1;
@@ -35,7 +35,8 @@ namespace Providers.Stalker.API
 					case JsonReader.EToken.StartObject:
 					case JsonReader.EToken.StartArray:
 						containers.Add(r.Token == JsonReader.EToken.StartArray);
-						if (r.Token == JsonReader.EToken.StartObject && item == null && r.PropertyName == arrayName && containers.Count > 1 && containers[containers.Count - 2])
+						if (r.Token == JsonReader.EToken.StartObject && item == null && containers.Count > 1 && containers[containers.Count - 2]
+							&& (arrayName == null ? containers.Count == 2 : r.PropertyName == arrayName))
 						{
 							item = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 							itemDepth = containers.Count;
@@ -48,7 +49,8 @@ namespace Providers.Stalker.API
 							Items.Add(item);
 							item = null;
 						}
-						containers.RemoveAt(containers.Count - 1);
+						if (containers.Count > 0)
+							containers.RemoveAt(containers.Count - 1);
 						break;
 					case JsonReader.EToken.String:
 					case JsonReader.EToken.NotString:
@@ -85,6 +87,15 @@ namespace Providers.Stalker.API
 		{
 			string s;
 			return item.TryGetValue(key, out s) ? s : "";
+		}
+
+		/// <summary>
+		/// Get, with a JSON null as "".
+		/// </summary>
+		internal static string GetNotNull(Dictionary<string, string> item, string key)
+		{
+			string s = Get(item, key);
+			return s == "null" ? "" : s;
 		}
 	}
 }
