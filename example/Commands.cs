@@ -51,7 +51,6 @@ namespace Example
             Add("bind", "COMMAND KEY: bind a key to an action (KEY Unknown: none)", Bind);
             Add("keys-save", "save the key bindings (ActionsManager.Save)", a => { ActionsManager._m.Save(); Say("keys saved"); });
             Add("keys-load", "load the key bindings (ActionsManager.Reload)", a => { ActionsManager._m.Reload(); Say("keys loaded"); });
-            Add("key", "KEY: press a key (MainUIManager.DispatchKeyEvent, actions by key code)", Key);
             Add("cmd", "/ACTION[:PARAM]/...: run actions by command line (ActionsManager.ExecuteCommandLine)", a => Say("command line " + (ActionsManager._m.ExecuteCommandLine(a, false) ? "done" : "refused")));
             Add("engine", "what the engine (stand-in) holds", a => EngineState());
 
@@ -70,15 +69,8 @@ namespace Example
             Add("open", "PANEL [MENUMODE]: open a panel (ELeftPanelMode, EMenuMode)", Open);
             Add("back", "back (menu history)", a => { MainUIManager._m.IUIMainApi_Back(EBackType.Normal); Mode(); });
             Add("mode", "the panels shown now", a => Mode());
-            Add("select", "N: click item N of the menu shown", Select);
 
-            // dialogs
-            Add("ok", "answer the dialog: OK", a => Answer(d => d.Ok));
-            Add("custom", "answer the dialog: its custom button", a => Answer(d => d.Custom));
-            Add("cancel", "answer the dialog: cancel", a => _Host.CloseDialog(true));
-            Add("choose", "N: answer the list dialog with item N", a => { var d = Take(); if (d != null && d.Choose != null) d.Choose(Int(a, -1)); });
-            Add("path", "P: answer the folder or file dialog", a => { var d = Take(); if (d != null && d.Path != null) d.Path(a); });
-
+            AddInputCommands();
             AddFileCommands();
             AddProviderCommands();
             AddEngineCommands();
@@ -95,9 +87,6 @@ namespace Example
                 Say("unknown command " + name + " (help lists them)");
                 return;
             }
-            // a dialog waits only for its answer; another command closes it with its default
-            if (_Host.Pending != null && name != "ok" && name != "custom" && name != "cancel" && name != "choose" && name != "path")
-                _Host.CloseDialog(true);
             try
             {
                 c.Item2(args);
@@ -120,29 +109,6 @@ namespace Example
             int i = args.IndexOf(' ');
             rest = i < 0 ? "" : args.Substring(i + 1).Trim();
             return i < 0 ? args : args.Substring(0, i);
-        }
-
-        ConsoleHost.PendingDialog Take()
-        {
-            ConsoleHost.PendingDialog d = _Host.Pending;
-            _Host.Pending = null;
-            if (d == null)
-                Say("no dialog is open");
-            return d;
-        }
-
-        void Answer(Func<ConsoleHost.PendingDialog, Action> button)
-        {
-            ConsoleHost.PendingDialog d = Take();
-            if (d == null)
-                return;
-            Action a = button(d);
-            if (a == null)
-            {
-                Say("[dialog closed] " + d.Caption);
-                return;
-            }
-            a();
         }
 
         #region options
@@ -241,15 +207,6 @@ namespace Example
             }
             a.SetBindUserKeyAndUpdateCodes(ParseKey(key), a.BindKey_OS, a.RcKey);
             Say(a.GetECommandString() + ": key " + a.BindUserKey);
-        }
-
-        void Key(string args)
-        {
-            MyKeycode k = ParseKey(args);
-            bool toOS;
-            bool done = MainUIManager._m.DispatchKeyEvent(k, true, false, 0, null, out toOS);
-            MainUIManager._m.DispatchKeyEvent(k, false, false, 0, null, out toOS);
-            Say("key " + k + (done ? " handled" : " not handled") + (toOS ? " (left to the system)" : ""));
         }
 
         void EngineState()
@@ -374,6 +331,15 @@ namespace Example
                 + ", video " + MainUIManager._m.IUIMainApi_VideoPanel_GetMode());
         }
 
+        /// <summary>
+        /// The caption over the left panel, as the screen shows it.
+        /// </summary>
+        string MenuCaption()
+        {
+            Xamarin.Forms.Label l = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<Xamarin.Forms.Label>(_Host.Layout._LeftPanel.Descendants()), x => x.AutomationId == "caption");
+            return l == null ? null : l.Text;
+        }
+
         void Open(string args)
         {
             string sub;
@@ -381,18 +347,6 @@ namespace Example
             ELeftPanelMode m = (ELeftPanelMode)Enum.Parse(typeof(ELeftPanelMode), panel, true);
             MenuPanelInitParams p = sub.Length > 0 ? new MenuPanelInitParams((EMenuMode)Enum.Parse(typeof(EMenuMode), sub, true)) : new MenuPanelInitParams();
             MainUIManager._m.IUIMainApi_SwitchMode(m, EVideoPanelMode.NoChange, p);
-        }
-
-        void Select(string args)
-        {
-            int i = Int(args, -1);
-            List<CPC.UI.MenuPanels.MenuPanelItem> items = _Host.Views.MenuItems;
-            if (i < 0 || i >= items.Count)
-            {
-                Say("no item " + args);
-                return;
-            }
-            items[i].OnClick(i);
         }
 
         #endregion

@@ -15,14 +15,16 @@ using UIC.Engines.ProgEngine.UIPlayerForProgEngine;
 using UIC.PopupDialogs;
 using UIC.UIManager;
 using EngineStandIn;
+using FormsPlatformStandIn;
+using ProgFTV.MainForm;
+using Xamarin.Forms;
 
 namespace Example
 {
     /// <summary>
     /// The owner services of the program (CpcApi.ICpcOwnerApi, UicApi.IUicOwnerApi) as plain
-    /// console services: what a UI would show is printed; a dialog waits for the next command
-    /// (ok / cancel / custom / choose N / path P) and any other command closes it with its
-    /// default button (cancel).
+    /// console services; the views, panels and dialogs are those of the program's Xamarin.Forms
+    /// shell (ProgFTV), on Xamarin.Forms' platform stand-in, and the screen is printed from them.
     /// </summary>
     public class ConsoleHost : CpcApi.ICpcOwnerApi, UicApi.IUicOwnerApi, MainUIManager.IDispatchKeyEventBack
     {
@@ -31,7 +33,9 @@ namespace Example
         public readonly EngineStandInApi Engine = new EngineStandInApi();
         public readonly ConsoleEngines Engines;
         public readonly ConsoleOs Os = new ConsoleOs();
-        public readonly ConsoleViewCreator Views = new ConsoleViewCreator();
+        public readonly FormsFocus Focus = new FormsFocus();
+        public PanelsLayoutManagerForms Layout;
+        public ConsoleScreen Screen;
         public bool Closed = false;
         ELockOrientation _Orientation = ELockOrientation.None;
 
@@ -47,7 +51,18 @@ namespace Example
         }
 
         /// <summary>
-        /// Hands the folder, the package and the services to the program's start.
+        /// Sets Xamarin.Forms' platform (its stand-in) and makes the shell's main form.
+        /// </summary>
+        public void CreateMainForm()
+        {
+            Device.PlatformServices = new FormsPlatformServices(Ui.Post, () => Ui.IsUiThread);
+            Layout = new PanelsLayoutManagerForms();
+            Focus.Attach(Layout._RootLayout);
+            Screen = new ConsoleScreen(Layout, Focus);
+        }
+
+        /// <summary>
+        /// Hands the folder, the package, the services and the shell's panels to the program's start.
         /// </summary>
         public void Start(string package, string app, string longName)
         {
@@ -58,178 +73,61 @@ namespace Example
             p.CpcOwner = this;
             p.UicOwner = this;
             p.Activity = this;
-            p.LeftMenuPanelManager = new ConsoleLeftMenuPanelManager(Views);
-            p.VideoPanelManager = new ConsoleVideoPanelManager();
-            p.ChannelSearchManager = new ConsoleChannelSearchManager();
-            p.OSDManager = new ConsoleOsdManager();
-            p.LeftMenuPanelCaption = new ConsoleMenuCaption();
+            p.LeftMenuPanelManager = Layout.LeftMenuPanelManager;
+            p.VideoPanelManager = Layout.VideoPanelManager;
+            p.ChannelSearchManager = Layout.ChannelSearchManager;
+            p.PanelsLayout = Layout;
+            p.OSDManager = Layout.OSDManager;
+            p.LeftMenuPanelCaption = Layout.LeftMenuPanelCaption;
             p.Store = new StoreStandIn.StoreStandInManager();
             MainLifeCycle._m.Start(p);
         }
 
-        #region dialogs
-
-        /// <summary>
-        /// The dialog waiting for its answer, or null.
-        /// </summary>
-        public class PendingDialog
-        {
-            public string Caption;
-            public Action Ok;
-            public Action Custom;
-            public Action Cancel;
-            public Action<int> Choose;
-            public Action<string> Path;
-        }
-
-        public PendingDialog Pending;
-
-        void Show(PendingDialog d, string caption, string text, IList<string> items, int current, string buttons)
-        {
-            if (Pending != null)
-                CloseDialog(false);
-            StringBuilder sb = new StringBuilder();
-            sb.Append("[dialog] ").Append(string.IsNullOrEmpty(caption) ? "" : caption);
-            if (!string.IsNullOrEmpty(text))
-                sb.Append(string.IsNullOrEmpty(caption) ? "" : ": ").Append(text.Replace("\n", " / "));
-            Say(sb.ToString());
-            if (items != null)
-                for (int i = 0; i < items.Count; i++)
-                    Say(string.Format("  {0}{1}. {2}", i == current ? "*" : " ", i, items[i]));
-            Say("  (" + buttons + ")");
-            d.Caption = caption;
-            Pending = d;
-        }
-
-        /// <summary>
-        /// The default button: the dialog closes without its action.
-        /// </summary>
-        public void CloseDialog(bool say)
-        {
-            PendingDialog d = Pending;
-            Pending = null;
-            if (d == null)
-                return;
-            if (say)
-                Say("[dialog closed] " + (d.Caption ?? ""));
-            if (d.Cancel != null)
-                d.Cancel();
-        }
+        #region dialogs (the shell's dialog layer)
 
         public void PopupBaseUIElemetsDlg(EUIElementsDialogID id, DialogParams p)
         {
-            PopupUIElemetsBaseContext ctx = PopupUIElemetsBaseContext.Create(id, p);
-            string caption = p.Caption;
-            if (ctx != null)
-            {
-                try
-                {
-                    ctx.InitElemets(new UIC.UIElemetModels.MyBundle(), Views.BeginPage(), new DialogOwner(this));
-                    if (string.IsNullOrEmpty(caption))
-                        caption = ctx.GetCaption();
-                }
-                catch (Exception e)
-                {
-                    Say("[dialog views] " + Program.ErrorText(e));
-                }
-            }
-            PendingDialog d = new PendingDialog();
-            if (ctx != null)
-            {
-                d.Ok = () => ctx.DoSelfOK(false);
-                d.Cancel = () => ctx.OnCancel();
-                if (ctx.GetCustomButtomCaptionOrNull() != null)
-                    d.Custom = () => ctx.DoCustomButton();
-            }
-            else
-            {
-                d.Ok = p.OKEvent == null ? null : new Action(() => p.OKEvent());
-                d.Custom = p.CustomEvent == null ? null : new Action(() => p.CustomEvent());
-            }
-            string texts = Views.RenderText();
-            Show(d, id.ToString() + (string.IsNullOrEmpty(caption) ? "" : " " + caption), string.IsNullOrEmpty(texts) ? p.Text : texts, null, -1,
-                d.Custom != null ? "ok / custom / cancel" : "ok / cancel");
-        }
-
-        class DialogOwner : IPopupPopupUIElemetsContextOwner
-        {
-            readonly ConsoleHost _Host;
-            public DialogOwner(ConsoleHost h) { _Host = h; }
-            public void IPopupPopupUIElemetsContextOwner_Close()
-            {
-                _Host.Pending = null;
-                Say("[dialog closed]");
-            }
+            Layout.Dialogs.PopupBaseUIElemetsDlg(id, p);
         }
 
         public void MessageBox_WithCustom(string caption, string text, CpcApi.SimpleHandler evOk, string custom, CpcApi.SimpleHandler evCustom)
         {
-            PendingDialog d = new PendingDialog();
-            d.Ok = evOk == null ? null : new Action(() => evOk());
-            d.Custom = evCustom == null ? null : new Action(() => evCustom());
-            Show(d, caption, text, null, -1, "ok / custom: " + custom + " / cancel");
+            Layout.Dialogs.MessageBox_WithCustom(caption, text, evOk, custom, evCustom);
         }
 
         public void MessageBox_List(List<string> list, int current, string caption, CpcApi.SelectItemEventHandler ev)
         {
-            PendingDialog d = new PendingDialog();
-            d.Choose = i => ev(i);
-            Show(d, caption, null, list, current, "choose N / cancel");
+            Layout.Dialogs.MessageBox_List(list, current, caption, ev);
         }
 
         public void MessageBox_Chromecast(List<ChromecastDeviceInfo> list, int current, string caption, CpcApi.SelectShromecastItemEventHandler ev)
         {
-            List<string> names = new List<string>();
-            foreach (ChromecastDeviceInfo c in list)
-                names.Add(c.Name);
-            PendingDialog d = new PendingDialog();
-            d.Choose = i => ev(list, i);
-            Show(d, caption, null, names, current, "choose N / cancel");
+            Layout.Dialogs.MessageBox_Chromecast(list, current, caption, ev);
         }
 
         public void ShowCustomListDlg(List<string> list, int current, string caption, CpcApi.SelectItemEventHandler onSelect, bool notReturnFocusAfterSelect = false)
         {
-            MessageBox_List(list, current, caption, onSelect);
+            Layout.Dialogs.MessageBox_List(list, current, caption, onSelect);
         }
 
         public void SelectFolder(string folder, UicApi.SelectFolderEventHandler SelectFolderEvent)
         {
-            PendingDialog d = new PendingDialog();
-            d.Path = s => SelectFolderEvent(s);
-            Show(d, "Select folder", folder, null, -1, "path P / cancel");
+            Layout.Dialogs.SelectFolder(folder, SelectFolderEvent);
         }
 
         public void SelectFileDlg(string folder, string extMask, UicApi.SelectFolderEventHandler SelectChannelEvent, bool notReturnFocusAfterSelect = false)
         {
-            PendingDialog d = new PendingDialog();
-            d.Path = s => SelectChannelEvent(s);
-            Show(d, "Select file " + extMask, folder, null, -1, "path P / cancel");
+            Layout.Dialogs.SelectFileDlg(folder, extMask, SelectChannelEvent);
         }
 
         public void ShowChannelSelectionDlg(ChannelID chID, UicApi.SelectChannelEventHandler SelectChannelEvent)
         {
-            List<Channel> channels = new List<Channel>();
-            ChList.ChannelTree tree = ChList.ChannelList._m == null ? null : ChList.ChannelList._m.GetCurrentTree();
-            if (tree != null)
-                foreach (ChList.Node n in tree)
-                    if (n.Channel != null)
-                        channels.Add(n.Channel);
-            List<string> names = new List<string>();
-            int cur = -1;
-            for (int i = 0; i < channels.Count; i++)
-            {
-                names.Add(channels[i].m_Caption);
-                if (channels[i].m_ID.CompareIDes(chID) == 0)
-                    cur = i;
-            }
-            PendingDialog d = new PendingDialog();
-            d.Choose = i => SelectChannelEvent(channels[i].m_ID);
-            Show(d, "Select channel", null, names, cur, "choose N / cancel");
+            Layout.Dialogs.ShowChannelSelectionDlg(chID, SelectChannelEvent);
         }
 
         public void MessageBox_Tooltip(string text)
         {
-            Say("[tooltip] " + text);
+            Layout.Dialogs.MessageBox_Tooltip(text);
         }
 
         #endregion
@@ -410,7 +308,7 @@ namespace Example
 
         public void ApplyTheme()
         {
-            Say("[ui] theme " + UIOptions.ColorScheme);
+            Layout.ApplyTheme();
         }
 
         public void ApplySkin()
@@ -425,6 +323,7 @@ namespace Example
 
         public void FocusToBackButton()
         {
+            Layout.LeftMenuPanelCaption.FocusToBackButton();
         }
 
         public ELockOrientation GetLockOrientation()
@@ -499,11 +398,12 @@ namespace Example
 
         public PlaybackPanelManager.IPlaybackPanelBase CreatePlaybackPanel(bool isRadio)
         {
-            return new ConsolePlaybackPanel(isRadio);
+            return Layout.CreatePlaybackPanel(isRadio);
         }
 
         public void BackgroudManager_OnChangeMode(CPC.UI.EVideoPanelMode mode)
         {
+            Layout.OnChangeMode(mode);
         }
 
         public bool MultiWindow_IsSupported()
@@ -531,20 +431,17 @@ namespace Example
 
         public bool DispatchKeyEvent_IsTextInFocus()
         {
-            return false;
+            return Focus.Focused is Entry;
         }
 
         public bool DispatchKeyEvent_NotFocused()
         {
-            return false;
+            return Focus.Focused == null;
         }
 
         public bool DispatchKeyEvent_TryHideMessageBoxes()
         {
-            if (Pending == null)
-                return false;
-            CloseDialog(true);
-            return true;
+            return Layout.Dialogs.TryHideMessageBoxes();
         }
 
         #endregion

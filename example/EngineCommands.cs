@@ -207,20 +207,17 @@ namespace Example
                     signal.Add(st == null ? tr + ": no state" : string.Format("{0}: {1}, level {2}, quality {3}, {4}", tr,
                         st.Signal.m_bSignalLockedOrMinus > 0 ? "locked" : "no signal", st.Signal.m_LevelOrBufferingPercent, st.Signal.m_QualityOrMinus, st.Signal.m_NetworkStatus));
             };
-            ConsoleLeftMenuPanelManager menu = (ConsoleLeftMenuPanelManager)MainUIManager.LeftMenuPanelManager;
-            ConsoleMenuCaption caption = (ConsoleMenuCaption)MainUIManager.LeftMenuPanelCaptionModel;
-            caption.LastCaption = null;
             MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.ChannelSearching, EVideoPanelMode.NoneNone, new MenuPanelInitParams(prov));
             string finished = CPC.Loc.GetString("Scanner_Finished");
             DateTime end = DateTime.UtcNow.AddSeconds(30);
-            while (caption.LastCaption != finished && DateTime.UtcNow < end)
+            while (MenuCaption() != finished && DateTime.UtcNow < end)
                 _Host.Ui.PumpFor(20);
             lock (signal)
                 foreach (string s in signal)
                     Say("  " + s);
+            _Host.Screen.PrintIfChanged();
             // OK puts what was found into the lists
-            if (menu.Page != null)
-                menu.Page.DoSelfOK(false);
+            PressButton("OK");
             ListTrees();
         }
 

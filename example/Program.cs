@@ -40,6 +40,7 @@ namespace Example
             if (air != null)
                 host.Engine.Air.Load(File.ReadAllText(air));
             host.Ui.Attach();
+            host.CreateMainForm();
             try
             {
                 host.Start(package, app, longName);
@@ -50,6 +51,8 @@ namespace Example
                 return 1;
             }
             Console.WriteLine("ready (data " + host.DataPath + ")");
+            host.Ui.Pump(0);
+            host.Screen.PrintIfChanged();
 
             // standard input is read on its own thread so that the UI thread keeps running the
             // work that engines and timers post to it
@@ -80,6 +83,8 @@ namespace Example
                 Console.WriteLine("> " + line);
                 commands.Run(line);
                 host.Ui.Pump(0);
+                if (!host.Closed)
+                    host.Screen.PrintIfChanged();
             }
             return 0;
         }

@@ -172,7 +172,7 @@ namespace Example
         void ShowPage()
         {
             if (PageError() != null)
-                Say("[page] " + string.Join(" / ", _Host.Views.RenderLines()) + ", error: " + PageError());
+                Say("[page] error: " + PageError());
         }
 
         static string PageError()

@@ -138,8 +138,8 @@ namespace Backend.Tests
             string file = Path.Combine(d, "file");
             File.WriteAllText(file, "");
             string o = Run("play News 2", "rec path " + Path.Combine(file, "records"), "rec start", "rec path /proc", "rec start");
-            Assert.Contains("Caption_Error: Record_ErrorRecord_AccessError / " + Path.Combine(file, "records"), o);
-            Assert.Contains("Caption_Error: Record_Error / /proc/News 2 ", o);
+            Assert.Contains("Record_ErrorRecord_AccessError / " + Path.Combine(file, "records"), o);
+            Assert.Contains("Record_Error / /proc/News 2 ", o);
             Assert.DoesNotContain("recording ", o);
         }
 
@@ -211,8 +211,8 @@ namespace Backend.Tests
         public void ChannelThatCannotBePlayedIsAnsweredWithTheTypeMessage()
         {
             string o = Run("play " + Film, "playing");
-            Assert.Contains("[dialog] Caption_Error: Type not supported Msg", o);
-            Assert.Contains("custom: Short manual", o);
+            Assert.Contains("Type not supported Msg", o);
+            Assert.Contains("<Short manual>", o);
             Assert.Contains("state error", o);
         }
     }

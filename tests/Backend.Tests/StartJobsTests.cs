@@ -84,7 +84,7 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string o = ExampleProcess.Run(d, null, "open Options_UI", "back");
-            int page = o.IndexOf("[menu] Options_UI");
+            int page = o.IndexOf("Options_UserInterface");
             Assert.True(page > 0, o);
             Assert.Contains("panels: menu Menu MainMenu", o.Substring(page));
         }

@@ -23,7 +23,6 @@ namespace ChList
             File,
             List,
             Menu,
-            MenuFolder,
             Pan,
             Transponder,
             // Kinds the UI lists show besides channels and folders.
@@ -32,7 +31,9 @@ namespace ChList
             Media,
             Track,
             KTChannel,
-            WSChannel
+            WSChannel,
+            // The channel list page names a folder MenuFolder.
+            MenuFolder = Folder
         }
 
         private Channel m_Channel = null;

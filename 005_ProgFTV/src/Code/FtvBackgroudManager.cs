@@ -58,7 +58,7 @@ namespace ProgFTV.Code
             // With no video panel mode the backdrop sits behind the left panel only; otherwise TV
             // playback gets the full-screen layer and other playback the root.
             EUseBackground nw =EUseBackground.Left;
-            if (v != CPC.UI.EVideoPanelMode.None)
+            if (v != CPC.UI.EVideoPanelMode.NoneExt && v != CPC.UI.EVideoPanelMode.NoneNone)
             {
                 nw = UIC.UIManager.PlaybackPanelManager._m.IsTvPlayback ? EUseBackground.LeftAndRight : EUseBackground.Root;
             }
@@ -93,7 +93,7 @@ namespace ProgFTV.Code
             }
             switch(CPC.UIOptions.ColorScheme)
             {
-                case CPC.UIOptions.EColorScheme.PremiumGray:
+                case CPC.UIOptions.EColorScheme.Grey:
                     return 0xE0;
             }
 
@@ -112,7 +112,7 @@ namespace ProgFTV.Code
 
             switch (CPC.UIOptions.ColorScheme)
             {
-                case CPC.UIOptions.EColorScheme.PremiumGray:
+                case CPC.UIOptions.EColorScheme.Grey:
                     return 0xE0;
             }
 
@@ -146,26 +146,26 @@ namespace ProgFTV.Code
 
                 switch (CPC.UIOptions.ColorScheme)
                 {
-                    case CPC.UIOptions.EColorScheme.Gray:
+                    case CPC.UIOptions.EColorScheme.Black:
                         clr0 = Xamarin.Forms.Color.FromRgba(48, 48, 48, tr);
                         clr1 = Xamarin.Forms.Color.FromRgba(30, 30, 30, tr);
                         clr2 = Xamarin.Forms.Color.FromRgba(6, 6, 6, tr);
                         break;
 
                     // Premium Gray 
-                    case CPC.UIOptions.EColorScheme.PremiumGray:
+                    case CPC.UIOptions.EColorScheme.Grey:
                         clr0 = Xamarin.Forms.Color.FromRgba(96, 96, 96, tr);
                         clr1 = Xamarin.Forms.Color.FromRgba(61, 61, 61, tr);
                         clr2 = Xamarin.Forms.Color.FromRgba(11, 11, 11, tr);
                         break;
 
-                    case CPC.UIOptions.EColorScheme.RedSea:
+                    case CPC.UIOptions.EColorScheme.Red:
                         clr0 = Xamarin.Forms.Color.FromRgba(200, 116, 115, tr);
                         clr1 = Xamarin.Forms.Color.FromRgba(168, 50, 49, tr);
                         clr2 = Xamarin.Forms.Color.FromRgba(113, 35, 34, tr);
                         break;
 
-                    case CPC.UIOptions.EColorScheme.GreenSea:
+                    case CPC.UIOptions.EColorScheme.Green:
                         clr0 = Xamarin.Forms.Color.FromRgba(0, 136, 64, tr);
                         clr1 = Xamarin.Forms.Color.FromRgba(1, 82, 37, tr);
                         clr2 = Xamarin.Forms.Color.FromRgba(2, 38, 11, tr);
@@ -244,7 +244,7 @@ namespace ProgFTV.Code
                         {
                             // A relative image name is resolved against the skin folder; an empty
                             // value clears the image.
-                            FtvBackgroudManager.g_BackImageFileName = Path.Combine(SkinManager.SkinFolder, FtvBackgroudManager.g_BackImageFileName);
+                            FtvBackgroudManager.g_BackImageFileName = Path.Combine(SkinManager.g_SkinFolder, FtvBackgroudManager.g_BackImageFileName);
                         }
                     }
                     return true;

@@ -5,7 +5,7 @@ using System.Drawing;
 using ProgFTV.MyViews;
 using CPC.Engines;
 using static ProgFTV.UIElements.Scaner.ScannerLayoutView;
-using MeldaTraCommon;
+using ProgDvbCommon;
 
 namespace ProgFTV.UIElements.Teletext
 {
@@ -82,7 +82,7 @@ namespace ProgFTV.UIElements.Teletext
     /// <summary>
     /// Wraps the native teletext renderer and sizes it to the screen once it has been created.
     /// </summary>
-    class TeletextRenderView2 : ITeletextRenderView
+    class TeletextRenderView2 : ITeletextRenderView, UIC.Teletext.ITeletextRenderView
     {
         public MyViews.NativeTeletextRenderer Render;
         TeletextRenderModel _Panel;
@@ -112,6 +112,11 @@ namespace ProgFTV.UIElements.Teletext
         public void OnDestory()
         {
             Render.OnDestroy();
+        }
+
+        public bool IsFirstRendered()
+        {
+            return Render.IsFirstRendered;
         }
 
         public void AfterCreate()

@@ -45,6 +45,11 @@ namespace CPC.UI
             get { return ScreenHeightPixels / Density; }
         }
 
+        public static float PixelsToDip(float pixels)
+        {
+            return pixels / Density;
+        }
+
         public static bool IsPortret
         {
             get { return ScreenHeightPixels > ScreenWidthPixels; }

@@ -1,0 +1,59 @@
+using CPC.Actions;
+using UIC.UIManager;
+using Xamarin.Forms;
+
+namespace ProgFTV.MainForm
+{
+    /// <summary>
+    /// The search line over the channel list: shown while a search runs; what is typed into it
+    /// searches the list (by number when it began with a digit).
+    /// </summary>
+    public class ChannelSearchManagerForms : ChannelSearchManager
+    {
+        readonly Entry _Text = new Entry() { AutomationId = "search", IsVisible = false };
+
+        public ChannelSearchManagerForms(StackLayout place)
+        {
+            place.Children.Add(_Text);
+            _Text.TextChanged += (s, e) =>
+            {
+                if (_SearchMode != ESearchMode.Disabled)
+                    OnTextChanged();
+            };
+        }
+
+        public override bool IsSeachModeVisible()
+        {
+            return _SearchMode != ESearchMode.Disabled;
+        }
+
+        public override void SwitchSearchModeView(ESearchMode mode, MyKeycode key)
+        {
+            _SearchMode = mode;
+            _Text.IsVisible = mode != ESearchMode.Disabled;
+            if (mode == ESearchMode.Disabled)
+                _Text.Text = "";
+            else
+                _Text.Focus();
+        }
+
+        /// <summary>
+        /// The key that began the search is its first character.
+        /// </summary>
+        public override void OnSearchButton2(MyKeycode key, object KeyEvent)
+        {
+            bool digit = key >= MyKeycode.Num0 && key <= MyKeycode.Num9;
+            if (_SearchMode == ESearchMode.Disabled)
+                SwitchSearchModeView(digit ? ESearchMode.RcChannelNumbers : ESearchMode.NormalChars, key);
+            if (digit)
+                _Text.Text += (char)('0' + (key - MyKeycode.Num0));
+            else if (key >= MyKeycode.A && key <= MyKeycode.Z)
+                _Text.Text += (char)('a' + (key - MyKeycode.A));
+        }
+
+        protected override string GetText()
+        {
+            return _Text.Text ?? "";
+        }
+    }
+}

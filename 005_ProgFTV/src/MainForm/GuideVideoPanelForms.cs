@@ -1,0 +1,70 @@
+using BaseTypes;
+using ChList;
+using CPC.UI;
+using EPG;
+using EPG.Data;
+using UIC.UIManager;
+using Xamarin.Forms;
+
+namespace ProgFTV.MainForm
+{
+    /// <summary>
+    /// The guide page: one row per channel of the current list with its current and next guide
+    /// event; a tap plays the channel.
+    /// </summary>
+    public class GuideVideoPanelForms : BaseVideoPanel
+    {
+        public readonly StackLayout Root = new StackLayout() { AutomationId = "guide" };
+
+        public override void AfterCreatePanel()
+        {
+            Fill();
+        }
+
+        public override void SendVideoPanelCommand(EVideoPanelsCommands cmd)
+        {
+            switch (cmd)
+            {
+                case EVideoPanelsCommands.Now:
+                case EVideoPanelsCommands.Epg_UpdateZoom:
+                case EVideoPanelsCommands.Epg_UpdateDescription:
+                case EVideoPanelsCommands.UpdateEpgAfterSetLanguage:
+                    Fill();
+                    break;
+            }
+        }
+
+        void Fill()
+        {
+            Root.Children.Clear();
+            ChannelTree tree = ChannelList._m.GetCurrentTree();
+            if (tree == null)
+                return;
+            foreach (Node node in tree)
+            {
+                if (node.Channel == null)
+                    continue;
+                Label row = new Label() { Text = node.Channel.m_Caption + " - " + Event(node.Channel, EEventOrder.Current) + " / " + Event(node.Channel, EEventOrder.Next) };
+                TapGestureRecognizer tap = new TapGestureRecognizer();
+                tap.Tapped += (s, e) => CPC.Engines.Main.SetCurrentChannel(new CPC.Engines.SetChannelParams(node, true));
+                row.GestureRecognizers.Add(tap);
+                Root.Children.Add(row);
+            }
+        }
+
+        /// <summary>
+        /// "HH:mm-HH:mm caption" of the channel's event in that order now, "-" without one.
+        /// </summary>
+        static string Event(Channel ch, EEventOrder order)
+        {
+            EpgChannel ec = EpgInstance.MainStorage.GetEpgChannel(ch);
+            if (ec == null)
+                return "-";
+            lock (ec)
+            {
+                EpgEvent ev = ec.unsafeGetEventByOrder(order, System.DateTime.UtcNow);
+                return ev == null ? "-" : ev.UtcTime.ToLocalTime().ToString("HH:mm") + "-" + ev.UtcEndTime.ToLocalTime().ToString("HH:mm") + " " + ev.GetDefaultCaption(CPC.Loc.DefaultLanguageID);
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using CPC.UI;
+using UIC.UIManager;
+
+namespace ProgFTV.MainForm
+{
+    /// <summary>
+    /// The page of the video modes: no view of its own (the playback panel under it shows the
+    /// picture); the equalizer command opens the OSD's equalizer.
+    /// </summary>
+    public class PlainVideoPanelForms : BaseVideoPanel
+    {
+        public override void SendVideoPanelCommand(EVideoPanelsCommands cmd)
+        {
+            if (cmd == EVideoPanelsCommands.Equalizer)
+                UIC.OSD.OSDManager._m.ShowEqualizarPanel();
+        }
+    }
+}
