@@ -74,7 +74,19 @@ namespace Example
             AddFileCommands();
             AddProviderCommands();
             AddEngineCommands();
+            AddSourceCommands();
+            AddVodCommands();
+            AddSchedulerCommands();
+            AddScanCommands();
+            AddPageCommands();
         }
+
+        // the commands of each job area, in their own files
+        partial void AddSourceCommands();
+        partial void AddVodCommands();
+        partial void AddSchedulerCommands();
+        partial void AddScanCommands();
+        partial void AddPageCommands();
 
         public void Run(string line)
         {

@@ -141,12 +141,29 @@ namespace Example
             return "{" + (Targets.Count - 1) + "}" + (v.IsFocused ? ">" : "");
         }
 
-        string Line(Element e)
+        /// <summary>
+        /// The text an element shows, without numbers and marks.
+        /// </summary>
+        public string TextOf(Element e)
+        {
+            return Line(e, false);
+        }
+
+        /// <summary>
+        /// The element on the screen that shows that text (else the first that shows it in its text).
+        /// </summary>
+        public VisualElement Find(string text)
+        {
+            VisualElement v = Targets.FirstOrDefault(t => TextOf(t).Trim('<', '>', ' ') == text);
+            return v ?? Targets.FirstOrDefault(t => TextOf(t).Contains(text));
+        }
+
+        string Line(Element e, bool marks = true)
         {
             VisualElement v = e as VisualElement;
             if (v != null && !v.IsVisible)
                 return "";
-            string mark = Mark(v);
+            string mark = marks ? Mark(v) : "";
             string s;
             if (e is Label)
             {
@@ -171,7 +188,7 @@ namespace Example
                 List<string> parts = new List<string>();
                 foreach (Element c in ((IElementController)e).LogicalChildren)
                 {
-                    string p = Line(c);
+                    string p = Line(c, marks);
                     if (p.Length > 0)
                         parts.Add(p);
                 }

@@ -20,8 +20,8 @@ namespace Example
         void AddInputCommands()
         {
             Add("key", "KEY [long|N]: press and release a key (MyKeycode; long: a long press; N: the repeat count)", Key);
-            Add("tap", "N: tap element {N} of the screen", a => Tap(Target(a)));
-            Add("long", "N: long press on element {N} of the screen", a => { IPlatformInput v = Target(a) as IPlatformInput; if (v == null || !v.OnLongPress()) Say("no long press there"); });
+            Add("tap", "N|TEXT: tap element {N} of the screen, or the one that shows TEXT", a => Tap(Target(a)));
+            Add("long", "N|TEXT: long press on element {N} of the screen, or on the one that shows TEXT", a => { IPlatformInput v = Target(a) as IPlatformInput; if (v == null || !v.OnLongPress()) Say("no long press there"); });
             Add("type", "TEXT: type into the focused entry (its text becomes TEXT)", Type);
             Add("ok", "tap the OK button of the dialog or page", a => PressButton("OK"));
             Add("cancel", "tap the Cancel button of the dialog or page", a => PressButton("Cancel"));
@@ -30,13 +30,18 @@ namespace Example
             Add("screen", "print the screen", a => _Host.Screen.Print());
         }
 
+        /// <summary>
+        /// The element {N} of the screen as it is now, or the one that shows the text.
+        /// </summary>
         VisualElement Target(string a)
         {
-            int i = Int(a, -1);
+            _Host.Screen.Render();
+            int i;
             List<VisualElement> t = _Host.Screen.Targets;
-            if (i < 0 || i >= t.Count)
-                throw new ArgumentException("no element {" + a + "} on the screen");
-            return t[i];
+            VisualElement v = int.TryParse(a, out i) ? (i >= 0 && i < t.Count ? t[i] : null) : _Host.Screen.Find(a);
+            if (v == null)
+                throw new ArgumentException("no element " + a + " on the screen");
+            return v;
         }
 
         static bool Tap(VisualElement v)
