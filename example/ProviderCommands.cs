@@ -7,21 +7,17 @@ using ExchangeHub;
 using Providers;
 using Providers.Devices;
 using Providers.OTTBase;
-using VOD;
 
 namespace Example
 {
     /// <summary>
     /// The provider jobs: a source of a family joins the TV sources tree with its server and
     /// account (as its settings page does on OK), logs in and out, updates its channel list and
-    /// guide through the task manager, gives stream URLs and settings; the films of the VOD
-    /// sources.
+    /// guide through the task manager, gives stream URLs and settings (the films: VodCommands.cs).
     /// </summary>
     public partial class Commands
     {
         ProviderType _Prov;
-        VodUiPageManager _Vod;
-        ConsoleVod _VodUi;
 
         void AddProviderCommands()
         {
@@ -35,11 +31,6 @@ namespace Example
             Add("prov-shift", "HOURS: the guide shift of the source (its settings page's EPG shift)", a => { ((BaseNetProviderType)Prov()).SetProviderEpgShiftAndUpdateChannels(TimeSpan.FromHours(Int(a, 0))); Say("guide shift " + ((BaseNetProviderType)Prov()).ProviderEpgShift); });
             Add("guide-link", "URL: the global guide link (its page's Update: the guide through the task manager)", GuideLink);
             Add("prov-settings", "[bitrate|server|caching|timezone VALUE]: the account settings of the source, or set one", Settings);
-            Add("vod", "[series]: the VOD sources (with the series sources) and their genres", Vod);
-            Add("vod-genre", "N: the films of genre N", VodGenre);
-            Add("vod-open", "N: open folder N of the listing", a => _VodUi.Wait(() => _Vod.OnItemClick(_VodUi.List[Int(a, -1)], false)));
-            Add("vod-film", "N|#ID: the details of film N of the listing (#ID: the service's film ID)", VodFilmDetails);
-            Add("vod-play", "N [FILE]: play film N of the listing (its file FILE: ID or SEASON/EPISODE)", VodPlay);
         }
 
         #region sources
@@ -293,163 +284,6 @@ namespace Example
             }
             WaitApi(() => Volatile.Read(ref r.Done) == 1 || PageError() != null);
             Say(ch.m_Caption + ": " + (r.Done == 0 ? "no answer" : string.IsNullOrEmpty(r.Url) ? "no stream URL" : r.Url));
-        }
-
-        #endregion
-
-        #region VOD
-
-        /// <summary>
-        /// The VOD page (UICVodLeftMenuPageModel) as printed lines.
-        /// </summary>
-        class ConsoleVod : IVodUI
-        {
-            int _Done;
-            public List<VodBaseItem> List = new List<VodBaseItem>();
-            public Commands Owner;
-
-            public void Wait(Action request, Func<bool> orDone = null)
-            {
-                Interlocked.Exchange(ref _Done, 0);
-                request();
-                Owner.WaitApi(() => Volatile.Read(ref _Done) == 1 || (orDone != null && orDone()));
-            }
-
-            void Done() { Interlocked.Exchange(ref _Done, 1); }
-
-            public void IVodUI_AfterStarted(string err, List<VodBaseItem> list)
-            {
-                if (err != null)
-                    Say("vod: " + err);
-                List<VodGenre> genres = Owner._Vod.VodManager.GetGenresInList();
-                Say(genres.Count + " genres");
-                for (int i = 0; i < genres.Count; i++)
-                    Say(string.Format("  {0}. {1}", i, genres[i].Caption));
-                Done();
-            }
-
-            public void IVodUI_FilesReceived(string err)
-            {
-                if (!string.IsNullOrEmpty(err))
-                    Say("vod: " + err);
-                List = Owner._Vod.OnSearchText("");
-                Say(Owner._Vod.GetCurrentFolderCaption() + ": " + List.Count + " items");
-                for (int i = 0; i < List.Count; i++)
-                {
-                    VodFilm f = List[i] as VodFilm;
-                    Say(string.Format("  {0}. {1}", i, f != null ? f.GetCaption() + " (" + f.ID.AsString() + ")" : ((IRequestPathItem)List[i]).IRequestPathItem_GetCaption()));
-                }
-                Done();
-            }
-
-            public string Error;
-
-            public void IVodUI_FileDetailsReceived(VodBaseItem item, string err)
-            {
-                Error = err;
-                if (!string.IsNullOrEmpty(err))
-                    Say("vod: " + err);
-                Done();
-            }
-
-            public void IVodUI_OnMenuForFilmSubItems(VodFilm film) { Say("vod: " + film.GetCaption() + " has several files (vod-play N FILE)"); Done(); }
-            /// <summary>
-            /// As the page: a genre without sub-genres lists all its films.
-            /// </summary>
-            public void IVodUI_FilesReceivedAfterEmptySubGenres()
-            {
-                VodGenreFolder folder = new VodGenreFolder(VOD.VodGenre.All());
-                folder.Genre.Caption = Owner._Vod.RequestParams.LastItemInPath.IRequestPathItem_GetCaption();
-                Owner._Vod.RequestParams.Path2.Add(folder);
-                Owner._Vod.VodManager.ReuqestFilmsOrFromBase(Owner._Vod.RequestParams, false);
-            }
-            public void IVodUI_OnFilmDetails(VodBaseItem film) { }
-            public void IVodUI_BeforeNewRequest() { }
-            public void IVodUI_BeforeOpenFilm() { }
-        }
-
-        void Vod(string args)
-        {
-            _VodUi = new ConsoleVod() { Owner = this };
-            _Vod = new VodUiPageManager(ProvidersManager._m.GetVodSourceList(args == "series"), _VodUi);
-            Say(_Vod.VodManager.Sources.Count + " VOD sources");
-            _VodUi.Wait(() => _Vod.Start());
-        }
-
-        /// <summary>
-        /// As the page's genre list: the genre takes the first step of the path.
-        /// </summary>
-        void VodGenre(string args)
-        {
-            List<VodGenre> genres = _Vod.VodManager.GetGenresInList();
-            VodGenreFolder folder = new VodGenreFolder(genres[Int(args, -1)]);
-            _Vod.SetupParamsAfterStart();
-            _Vod.RequestParams.Path2.Clear();
-            _Vod.RequestParams.Path2.Add(folder);
-            _VodUi.Wait(() => _Vod.VodManager.ReuqestFilmsOrFromBase(_Vod.RequestParams, false));
-        }
-
-        VodFilm Film(string n)
-        {
-            if (n.StartsWith("#"))
-            {
-                // a film the service may not know: the first of the listing under another ID
-                VodFilm first = _VodUi.List.Find(x => x is VodFilm) as VodFilm;
-                VodFilm other = new VodFilm(first.DeviceID);
-                other.ID = new OttID(first.ID.Type, n.Substring(1));
-                other._FilmInfo._Caption = n;
-                return other;
-            }
-            VodFilm f = _VodUi == null ? null : _VodUi.List[Int(n, -1)] as VodFilm;
-            if (f == null)
-                throw new ArgumentException("no film " + n);
-            return f;
-        }
-
-        /// <summary>
-        /// As the film's info page: the details from the source when they do not come with the
-        /// list, the seasons of a series.
-        /// </summary>
-        void VodFilmDetails(string args)
-        {
-            VodFilm f = Film(args);
-            IVodSource s = _Vod.VodManager.FindSourceOfItem(f);
-            _VodUi.Error = null;
-            if (!s.IVodSource_IsPossibleOpenByFilmID())
-                _VodUi.Wait(() => s.IVodSource_RequestDetails(f));
-            if (!string.IsNullOrEmpty(_VodUi.Error))
-                return;
-            _Vod.UpdateSerialsIfNeed(f);
-            WaitApi(() => f.SeasonState != VodBaseItem.EDataState.Waiting);
-            VodFilmInfo i = f._FilmInfo;
-            Say(string.Format("{0} ({1}, {2}), {3}: {4}", f.GetCaption(), i.Year, i.Country, i.Director, i.GetMaxDescription()));
-            if (f.Seasons != null)
-                foreach (VodSeason season in f.Seasons)
-                    foreach (VodFilmFile file in season.Files)
-                        Say("  file " + file.ID.AsString() + " " + season.Caption + " " + file.Caption);
-        }
-
-        void VodPlay(string args)
-        {
-            string file;
-            VodFilm f = Film(First(args, out file));
-            VodFilmFile ff = null;
-            if (file.Length > 0 && f.Seasons != null)
-                foreach (VodSeason s in f.Seasons)
-                    foreach (VodFilmFile x in s.Files)
-                        if (x.ID.AsString() == file || s.Caption + "/" + x.Caption == file)
-                            ff = x;
-            Channel before = CPC.Engines.Main.GetCurrentChannel();
-            // the film plays, or the page is told why not
-            _VodUi.Wait(() =>
-            {
-                if (ff != null)
-                    _Vod.OpenFilm2(f, ff);
-                else
-                    _Vod.OpenFilm(f);
-            }, () => CPC.Engines.Main.GetCurrentChannel() != before);
-            Channel ch = CPC.Engines.Main.GetCurrentChannel();
-            Say(ch == null || ch == before ? "nothing plays" : "plays " + ch.m_Caption + " " + ch.m_Url);
         }
 
         #endregion

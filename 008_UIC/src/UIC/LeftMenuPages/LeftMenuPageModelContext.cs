@@ -309,6 +309,9 @@ namespace UIC.LeftMenuPages
                     return new ChannelListHistoryPageModel(new ChannelListPageModel.Params(parent, state, creater, imps != null && imps.BoolParam));
                     
                 case CPC.UI.ELeftPanelMode.ChannelSearching: return new ScanerPageModel(parent, state, creater, imps);
+
+                case CPC.UI.ELeftPanelMode.VOD: return new VODUi.UICVodLeftMenuPageModel(parent, state, creater);
+                case CPC.UI.ELeftPanelMode.VODInfo: return new VODUi.VODFilmdInfoLeftMenuModel(parent, state, creater, imps);
                 
             }
 

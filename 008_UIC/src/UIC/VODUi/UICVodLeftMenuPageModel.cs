@@ -219,8 +219,8 @@ namespace UIC.VODUi
             List<string> list = new List<string>();
             List<VodFilmFile> files = new List<VodFilmFile>(); 
             // Season captions are listed only when there are several seasons, and files only when
-            // a season has more than one. This makes list indices differ from files indices
-            // whenever captions are present, yet the callback uses index directly in files.
+            // a season has more than one. files keeps one entry per row of list (a season's
+            // caption stands for its first file), since the callback uses index directly in files.
             if (film.Seasons != null)
             {
                 foreach (var item in film.Seasons)
@@ -228,6 +228,7 @@ namespace UIC.VODUi
                     if (film.Seasons.Count > 1)
                     {
                         list.Add(item.Caption);
+                        files.Add(item.Files[0]);
                     }
                     if (item.Files.Count > 1)
                     {
@@ -240,10 +241,10 @@ namespace UIC.VODUi
                             files.Add(fitem);
                         }
                     }
-                    else
+                    else if (film.Seasons.Count == 1)
                     {
-                        // A season with a single file adds it to files without a list entry. A
-                        // season with no files throws here.
+                        // A single season with a single file adds it to files without a list
+                        // entry. A season with no files throws here.
                         files.Add(item.Files[0]);
                     }
                 }
