@@ -80,12 +80,17 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void AGenreWithoutSubGenresListsItsFilmsAndBackGoesToTheGenres()
+        public void SubGenresAGenreWithoutThemAndBackOneLevel()
         {
-            string o = Run("prov Stalker " + _S.Base + "/stalker alice alice-pass", "vod", "vod-open Comedy", "key Back",
-                "key Back").Replace("\r", "");
+            string o = Run("prov Stalker " + _S.Base + "/stalker alice alice-pass", "vod", "vod-open Drama", "vod-open *",
+                "key Back", "key Back", "vod-open Comedy", "key Back", "key Back").Replace("\r", "");
+            string drama = "{0}<<> Drama\n  {1}*\n  {2}Historical\n  2\n", genres = "{0}<<> Stalker portal VOD\n  {1}All\n  {2}Drama\n";
+            Has(After(o, "vod-open Drama"), drama);
+            Has(After(o, "vod-open *"), "{0}<<> *\n  {1}The Long Road\n  1\n");
+            Assert.StartsWith("> key Back\nkey Back handled\n[menu]\n  " + drama, After(o, "key Back"));
+            // a genre without sub-genres lists its films, and back goes to the genres
             Has(After(o, "vod-open Comedy"), "{0}<<> Comedy\n  {1}Harbour Lights\n  1\n");
-            Has(After(o, "key Back"), "{0}<<> Stalker portal VOD\n  {1}All\n  {2}Drama\n  {3}Comedy\n  {4}Series\n");
+            Has(After(After(o, "vod-open Comedy"), "key Back"), genres);
             // back at the genres the page closes
             Has(o.Substring(o.LastIndexOf("> key Back")), "{0}Channel list");
         }

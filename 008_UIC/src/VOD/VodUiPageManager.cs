@@ -141,8 +141,10 @@ namespace VOD
             {
                 IRequestPathItem last = RequestParams.LastItemInPath;
                 RequestParams.Path2.RemoveAt(RequestParams.Path2.Count - 1);
-                // An "all" step put after a genre without sub-genres goes with that genre.
-                if (last.IRequestPathItem_IsAll() && RequestParams.Path2.Count > 0)
+                // An "all" step put after a genre without sub-genres (the page gives it the genre's
+                // caption) goes with that genre; an "all" sub-genre the user chose does not.
+                if (last.IRequestPathItem_IsAll() && RequestParams.Path2.Count > 0
+                    && last.IRequestPathItem_GetCaption() == RequestParams.LastItemInPath.IRequestPathItem_GetCaption())
                     RequestParams.Path2.RemoveAt(RequestParams.Path2.Count - 1);
             }
             else
