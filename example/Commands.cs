@@ -41,16 +41,13 @@ namespace Example
             Add("wait", "MS: let the work of other threads run that long", a => _Host.Ui.PumpFor(Math.Max(1, Int(a, 500))));
 
             // options, edition
-            Add("opt", "NAME [VALUE]: read or set an option (UIOptions)", Option);
+            Add("opt", "NAME: read an option (UIOptions; it is set on its page)", Option);
             Add("opts", "the names of the options", a => { foreach (PropertyInfo p in OptionProperties()) Say(p.Name); });
             Add("edition", "the edition the package chose", a => Say("edition " + CPC.Customization.Manager.Current.GetType().Name
                 + " (app \"" + CPC.Customization.Manager.OrigenalAppName + "\")"));
 
             // actions and keys
             Add("keys", "the actions and their keys", a => ListKeys());
-            Add("bind", "COMMAND KEY: bind a key to an action (KEY Unknown: none)", Bind);
-            Add("keys-save", "save the key bindings (ActionsManager.Save)", a => { ActionsManager._m.Save(); Say("keys saved"); });
-            Add("keys-load", "load the key bindings (ActionsManager.Reload)", a => { ActionsManager._m.Reload(); Say("keys loaded"); });
             Add("cmd", "/ACTION[:PARAM]/...: run actions by command line (ActionsManager.ExecuteCommandLine)", a => Say("command line " + (ActionsManager._m.ExecuteCommandLine(a, false) ? "done" : "refused")));
             Add("engine", "what the engine (stand-in) holds", a => EngineState());
 
@@ -61,14 +58,6 @@ namespace Example
             // channel list and search
             Add("list", "[N]: the channels of the current list (or of list N)", ListChannels);
             Add("lists", "the channel lists", a => ListTrees());
-            Add("search", "TEXT: search channels by name (UIChList)", a => Search(a, false));
-            Add("number", "N: search channels by number (UIChList)", a => Search(a, true));
-
-            // panels and menu history
-            Add("menu", "open the main menu", a => MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.Menu, EVideoPanelMode.NoChange, new MenuPanelInitParams(EMenuMode.MainMenu)));
-            Add("open", "PANEL [MENUMODE]: open a panel (ELeftPanelMode, EMenuMode)", Open);
-            Add("back", "back (menu history)", a => { MainUIManager._m.IUIMainApi_Back(EBackType.Normal); Mode(); });
-            Add("mode", "the panels shown now", a => Mode());
 
             AddInputCommands();
             AddFileCommands();
@@ -135,18 +124,6 @@ namespace Example
             return l;
         }
 
-        static object Parse(Type t, string s)
-        {
-            if (t == typeof(string))
-                return s;
-            if (t == typeof(bool))
-                return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase) || s.Equals("on", StringComparison.OrdinalIgnoreCase);
-            if (t.IsEnum)
-                return Enum.Parse(t, s, true);
-            if (t == typeof(TimeSpan))
-                return TimeSpan.FromMilliseconds(double.Parse(s, CultureInfo.InvariantCulture));
-            return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
-        }
 
         static string Show(object v)
         {
@@ -174,12 +151,8 @@ namespace Example
             }
             if (value.Length > 0)
             {
-                if (!p.CanWrite)
-                {
-                    Say(p.Name + " cannot be set");
-                    return;
-                }
-                p.SetValue(null, Parse(p.PropertyType, value));
+                Say(p.Name + " is set on its options page");
+                return;
             }
             Say(p.Name + " = " + Show(p.GetValue(null)));
         }
@@ -188,13 +161,6 @@ namespace Example
 
         #region actions and keys
 
-        static BaseAction FindAction(string command)
-        {
-            foreach (BaseAction a in ActionsManager._m.ActionsList)
-                if (a.GetECommandString().Equals(command, StringComparison.OrdinalIgnoreCase))
-                    return a;
-            return null;
-        }
 
         static MyKeycode ParseKey(string s)
         {
@@ -207,19 +173,6 @@ namespace Example
                 Say(string.Format("{0}: key {1}, system key {2}, remote \"{3}\" ({4})", a.GetECommandString(), a.BindUserKey, a.BindKey_OS, a.RcKey, a.GetCaption()));
         }
 
-        void Bind(string args)
-        {
-            string key;
-            string command = First(args, out key);
-            BaseAction a = FindAction(command);
-            if (a == null)
-            {
-                Say("no action " + command);
-                return;
-            }
-            a.SetBindUserKeyAndUpdateCodes(ParseKey(key), a.BindKey_OS, a.RcKey);
-            Say(a.GetECommandString() + ": key " + a.BindUserKey);
-        }
 
         void EngineState()
         {
@@ -301,47 +254,11 @@ namespace Example
             }
         }
 
-        /// <summary>
-        /// Types the text into the search line, prints what the list shows then and clears the
-        /// line again (a single match is played by the program itself).
-        /// </summary>
-        void Search(string text, bool byNumber)
-        {
-            bool played;
-            // the search is typed in the current list, as when its channels are shown
-            Node shown = CPC.UI.UIChList.State.CurrentNode;
-            ChannelTree tree = ChannelList._m.GetCurrentTree();
-            if (CPC.UI.UIChList.State.IsRoot && tree != null && tree.GetCountOfChannels(out shown) > 0)
-                CPC.UI.UIChList.State.Set(shown, true);
-            try
-            {
-                CPC.UI.UIChList.State.OnSearchOrNull(text, byNumber, out played);
-                Node cur;
-                List<Node> items = CPC.UI.UIChList.State.GetCurrentItems(out cur);
-                int n = 0;
-                foreach (Node i in items)
-                    if (i.Channel != null)
-                        n++;
-                Say(string.Format("found {0}{1}", n, played ? " (the one found plays)" : ""));
-                foreach (Node i in items)
-                    Say("  " + NodeText(i));
-            }
-            finally
-            {
-                CPC.UI.UIChList.State.OnSearchOrNull("", byNumber, out played);
-            }
-        }
 
         #endregion
 
         #region panels
 
-        void Mode()
-        {
-            Say("panels: menu " + MainUIManager._m.IUIMainApi_GetMenuMode()
-                + (MainUIManager._m.IUIMainApi_GetMenuMode() == ELeftPanelMode.Menu ? " " + MainUIManager._m.IUIMainApi_GetMenuSubMode() : "")
-                + ", video " + MainUIManager._m.IUIMainApi_VideoPanel_GetMode());
-        }
 
         /// <summary>
         /// The caption over the left panel, as the screen shows it.
@@ -352,14 +269,6 @@ namespace Example
             return l == null ? null : l.Text;
         }
 
-        void Open(string args)
-        {
-            string sub;
-            string panel = First(args, out sub);
-            ELeftPanelMode m = (ELeftPanelMode)Enum.Parse(typeof(ELeftPanelMode), panel, true);
-            MenuPanelInitParams p = sub.Length > 0 ? new MenuPanelInitParams((EMenuMode)Enum.Parse(typeof(EMenuMode), sub, true)) : new MenuPanelInitParams();
-            MainUIManager._m.IUIMainApi_SwitchMode(m, EVideoPanelMode.NoChange, p);
-        }
 
         #endregion
     }

@@ -30,14 +30,7 @@ namespace Example
             Add("source", "PLAYLIST [GUIDE]: set the playlist of the IPTV source (file, file:// or http:// playlist: M3U, XSPF, W3U; guide: XMLTV file/zip/gz, JTV folder/zip) and update it through the task manager", Source);
             Add("update", "update through the task manager every source that is due (as its timer does)", a => RunTasks(AllTasks()));
             Add("itv", "URL: the internet TV list at URL (the address an edition gives), switched on and updated through the task manager", Itv);
-            Add("playlist", "FILE: the playlist tree made from a file of addresses or file paths, one a line", a => { PlaylistTreeView.CreatePlaylist(Path.GetFullPath(a), null); ListTrees(); });
             Add("xspf", "FILE: read an XSPF playlist (XspfImport)", Xspf);
-            Add("uselist", "N: make list N the current list", UseList);
-            Add("group", "TYPE: group the current list (EGroupType: None, Provider, ByFavorites...)", a => { Tree().Regroup((EGroupType)Enum.Parse(typeof(EGroupType), a, true)); SaveTree(); });
-            Add("sort", "TYPE: sort the current list (ESortType: Name, NameDescending, ChannelNumber...)", a => { Tree().Sort2((ESortType)Enum.Parse(typeof(ESortType), a, true)); SaveTree(); });
-            Add("renumber", "MODE: renumber the current list (ByIndex, BySid, BySource, Clear)", a => { Tree().RenumberChannels((ChannelTree.ERenumberMode)Enum.Parse(typeof(ChannelTree.ERenumberMode), a, true)); SaveTree(); });
-            Add("fav", "N [LIST]: switch channel N in or out of favourites list LIST (0-8)", Favourite);
-            Add("popular", "the most popular channels", a => { MostPoularTreeView.CreateMostPopularListIfNeed(); ListTrees(); });
             Add("now", "N: the guide of channel N now and next", NowNext);
             Add("export-html", "FILE: export the guide of the current list as HTML", a => { EpgExport.ExportToHTML(a, EpgInstance.MainStorage, GuideChannels(), CPC.Loc.DefaultLanguageID); Say("exported " + new FileInfo(a).Length + " bytes"); });
             Add("export-xmltv", "FILE: export the guide of the current list as XMLTV", a => { EpgExport.ExportXmlTV(a, EpgInstance.MainStorage, GuideChannels()); Say("exported " + new FileInfo(a).Length + " bytes"); });
@@ -49,7 +42,6 @@ namespace Example
             Add("sched-add", "START LENGTH N [NAME]: a recording of channel N through the scheduler (START: yyyy-MM-ddTHH:mm local time, or +S seconds from now; LENGTH: minutes, or Ns seconds)", SchedAdd);
             Add("sched-list", "the scheduler tasks and their stage", a => SchedList());
             Add("sched-overlap", "START LENGTH: whether a recording at that time overlaps a scheduled one", SchedOverlap);
-            Add("recorded", "the recorded files", a => { List<string> l = ChList.Helpers.RecordedFilesManager._m.Load2(); Say(l.Count + " recorded files"); foreach (string f in l) Say("  " + f); });
         }
 
         static PclFolder Folder(string file)
@@ -65,11 +57,6 @@ namespace Example
             return t;
         }
 
-        void SaveTree()
-        {
-            Tree().Save(null);
-            ListChannels("");
-        }
 
         /// <summary>
         /// A channel of the current list by its number or by its name.
@@ -83,18 +70,6 @@ namespace Example
             return node;
         }
 
-        void UseList(string args)
-        {
-            List<ChannelTree> trees = ChannelList._m.GetTreesList();
-            int i = Int(args, -1);
-            if (i < 0 || i >= trees.Count)
-            {
-                Say("no list " + args);
-                return;
-            }
-            ChannelList._m.SelectList(trees[i].m_Parameters.m_FileName, false);
-            ListTrees();
-        }
 
         #region sources and the task manager
 
@@ -218,19 +193,6 @@ namespace Example
 
         #endregion
 
-        #region channel list
-
-        void Favourite(string args)
-        {
-            string list;
-            Node node = ChannelNode(First(args, out list));
-            int bit = list.Length > 0 ? Int(list, 0) : ChListOptions._m.m_CurrentFavoriteBitIndex;
-            CPC.Actions.FavoriteStateSwitch.SwitchFavoriteState(node, bit);
-            Say(node.Channel.m_Caption + ((node.Channel.Favorites & (1u << bit)) != 0 ? " is in" : " is not in") + " favourites " + bit);
-            ListTrees();
-        }
-
-        #endregion
 
         #region guide
 

@@ -157,37 +157,28 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string list = ExampleProcess.WritePlaylist(d);
-            string o = ExampleProcess.Run(d, null, "source " + list, "renumber ByIndex", "fav 2", "list", "fav 2", "lists");
-            Assert.Contains("News 2 is in favourites 0", o);
-            Assert.Contains("*1. ChannelListCaption_Favorites (1 channels)", o);
-            Assert.Contains("  2 News 2 * http://127.0.0.1:9/ch2.ts", o);
-            // the last mark taken away: the favourites list goes and the IPTV list is shown again
-            Assert.Contains("News 2 is not in favourites 0", o);
-            Assert.Contains("*0. IPTV (12 channels)", o.Substring(Samples.Line(o, "> lists")));
+            // the long-press menu of the channel marks it
+            string o = ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap 3", "long 4", "tap ChannelListCaption_Favorites", "lists", "list",
+                "long 4", "tap ChannelListCaption_Favorites", "lists");
+            Assert.Contains("1. ChannelListCaption_Favorites (1 channels)", o);
+            Assert.Contains("  News 2 * http://127.0.0.1:9/ch2.ts", o);
+            // the last mark taken away: the favourites list goes
+            Assert.DoesNotContain("Favorites", o.Substring(Samples.Line(o, "> lists", Samples.Line(o, "> list\n") + 1)));
         }
 
         [Fact]
         public void MostPopularListCountsThePlayedChannels()
         {
             string d = ExampleProcess.NewDataFolder();
-            string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "play News 2", "play News 2", "popular", "play News 2", "popular");
+            // played from the list, then by channel up and down
+            string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "tap Channel list", "tap 3", "tap 3", "tap 4", "wait 300",
+                "key ChannelPlus", "wait 1200", "key ChannelMinus", "wait 1200", "lists", "key ChannelPlus", "wait 1200", "key ChannelMinus", "wait 1200", "lists");
             // a channel joins the list at its third play (the options' least count)
-            int p = Samples.Line(o, "> popular");
-            Assert.DoesNotContain("MostPopular", o.Substring(p, Samples.Line(o, "> play News 2", p) - p));
+            int p = Samples.Line(o, "> lists");
+            Assert.DoesNotContain("MostPopular", o.Substring(p, Samples.Line(o, "> key", p) - p));
             Assert.Contains("ChannelListCaption_MostPopular (1 channels)", o.Substring(p));
         }
 
-        [Fact]
-        public void PlaylistTreeIsMadeFromAFileAndKept()
-        {
-            string d = ExampleProcess.NewDataFolder();
-            string pl = Samples.Write(d, "pl.txt", "http://127.0.0.1:9/a.ts\n# a comment\n\"http://127.0.0.1:9/b.mp4\"\n");
-            string o = ExampleProcess.Run(d, null, "playlist " + Path.Combine(d, "none.txt"), "playlist " + pl);
-            Assert.Contains("error: FileNotFoundException", o);
-            Assert.Contains("*0. Playlist (2 channels)", o);
-            string again = ExampleProcess.Run(d, null, "list 0");
-            Assert.Contains("  [http://127.0.0.1:9/b.mp4]", again);
-        }
     }
 
     /// <summary>
@@ -335,10 +326,10 @@ namespace Backend.Tests
             Samples.Write(d, Path.Combine("Records", "News", "a.ts"), "x");
             Samples.Write(d, Path.Combine("Records", "b.mp4"), "x");
             Samples.Write(d, Path.Combine("Records", "c.txt"), "x");
-            string again = ExampleProcess.Run(d, null, "recorded", "lists");
+            string again = ExampleProcess.Run(d, null, "recorded");
             Assert.Contains("2 recorded files", again);
-            Assert.Contains(Path.Combine(d, "Records", "News", "a.ts"), again);
-            Assert.Contains("0. ChannelListCaption_Recorded (2 channels)", again);
+            // the list of the recorded files is the one the channel list shows: its folder and file
+            Assert.Contains("{3}>News\n  {4}b.mp4", again.Replace("\r", ""));
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace Backend.Tests
             string list = ExampleProcess.WritePlaylist(d);
             // the list's root holds the source, the source its groups; Enter opens them, then the
             // second channel of the first group plays
-            string o = ExampleProcess.Run(d, null, "source " + list, "open ChannelList_TvRadio", "key Enter", "key Enter", "key DpadDown", "key Enter", "wait 300", "engine");
+            string o = ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "key Enter", "key Enter", "key DpadDown", "key Enter", "wait 300", "engine");
             string folder = After(After(o, "> key Enter"), "> key Enter");
             Assert.Contains(">News 1", folder.Substring(0, folder.IndexOf("> key DpadDown")));
             Assert.Contains(">News 2", After(o, "> key DpadDown"));
@@ -51,8 +51,8 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string rec = Path.Combine(d, "rec");
-            ExampleProcess.Run(d, null, "open Options_Record", "tap 1", "type " + rec, "ok");
-            string o = ExampleProcess.Run(d, null, "open Options_Record");
+            ExampleProcess.Run(d, null, "tap UI Options", "tap Options_Record", "tap 1", "type " + rec, "ok");
+            string o = ExampleProcess.Run(d, null, "tap UI Options", "tap Options_Record");
             Assert.Contains("Record folder {1}[" + rec + "]", o);
         }
 
@@ -61,7 +61,7 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string list = ExampleProcess.WritePlaylist(d);
-            string o = After(ExampleProcess.Run(d, null, "source " + list, "open ChannelList_TvRadio", "tap 3", "tap 3", "long 4"), "> long 4");
+            string o = After(ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap 3", "long 4"), "> long 4");
             Assert.Contains("<<> News 2", o);
             Assert.Contains("OpenChannel", o);
             Assert.Contains("Properties", o);

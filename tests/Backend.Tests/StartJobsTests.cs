@@ -9,24 +9,31 @@ namespace Backend.Tests
     public class StartJobsTests
     {
         [Fact]
-        public void OptionsAreReadBackAfterARestart()
+        public void OptionsChangedOnTheirPageAreReadBackAfterARestart()
         {
             string d = ExampleProcess.NewDataFolder();
-            string first = ExampleProcess.Run(d, null, "opt FontSize 55", "opt RightMenuMode true");
-            Assert.Contains("FontSize = 55", first);
-            string second = ExampleProcess.Run(d, null, "opt FontSize", "opt RightMenuMode");
-            Assert.Contains("FontSize = 55", second);
-            Assert.Contains("RightMenuMode = True", second);
+            string list = ExampleProcess.WritePlaylist(d);
+            // the font one step up, the menu on the right; the first channel of the list at start
+            ExampleProcess.Run(d, null, "source " + list, "tap UI Options", "tap Options_UserInterface", "tap 8", "tap RightMenuLabel", "ok",
+                "tap Options_Controls", "tap SetLastChannelMode", "tap SetFirstChannelInList", "ok");
+            string o = ExampleProcess.Run(d, null, "engine", "key Menu", "tap Main menu", "tap UI Options", "tap Options_UserInterface");
+            Assert.Contains("graph 1: Playing News 1", o);
+            Assert.Contains("Font size {7}<<> 105 {8}<>>", o);
+            Assert.Contains("{10}[x] RightMenuLabel", o);
         }
 
         [Fact]
-        public void KeyBindingsAreSavedAndLoaded()
+        public void KeyLearntOnTheBindingPageIsSavedAndActsAfterARestart()
         {
             string d = ExampleProcess.NewDataFolder();
-            string first = ExampleProcess.Run(d, null, "bind Pause P", "keys-save", "bind Pause Q", "keys-load", "keys");
-            Assert.Contains("Pause: key P,", first);
-            string second = ExampleProcess.Run(d, null, "keys");
-            Assert.Contains("Pause: key P,", second);
+            string list = ExampleProcess.WritePlaylist(d);
+            // Clear empties the row, the key pressed then is its key; Cancel of the page forgets a change
+            string o = ExampleProcess.Run(d, null, "tap UI Options", "tap Options_Controls", "custom", "tap Action_Pause", "cancel", "tap Action_Pause", "key P", "ok",
+                "custom", "tap Action_Stop", "cancel", "tap Action_Stop", "key Q", "cancel");
+            Assert.Contains("Action_Pause P", o);
+            string again = ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap 3", "tap 4", "wait 300", "key P", "key Q", "engine");
+            Assert.Contains("key Q not handled", again);
+            Assert.Contains("graph 1: Playing News 2 (paused)", again);
         }
 
         [Fact]
@@ -59,34 +66,39 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void ChannelsAreFoundByName()
+        public void ChannelsAreFoundByNameTypedIntoTheSearchLine()
         {
             string d = ExampleProcess.NewDataFolder();
             string list = ExampleProcess.WritePlaylist(d);
-            string o = ExampleProcess.Run(d, null, "source " + list, "search sport");
-            Assert.Contains("found 6", o);
-            Assert.Contains("Sport 6", o);
+            string o = ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap ?", "type sport", "type xyz");
+            string found = o.Substring(o.IndexOf("> type sport"));
+            Assert.Contains("{3}>[sport]\n  {4}Sport 1", found.Replace("\r", ""));
+            Assert.Contains("{9}Sport 6", found);
+            Assert.DoesNotContain("News 1", found.Substring(0, found.IndexOf("> type xyz")));
+            Assert.Contains("No channels", found.Substring(found.IndexOf("> type xyz")));
         }
 
         [Fact]
-        public void ChannelsAreFoundByNumber()
+        public void ChannelsAreFoundByTheDigitKeys()
         {
             string d = ExampleProcess.NewDataFolder();
             string list = ExampleProcess.WritePlaylist(d);
-            // numbers 1, 10, 11 and 12 begin with 1
-            string o = ExampleProcess.Run(d, null, "source " + list, "renumber ByIndex", "number 1");
-            Assert.Contains("found 4", o);
-            Assert.Contains("12 Sport 6", o);
+            // numbers 1, 10, 11 and 12 begin with 1; only 12 with 12
+            string o = ExampleProcess.Run(d, null, "source " + list, "renumber ByIndex", "key Num1", "key Num2");
+            string one = o.Substring(o.IndexOf("> key Num1"));
+            Assert.Contains("12 Sport 6", one);
+            Assert.Contains("10 Sport 4", one.Substring(0, one.IndexOf("> key Num2")));
+            Assert.DoesNotContain("10 Sport 4", one.Substring(one.IndexOf("> key Num2")));
         }
 
         [Fact]
         public void BackReturnsThroughTheMenuHistory()
         {
             string d = ExampleProcess.NewDataFolder();
-            string o = ExampleProcess.Run(d, null, "open Options_UI", "back");
-            int page = o.IndexOf("Options_UserInterface");
-            Assert.True(page > 0, o);
-            Assert.Contains("panels: menu Menu MainMenu", o.Substring(page));
+            string o = ExampleProcess.Run(d, null, "tap UI Options", "tap Options_Record", "key Back", "key Back");
+            string back = o.Substring(o.IndexOf("> key Back"));
+            Assert.Contains("{0}<<> UI Options", back.Substring(0, back.IndexOf("> key Back", 5)));
+            Assert.Contains("{0}Channel list", back.Substring(back.IndexOf("> key Back", 5)));
         }
     }
 }

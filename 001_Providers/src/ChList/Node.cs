@@ -23,7 +23,6 @@ namespace ChList
             File,
             List,
             Menu,
-            Pan,
             Transponder,
             // Kinds the UI lists show besides channels and folders.
             DiskCategory,
@@ -33,7 +32,9 @@ namespace ChList
             KTChannel,
             WSChannel,
             // The channel list page names a folder MenuFolder.
-            MenuFolder = Folder
+            MenuFolder = Folder,
+            // The menu rows of the channel list (history, open URL) are made as Pan and read as Menu.
+            Pan = Menu
         }
 
         private Channel m_Channel = null;

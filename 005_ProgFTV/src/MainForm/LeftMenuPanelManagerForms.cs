@@ -53,6 +53,14 @@ namespace ProgFTV.MainForm
         }
 
         /// <summary>
+        /// The page goes at once (no animation) when the panel hides over what plays.
+        /// </summary>
+        protected override void DoHideWithAnimation(MenuPanelInitParams imps)
+        {
+            CreateAndSetPanel(ELeftPanelMode.None, null);
+        }
+
+        /// <summary>
         /// A list page (channel list, scanner) hands its view over instead of filling the stack.
         /// </summary>
         static void PlaceListView(LeftMenuPageModelContext page, StackLayout content)

@@ -12,8 +12,9 @@ namespace ProgFTV.UIElements
         readonly Label _Caption = new Label() { HorizontalOptions = LayoutOptions.FillAndExpand };
         readonly Label[] _Values = { new Label(), new Label(), new Label() };
 
-        public BindKeyItemView(BindKeyItemModel model)
+        public BindKeyItemView(BindKeyItemModel model, string caption)
         {
+            _Caption.Text = caption;
             Orientation = StackOrientation.Horizontal;
             Children.Add(_Caption);
             foreach (Label l in _Values)

@@ -130,7 +130,7 @@ namespace ProgFTV.UIElements
         public override ITextBoxBaseView CreateTextBoxView(IGroup group, TextBoxBaseModel model) => Add(group, new TextBoxView(model, false));
         public override ITextBoxBaseView CreatePasswordView(IGroup group, TextBoxBaseModel model) => Add(group, new TextBoxView(model, true));
         public override ITextBoxBaseView CreateComboBoxView(IGroup group, TextBoxBaseModel model) => Add(group, new ComboBoxView(model));
-        public override IBindKeyItemView CreateBindKeyView(IGroup group, BindKeyItemModel model, BaseAction a) => Add(group, new BindKeyItemView(model));
+        public override IBindKeyItemView CreateBindKeyView(IGroup group, BindKeyItemModel model, BaseAction a) => Add(group, new BindKeyItemView(model, a.GetCaption()));
         public override IFolderView CreateFolderView(IGroup group, UIC.UIElemetModels.Folder.BaseModel model) => Add(group, new FolderView(model));
         public override INumberUpDownPanelView CreateNumberUpDownPanelView(IGroup group, UIC.UIElemetModels.NumberUpDownPanel.BaseModel model) => Add(group, new NumberUpDownPanelView(model));
         public override IDateTimePickerView CreateDateTimePicker(IGroup group, DateTimePickerModel model) => Add(group, new DateTimePickerView());

@@ -247,6 +247,9 @@ namespace CPC
         {
             if (state != ERecordUpdateType.Finished && state != ERecordUpdateType.RecordStopedFromEngine)
                 return;
+            // the finished file joins the list of the recorded files
+            if (CPC.Engines.CpcEnginesManager.Owner != null)
+                CPC.Engines.CpcEnginesManager.Owner.Threads_UIRun(ChList.RecordedTreeView.CreatelistOrRefreshIfNeed);
             bool byTask = false;
             lock (_Sync)
             {

@@ -11,20 +11,20 @@ namespace ProgDvbCommon
     public static class Functions
     {
         /// <summary>
-        /// The node of that channel in the current tree (else in any tree); null when none holds
-        /// it.
+        /// The node of that channel in the current tree (else in any tree), the channel itself or
+        /// one with its ID (what plays is a copy); null when none holds it.
         /// </summary>
         public static Node FindChannelNodeByChannel(Channel ch)
         {
             if (ch == null || ChannelList._m == null)
                 return null;
             ChannelTree cur = ChannelList._m.GetCurrentTree();
-            Node n = cur == null ? null : cur.FindChannel(ch);
+            Node n = cur == null ? null : cur.FindChannel(ch) ?? cur.FindNodeByID(ch.m_ID);
             if (n != null)
                 return n;
             foreach (ChannelTree t in ChannelList._m.GetTreesList())
             {
-                n = t.FindChannel(ch);
+                n = t.FindChannel(ch) ?? t.FindNodeByID(ch.m_ID);
                 if (n != null)
                     return n;
             }

@@ -23,16 +23,20 @@ namespace CPC.UI
         }
 
         /// <summary>
-        /// The node of the cursor (null when none was set); allChannelsMode tells whether the flat
-        /// list of all channels was shown.
+        /// The node of the cursor; while no list view set one, the list's current node (where a
+        /// channel played from the list, the guide or channel up/down stands); allChannelsMode tells
+        /// whether the flat list of all channels was shown.
         /// </summary>
         public static Node GetNode(out bool allChannelsMode)
         {
             lock (g_Lock)
             {
                 allChannelsMode = g_bAllChannelsMode;
-                return g_Node;
+                if (g_Node != null)
+                    return g_Node;
             }
+            allChannelsMode = UIChList.State.IsAllChannels;
+            return UIChList.State.CurrentNode;
         }
 
         /// <summary>

@@ -36,6 +36,12 @@ namespace UIC.MenuPanels
 			int div_index = -1;
 
 			var ch = Main.GetCurrentChannel();
+			// The menu is built for the channel that plays; its items that act on the list's
+			// current node (favourites, adult, delete) act on that channel's node too.
+			var playing = ProgDvbCommon.Functions.FindChannelNodeByChannel(ch);
+			var cur = UIChList.State.CurrentNode;
+			if (playing != null && (cur == null || cur.Channel == null || cur.Channel.m_ID.CompareIDes(ch.m_ID) != 0))
+				UIChList.State.Set(playing, false);
 			// A customization can supply the whole menu; when it returns true nothing else is
 			// added.
 			if (Manager.Current.GetChannelContextMenu(list, ch, mainapi))
