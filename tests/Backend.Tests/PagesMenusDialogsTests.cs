@@ -1,0 +1,66 @@
+using System;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The side-menu pages, menus and dialogs, driven from the program's start by keys, taps and
+    /// typed text, read from the screen the example prints.
+    /// </summary>
+    public class PagesMenusDialogsTests
+    {
+        static string After(string o, string text)
+        {
+            int i = o.IndexOf(text, StringComparison.Ordinal);
+            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
+            return o.Substring(i + text.Length);
+        }
+
+        static string Run(params string[] commands)
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string[] all = new string[commands.Length + 1];
+            all[0] = "source " + ExampleProcess.WritePlaylist(d);
+            commands.CopyTo(all, 1);
+            return ExampleProcess.Run(d, null, all);
+        }
+
+        [Fact]
+        public void MenuKeyOverThePictureOpensTheChannelMenuWhoseFavouritesMarkWhatPlays()
+        {
+            // News 2 plays; News 4 is only browsed in the guide's list
+            string o = Run("tap Channel list", "tap 3", "tap 3", "tap 4", "key Guide", "key DpadDown", "key DpadDown", "key Enter",
+                "key Back", "key Back", "key Menu", "tap Edit", "tap ChannelListCaption_Favorites", "list 1");
+            Assert.Contains("{0}<<> News 2\n  {1}Video functions", After(o, "> key Menu").Replace("\r", ""));
+            Assert.Contains("  News 2 * http://127.0.0.1:9/ch2.ts", After(o, "> list 1"));
+            Assert.DoesNotContain("News 4 *", o);
+        }
+
+        [Fact]
+        public void ChannelUpAndDownStepThroughTheFolderOfTheListAndStopAtItsEnds()
+        {
+            string o = Run("tap Channel list", "tap 3", "tap 3", "tap 3", "wait 300", "key ChannelPlus", "wait 1200", "playing",
+                "key ChannelMinus", "wait 1200", "key ChannelMinus", "wait 1200", "playing");
+            Assert.StartsWith("News 2 (", After(o, "> playing\n").Replace("\r", "").TrimStart('\n'));
+            // no channel before the first one (the options do not cycle): it stays
+            Assert.Contains("News 1 (", After(After(After(o, "> key ChannelMinus"), "> key ChannelMinus"), "> playing"));
+        }
+
+        [Fact]
+        public void OpenUrlRowOfTheListOpensItsDialogThatPlaysTheAddress()
+        {
+            string o = Run("tap Channel list", "tap OpenURL", "tap 6", "type http://127.0.0.1:9/x.ts", "ok", "wait 300", "engine");
+            Assert.Contains("Please enter url or file location", After(o, "> tap OpenURL"));
+            Assert.Contains("graph 1: Playing http://127.0.0.1:9/x.ts", After(o, "> engine"));
+        }
+
+        [Fact]
+        public void ChannelPropertiesDialogOpenedAnewShowsTheAddressOfItsChannel()
+        {
+            string o = Run("tap Channel list", "tap 3", "tap 3", "long 5", "tap Properties");
+            string dlg = After(o, "> tap Properties");
+            Assert.Contains("ChName {9}[News 3]", dlg);
+            Assert.Contains("ChUrl {10}[http://127.0.0.1:9/ch3.ts]", dlg);
+        }
+    }
+}
