@@ -13,8 +13,8 @@ using GraphPlaybackInfo = BaseEngineCP.GraphPlaybackInfo;
 namespace Example
 {
     /// <summary>
-    /// The engine jobs: timeshift, volume, equalizer, tracks, stream information, recording,
-    /// scans and teletext, through the program's actions, pages and engine APIs. "air" puts a
+    /// The engine jobs: timeshift, volume, equalizer, tracks, stream information, recording
+    /// and teletext, through the program's actions, pages and engine APIs. "air" puts a
     /// stream on the air of the engine stand-in (what its tuners and network would receive).
     /// </summary>
     public partial class Commands
@@ -30,7 +30,6 @@ namespace Example
             Add("subs", "[N|off]: the subtitles of what plays, or show N, or none", a => Tracks(a, true));
             Add("playing", "the channel that plays as the program holds it (with what its stream told)", a => Playing());
             Add("rec", "start [FILE]|stop|status|path FOLDER: recording of what plays", Record);
-            Add("scan", "dvb LIST | iptv FROM TO PORT: the scanner page over the DVB-T tuner (transponder list LIST) or a blind IPTV search; the signal of each transponder and the channels found, put into the lists", Scan);
             Add("ttx", "on|PAGE [SUB]|next|prev|sub+|sub-|put PAGE SUB TEXT: teletext of what plays (put: a page the stream carries)", Teletext);
             Add("sched-run", "S: run the scheduler's due tasks as at S seconds from now (CPCScheduler.ProcessDueTasks; its timer runs them at the time itself)", a =>
             {
@@ -182,86 +181,6 @@ namespace Example
             RecordStatus st = id.GetStatus();
             Say("recording " + st.m_FileName + " since " + st.m_UtcStartTime.ToLocalTime().ToString("HH:mm:ss") + ", " + st.m_FileSize + " bytes");
         }
-
-        #region scan
-
-        void Scan(string a)
-        {
-            string rest;
-            string kind = First(a, out rest);
-            Provider prov = kind == "dvb" ? DvbSource(rest) : kind == "iptv" ? BlindSearchSource(rest) : null;
-            if (prov == null)
-            {
-                Say("scan dvb LIST | scan iptv FROM TO PORT");
-                return;
-            }
-            // the signal the engine tells when each transponder was scanned
-            List<string> signal = new List<string>();
-            BaseEngineCP.EngineScannerApi api = UIC.UicApi.Owner.GetAdcEngines().GetScannerAPI();
-            api.AfterScanTransponder += locked =>
-            {
-                BaseXtvGraph g = Main.GetCurrentGraph();
-                GraphPlaybackInfo st = g == null ? null : g.XtvGraph_GetGraphPlaybackInfo(false);
-                string tr = _Host.Engine.Scanner.Tuned;
-                lock (signal)
-                    signal.Add(st == null ? tr + ": no state" : string.Format("{0}: {1}, level {2}, quality {3}, {4}", tr,
-                        st.Signal.m_bSignalLockedOrMinus > 0 ? "locked" : "no signal", st.Signal.m_LevelOrBufferingPercent, st.Signal.m_QualityOrMinus, st.Signal.m_NetworkStatus));
-            };
-            MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.ChannelSearching, EVideoPanelMode.NoneNone, new MenuPanelInitParams(prov));
-            string finished = CPC.Loc.GetString("Scanner_Finished");
-            DateTime end = DateTime.UtcNow.AddSeconds(30);
-            while (MenuCaption() != finished && DateTime.UtcNow < end)
-                _Host.Ui.PumpFor(20);
-            lock (signal)
-                foreach (string s in signal)
-                    Say("  " + s);
-            _Host.Screen.PrintIfChanged();
-            // OK puts what was found into the lists
-            PressButton("OK");
-            ListTrees();
-        }
-
-        static DvbTunerProvider DvbSource(string transponderList)
-        {
-            foreach (Provider p in ProvidersManager._m.GetProviders())
-            {
-                DvbTunerProvider d = p as DvbTunerProvider;
-                if (d != null)
-                {
-                    d.SetTransponderID(new Providers.Satellite.CTransponderListID(d.GetTunerType(), transponderList));
-                    return d;
-                }
-            }
-            Say("no DVB tuner (put DVB channels on the air before the start: --air FILE)");
-            return null;
-        }
-
-        static BlindSearchIPTVProvider BlindSearchSource(string range)
-        {
-            string[] f = range.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            BlindSearchIPTVProvider prov = null;
-            for (int i = 0; prov == null && i < 2; i++)
-            {
-                foreach (Provider p in ProvidersManager._m.GetProviders())
-                    if (p is BlindSearchIPTVProvider)
-                        prov = (BlindSearchIPTVProvider)p;
-                if (prov == null)
-                {
-                    BlindSearchIPTVProviderType pt = new BlindSearchIPTVProviderType(NetProviders.g_BlindSearchIPTV.m_BaseDeviceID);
-                    pt.DeviceInfo = new DeviceInfoWrapper(NetProviders.g_BlindSearchIPTV, true);
-                    ProvidersManager.AddNewProviderTypeBeforeAction(pt, false);
-                }
-            }
-            if (prov == null || f.Length < 3)
-                return null;
-            prov.Bands[0].FromMulticast = f[0];
-            prov.Bands[0].ToMulticast = f[1];
-            prov.Bands[0].FromPort = f[2];
-            prov.Bands[0].ToPort = f[2];
-            return prov;
-        }
-
-        #endregion
 
         #region teletext
 

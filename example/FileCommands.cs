@@ -42,7 +42,6 @@ namespace Example
             Add("export-html", "FILE: export the guide of the current list as HTML", a => { EpgExport.ExportToHTML(a, EpgInstance.MainStorage, GuideChannels(), CPC.Loc.DefaultLanguageID); Say("exported " + new FileInfo(a).Length + " bytes"); });
             Add("export-xmltv", "FILE: export the guide of the current list as XMLTV", a => { EpgExport.ExportXmlTV(a, EpgInstance.MainStorage, GuideChannels()); Say("exported " + new FileInfo(a).Length + " bytes"); });
             Add("pelraren", "GROUPS [CHANNELS [GUIDE]]: read PelraRen export files", PelraRen);
-            Add("transponders", "save|load TYPE ID [FREQ:SR:POL...]: a transponder list (TYPE: DVBS2 with ID = position x10, DVBT with ID = region; FREQ in kHz, SR in symbols/s or, for DVBT, the bandwidth in Hz)", Transponders);
             Add("sources-save", "FILE: save the TV sources tree", a => { TvSourcesManager._m.SaveTree(Folder(a), Path.GetFileName(a)); Say("saved " + a); });
             Add("sources-load", "FILE: load the TV sources tree", a => { TvSourcesManager._m.LoadTree(Folder(a), Path.GetFileName(a), false); ListSources(); });
             Add("sources", "the TV sources", a => ListSources());
@@ -271,7 +270,7 @@ namespace Example
 
         #endregion
 
-        #region PelraRen, transponders, scheduler
+        #region PelraRen, scheduler
 
         void PelraRen(string args)
         {
@@ -292,40 +291,6 @@ namespace Example
                 List<ImportEpgChannel> guide = Providers.PelraRen.PelraRenImportParsers.ImportGudie(f[2]);
                 Say(guide == null ? "the guide file could not be read" : guide.Count + " guide channels");
             }
-        }
-
-        void Transponders(string args)
-        {
-            string[] f = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            if (f.Length < 3)
-            {
-                Say("transponders save|load TYPE ID ...");
-                return;
-            }
-            ETunerTypes type = (ETunerTypes)Enum.Parse(typeof(ETunerTypes), f[1], true);
-            int pos;
-            CTransponderListID id = int.TryParse(f[2], out pos) ? new CTransponderListID(type, pos) : new CTransponderListID(type, f[2]);
-            TransponderList tl = new TransponderList();
-            if (f[0] == "save")
-            {
-                List<TransponderInfo> list = new List<TransponderInfo>();
-                for (int i = 3; i < f.Length; i++)
-                {
-                    string[] v = f[i].Split(':');
-                    TransponderInfo t = new TransponderInfo();
-                    t.m_Frequency = int.Parse(v[0], CultureInfo.InvariantCulture);
-                    if (v.Length > 1) t.m_SymbolRate = int.Parse(v[1], CultureInfo.InvariantCulture);
-                    if (v.Length > 2) t.m_IsVertPol = v[2].Equals("V", StringComparison.OrdinalIgnoreCase);
-                    list.Add(t);
-                }
-                tl.SaveTranspondersList(list, id);
-                Say("saved " + list.Count + " transponders");
-            }
-            LoadTranspondersListParams p = new LoadTranspondersListParams(id, DeviceID.Empty(), false);
-            tl.LoadTranspondersList(p);
-            Say(p.m_ResultList.Count + " transponders in " + id.GetIDForTransponderListsBase());
-            foreach (TransponderInfo t in p.m_ResultList)
-                Say(string.Format("  {0} {1} {2}", t.m_Frequency, t.m_SymbolRate, t.m_IsVertPol ? "V" : "H"));
         }
 
         static DateTime ParseLocal(string s)

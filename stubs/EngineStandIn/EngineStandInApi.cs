@@ -884,9 +884,10 @@ namespace EngineStandIn
         #region devices and codecs
 
         /// <summary>
-        /// The device ID of the DVB-T tuner (a local device: bit 31 clear).
+        /// The device ID of the DVB-T tuner (a local device: bit 31 clear; sub ID 0, as the TV
+        /// sources page takes the sub IDs of network families, e.g. 1, for theirs).
         /// </summary>
-        public const uint DvbTunerID = 0x00010001;
+        public const uint DvbTunerID = 0x00000001;
 
         /// <summary>
         /// A DVB-T tuner while DVB channels are on the air (records "hexID,tuner type,state,hex

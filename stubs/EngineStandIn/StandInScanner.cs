@@ -3,8 +3,9 @@
 // AfterScanTransponder event; the found channels are read back in the engine's text form. What a
 // transponder holds comes from the air (StandInAir): a DVB frequency locks when channels are on
 // it; an address locks when it is on the air, and outside a blind search any address locks and
-// gives the one channel it names. While the scanner exists, the engine state tells the signal of
-// the transponder it tunes.
+// gives the one channel it names. The signal of a transponder is known as soon as it is tuned, its
+// channels when its scan ends (TransponderMs). While the scanner exists, the engine state
+// tells the signal of the transponder it tunes.
 using System;
 using System.Collections.Generic;
 using BaseTypes;
@@ -119,13 +120,21 @@ namespace EngineStandIn
         }
 
         /// <summary>
-        /// Starts the scan of one transponder; done is called on the event thread when it ends
-        /// (with the lock of the signal), unless the scan was aborted or destroyed first.
+        /// How long the scan of one transponder takes (waiting for the lock, reading the tables);
+        /// its signal is told at once.
+        /// </summary>
+        public int TransponderMs = 400;
+
+        /// <summary>
+        /// Starts the scan of one transponder: its signal is known at once, its channels when its
+        /// scan ends; done is called on the event thread then (with the lock of the
+        /// signal), unless the scan was aborted or destroyed first.
         /// </summary>
         public bool ScanTransponder(string url, string chName, string groupName, int freq, int symbolrate, bool isVertPol,
             long dvbpack, long s2pack, Action<bool> done)
         {
             int gen;
+            List<Channel> found = new List<Channel>();
             lock (_cs)
             {
                 if (!Created)
@@ -133,60 +142,65 @@ namespace EngineStandIn
                 Running = true;
                 gen = _Generation;
                 _Tuned = string.IsNullOrEmpty(url) ? freq.ToString() : url;
-                _Locked = false;
+                StandInAir.Stream air = null;
+                if (string.IsNullOrEmpty(url))
+                {
+                    foreach (StandInAir.Stream s in _Air.OnFrequency(freq))
+                    {
+                        Channel ch = s.ToChannel();
+                        ch.m_SymbolRate = symbolrate;
+                        ch.m_IsVertPol = isVertPol;
+                        ch.m_DvbModulationPack.Value = (uint)dvbpack;
+                        ch.m_ID.m_TransponderID = (ulong)s.FrequencyKHz;
+                        ch.m_ProviderName = groupName ?? "";
+                        found.Add(ch);
+                        if (air == null)
+                            air = s;
+                    }
+                }
+                else
+                {
+                    air = _Air.FindUrl(url);
+                    if (air != null || !BlindSearchMode)
+                    {
+                        Channel ch = air != null ? air.ToChannel() : new Channel();
+                        ch.m_TunerType = ETunerTypes.IPTV;
+                        ch.m_Url = url;
+                        if (string.IsNullOrEmpty(ch.m_Caption))
+                            ch.m_Caption = string.IsNullOrEmpty(chName) ? url : chName;
+                        ch.m_ProviderName = groupName ?? "";
+                        found.Add(ch);
+                    }
+                }
+                _Locked = found.Count > 0;
+                _Level = air == null ? (_Locked ? 100 : 0) : air.Level;
+                _Quality = air == null ? (_Locked ? 100 : -1) : air.Quality;
+                _UtcLocked = DateTime.UtcNow;
             }
-            _Events.Post(() =>
+            Action end = () =>
             {
                 bool locked;
                 lock (_cs)
                 {
                     if (gen != _Generation)
                         return;
-                    List<Channel> found = new List<Channel>();
-                    StandInAir.Stream air = null;
-                    if (string.IsNullOrEmpty(url))
-                    {
-                        foreach (StandInAir.Stream s in _Air.OnFrequency(freq))
-                        {
-                            Channel ch = s.ToChannel();
-                            ch.m_SymbolRate = symbolrate;
-                            ch.m_IsVertPol = isVertPol;
-                            ch.m_DvbModulationPack.Value = (uint)dvbpack;
-                            ch.m_ID.m_TransponderID = (ulong)s.FrequencyKHz;
-                            ch.m_ProviderName = groupName ?? "";
-                            found.Add(ch);
-                            if (air == null)
-                                air = s;
-                        }
-                    }
-                    else
-                    {
-                        air = _Air.FindUrl(url);
-                        if (air != null || !BlindSearchMode)
-                        {
-                            Channel ch = air != null ? air.ToChannel() : new Channel();
-                            ch.m_TunerType = ETunerTypes.IPTV;
-                            ch.m_Url = url;
-                            if (string.IsNullOrEmpty(ch.m_Caption))
-                                ch.m_Caption = string.IsNullOrEmpty(chName) ? url : chName;
-                            ch.m_ProviderName = groupName ?? "";
-                            ch.m_ID.m_SID = (ushort)(FoundCountLocked() + 1);
-                            found.Add(ch);
-                        }
-                    }
                     locked = found.Count > 0;
                     _Records.Add(locked ? "lock1" : "lock0");
                     foreach (Channel ch in found)
+                    {
+                        if (!string.IsNullOrEmpty(url))
+                            ch.m_ID.m_SID = (ushort)(FoundCountLocked() + 1);
                         _Records.Add(StandInChannelText.Write(ch));
-                    _Locked = locked;
-                    _Level = air == null ? (locked ? 100 : 0) : air.Level;
-                    _Quality = air == null ? (locked ? 100 : -1) : air.Quality;
-                    _UtcLocked = DateTime.UtcNow;
+                    }
                     TranspondersScanned++;
                     Running = false;
                 }
                 done(locked);
-            });
+            };
+            if (TransponderMs > 0)
+                System.Threading.Tasks.Task.Delay(TransponderMs).ContinueWith(t => _Events.Post(end));
+            else
+                _Events.Post(end);
             return true;
         }
 
@@ -201,8 +215,8 @@ namespace EngineStandIn
             {
                 if (!Created || _Tuned == null)
                     return null;
-                if (Running || !_Locked)
-                    return string.Format("dn2,dt0,ds0,db{0},dq-1,dl0,dp0,dr0", Running ? 0 : _Level);
+                if (!_Locked)
+                    return string.Format("dn2,dt0,ds0,db{0},dq-1,dl0,dp0,dr0", _Level);
                 long traffic = (long)(DateTime.UtcNow - _UtcLocked).TotalMilliseconds * 250;
                 return string.Format("dn7,dt{0},ds0,db{1},dq{2},dl1,dp0,dr0", traffic, _Level, _Quality);
             }

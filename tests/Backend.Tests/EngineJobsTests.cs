@@ -166,11 +166,11 @@ namespace Backend.Tests
         [Fact]
         public void DvbScanReadsTheSignalAndFindsTheChannels()
         {
-            string o = Run("transponders save Terrestrial DE 474000:8000000 482000:8000000", "scan dvb DE", "list", "play One", "playing");
-            Assert.Contains("474000: locked, level 80, quality 70, Playing", o);
-            Assert.Contains("482000: no signal, level 0, quality -1, Preparing2", o);
-            Assert.Contains("list Stand-in DVB-T tuner", o);
-            Assert.Contains("Two Radio", o);
+            string o = ScannerTests.Run("scan dvb Germany Berlin", "list", "play One", "playing");
+            Assert.Contains("474 - 8000 L [80%] 80 Q [70%] 70", o);
+            Assert.Contains("482 - 8000 L [0%] 0", o);
+            Assert.Contains("Scanner_ReportHeader {1}474 8000 {2}One {3}>Two Radio {4}<Button_OK>", o);
+            Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio", o.Replace("\r", ""));
             Assert.Contains("One (), video PID 272", o);
         }
 
@@ -178,8 +178,9 @@ namespace Backend.Tests
         public void IptvBlindSearchLocksOnlyLiveAddresses()
         {
             string o = Run("scan iptv 239.1.1.1 239.1.1.3 1234", "list");
-            Assert.Contains("udp://@239.1.1.1:1234: no signal", o);
-            Assert.Contains("udp://@239.1.1.2:1234: locked", o);
+            Assert.Contains("Request 3 steps", o);
+            Assert.Contains("udp://@239.1.1.3:1234", o);
+            Assert.Contains("Scanner_ReportHeader {1}239.1.1.2 {2}>Blind Two {3}<Button_OK>", o);
             Assert.Contains("Blind Two udp://@239.1.1.2:1234", o);
             Assert.DoesNotContain("239.1.1.3:1234 udp", o);
         }

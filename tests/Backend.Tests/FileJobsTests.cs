@@ -284,13 +284,14 @@ namespace Backend.Tests
         [Fact]
         public void TransponderListsAreSavedAndLoaded()
         {
-            string d = ExampleProcess.NewDataFolder();
-            string o = ExampleProcess.Run(d, null, "transponders save DVBS2 130 11766000:27500000:H 12111000:27500000:V",
-                "transponders save DVBT RU 474000:8000000", "transponders load DVBS2 192");
-            string again = ExampleProcess.Run(d, null, "transponders load DVBS2 130", "transponders load DVBT RU");
-            Assert.Contains("0 transponders in 0192", o);
-            Assert.Contains("2 transponders in 0130\n  11766000 27500000 H\n  12111000 27500000 V", again.Replace("\r", ""));
-            Assert.Contains("1 transponders in RU\n  474000 8000000 H", again.Replace("\r", ""));
+            // the lists the program reads from the data folder; the tuner keeps the one chosen
+            string d = ScannerTests.NewFolder(true);
+            string o = ScannerTests.RunIn(d, "transponders Austria");
+            string again = ScannerTests.RunIn(d, "transponders");
+            Assert.Contains("{6}>None\n  {7}Germany Berlin\n  {8}Austria\n  {9}Bavaria", o.Replace("\r", ""));
+            Assert.Contains("{1}Terristeral Austria", o);
+            Assert.Contains("{1}Terristeral Austria", again);
+            Assert.Contains("{6}None\n  {7}Germany Berlin\n  {8}>Austria", again.Replace("\r", ""));
         }
 
         [Fact]

@@ -27,6 +27,15 @@ namespace Providers
         }
 
         /// <summary>
+        /// The tuner's settings page (its transponder list, the scan), as for satellite tuners.
+        /// </summary>
+        public override bool ShowBasicDialog(ProvidersEngine.MyDialogOwner owner, ProvidersEngine.DialogResultAction result_action)
+        {
+            PEMain.st.Dialogs.BDADeviceOptionsDlg(owner, GetDeviceID(), result_action);
+            return true;
+        }
+
+        /// <summary>
         /// The single provider of a non-satellite tuner, null for satellite tuners.
         /// </summary>
         public DvbTunerProvider GetSingleTunerProvider()

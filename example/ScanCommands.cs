@@ -1,0 +1,119 @@
+using System;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace Example
+{
+    /// <summary>
+    /// The scan jobs as a user does them: the TV sources page, the tuner's row, its settings page
+    /// (the transponder list, the blind search range) and its Scan button, the scanner page (each
+    /// screen it shows while it scans) and its OK, which puts the channels found into the lists.
+    /// </summary>
+    public partial class Commands
+    {
+        partial void AddScanCommands()
+        {
+            // the platform: the console's engine (its stand-in) has DVB tuners, shown on the TV
+            // sources page while DVB channels are on its air
+            CPC.Customization.GlobalUI.IsDVB = true;
+
+            Add("scan", "dvb LIST | iptv FROM TO PORT: the DVB-T tuner's page with its transponder list LIST (as its Terristeral field offers it), or the IPTV blind search page with that range, then Scan, the scanner page until it has finished, and OK", Scan);
+            Add("transponders", "[LIST]: the transponder lists the DVB-T tuner's page offers (its Terristeral field); with LIST that one is chosen and kept (OK)", Transponders);
+        }
+
+        /// <summary>
+        /// One step of the user, as typed, and the screen after it.
+        /// </summary>
+        void Step(string line)
+        {
+            Say(". " + line);
+            Run(line);
+            _Host.Ui.Pump(0);
+            _Host.Screen.PrintIfChanged();
+        }
+
+        bool Shows(string text)
+        {
+            _Host.Screen.Render();
+            return _Host.Screen.Find(text) != null;
+        }
+
+        /// <summary>
+        /// The row of a source on the TV sources page (back to the main menu and to that page
+        /// first where it is not shown).
+        /// </summary>
+        void OpenSource(string row)
+        {
+            for (int i = 0; i < 5 && !Shows(row); i++)
+                Step(Shows("TV Sources") ? "tap TV Sources" : "key Back");
+            Step("tap " + row);
+        }
+
+        void Scan(string a)
+        {
+            string rest;
+            string kind = First(a, out rest);
+            string[] f = rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (kind == "dvb" && rest.Length > 0)
+            {
+                OpenSource("DVB-T");
+                Step("tap Terristeral");
+                Step("tap " + rest);
+            }
+            else if (kind == "iptv" && f.Length == 3)
+            {
+                OpenSource("IPTV blind search");
+                Fill("Scanner_Blind_FromAddr", f[0]);
+                Fill("Scanner_Blind_ToAddr", f[1]);
+                Fill("Scanner_Blind_FromPort", f[2]);
+                Fill("Scanner_Blind_ToPort", f[2]);
+            }
+            else
+            {
+                Say("scan dvb LIST | scan iptv FROM TO PORT");
+                return;
+            }
+            Step("custom");
+            // the scanner page, each screen it shows, until its caption tells the end
+            string finished = CPC.Loc.GetString("Scanner_Finished");
+            DateTime end = DateTime.UtcNow.AddSeconds(60);
+            while (MenuCaption() != finished && DateTime.UtcNow < end)
+            {
+                _Host.Ui.PumpFor(20);
+                _Host.Screen.PrintIfChanged();
+            }
+            Step("ok");
+        }
+
+        /// <summary>
+        /// Types the text into the entry beside the caption.
+        /// </summary>
+        void Fill(string caption, string text)
+        {
+            _Host.Screen.Render();
+            Entry e = _Host.Screen.ActiveLayer.Descendants().OfType<Label>().Where(l => l.Text == caption)
+                .Select(l => ((Layout)l.Parent).Children.OfType<Entry>().FirstOrDefault()).FirstOrDefault(x => x != null);
+            int n = e == null ? -1 : _Host.Screen.Targets.IndexOf(e);
+            if (n < 0)
+            {
+                Say("no entry " + caption + " on the screen");
+                return;
+            }
+            Step("tap " + n);
+            Step("type " + text);
+        }
+
+        void Transponders(string list)
+        {
+            OpenSource("DVB-T");
+            Step("tap Terristeral");
+            if (list.Length == 0)
+            {
+                Step("key Back");
+                return;
+            }
+            Step("tap " + list);
+            Step("ok");
+        }
+    }
+}
