@@ -17,7 +17,7 @@ namespace Example
             // sources page while DVB channels are on its air
             CPC.Customization.GlobalUI.IsDVB = true;
 
-            Add("scan", "dvb LIST | iptv FROM TO PORT: the DVB-T tuner's page with its transponder list LIST (as its Terristeral field offers it), or the IPTV blind search page with that range, then Scan, the scanner page until it has finished, and OK", Scan);
+            Add("scan", "dvb LIST | sat SATELLITE | iptv FROM TO PORT: the DVB-T tuner's page with its transponder list LIST (as its Terristeral field offers it), the DVB-S tuner's converter page with its satellite, or the IPTV blind search page with that range, then Scan, the scanner page until it has finished, and OK", Scan);
             Add("transponders", "[LIST]: the transponder lists the DVB-T tuner's page offers (its Terristeral field); with LIST that one is chosen and kept (OK)", Transponders);
         }
 
@@ -60,6 +60,17 @@ namespace Example
                 Step("tap Terristeral");
                 Step("tap " + rest);
             }
+            else if (kind == "sat" && rest.Length > 0)
+            {
+                OpenSource("DVB-S");
+                // a new satellite tuner: the first tap only tells that it asks for its setup
+                if (Shows("DVB-S"))
+                    Step("tap DVB-S");
+                // the converter on the tuner's first port, its page and its satellite
+                Step("tap #1");
+                Step("tap Satellite");
+                Step("tap " + rest);
+            }
             else if (kind == "iptv" && f.Length == 3)
             {
                 OpenSource("IPTV blind search");
@@ -70,7 +81,7 @@ namespace Example
             }
             else
             {
-                Say("scan dvb LIST | scan iptv FROM TO PORT");
+                Say("scan dvb LIST | scan sat SATELLITE | scan iptv FROM TO PORT");
                 return;
             }
             Step("custom");

@@ -890,14 +890,25 @@ namespace EngineStandIn
         public const uint DvbTunerID = 0x00000001;
 
         /// <summary>
-        /// A DVB-T tuner while DVB channels are on the air (records "hexID,tuner type,state,hex
+        /// The device ID of the DVB-S tuner (while satellite channels are on the air).
+        /// </summary>
+        public const uint SatelliteTunerID = 0x00000002;
+
+        /// <summary>
+        /// A DVB-T tuner while terrestrial DVB channels are on the air, a DVB-S tuner while
+        /// satellite ones are (records "hexID,tuner type,state,hex
         /// caps,DLL name,hex sub ID,name"); no plugins or remote control modules.
         /// </summary>
         public override string EnAPI_Devices_GetList(EDeviceListType typeofList)
         {
-            if (!Air.HasDvb || (typeofList != EDeviceListType.AllDevices && typeofList != EDeviceListType.OnlyStartedDevices))
+            if (typeofList != EDeviceListType.AllDevices && typeofList != EDeviceListType.OnlyStartedDevices)
                 return "";
-            return string.Format("{0:X8},{1},{2},0,standin,1,Stand-in DVB-T tuner", DvbTunerID, (int)ETunerTypes.Terrestrial, (int)BaseEngine.DeviceInfo.EState.Started);
+            List<string> l = new List<string>();
+            if (Air.HasDvb)
+                l.Add(string.Format("{0:X8},{1},{2},0,standin,1,Stand-in DVB-T tuner", DvbTunerID, (int)ETunerTypes.Terrestrial, (int)BaseEngine.DeviceInfo.EState.Started));
+            if (Air.HasSatellite)
+                l.Add(string.Format("{0:X8},{1},{2},0,standin,2,Stand-in DVB-S tuner", SatelliteTunerID, (int)ETunerTypes.Satellite, (int)BaseEngine.DeviceInfo.EState.Started));
+            return string.Join("||", l);
         }
 
         /// <summary>
@@ -906,7 +917,7 @@ namespace EngineStandIn
         public override bool EnAPI_Devices_StartDevices(string devices)
         {
             StartedDevices = devices ?? "";
-            return string.IsNullOrEmpty(devices) || (Air.HasDvb && devices.Contains("standin"));
+            return string.IsNullOrEmpty(devices) || ((Air.HasDvb || Air.HasSatellite) && devices.Contains("standin"));
         }
 
         public override string EnAPI_EnumCodecs(string type, Dictionary<string, string> list)

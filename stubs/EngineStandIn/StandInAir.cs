@@ -3,7 +3,8 @@
 // in, one stream a line of "key=value" words (name= takes the rest of the line):
 //   dvb=474000 sid=1 audio=eng,ger:ac3 sub=eng ttx level=80 quality=70 name=One
 //   url=udp://@239.1.1.1:1234 dvr=120 desc=News all day name=Blind one
-// dvb: the transponder frequency in kHz (a DVB channel, found by a scan of that frequency);
+// dvb: the transponder frequency in kHz (a DVB channel, found by a scan of that frequency; from
+// 3 GHz on a satellite one);
 // url: an address that is live (it locks in a blind search); sid: the service number;
 // audio: the audio languages, ":ac3" marks AC3 audio, which the engine does not decode itself;
 // sub: DVB subtitle languages; ttx: a teletext stream; radio: no video; dvr: seconds of the
@@ -54,7 +55,7 @@ namespace EngineStandIn
                 }
                 else
                 {
-                    ch.m_TunerType = ETunerTypes.Terrestrial;
+                    ch.m_TunerType = FrequencyKHz >= SatelliteFromKHz ? ETunerTypes.Satellite : ETunerTypes.Terrestrial;
                     ch.m_Frequency = FrequencyKHz;
                 }
                 ch.m_VideoPID = VideoPid;
@@ -160,7 +161,13 @@ namespace EngineStandIn
         }
 
         /// <summary>
-        /// True while any DVB channel is on the air: the stand-in then has a DVB-T tuner.
+        /// Frequencies from here on (kHz) are satellite ones (received through a converter).
+        /// </summary>
+        public const int SatelliteFromKHz = 3000000;
+
+        /// <summary>
+        /// True while any terrestrial DVB channel is on the air: the stand-in then has a DVB-T
+        /// tuner.
         /// </summary>
         public bool HasDvb
         {
@@ -168,7 +175,21 @@ namespace EngineStandIn
             {
                 lock (_cs)
                 {
-                    return _Streams.Exists(x => x.Url == null);
+                    return _Streams.Exists(x => x.Url == null && x.FrequencyKHz < SatelliteFromKHz);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True while any satellite channel is on the air: the stand-in then has a DVB-S tuner.
+        /// </summary>
+        public bool HasSatellite
+        {
+            get
+            {
+                lock (_cs)
+                {
+                    return _Streams.Exists(x => x.Url == null && x.FrequencyKHz >= SatelliteFromKHz);
                 }
             }
         }

@@ -13,7 +13,8 @@ namespace Backend.Tests
     {
         /// <summary>
         /// A data folder with the streams of the air file and, with lists, the transponder list
-        /// file: Germany Berlin (474, 482 MHz), Austria (506), Bavaria (474 to 506 in 8 MHz steps).
+        /// files: Germany Berlin (474, 482 MHz), Austria (506), Bavaria (474 to 506 in 8 MHz steps), and
+        /// the satellite at 13.0° E (11766 H, 12111 V).
         /// </summary>
         public static string NewFolder(bool lists)
         {
@@ -24,6 +25,7 @@ namespace Backend.Tests
                 "dvb=474000 sid=2 radio audio=eng name=Two Radio",
                 "dvb=506000 sid=1 audio=ger name=Drei",
                 "url=udp://@239.1.1.2:1234 name=Blind Two",
+                "dvb=11766000 sid=5 audio=eng name=Sat One",
             });
             if (lists)
             {
@@ -31,6 +33,7 @@ namespace Backend.Tests
                 Directory.CreateDirectory(ter);
                 File.WriteAllText(Path.Combine(ter, "all.list"), "region:Germany\ncity:Berlin\n474000,8\n482000,8\n\nregion:Austria\n506000,8\n\n"
                     + "region:Bavaria\n474000,8\n482000,8\n490000,8\n498000,8\n506000,8\n\n");
+                File.WriteAllText(Path.Combine(d, "Transponders", "0130.ini"), "[SATTYPE]\n1=0130\n2=Hot Bird 13.0E\n\n[DVB]\n0=2\n1=11766,H,27500,34\n2=12111,V,27500,34\n");
             }
             return d;
         }
@@ -86,6 +89,16 @@ namespace Backend.Tests
             Assert.Contains("Scanner_ReportHeader {1}474 8000 {2}One {3}>Two Radio {4}<Button_OK>", o);
             Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio\n", o.Replace("\r", ""));
             Assert.DoesNotContain("Drei", o);
+        }
+
+        [Fact]
+        public void SatelliteScanFromTheConverterOfTheTuner()
+        {
+            string o = Run("scan sat Hot Bird 13.0E (13.0° E)", "list");
+            Assert.Contains("{2}<#1 Hot Bird 13.0E (13.0° E)>", o);
+            Assert.Contains("LNB_LOF1 {3}[9750]", o);
+            Assert.Contains("Scanner_ReportHeader {1}11766 H 27500 {2}>Sat One", o);
+            Assert.Contains("list Hot Bird 13.0E (13.0° E)\n  Sat One", o.Replace("\r", ""));
         }
 
         [Fact]

@@ -110,6 +110,9 @@ namespace UIC.TVSources
 					{
 						_LnbPropertiesHelper.Reset(_ProviderType);
 						Providers.TvSourceItem Lnb = _ProviderType.GetPort(0);
+						// Without a switch the converter is the tuner's own port: its button is the
+						// tuner's (the converter's ports are satellite positions, not converters).
+						if (Lnb is Providers.Satellite.Objects.Lnb) Lnb = _ProviderType;
 						if (Lnb != null)
 						{
 							Creater.CreateDivLiveView(_LnbLayout.GetGroup());
