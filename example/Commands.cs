@@ -68,6 +68,8 @@ namespace Example
             AddSchedulerCommands();
             AddScanCommands();
             AddPageCommands();
+            AddOptionPageCommands();
+            AddDialogCommands();
         }
 
         // the commands of each job area, in their own files
@@ -76,6 +78,8 @@ namespace Example
         partial void AddSchedulerCommands();
         partial void AddScanCommands();
         partial void AddPageCommands();
+        partial void AddOptionPageCommands();
+        partial void AddDialogCommands();
 
         public void Run(string line)
         {
