@@ -13,10 +13,6 @@ namespace Example
     {
         partial void AddScanCommands()
         {
-            // the platform: the console's engine (its stand-in) has DVB tuners, shown on the TV
-            // sources page while DVB channels are on its air
-            CPC.Customization.GlobalUI.IsDVB = true;
-
             Add("scan", "dvb LIST | sat SATELLITE | iptv FROM TO PORT: the DVB-T tuner's page with its transponder list LIST (as its Terristeral field offers it), the DVB-S tuner's converter page with its satellite, or the IPTV blind search page with that range, then Scan, the scanner page until it has finished, and OK", Scan);
             Add("transponders", "[LIST]: the transponder lists the DVB-T tuner's page offers (its Terristeral field); with LIST that one is chosen and kept (OK)", Transponders);
         }
