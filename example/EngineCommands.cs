@@ -32,12 +32,6 @@ namespace Example
             Add("rec", "start [FILE]|stop|status|path FOLDER: recording of what plays", Record);
             Add("scan", "dvb LIST | iptv FROM TO PORT: the scanner page over the DVB-T tuner (transponder list LIST) or a blind IPTV search; the signal of each transponder and the channels found, put into the lists", Scan);
             Add("ttx", "on|PAGE [SUB]|next|prev|sub+|sub-|put PAGE SUB TEXT: teletext of what plays (put: a page the stream carries)", Teletext);
-            Add("sched-run", "S: run the scheduler's due tasks as at S seconds from now (CPCScheduler.ProcessDueTasks; its timer runs them at the time itself)", a =>
-            {
-                CPC.CPCScheduler._m.ProcessDueTasks(DateTime.UtcNow.AddSeconds(Int(a, 0)));
-                Settle();
-                SchedList();
-            });
             Add("ac3way", "WAY: how AC3 audio the engine does not decode plays (AsUsual, MediaPlayer, MediaPlayerPlus, ExternalPlayer...)", a =>
             {
                 EnginesSettings.Ac3PlaybackWay = (EnginesSettings.EAc3PlaybackWay)Enum.Parse(typeof(EnginesSettings.EAc3PlaybackWay), a, true);

@@ -33,7 +33,6 @@ namespace Example
             Add("prov-update", "[guide]: update the source's channel list (and guide) through the task manager, as the update of the current list does", UpdateProvider);
             Add("prov-url", "[-MINUTES] N|NAME|#ID: the stream URL of a channel of the current list (MINUTES ago: from the archive; #ID: the service's channel ID)", StreamUrl);
             Add("prov-shift", "HOURS: the guide shift of the source (its settings page's EPG shift)", a => { ((BaseNetProviderType)Prov()).SetProviderEpgShiftAndUpdateChannels(TimeSpan.FromHours(Int(a, 0))); Say("guide shift " + ((BaseNetProviderType)Prov()).ProviderEpgShift); });
-            Add("guide-link", "URL: the global guide link (its page's Update: the guide through the task manager)", GuideLink);
             Add("prov-settings", "[bitrate|server|caching|timezone VALUE]: the account settings of the source, or set one", Settings);
             Add("vod", "[series]: the VOD sources (with the series sources) and their genres", Vod);
             Add("vod-genre", "N: the films of genre N", VodGenre);
@@ -207,22 +206,6 @@ namespace Example
                     WaitApi(() => api.m_SessionSettings == ss);
             }
             RequestSettings();
-        }
-
-        /// <summary>
-        /// As the global guide links page: the link is stored, then the guides are updated.
-        /// </summary>
-        void GuideLink(string url)
-        {
-            XmlTvSource src = new XmlTvSource();
-            src.Alias = System.IO.Path.GetFileNameWithoutExtension(url);
-            src.Url = url;
-            TaskManager._m.Settings.m_EpgLinks = new List<XmlTvSource>() { src };
-            TaskManager._m.Settings.SaveSettings();
-            UpdateProviderRequestParams p = new UpdateProviderRequestParams(new List<Task>(), Task.EForceMode.ForceAlways);
-            p.IntervalMode = UpdateProviderRequestParams.EIntervalMode.ByForceMode;
-            TaskManager._m.GetGlobalGuideLinks(p);
-            RunTasks(p.Result);
         }
 
         void UpdateProvider(string args)

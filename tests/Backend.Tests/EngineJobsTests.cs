@@ -155,9 +155,9 @@ namespace Backend.Tests
         [Fact]
         public void SchedulerTaskTunesAndRecordsAtItsTime()
         {
-            // due at once (a recording starts tuning 20 s early); the record follows 15 s after
-            // the channel was set
-            string o = Run("renumber ByIndex", "sched-add +20 1 2", "wait 1500", "sched-list", "sched-run 16", "rec status");
+            // the scheduler's timer tunes a recording 20 s before its start and records 15 s
+            // after the channel was set
+            string o = Run("sched-add +22 1 News 2", "wait 4000", "sched-list", "wait 15000", "sched-list", "rec status");
             Assert.Contains("News 2 ChannelChanged", o);
             Assert.Contains("News 2 Completed", o);
             Assert.Contains("recording ", o);

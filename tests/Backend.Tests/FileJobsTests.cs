@@ -196,8 +196,12 @@ namespace Backend.Tests
     /// </summary>
     public class GuideFileJobsTests
     {
+        /// <summary>
+        /// The program offers no export of the guide (EpgExport has no caller), so only the guide
+        /// page's now and next is tested.
+        /// </summary>
         [Fact]
-        public void XmltvGuideGivesNowAndNextAndIsExported()
+        public void XmltvGuideGivesNowAndNext()
         {
             string d = ExampleProcess.NewDataFolder();
             // the channel is named otherwise than in the guide: its tvg-id finds it
@@ -210,17 +214,11 @@ namespace Backend.Tests
                     Samples.XmltvTime(now.AddHours(2 * i - 3)), Samples.XmltvTime(now.AddHours(2 * i - 1)), titles[i]);
             string guide = Samples.Write(d, "guide.xml", g.Append("</tv>\n").ToString());
             string broken = Samples.Write(d, "broken.xml", "<?xml version=\"1.0\"?>\n<tv><programme start=\"2024");
-            string html = Path.Combine(d, "g.html"), xml = Path.Combine(d, "g2.xml");
-            string o = ExampleProcess.Run(d, null, "source " + list + " " + broken, "source " + list + " " + guide, "now Sport HD",
-                "export-html " + html, "export-xmltv " + xml);
+            string o = ExampleProcess.Run(d, null, "source " + list + " " + broken, "source " + list + " " + guide, "now Sport HD");
             Assert.Contains("error: IPTV: IPTV - No guide data in", o);
             Assert.Contains("IPTV - Guide: 1 channels, 1 channels of the list updated", o);
             Assert.Matches("now: \\d\\d:\\d\\d-\\d\\d:\\d\\d Current show", o);
             Assert.Matches("next: \\d\\d:\\d\\d-\\d\\d:\\d\\d Next show", o);
-            Assert.Contains("Current show", File.ReadAllText(html));
-            string exported = File.ReadAllText(xml);
-            Assert.Contains(">Sport HD</display-name>", exported);
-            Assert.Contains("start=\"" + Samples.XmltvTime(now.AddHours(1)).Substring(0, 12), exported);
         }
 
         [Fact]
@@ -309,18 +307,23 @@ namespace Backend.Tests
             Assert.Contains("IPTV (80020000) \n", o.Substring(missing).Replace("\r", ""));
         }
 
+        /// <summary>
+        /// Tasks added in the scheduler page's dialog are kept over a restart; the dialog tells
+        /// when a new recording overlaps one planned (one that only touches it does not).
+        /// </summary>
         [Fact]
         public void SchedulerTasksAreKeptAndOverlapsFound()
         {
             string d = ExampleProcess.NewDataFolder();
             string list = ExampleProcess.WritePlaylist(d);
             string day = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            ExampleProcess.Run(d, null, "source " + list, "renumber ByIndex", "sched-add " + day + "T10:00 60 1 Morning", "sched-add " + day + "T11:00 30 2");
-            string o = ExampleProcess.Run(d, null, "sched-list", "sched-overlap " + day + "T10:30 10", "sched-overlap " + day + "T09:00 60", "sched-overlap " + day + "T09:00 61");
+            ExampleProcess.Run(d, null, "source " + list, "sched-add " + day + "T10:00 60 News 1", "sched-add " + day + "T11:00 30 News 2");
+            string o = ExampleProcess.Run(d, null, "sched-list", "sched-overlap " + day + "T09:00 60 Sport 1", "sched-overlap " + day + "T10:30 10 Sport 2");
             Assert.Contains("2 scheduler tasks", o);
-            Assert.Contains("#2 Record " + day + " 11:00 30 min News 2", o);
-            int p = Samples.Line(o, "> sched-overlap");
-            Assert.Contains("overlaps #1 Morning\n> sched-overlap " + day + "T09:00 60\nno overlap\n> sched-overlap " + day + "T09:00 61\noverlaps #1 Morning", o.Substring(p).Replace("\r", ""));
+            Assert.Contains(day + " 11:00:00 30 min News 2 NotYetStarted", o);
+            int p = Samples.Line(o, "> sched-overlap"), q = Samples.Line(o, "> sched-overlap", p + 1);
+            Assert.Contains("no overlap", o.Substring(p, q - p));
+            Assert.Contains("overlaps: Scheduler_RecordIntersection", o.Substring(q));
             // a scheduler file that is no list of tasks gives no task
             File.WriteAllText(Path.Combine(d, "scheduler.dat"), "garbage\n=\nrecord\nno value\n", Encoding.Unicode);
             Assert.Contains("0 scheduler tasks", ExampleProcess.Run(d, null, "sched-list"));

@@ -8,12 +8,16 @@ using Xamarin.Forms;
 namespace ProgFTV.MainForm
 {
     /// <summary>
-    /// The scheduler page: one row per task of the scheduler; a tap on a recording opens its
-    /// properties. It fills when it opens, on resume and after the scheduler was cleared.
+    /// The scheduler page: one row per task of the scheduler (its time, length, channel, name and
+    /// stage); a tap on a recording opens its properties. It fills when it opens, on resume, after
+    /// the scheduler was cleared and, while it is shown, each second when the tasks or their
+    /// stages changed.
     /// </summary>
     public class SchedulerVideoPanelForms : BaseVideoPanel
     {
         public readonly StackLayout Root = new StackLayout() { AutomationId = "scheduler" };
+        bool _Shown = true;
+        string _Rows = null;
 
         public SchedulerVideoPanelForms()
         {
@@ -23,6 +27,12 @@ namespace ProgFTV.MainForm
         public override void AfterCreatePanel()
         {
             Fill();
+            Device.StartTimer(System.TimeSpan.FromSeconds(1), () =>
+            {
+                if (_Shown)
+                    Fill();
+                return _Shown;
+            });
         }
 
         public override void OnResume()
@@ -32,6 +42,7 @@ namespace ProgFTV.MainForm
 
         public override void OnBeforeDestoryView()
         {
+            _Shown = false;
             SchedulerProcessor.OnCleared -= OnCleared;
         }
 
@@ -40,16 +51,29 @@ namespace ProgFTV.MainForm
             UIC.UicApi.Owner.Threads_UIRun(Fill);
         }
 
+        static string RowText(SchedulerItem item)
+        {
+            BaseTypes.Channel ch = ChList.ChannelList._m == null ? null : ChList.ChannelList._m.FindChannel(item.m_ChannelID);
+            return string.Format("{0} {1} min {2} {3} {4}", item.m_UtcStartTime.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss"),
+                (int)item.m_Duration.TotalMinutes, ch == null ? "-" : ch.m_Caption, item.m_Name, item.m_Stage).Replace("  ", " ");
+        }
+
+        /// <summary>
+        /// The rows are made again when the tasks or their stages changed since the last fill.
+        /// </summary>
         void Fill()
         {
-            Root.Children.Clear();
             List<SchedulerItem> items = CPC.CPCScheduler._m.GetItems();
+            string rows = string.Join("\n", items.ConvertAll(RowText));
+            if (rows == _Rows)
+                return;
+            _Rows = rows;
+            Root.Children.Clear();
             foreach (SchedulerItem item in items)
             {
                 Label row = new Label()
                 {
-                    Text = string.Format("{0} {1} min {2} {3}", item.m_UtcStartTime.ToLocalTime().ToString("yyyy-MM-dd HH:mm"),
-                        (int)item.m_Duration.TotalMinutes, item.m_Name, item.m_Stage)
+                    Text = RowText(item)
                 };
                 TapGestureRecognizer tap = new TapGestureRecognizer();
                 tap.Tapped += (s, e) => OpenTask(item);

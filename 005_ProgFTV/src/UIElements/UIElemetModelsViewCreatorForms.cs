@@ -133,7 +133,7 @@ namespace ProgFTV.UIElements
         public override IBindKeyItemView CreateBindKeyView(IGroup group, BindKeyItemModel model, BaseAction a) => Add(group, new BindKeyItemView(model));
         public override IFolderView CreateFolderView(IGroup group, UIC.UIElemetModels.Folder.BaseModel model) => Add(group, new FolderView(model));
         public override INumberUpDownPanelView CreateNumberUpDownPanelView(IGroup group, UIC.UIElemetModels.NumberUpDownPanel.BaseModel model) => Add(group, new NumberUpDownPanelView(model));
-        public override IDateTimePickerView CreateDateTimePicker(IGroup group, DateTimePickerModel model) => Add(group, new DateTimePickerView());
+        public override IDateTimePickerView CreateDateTimePicker(IGroup group, DateTimePickerModel model) => Add(group, new DateTimePickerView(model));
         public override IMyNumberPicker CreateMyNumberPickerView(IDateTimePickerView parent, MyNumberPicker model, EMyNumberPickerType type, int maxChars) => ((DateTimePickerView)parent).AddPicker(new MyNumberPickerView(model, maxChars));
         public override void CreateVerticalDivForButtonsView(IGroup group) => Add(group, new BoxView() { HeightRequest = 8 });
         public override IDivLineView CreateDivLiveView(IGroup group) => Add(group, new DivLineView());

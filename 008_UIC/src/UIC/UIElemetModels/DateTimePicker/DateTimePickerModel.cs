@@ -56,6 +56,7 @@ namespace UIC.UIElemetModels.DateTimePicker
 
         public void OnFinish(object sender, EventArgs ev)
         {
+            _View.Leave();
         }
     }
 }
