@@ -110,18 +110,22 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// The guide page's menu (its caption's menu button) and the now item.
+        /// The guide list's menu (its caption's menu button) and the grid's (the menu key: the
+        /// grid takes the whole screen); the grid keeps the zoom chosen in its menu.
         /// </summary>
         [Fact]
-        public void GuidePageHasItsToolsMenu()
+        public void GuidePagesHaveTheirToolsMenus()
         {
-            string o = Run(new string[0], "now News 1", "tap ≡", "tap EPG_Now", "tap ≡", "tap Scheduler");
-            string menu = After(o, "> tap ≡");
-            Assert.Contains("EPG_Menu", menu);
-            Assert.Contains("EPG_Now", menu);
-            Assert.Contains("Main menu", menu);
+            string o = Run(new string[0], "now News 1", "tap ≡", "tap EPG_Now", "tap ≡", "tap StyleOfChannelsWithLogoShort", "tap Epg_Grid",
+                "key Menu", "tap Zoom", "tap 150%", "key Menu", "tap Zoom");
+            string list = After(o, "> tap ≡");
+            Assert.Contains("EPG_Menu", list);
+            Assert.Contains("EPG_Now", list);
             Assert.Contains("[video EPG_List]", After(o, "> tap EPG_Now"));
-            Assert.Contains("[video Scheduler]", After(o, "> tap Scheduler"));
+            string grid = After(o, "> key Menu");
+            Assert.Contains("[video EPG_GridNormal]", grid);
+            Assert.Contains("{2}Zoom", grid);
+            Assert.Contains("[x] 150%", After(After(o, "> tap 150%"), "> tap Zoom"));
         }
 
         /// <summary>

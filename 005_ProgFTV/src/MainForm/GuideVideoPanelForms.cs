@@ -21,6 +21,19 @@ namespace ProgFTV.MainForm
             Fill();
         }
 
+        /// <summary>
+        /// The grid takes the whole screen (no caption with its menu button): the menu key opens
+        /// the grid's tools menu beside it.
+        /// </summary>
+        public override bool OnMenuButton()
+        {
+            EVideoPanelMode m = MainUIManager._m.IUIMainApi_VideoPanel_GetMode();
+            if (m != EVideoPanelMode.EPG_GridNormal && m != EVideoPanelMode.EPG_GridTV)
+                return false;
+            MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.Menu, EVideoPanelMode.NoChange, new MenuPanelInitParams(EMenuMode.EpgToolsMenu_Grid));
+            return true;
+        }
+
         public override void SendVideoPanelCommand(EVideoPanelsCommands cmd)
         {
             switch (cmd)
