@@ -157,7 +157,7 @@ namespace Backend.Tests
         {
             // the scheduler's timer tunes a recording 20 s before its start and records 15 s
             // after the channel was set
-            string o = Run("sched-add +22 1 News 2", "wait 4000", "sched-list", "wait 15000", "sched-list", "rec status");
+            string o = Run("sched-add +25 1 News 2", "wait 5000", "sched-list", "wait 16000", "sched-list", "rec status");
             Assert.Contains("News 2 ChannelChanged", o);
             Assert.Contains("News 2 Completed", o);
             Assert.Contains("recording ", o);

@@ -99,7 +99,7 @@ namespace Backend.Tests
             reminder = System.Text.RegularExpressions.Regex.Replace(reminder, "StartTime=\\d+", "StartTime=" + soon);
             File.WriteAllText(file, record.Replace("Disabled=0", "Disabled=1") + "\n\n" + reminder + "\n\n"
                 + reminder.Replace("ID=2\n", "ID=3\n").Replace("Evening match", "Muted").Replace("Disabled=0", "Disabled=1") + "\n", Encoding.Unicode);
-            string o = ExampleProcess.Run(d, null, "wait 3000", "screen", "ok", "wait 300", "playing", "sched-overlap " + day + "T10:30 10 News 4");
+            string o = ExampleProcess.Run(d, null, "wait 3000", "screen", "ok", "wait 300", "playing", "sched-overlap " + day + "T10:30 10 News 4", "tap Back to channel");
             string shown = After(o, "> screen");
             shown = shown.Substring(0, shown.IndexOf("> ok", StringComparison.Ordinal));
             Assert.Contains("Evening match", shown);
@@ -107,6 +107,8 @@ namespace Backend.Tests
             Assert.DoesNotContain("Muted", shown);
             Assert.StartsWith("News 3 (http://127.0.0.1:9/ch3.ts)", After(o, "> playing\n"));
             Assert.Contains("no overlap", After(o, "> sched-overlap"));
+            // while a channel plays the scheduler page leads back to it
+            Assert.Contains("[video Video2]", After(o, "> tap Back to channel"));
         }
 
         /// <summary>
