@@ -55,8 +55,8 @@ namespace Example
             Add("engine", "what the engine (stand-in) holds", a => EngineState());
 
             // playback
-            Add("play", "URL|N|NAME: play an address, or a channel of the current list", Play);
-            Add("stop", "stop playback", a => Main.SetCurrentChannel(SetChannelParams.ParamsForStop()));
+            Add("play", "URL|N|NAME: play an address (the Open URL dialog), or a channel found by the list's search", Play);
+            Add("stop", "stop playback (Stop of the channel menu)", a => StopPlayback());
 
             // channel list and search
             Add("list", "[N]: the channels of the current list (or of list N)", ListChannels);
@@ -252,9 +252,9 @@ namespace Example
         void Play(string args)
         {
             if (args.Contains("://"))
-                Main.SetCurrentChannel(SetChannelParams.PlaybackAnyUrl(args));
+                PlayAddress(args);
             else
-                Main.SetCurrentChannel(new SetChannelParams(ChannelNode(args), true));
+                PlayFromList(args);
             Channel ch = Main.GetCurrentChannel();
             Say(ch == null ? "nothing plays" : "plays " + ch.m_Caption);
         }

@@ -1,20 +1,22 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using BaseEngine;
+using System.Linq;
 using CPC.Actions;
 using CPC.Engines;
 using CPC.UI;
 using Providers;
 using Providers.Devices;
 using UIC.UIManager;
+using Xamarin.Forms;
 using GraphPlaybackInfo = BaseEngineCP.GraphPlaybackInfo;
 
 namespace Example
 {
     /// <summary>
-    /// The engine jobs: timeshift, volume, equalizer, tracks, stream information, recording,
-    /// scans and teletext, through the program's actions, pages and engine APIs. "air" puts a
+    /// The engine jobs as a user does them: the keys of the actions (as the key bindings hold
+    /// them), the channel context menu (the menu key over the video), the OSD's panels, the option
+    /// pages and the teletext panel; the screen shows what they did. What the engine stand-in holds
+    /// (its volume, tracks, recording) is the platform's side and is printed from it. "air" puts a
     /// stream on the air of the engine stand-in (what its tuners and network would receive).
     /// </summary>
     public partial class Commands
@@ -23,34 +25,29 @@ namespace Example
         {
             Add("air", "LINE: put a stream on the engine stand-in's air (dvb=KHZ|url=ADDRESS [sid=N] [audio=eng,ger:ac3] [sub=eng] [ttx] [radio] [dvr=S] [level=N quality=N] [desc=T] name=NAME)",
                 a => Say(_Host.Engine.Air.Add(a) ? "on the air" : "no dvb= or url="));
-            Add("ts", "back|fwd|start|live: a timeshift step on the OSD's timeshift bar, confirmed with OK", Timeshift);
-            Add("vol", "up|down|mute: the volume actions", Volume);
-            Add("eq", "[N]: the equalizer presets of what plays, or choose preset N", Equalizer);
-            Add("audio", "[N]: the audio tracks of what plays, or switch to track N", a => Tracks(a, false));
-            Add("subs", "[N|off]: the subtitles of what plays, or show N, or none", a => Tracks(a, true));
+            Add("ts", "back|fwd|start|live: the key of a timeshift action, then OK on the OSD's timeshift bar", Timeshift);
+            Add("vol", "up|down|mute: the key of a volume action", a => PressAction(a == "up" ? "VolumeUp" : a == "down" ? "Down" : "Mute"));
+            Add("eq", "[N]: the equalizer of the channel menu (menu key, Eq_Caption), then preset N on the OSD", Equalizer);
+            Add("audio", "[N]: the audio streams menu (the key of ChangeAudio), then its row N", a => { PressAction("ChangeAudio"); TapMenuRow(a); });
+            Add("subs", "[N]: the subtitles of the channel menu (menu key, Subtitles), then its row N (0: none)", a => { ChannelMenu("Subtitles"); TapMenuRow(a); });
             Add("playing", "the channel that plays as the program holds it (with what its stream told)", a => Playing());
-            Add("rec", "start [FILE]|stop|status|path FOLDER: recording of what plays", Record);
+            Add("rec", "start|stop|status|path FOLDER: the key of StartRecord (else of Record), of Record (it stops), what the engine records, or the folder typed on the Record options page", Record);
             Add("scan", "dvb LIST | iptv FROM TO PORT: the scanner page over the DVB-T tuner (transponder list LIST) or a blind IPTV search; the signal of each transponder and the channels found, put into the lists", Scan);
-            Add("ttx", "on|PAGE [SUB]|next|prev|sub+|sub-|put PAGE SUB TEXT: teletext of what plays (put: a page the stream carries)", Teletext);
+            Add("ttx", "on|next|prev|sub|home|PAGE|put PAGE SUB TEXT: teletext of what plays: the key of the Teletext action, the page number's arrows (to PAGE), the subpage and home buttons of its panel (put: a page the stream carries)", Teletext);
             Add("sched-run", "S: run the scheduler's due tasks as at S seconds from now (CPCScheduler.ProcessDueTasks; its timer runs them at the time itself)", a =>
             {
                 CPC.CPCScheduler._m.ProcessDueTasks(DateTime.UtcNow.AddSeconds(Int(a, 0)));
                 Settle();
                 SchedList();
             });
-            Add("ac3way", "WAY: how AC3 audio the engine does not decode plays (AsUsual, MediaPlayer, MediaPlayerPlus, ExternalPlayer...)", a =>
+            Add("ac3way", "CAPTION: how AC3 audio the engine does not decode plays, chosen on the Playback options page (e.g. MediaPlayer: the console's media player)", a =>
             {
-                EnginesSettings.Ac3PlaybackWay = (EnginesSettings.EAc3PlaybackWay)Enum.Parse(typeof(EnginesSettings.EAc3PlaybackWay), a, true);
-                if (Main.Engine != null)
-                    Main.Engine.Engine_ApplySettings();
-                Say("AC3 plays " + EnginesSettings.Ac3PlaybackWay);
+                OptionsPage("Options_Playback");
+                TapNow("Playback way for AC3 channels");
+                TapNow(a);
+                PressButton("OK");
+                Leave();
             });
-        }
-
-        void RunAction(string command)
-        {
-            ActionsManager._m.ExecuteCommandLine("/" + command, false);
-            Settle();
         }
 
         /// <summary>
@@ -62,9 +59,103 @@ namespace Example
             _Host.Ui.Pump(0);
         }
 
-        static string Seconds(TimeSpan t)
+        /// <summary>
+        /// Presses the key that the bindings give the action (its user key, else its system key).
+        /// </summary>
+        bool PressAction(string command)
         {
-            return ((int)Math.Round(t.TotalSeconds)).ToString(CultureInfo.InvariantCulture) + "s";
+            BaseAction a = FindAction(command);
+            MyKeycode k = a == null ? MyKeycode.Unknown : a.BindUserKey != MyKeycode.Unknown ? a.BindUserKey : a.BindKey_OS;
+            if (k == MyKeycode.Unknown)
+            {
+                Say("no key for " + command);
+                return false;
+            }
+            Key(k.ToString());
+            Settle();
+            return true;
+        }
+
+        /// <summary>
+        /// The menu key over the video (the channel context menu), then its item, in the submenu
+        /// sub when the item stands there (the menu folds its audio and playback items into one
+        /// submenu each when they are several).
+        /// </summary>
+        void ChannelMenu(string item, string sub = null)
+        {
+            if (MainUIManager._m.IUIMainApi_GetMenuMode() != ELeftPanelMode.None)
+                Key("Back");
+            PressAction("ShowOSDMainMenu");
+            _Host.Screen.Render();
+            if (sub != null && _Host.Screen.Find(item) == null && _Host.Screen.Find(sub) != null)
+                TapNow(sub);
+            TapNow(item);
+            Settle();
+        }
+
+        /// <summary>
+        /// Taps the element that shows the text and lets the UI thread run what the tap posted.
+        /// </summary>
+        void TapNow(string text)
+        {
+            Tap(Target(text));
+            _Host.Ui.Pump(0);
+        }
+
+        /// <summary>
+        /// The rows of the left panel's page (not its caption bar).
+        /// </summary>
+        List<VisualElement> MenuRows()
+        {
+            _Host.Screen.Render();
+            string[] caption = { "Back", "Menu", "Search" };
+            return ConsoleScreen.TargetsOf(_Host.Layout._LeftPanel).Where(v => !caption.Contains(v.AutomationId) && !(v is Entry)).ToList();
+        }
+
+        void TapMenuRow(string a)
+        {
+            int i = Int(a, -1);
+            List<VisualElement> rows = MenuRows();
+            if (a.Length == 0)
+                return;
+            if (i < 0 || i >= rows.Count)
+            {
+                Say("no row " + a);
+                return;
+            }
+            Tap(rows[i]);
+            Settle();
+        }
+
+        /// <summary>
+        /// Over the video the channel menu's Main menu (the video plays on), else the home key.
+        /// </summary>
+        void OpenMainMenu()
+        {
+            if (MainUIManager._m.IUIMainApi_VideoPanel_GetMode() == EVideoPanelMode.Video2)
+                ChannelMenu("Main menu");
+            else
+                Key("Home");
+        }
+
+        /// <summary>
+        /// The main menu, UI Options, then the page.
+        /// </summary>
+        void OptionsPage(string page)
+        {
+            OpenMainMenu();
+            TapNow("UI Options");
+            TapNow(page);
+        }
+
+        /// <summary>
+        /// Back to what played before the menu (the menu history), closing the menu over video.
+        /// </summary>
+        void Leave()
+        {
+            for (int i = 0; i < 3 && MainUIManager._m.IUIMainApi_GetMenuMode() != ELeftPanelMode.None && Main.IsAnyPlayback(); i++)
+                Key("Back");
+            Settle();
         }
 
         void Timeshift(string a)
@@ -75,69 +166,32 @@ namespace Example
                 Say("ts back|fwd|start|live");
                 return;
             }
-            RunAction(cmd);
-            bool toOS;
-            MainUIManager._m.DispatchKeyEvent(MyKeycode.Enter, true, false, 0, null, out toOS);
-            MainUIManager._m.DispatchKeyEvent(MyKeycode.Enter, false, false, 0, null, out toOS);
-            _Host.Ui.Pump(0);
-            GraphPlaybackInfo.UpdateStaticByTimer();
-            HybridTimeShift ts = HybridTimeShift._m;
-            Say("timeshift: " + Seconds(ts.UtcEndTime - ts.UtcViewTime) + " behind live, buffer " + Seconds(ts.UtcEndTime - ts.UtcBeginTime)
-                + ", engine " + _Host.Engine.EnAPI_GetDebugState(0));
-        }
-
-        void Volume(string a)
-        {
-            RunAction(a == "up" ? "VolumeUp" : a == "down" ? "Down" : "Mute");
-            Say("volume " + Audio._m.VolumeRaw + (Audio._m.bMute ? " (muted)" : "") + ", engine volume " + _Host.Engine.Volume);
+            if (PressAction(cmd))
+                Key("Enter");
+            // the bar follows the engine on the OSD's timer
+            _Host.Ui.PumpFor(600);
         }
 
         void Equalizer(string a)
         {
-            bool possible;
-            IEqualizerImplementation eq = Main.GetEqualizer(false, out possible);
-            if (eq == null)
-            {
-                Say("no equalizer");
+            ChannelMenu("Eq_Caption", "Options_Audio");
+            if (a.Length == 0)
                 return;
-            }
-            short cur;
-            List<BaseEngineCP.CommonEqPreset> l = eq.GetPressets(out cur);
+            _Host.Screen.Render();
+            Layout<View> panel = _Host.Layout._OsdParentPanel.Descendants().OfType<Layout<View>>().FirstOrDefault(v => v.AutomationId == "equalizer");
+            List<VisualElement> rows = panel == null ? new List<VisualElement>() : ConsoleScreen.TargetsOf(panel);
             int i = Int(a, -1);
-            if (i >= 0 && i < l.Count)
-            {
-                eq.SetPreset(l[i].ID);
-                l = eq.GetPressets(out cur);
-            }
-            for (i = 0; i < l.Count; i++)
-                Say(string.Format("{0}{1}. {2}", l[i].ID == cur ? "*" : " ", i, l[i].Name));
-            Say("engine bands " + string.Join(",", _Host.Engine.EqualizerBands) + (_Host.Engine.APEqualizerEnabled ? "" : " (off)"));
+            if (i < 0 || i >= rows.Count)
+                Say("no preset " + a);
+            else
+                Tap(rows[i]);
+            EngineStandIn.EngineStandInApi e = _Host.Engine;
+            Say("engine bands " + string.Join(",", e.EqualizerBands) + (e.APEqualizerEnabled ? "" : " (off)"));
         }
 
-        void Tracks(string a, bool subtitles)
-        {
-            Settle();
-            int cur;
-            List<ProgDvbCommon.AudioTypes.Item> l = subtitles ? Main.CurrentGraph_GetSubtitles(out cur) : Main.CurrentGraph_GetAudioStreams(out cur);
-            int i = Int(a, -1);
-            if (subtitles && a == "off")
-                SwitchAudioTrack.SetSubtitlesTrack(null);
-            else if (i >= 0 && i < l.Count)
-            {
-                if (subtitles)
-                    SwitchAudioTrack.SetSubtitlesTrack(l[i]);
-                else
-                    SwitchAudioTrack.SetAudioTrack(l[i]);
-            }
-            l = subtitles ? Main.CurrentGraph_GetSubtitles(out cur) : Main.CurrentGraph_GetAudioStreams(out cur);
-            Say(l.Count + (subtitles ? " subtitles" : " audio tracks"));
-            for (i = 0; i < l.Count; i++)
-                Say(string.Format("{0}{1}. {2} (PID {3})", i == cur ? "*" : " ", i, l[i].Text, l[i].LngStream.m_Pid));
-            EngineStandIn.StandInGraph g = _Host.Engine.CurrentGraph;
-            if (g != null)
-                Say(subtitles ? "engine subtitles " + (g.SubtitlesEnabled ? g.SubtitlesPid.ToString() : "off") : "engine audio PID " + g.AudioPid);
-        }
-
+        /// <summary>
+        /// The channel that plays, and its tracks as the engine (stand-in) has them.
+        /// </summary>
         void Playing()
         {
             Settle();
@@ -153,34 +207,102 @@ namespace Example
             PlaybackState st = Main.GetCurrentState();
             if (st != null)
                 Say("state " + (st.IsError ? "error" : st.IsBuffering ? "buffering" : st.IsPlaybackOrNone ? "playing" : "preparing"));
+            EngineStandIn.StandInGraph g = _Host.Engine.CurrentGraph;
+            if (g != null)
+                Say("engine audio PID " + g.AudioPid + ", subtitles " + (g.SubtitlesEnabled ? g.SubtitlesPid.ToString() : "off"));
         }
 
         void Record(string a)
         {
             string rest;
             string c = First(a, out rest);
+            BaseAction start = FindAction("StartRecord");
             if (c == "start")
-                RunAction("StartRecord" + (rest.Length > 0 ? ":" + rest : ""));
+                PressAction(start != null && start.BindUserKey != MyKeycode.Unknown ? "StartRecord" : "Record");
             else if (c == "stop")
-                RunAction("StopRecord");
+                PressAction("Record");
             else if (c == "path")
             {
-                EnginesSettings.SetValues2(EnginesSettings.UsedEngine, rest, EnginesSettings.TimeShiftMode, EnginesSettings.TimeShiftSize,
-                    EnginesSettings.TimeShiftFolder, EnginesSettings.BufferingMS);
-                if (Main.Engine != null)
-                    Main.Engine.Engine_ApplySettings();
-                Say("record path " + EnginesSettings.RecordPath);
+                OptionsPage("Options_Record");
+                _Host.Screen.Render();
+                Tap(ConsoleScreen.TargetsOf(_Host.Layout._LeftPanel).OfType<Entry>().First());
+                Type(rest);
+                PressButton("OK");
+                Leave();
                 return;
             }
-            BaseXtvGraph g = Main.GetCurrentGraph();
-            RecordProcessID id = g == null ? null : g.IsAnyRecordingInGraph();
-            if (id == null)
+            EngineStandIn.StandInRecord r = _Host.Engine.CurrentRecord;
+            Say(r == null ? "not recording" : "recording " + r.FileName);
+        }
+
+        /// <summary>
+        /// The search of the channel list (the search key), the name typed into it; a single
+        /// channel found plays, else the row that shows the name is tapped.
+        /// </summary>
+        void PlayFromList(string name)
+        {
+            OpenChannelList();
+            Tap(_Host.Screen.Targets.First(v => v.AutomationId == "Search"));
+            _Host.Ui.Pump(0);
+            Type(name);
+            Settle();
+            BaseTypes.Channel ch = Main.GetCurrentChannel();
+            if (ch == null || ch.m_Caption != name)
             {
-                Say("not recording");
+                VisualElement v = MenuRows().FirstOrDefault(x => _Host.Screen.TextOf(x).Trim() == name);
+                if (v == null)
+                    Say("no channel " + name + " found");
+                else
+                    Tap(v);
+            }
+            Settle();
+            Leave();
+        }
+
+        /// <summary>
+        /// The main menu's Channel list.
+        /// </summary>
+        void OpenChannelList()
+        {
+            OpenMainMenu();
+            TapNow("Channel list");
+            _Host.Screen.Render();
+        }
+
+        /// <summary>
+        /// The OpenURL item of the channel list, the address typed into its dialog, OK.
+        /// </summary>
+        void PlayAddress(string url)
+        {
+            OpenChannelList();
+            for (int i = 0; i < 4; i++)
+            {
+                _Host.Screen.Render();
+                if (_Host.Screen.Find("OpenURL") != null)
+                    break;
+                Key("Back");
+            }
+            TapNow("OpenURL");
+            _Host.Ui.Pump(0);
+            _Host.Screen.Render();
+            Tap(_Host.Screen.Targets.First(v => v is Entry && _Host.Layout._DialogPanel.IsVisible));
+            Type(url);
+            PressButton("OK");
+            Settle();
+        }
+
+        /// <summary>
+        /// Stop of the channel menu.
+        /// </summary>
+        void StopPlayback()
+        {
+            if (Main.GetCurrentChannel() == null && Main.GetPlaybackFileName() == null)
+            {
+                Say("nothing plays");
                 return;
             }
-            RecordStatus st = id.GetStatus();
-            Say("recording " + st.m_FileName + " since " + st.m_UtcStartTime.ToLocalTime().ToString("HH:mm:ss") + ", " + st.m_FileSize + " bytes");
+            ChannelMenu("Stop", "Options_Playback");
+            Settle();
         }
 
         #region scan
@@ -265,77 +387,64 @@ namespace Example
 
         #region teletext
 
-        ProgDvbCommon.TeletextRenderBase _Teletext;
-
+        /// <summary>
+        /// The teletext panel: the Teletext action's key opens it; the page number's arrows go to
+        /// the next or previous page received (a page number is reached by them), its subpage
+        /// button to the next subpage and its home button to page 100.
+        /// </summary>
         void Teletext(string a)
         {
-            BaseXtvEngine en = Main.Engine;
-            TeletextApi api = en == null ? null : en.Engine_GetTeletextAPI();
-            if (api == null)
-            {
-                Say("no engine");
-                return;
-            }
             string rest;
             string c = First(a, out rest);
-            if (_Teletext == null || c == "on")
+            if (c == "put")
             {
-                _Teletext = new ProgDvbCommon.TeletextRenderBase(api);
-                api.EnableParser(true, ProgDvbCommon.TeletextFunctions.GetCodePageByChannel(Main.GetCurrentChannel()));
+                string t1, t2;
+                int p = Int(First(rest, out t1), 100), s = Int(First(t1, out t2), 0);
+                Say(_Host.Engine.Teletext.PutPage(p, s, t2) ? "page " + p + "/" + s + " in the stream" : "the parser is off");
+                // the panel asks the engine for new pages on its timer
+                _Host.Ui.PumpFor(700);
+                return;
             }
-            int page = _Teletext.GetCurrentPageNumber(), sub = _Teletext.GetCurrentSubPageNumber();
-            switch (c)
+            if (c == "on")
+                PressAction("Teletext");
+            else if (c == "sub")
+                TapNow("Teletext_Subpage");
+            else if (c == "home")
+                TapNow("Teletext_Home");
+            else if (c == "next" || c == "prev")
+                Tap(PageArrow(c == "next"));
+            else
             {
-                case "on":
-                    break;
-                case "put":
-                    string t1, t2;
-                    int p = Int(First(rest, out t1), 100), s = Int(First(t1, out t2), 0);
-                    Say(_Host.Engine.Teletext.PutPage(p, s, t2) ? "page " + p + "/" + s + " in the stream" : "the parser is off");
-                    return;
-                case "next":
-                case "prev":
-                    bool[] pages = new bool[1000];
-                    if (api.GetPresentPageArray(pages))
-                    {
-                        int d = c == "next" ? 1 : -1;
-                        for (int i = 1; i < 900; i++)
-                        {
-                            int q = 100 + ((page - 100 + d * i) % 900 + 900) % 900;
-                            if (pages[q])
-                            {
-                                page = q;
-                                break;
-                            }
-                        }
-                    }
-                    sub = 0;
-                    break;
-                case "sub+":
-                case "sub-":
-                    bool[] subs = new bool[100];
-                    if (api.GetPresentSubPageArray(page, subs))
-                    {
-                        int d = c == "sub+" ? 1 : -1;
-                        for (int i = 1; i < subs.Length; i++)
-                        {
-                            int q = ((sub + d * i) % subs.Length + subs.Length) % subs.Length;
-                            if (subs[q])
-                            {
-                                sub = q;
-                                break;
-                            }
-                        }
-                    }
-                    break;
-                default:
-                    page = Int(c, page);
-                    sub = Int(rest, 0);
-                    break;
+                int page = Int(c, -1);
+                for (int i = 0; i < 20 && page > 0 && PageNumber() != page; i++)
+                {
+                    int before = PageNumber();
+                    Tap(PageArrow(page > before));
+                    _Host.Ui.Pump(0);
+                    if (PageNumber() == before)
+                        break;
+                }
+                if (PageNumber() != page)
+                    Say("page " + c + " is not among the pages received");
             }
-            _Teletext.SetPageNumber(page, sub);
-            _Teletext.UpdatePage();
-            Say("teletext " + page + "/" + sub + ": " + (_Teletext.IsCurrentPagePressent() ? _Teletext.CurrentPageText : "not received"));
+            _Host.Ui.PumpFor(600);
+        }
+
+        /// <summary>
+        /// The arrow of the teletext panel's page number (the row of the page number shows "&lt;",
+        /// the number and "&gt;").
+        /// </summary>
+        VisualElement PageArrow(bool next)
+        {
+            return MenuRows().OfType<Button>().First(b => b.Text == (next ? ">" : "<"));
+        }
+
+        int PageNumber()
+        {
+            Button b = (Button)PageArrow(true);
+            StackLayout row = b.Parent as StackLayout;
+            Label l = row == null ? null : row.Children.OfType<Label>().LastOrDefault(x => Int(x.Text, -1) > 0);
+            return l == null ? -1 : Int(l.Text, -1);
         }
 
         #endregion

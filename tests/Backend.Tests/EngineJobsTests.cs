@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Backend.Tests
@@ -6,7 +8,8 @@ namespace Backend.Tests
     /// <summary>
     /// The engine jobs (playback, timeshift, volume, equalizer, tracks, stream information,
     /// recording, scheduler, scans, teletext, the fallback player), each run from the start as the
-    /// example host joins it, with the engine stand-in and the streams on its air.
+    /// example host joins it, with the engine stand-in and the streams on its air; the example
+    /// presses the keys of the actions and taps the menus, pages and panels.
     /// </summary>
     public class EngineJobsTests
     {
@@ -57,7 +60,7 @@ namespace Backend.Tests
         [Fact]
         public void PauseAndResume()
         {
-            string o = Run("play News 2", "cmd /Pause", "engine", "cmd /Pause", "engine");
+            string o = Run("play News 2", "key MediaPlayPause", "engine", "key MediaPlayPause", "engine");
             Assert.Contains("Playing News 2 (paused)", o);
             Assert.Contains("  Play", o.Substring(o.IndexOf("(paused)")));
         }
@@ -76,42 +79,59 @@ namespace Backend.Tests
         {
             string o = Run("play " + News, "ts back", "ts back", "ts fwd", "ts start", "ts live");
             string[] steps = o.Replace("\r", "").Split("> ts ");
-            Assert.Contains("timeshift: 10s behind live", steps[1]);
-            Assert.Contains("timeshift: 20s behind live", steps[2]);
-            Assert.Contains("timeshift: 10s behind live", steps[3]);
-            Assert.Contains("timeshift: 120s behind live, buffer 120s", steps[4]);
-            Assert.Contains("timeshift: 0s behind live", steps[5]);
+            // the OSD's bar: begin, viewed and end time
+            Assert.InRange(Behind(steps[1]), 9, 11);
+            Assert.InRange(Behind(steps[2]), 19, 21);
+            Assert.InRange(Behind(steps[3]), 9, 11);
+            Assert.InRange(Behind(steps[4]), 119, 125);
+            Assert.InRange(Behind(steps[5]), 0, 1);
+        }
+
+        /// <summary>
+        /// How far the viewed time of the timeshift bar on the screen is behind its end.
+        /// </summary>
+        static int Behind(string screen)
+        {
+            Match m = Regex.Match(screen, @"\d\d:\d\d:\d\d (\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d)");
+            Assert.True(m.Success, screen);
+            return (int)(TimeSpan.Parse(m.Groups[2].Value) - TimeSpan.Parse(m.Groups[1].Value)).TotalSeconds;
         }
 
         [Fact]
         public void VolumeDownMuteAndUp()
         {
-            string o = Run("play News 2", "vol down", "vol mute", "vol mute", "vol up");
-            Assert.Contains("volume 95, engine volume 95", o);
-            Assert.Contains("volume 95 (muted), engine volume 0", o);
-            Assert.Contains("volume 100, engine volume 100", o);
+            string o = Run("play News 2", "vol down", "engine", "vol mute", "engine", "vol mute", "vol up", "engine");
+            string[] steps = o.Replace("\r", "").Split("> engine");
+            Assert.Contains("Volume 95\n", steps[0]);
+            Assert.Contains("engine started, volume 95", steps[1]);
+            Assert.Contains("Volume 95 mute", steps[1]);
+            Assert.Contains("engine started, volume 0", steps[2]);
+            Assert.Contains("Volume 100\n", steps[2]);
+            Assert.Contains("engine started, volume 100", steps[3]);
         }
 
         [Fact]
-        public void EqualizerPresetReachesTheEngine()
+        public void EqualizerPresetReachesTheEngineAndIsKept()
         {
-            string o = Run("play News 2", "eq", "eq 2");
-            Assert.Contains("*0. Eq_Disabled", o);
-            Assert.Contains("*2. Eq_Club", o);
+            string o = Run("play News 2", "eq", "eq 2", "opt EqualizerPreset");
+            Assert.Contains("{0}Eq_Disabled (current)", o);
+            Assert.Contains("{2}Eq_Club (current)", o);
             Assert.Contains("engine bands 0,0,0,80,56,56,56,32,0,0,0", o);
+            Assert.Contains("EqualizerPreset = 2", o);
         }
 
         [Fact]
         public void AudioTracksAndSubtitlesAreListedAndSwitched()
         {
-            string o = Run("play " + News, "audio", "audio 1", "subs 1", "subs off");
-            Assert.Contains("2 audio tracks", o);
-            Assert.Contains("*0. English (PID 273)", o);
-            Assert.Contains("*1. German (PID 274)", o);
-            Assert.Contains("engine audio PID 274", o);
-            Assert.Contains("*1. French (PID 2066)", o);
-            Assert.Contains("engine subtitles 2066", o);
-            Assert.Contains("engine subtitles off", o);
+            // the rows of the audio streams menu and of the subtitles menu (row 0: none)
+            string o = Run("play " + News, "audio", "audio 1", "playing", "subs", "subs 2", "playing", "subs 0", "playing");
+            string[] steps = o.Replace("\r", "").Split("> playing");
+            Assert.Contains("{1}[x] English\n", steps[0]);
+            Assert.Contains("{2}German", steps[0]);
+            Assert.Contains("engine audio PID 274, subtitles off", steps[1]);
+            Assert.Contains("{3}French", steps[1]);
+            Assert.Contains("engine audio PID 274, subtitles 2066", steps[2]);
+            Assert.Contains("subtitles off", steps[3]);
         }
 
         [Fact]
@@ -137,7 +157,7 @@ namespace Backend.Tests
             string d = ExampleProcess.NewDataFolder();
             string file = Path.Combine(d, "file");
             File.WriteAllText(file, "");
-            string o = Run("play News 2", "rec path " + Path.Combine(file, "records"), "rec start", "rec path /proc", "rec start");
+            string o = Run("play News 2", "rec path " + Path.Combine(file, "records"), "rec start", "ok", "rec path /proc", "rec start");
             Assert.Contains("Record_ErrorRecord_AccessError / " + Path.Combine(file, "records"), o);
             Assert.Contains("Record_Error / /proc/News 2 ", o);
             Assert.DoesNotContain("recording ", o);
@@ -188,19 +208,36 @@ namespace Backend.Tests
         public void TeletextPagesAndSubpages()
         {
             string o = Run("play " + News, "ttx on", "ttx put 100 1 Index", "ttx put 150 1 Weather", "ttx put 150 2 Weather tomorrow",
-                "ttx 100 1", "ttx next", "ttx sub+", "ttx sub+", "ttx prev", "ttx 300");
-            Assert.Contains("teletext 100/1: Index", o);
-            Assert.Contains("teletext 150/0: Weather tomorrow", o);
-            Assert.Contains("teletext 150/1: Weather\n", o.Replace("\r", ""));
-            Assert.Contains("teletext 150/2: Weather tomorrow", o);
-            Assert.Contains("teletext 100/0: Index", o);
-            Assert.Contains("teletext 300/0: not received", o);
+                "ttx next", "ttx sub", "ttx sub", "ttx prev", "ttx 150", "ttx home", "ttx 300");
+            string[] steps = o.Replace("\r", "").Split("> ttx ");
+            Assert.Contains("\n  Index\n", Page(steps[2]));
+            Assert.Contains("<<> 150 ", steps[5]);
+            Assert.Contains("\n  Weather\n", Page(steps[5]));
+            Assert.Contains("Teletext_Subpage 2>", steps[6]);
+            Assert.Contains("\n  Weather tomorrow\n", Page(steps[6]));
+            Assert.Contains("\n  Weather\n", Page(steps[7]));
+            Assert.Contains("\n  Index\n", Page(steps[8]));
+            Assert.Contains("\n  Weather\n", Page(steps[9]));
+            Assert.Contains("\n  Index\n", Page(steps[10]));
+            Assert.Contains("page 300 is not among the pages received", steps[11]);
+        }
+
+        /// <summary>
+        /// The teletext page as the screen shows it in the video panel.
+        /// </summary>
+        static string Page(string screen)
+        {
+            int i = screen.IndexOf("[video Teletext]");
+            Assert.True(i >= 0, screen);
+            string s = screen.Substring(i);
+            int end = s.IndexOf("\n[", 1);
+            return end < 0 ? s : s.Substring(0, end + 1);
         }
 
         [Fact]
         public void StreamTheEngineDoesNotDecodeGoesToTheMediaPlayerWhenTheOptionsSaySo()
         {
-            string o = Run("ac3way MediaPlayerPlus", "play " + Film, "playing", "engine");
+            string o = Run("ac3way MediaPlayer", "play " + Film, "playing", "engine");
             Assert.Contains("[media player] plays " + Film, o);
             Assert.Contains("(MediaPlayerPlus)", o);
             Assert.Contains("UI player " + Film, o);

@@ -74,10 +74,10 @@ namespace Backend.Tests
             string air = Path.Combine(d, "air.txt");
             File.WriteAllText(air, "url=http://127.0.0.1:9/ch2.ts dvr=120 audio=eng ttx name=News 2\n");
             string o = ExampleProcess.RunWith(d, new string[] { "--air", air }, "source " + ExampleProcess.WritePlaylist(d), "play News 2", "wait 300",
-                "ttx put 100 0 Index page", "cmd /Teletext", "wait 700", "screen", "cmd /Teletext", "cmd /PlaybackPrev", "key Enter", "screen");
-            string ttx = After(o, "[video Teletext]");
-            Assert.Contains("Index page", ttx.Substring(0, ttx.IndexOf("> cmd")));
-            Match m = Regex.Match(After(o, "> key Enter"), @"(\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d)\s+cursor \d+%");
+                "ttx on", "ttx put 100 0 Index page", "screen", "ttx on", "ts back", "screen");
+            string ttx = After(o, "> ttx put");
+            Assert.Contains("Index page", ttx.Substring(0, ttx.IndexOf("> ttx on")));
+            Match m = Regex.Match(After(o, "> ts back"), @"(\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d)\s+cursor \d+%");
             Assert.True(m.Success, o);
             // begin, the viewed time a step back from live, end
             Assert.True(string.CompareOrdinal(m.Groups[1].Value, m.Groups[2].Value) < 0 && string.CompareOrdinal(m.Groups[2].Value, m.Groups[3].Value) < 0, m.Value);

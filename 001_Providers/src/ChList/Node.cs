@@ -23,7 +23,9 @@ namespace ChList
             File,
             List,
             Menu,
-            Pan,
+            // The channel list's own items (history, open URL...) are made as Pan and taken as
+            // Menu by the list page.
+            Pan = Menu,
             Transponder,
             // Kinds the UI lists show besides channels and folders.
             DiskCategory,

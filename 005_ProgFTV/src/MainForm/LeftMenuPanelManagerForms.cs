@@ -53,6 +53,14 @@ namespace ProgFTV.MainForm
         }
 
         /// <summary>
+        /// There is no animation: a page that would fade out over the video goes at once.
+        /// </summary>
+        protected override void DoHideWithAnimation(MenuPanelInitParams imps)
+        {
+            CreateAndSetPanel(ELeftPanelMode.None, null);
+        }
+
+        /// <summary>
         /// A list page (channel list, scanner) hands its view over instead of filling the stack.
         /// </summary>
         static void PlaceListView(LeftMenuPageModelContext page, StackLayout content)

@@ -35,8 +35,12 @@ namespace ProgFTV.MyViews
             return _Render;
         }
 
+        /// <summary>
+        /// The page is drawn again from the teletext API, as a renderer draws it on invalidate.
+        /// </summary>
         public void MyInvalidate()
         {
+            _Render.UpdatePage();
             _Page.Text = _Render.CurrentPageText ?? "";
             IsFirstRendered = true;
         }

@@ -8,7 +8,7 @@ namespace ProgFTV.OSD
 {
     /// <summary>
     /// The equalizer presets of the playback, the current one marked, or "no equalizer" when the
-    /// playback has none.
+    /// playback has none; a tap on a preset chooses it.
     /// </summary>
     public class EqualizerPanel : BaseBottomPanel
     {
@@ -34,7 +34,24 @@ namespace ProgFTV.OSD
             if (presets == null)
                 return;
             foreach (CommonEqPreset p in presets)
-                Root.Children.Add(new Label() { Text = p.ID == current ? p.Name + " (current)" : p.Name });
+            {
+                Label row = new Label() { Text = p.ID == current ? p.Name + " (current)" : p.Name };
+                short id = p.ID;
+                TapGestureRecognizer tap = new TapGestureRecognizer();
+                tap.Tapped += (s, e) => Choose(eq, id);
+                row.GestureRecognizers.Add(tap);
+                Root.Children.Add(row);
+            }
+        }
+
+        /// <summary>
+        /// A preset tapped: the equalizer takes it and the options keep it.
+        /// </summary>
+        void Choose(IEqualizerImplementation eq, short id)
+        {
+            eq.SetPreset(id);
+            CPC.UIOptions.EqualizerPreset = id;
+            CPC.CpcApi.Owner.Threads_AsyncUIRun(OnUpdate);
         }
     }
 }

@@ -180,6 +180,8 @@ namespace UIC
             // 8. Run: the scheduler, the host's engines and store, then the edition's first panel,
             // or the last channel, or the root panel.
             CPC.CPCScheduler._m.Start();
+            // the menu's auto-hide and the sleep timer
+            MainUIManager.AutoHideMenuPanel.Start();
             UicApi.Owner.GetAdcEngines().OnStart();
             if (p.Store != null)
                 CPC.UI.PurchasesManager._m = p.Store;
@@ -293,6 +295,7 @@ namespace UIC
             bForceTotalExit = true;
             Main.OnSetChannel -= OnSetChannel;
             CPC.CPCScheduler._m.Stop();
+            MainUIManager.AutoHideMenuPanel.Stop();
             if (UicApi.Owner != null)
                 UicApi.Owner.GetAdcEngines().OnStop();
             if (CPC.UI.PurchasesManager._m != null)

@@ -352,9 +352,11 @@ namespace CPC.Engines
             }
             if (owner != null && owner.GetIsChannelsHistory())
                 ProgDvbCommon.ChannelsHistory._m.Add(ch, listID);
-            // a channel of the list counts a click for the most popular list
+            // a channel of the list counts a click for the most popular list; the remote's
+            // channel up/down go on from it
             if (p.Node != null && p.Node.Channel != null)
             {
+                CPC.UI.RemoteControlPosition.SetNode(p.Node, CPC.UI.UIChList.State.IsAllChannels);
                 p.Node.Channel.m_ChCounter++;
                 ChList.MostPoularTreeView.stAfterChannelClick(p.Node.Channel);
             }

@@ -5,7 +5,7 @@ namespace CPC.UI
     /// <summary>
     /// Where the remote control's cursor stands in the channel list (the node it last moved to and
     /// whether the flat "all channels" view was on), so channel up/down and a rebuilt list start
-    /// from there. The list view sets it (SetNode) when the cursor moves.
+    /// from there. Main sets it (SetNode) when a channel of the list plays.
     /// </summary>
     public static class RemoteControlPosition
     {
