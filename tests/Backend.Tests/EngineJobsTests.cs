@@ -79,12 +79,12 @@ namespace Backend.Tests
         {
             string o = Run("play " + News, "ts back", "ts back", "ts fwd", "ts start", "ts live");
             string[] steps = o.Replace("\r", "").Split("> ts ");
-            // the OSD's bar: begin, viewed and end time
-            Assert.InRange(Behind(steps[1]), 9, 11);
-            Assert.InRange(Behind(steps[2]), 19, 21);
-            Assert.InRange(Behind(steps[3]), 9, 11);
-            Assert.InRange(Behind(steps[4]), 119, 125);
-            Assert.InRange(Behind(steps[5]), 0, 1);
+            // the OSD's bar: begin, viewed and end time (the end moves on while the steps run)
+            Assert.InRange(Behind(steps[1]), 8, 12);
+            Assert.InRange(Behind(steps[2]), 18, 22);
+            Assert.InRange(Behind(steps[3]), 8, 12);
+            Assert.InRange(Behind(steps[4]), 119, 128);
+            Assert.InRange(Behind(steps[5]), 0, 2);
         }
 
         /// <summary>

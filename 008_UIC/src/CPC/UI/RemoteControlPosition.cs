@@ -5,7 +5,8 @@ namespace CPC.UI
     /// <summary>
     /// Where the remote control's cursor stands in the channel list (the node it last moved to and
     /// whether the flat "all channels" view was on), so channel up/down and a rebuilt list start
-    /// from there. Main sets it (SetNode) when a channel of the list plays.
+    /// from there. The list's state sets it (SetNode) when a node is chosen (a step of channel
+    /// up/down), and Main when a channel of the list plays.
     /// </summary>
     public static class RemoteControlPosition
     {

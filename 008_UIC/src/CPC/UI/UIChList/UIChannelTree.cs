@@ -565,6 +565,8 @@ namespace CPC.UI.UIChList {
         }
       }
 
+      // the remote's channel up/down go on from the node chosen
+      RemoteControlPosition.SetNode(_CurrentNode, IsAllChannels);
       // Listeners are told the folder is unchanged when it really is, or when the caller forces
       // it.
       DoSelectedChannelChanged(oldCurrentFolder == _CurrentFolder || forceSameFolder);

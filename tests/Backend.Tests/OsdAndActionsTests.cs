@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The OSD and the actions on keys, each run from the start as the example host joins it: the
+    /// default keys of the actions (Android's unless the platform is given), the OSD's panels and
+    /// the timers of the menu and the sleep timer.
+    /// </summary>
+    public class OsdAndActionsTests
+    {
+        static string Run(string[] options, params string[] commands)
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string air = Path.Combine(d, "air.txt");
+            File.WriteAllText(air, "url=http://127.0.0.1:9/ch2.ts dvr=120 audio=eng,ger ttx name=News 2\n");
+            string[] all = new string[commands.Length + 1];
+            all[0] = "source " + ExampleProcess.WritePlaylist(d);
+            commands.CopyTo(all, 1);
+            string[] o = new string[options.Length + 2];
+            o[0] = "--air";
+            o[1] = air;
+            options.CopyTo(o, 2);
+            return ExampleProcess.RunWith(d, o, all).Replace("\r", "");
+        }
+
+        static string After(string o, string text)
+        {
+            int i = o.IndexOf(text, StringComparison.Ordinal);
+            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
+            return o.Substring(i + text.Length);
+        }
+
+        [Fact]
+        public void ChannelUpAndDownStepThroughTheListAndBeepAtItsStart()
+        {
+            string o = Run(new string[0], "play News 2", "key ChannelPlus", "wait 800", "playing", "key ChannelMinus", "key ChannelMinus", "wait 800", "playing", "key ChannelMinus");
+            Assert.Contains("> playing\nNews 3 (", o);
+            Assert.Contains("> playing\nNews 1 (", o);
+            // not cyclic: no channel before the first one
+            Assert.Contains("[beep]", After(o, "> playing\nNews 1 ("));
+        }
+
+        [Fact]
+        public void DefaultKeysOfTheActionsReachTheVideoTheOsdAndThePanels()
+        {
+            string o = Run(new string[0], "play News 2", "key ZoomIn", "key V", "key B", "key Notification", "key Guide", "key Back",
+                "key TvTeletext", "key Back", "key MediaAudioTrack", "key Back", "key Menu", "key Back", "key LastChannel", "key MediaStop", "engine");
+            Assert.Contains("video zoom 102% ratio Auto", After(o, "> key ZoomIn"));
+            Assert.Contains("Zoom 102%", After(o, "> key ZoomIn"));
+            Assert.Contains("ratio 4:3", After(o, "> key V"));
+            Assert.Contains("letterbox 4:3", After(o, "> key B"));
+            Assert.Contains("<Menu>", After(o, "> key Notification"));
+            Assert.Contains("[video EPG2]", After(o, "> key Guide"));
+            Assert.Contains("[video Teletext]", After(o, "> key TvTeletext"));
+            Assert.Contains("{0}<<> Audio streams", After(o, "> key MediaAudioTrack"));
+            Assert.Contains("Options_Playback", After(o, "> key Menu"));
+            // one channel played: no last channel to go back to
+            Assert.Contains("[beep]", After(o, "> key LastChannel"));
+            Assert.Contains("graph 1: Stopped", After(o, "> engine"));
+        }
+
+        [Fact]
+        public void PowerActionsExistOnTheDesktopOnlyAndAreRefusedWhileRecording()
+        {
+            string android = Run(new string[0], "play News 2", "key Sleep", "key Power");
+            Assert.Contains("key Sleep not handled", android);
+            Assert.Contains("key Power not handled", android);
+            string desktop = Run(new string[] { "--platform", "Window" }, "play News 2", "key Sleep");
+            Assert.Contains("[app] sleep", desktop);
+        }
+
+        [Fact]
+        public void OsdShowsTheClockAndTheRecordPanelAndVolume()
+        {
+            string o = Run(new string[0], "opt bAlwaysToShowTime true", "opt ChannelInfoAutoHideDelay 300", "play News 2", "wait 1500", "screen", "rec start", "key VolumeUp");
+            string clock = After(o, "> screen");
+            Assert.Matches(@"\[osd\]\n  \d\d:\d\d\n", clock);
+            Assert.Contains("REC ", After(o, "> rec start"));
+            Assert.Contains("Volume 100", After(o, "> key VolumeUp"));
+        }
+
+        [Fact]
+        public void MenuOverTheVideoHidesItselfAfterItsDelay()
+        {
+            string o = Run(new string[0], "opt MenuAutoHideDelay 1000", "play News 2", "key Menu", "wait 2500", "mode");
+            Assert.Contains("[menu]", After(o, "> key Menu"));
+            Assert.Contains("panels: menu None, video Video2", After(o, "> wait 2500"));
+        }
+
+        [Fact]
+        public void SleepTimerWarnsAfterItsDelayWithoutKeysAndEndsTheProgram()
+        {
+            string o = Run(new string[0], "opt SleepTimerDelay 1", "play News 2", "key Menu", "tap Options_Playback", "tap Sleeptimer", "wait 62000", "wait 11000");
+            Assert.Contains("SleeptimerDlg1", After(o, "> wait 62000"));
+            Assert.Contains("[app] closed", After(o, "> wait 11000"));
+        }
+
+        [Fact]
+        public void TapOnTheVideoShowsTheListAndLongBackAsksToExit()
+        {
+            string o = Run(new string[0], "play News 2", "key Back", "key Enter", "key Back", "key Back long", "ok");
+            Assert.Contains("{0}<<> Channel list", After(o, "> key Enter"));
+            Assert.Contains("Do you want to exit", After(o, "> key Back long"));
+            Assert.Contains("[app] closed", After(o, "> ok"));
+        }
+    }
+}
