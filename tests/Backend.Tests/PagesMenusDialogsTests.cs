@@ -28,12 +28,12 @@ namespace Backend.Tests
         [Fact]
         public void MenuKeyOverThePictureOpensTheChannelMenuWhoseFavouritesMarkWhatPlays()
         {
-            // News 2 plays; News 4 is only browsed in the guide's list
-            string o = Run("tap Channel list", "tap 3", "tap 3", "tap 4", "key Guide", "key DpadDown", "key DpadDown", "key Enter",
-                "key Back", "key Back", "key Menu", "tap Edit", "tap ChannelListCaption_Favorites", "list 1");
-            Assert.Contains("{0}<<> News 2\n  {1}Video functions", After(o, "> key Menu").Replace("\r", ""));
-            Assert.Contains("  News 2 * http://127.0.0.1:9/ch2.ts", After(o, "> list 1"));
-            Assert.DoesNotContain("News 4 *", o);
+            // News 2 plays from the list, then News 4 from the guide page
+            string o = Run("tap Channel list", "tap 3", "tap 3", "tap 4", "key Guide", "tap News 4 -", "wait 300",
+                "key Menu", "tap Edit", "tap ChannelListCaption_Favorites", "list 1");
+            Assert.Contains("{0}<<> News 4\n  {1}Video functions", After(o, "> key Menu").Replace("\r", ""));
+            Assert.Contains("  News 4 * http://127.0.0.1:9/ch4.ts", After(o, "> list 1"));
+            Assert.DoesNotContain("News 2 *", o);
         }
 
         [Fact]

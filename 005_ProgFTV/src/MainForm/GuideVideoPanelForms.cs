@@ -59,7 +59,12 @@ namespace ProgFTV.MainForm
                     continue;
                 Label row = new Label() { Text = node.Channel.m_Caption + " - " + Event(node.Channel, EEventOrder.Current) + " / " + Event(node.Channel, EEventOrder.Next) };
                 TapGestureRecognizer tap = new TapGestureRecognizer();
-                tap.Tapped += (s, e) => CPC.Engines.Main.SetCurrentChannel(new CPC.Engines.SetChannelParams(node, true));
+                tap.Tapped += (s, e) =>
+                {
+                    // the list's current node follows, as when the channel is played from the list
+                    CPC.UI.UIChList.State.Set(node, true, true);
+                    CPC.Engines.Main.SetCurrentChannel(new CPC.Engines.SetChannelParams(node, true));
+                };
                 row.GestureRecognizers.Add(tap);
                 Root.Children.Add(row);
             }

@@ -5,7 +5,8 @@ namespace CPC.UI
     /// <summary>
     /// Where the remote control's cursor stands in the channel list (the node it last moved to and
     /// whether the flat "all channels" view was on), so channel up/down and a rebuilt list start
-    /// from there. The list view sets it (SetNode) when the cursor moves.
+    /// from there. The list's state sets it (SetNode) when a node is chosen (a step of channel
+    /// up/down), and Main when a channel of the list plays.
     /// </summary>
     public static class RemoteControlPosition
     {
@@ -23,20 +24,16 @@ namespace CPC.UI
         }
 
         /// <summary>
-        /// The node of the cursor; while no list view set one, the list's current node (where a
-        /// channel played from the list, the guide or channel up/down stands); allChannelsMode tells
-        /// whether the flat list of all channels was shown.
+        /// The node of the cursor (null when none was set); allChannelsMode tells whether the flat
+        /// list of all channels was shown.
         /// </summary>
         public static Node GetNode(out bool allChannelsMode)
         {
             lock (g_Lock)
             {
                 allChannelsMode = g_bAllChannelsMode;
-                if (g_Node != null)
-                    return g_Node;
+                return g_Node;
             }
-            allChannelsMode = UIChList.State.IsAllChannels;
-            return UIChList.State.CurrentNode;
         }
 
         /// <summary>
