@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Threading;
 using BaseTypes;
 using ChList;
@@ -25,16 +26,16 @@ namespace Example
 
         void AddProviderCommands()
         {
-            Add("prov", "FAMILY [SERVER [LOGIN PASSWORD [PARENT]]]: add or take the source of a family (CydanorTV, SovokTV, RodinaTV, ShuraTV, LanviTix, ObtaNix, Stalker, NascheTV, RodnoeTV, FileTeleport, XtreamCodes, TorrentTV, Tricolor, InternetTV, a template's caption) with its API server (TorrentTV: site, Tricolor: receiver host:port, InternetTV: TV list [radio list]) and account", AddProvider);
-            Add("prov-template", "FILE: install a source template (.tvst)", a => { Providers.TvSourcesTemplates.TvSourcesTemplate t; Say(Providers.TvSourcesTemplates.TvSourcesTemplateManager.Install(NoPCL.API.Owner.File_FromUri(System.IO.Path.GetFullPath(a)), out t, null) ? "template " + t.Caption : "not a template"); });
+            Add("prov", "FAMILY [SERVER [LOGIN PASSWORD [PARENT]]]: the source of a family (CydanorTV, SovokTV, RodinaTV, ShuraTV, LanviTix, ObtaNix, Stalker, NascheTV, RodnoeTV, XtreamCodes, Tricolor, InternetTV, a template's caption) on its page, as a user sets it up: TV Sources, its row, its fields (Host: the API server, Tricolor: the receiver host:port; InternetTV: TV list [radio list], the edition's addresses, switched on on its page), OK, OK", AddProvider);
+            Add("prov-template", "FILE: the TV sources page's Import of a source template (.tvst); the template's page that opens is confirmed", Template);
             Add("prov-log", "print the providers' log (on/off)", a => ProvidersManager._m.g_Log = a == "off" ? null : new ConsoleLog());
-            Add("prov-login", "log the source in again (its settings page's Login: logout, then the settings request)", a => { Api().ProviderExtApi_Logout(); RequestSettings(); });
+            Add("prov-login", "the source's page: its Login button (logout, then the settings request), the page as the service answered", a => { OpenProvPage(); Login(); ConfirmSource(); });
             Add("prov-logout", "log the source out", a => { Api().ProviderExtApi_Logout(); WaitApi(() => !Api().IsSessionReady); Say("session " + Api().m_SessionState); });
-            Add("prov-update", "[guide]: update the source's channel list (and guide) through the task manager, as the update of the current list does", UpdateProvider);
-            Add("prov-url", "[-MINUTES] N|NAME|#ID: the stream URL of a channel of the current list (MINUTES ago: from the archive; #ID: the service's channel ID)", StreamUrl);
+            Add("prov-update", "[guide]: the UpdateCurrentChannelList action (guide: the main menu's Update, every source with its guide)", UpdateProvider);
+            Add("prov-url", "[-MINUTES] N|NAME: the stream URL of a channel of the current list (MINUTES ago: from the archive)", StreamUrl);
             Add("prov-shift", "HOURS: the guide shift of the source (its settings page's EPG shift)", a => { ((BaseNetProviderType)Prov()).SetProviderEpgShiftAndUpdateChannels(TimeSpan.FromHours(Int(a, 0))); Say("guide shift " + ((BaseNetProviderType)Prov()).ProviderEpgShift); });
-            Add("guide-link", "URL: the global guide link (its page's Update: the guide through the task manager)", GuideLink);
-            Add("prov-settings", "[bitrate|server|caching|timezone VALUE]: the account settings of the source, or set one", Settings);
+            Add("guide-link", "URL: the Internet TV page's Global Guide links: the first link typed in, its Update, OK", GuideLink);
+            Add("prov-settings", "[server|bitrate|caching|timezone CHOICE]: the source's page with the settings the service sent; one of them chosen (CHOICE: as its list shows it) and sent with OK", Settings);
             Add("vod", "[series]: the VOD sources (with the series sources) and their genres", Vod);
             Add("vod-genre", "N: the films of genre N", VodGenre);
             Add("vod-open", "N: open folder N of the listing", a => _VodUi.Wait(() => _Vod.OnItemClick(_VodUi.List[Int(a, -1)], false)));
@@ -66,47 +67,58 @@ namespace Example
             throw new ArgumentException("no family " + f[0] + " in this edition");
         }
 
+        /// <summary>
+        /// The caption of the source's row on the TV sources page (the family's caption; a set up
+        /// source shows its own).
+        /// </summary>
+        string _ProvRow;
+
         void AddProvider(string args)
         {
             string[] f = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             NetProviders.MetaProvider mp = Family(ref f);
-            ProviderType pt = TvSourcesManager._m.GetTunerForDevice(mp.m_BaseDeviceID.m_ID);
-            bool added = pt == null;
-            if (added)
+            _ProvRow = mp.m_Caption;
+            if (mp == NetProviders.g_InternetTV)
             {
-                // as ProvidersManager.ShowDialogForAddNewProvider builds it
-                pt = NetProviders.CreateProviderTypeDeviceID(mp.m_BaseDeviceID);
-                pt.DeviceInfo = new DeviceInfoWrapper(mp, true);
+                Itv(f.Length > 1 ? f[1] : "", f.Length > 2 ? f[2] : "");
+                _Prov = TvSourcesManager._m.GetTunerForDevice(mp.m_BaseDeviceID.m_ID);
+                return;
             }
-            Provider prov = pt.GetProviders(EGetProvidersType.All)[0];
-            string server = f.Length > 1 ? f[1] : null;
-            OTTBaseProviderType ott = pt as OTTBaseProviderType;
-            if (ott != null && f.Length > 1)
+            OpenSourcePage(_ProvRow);
+            if (MenuCaption() == "TV Sources")
             {
-                // as OttProperties.ApplyAcountParams
-                ott.SetApiServerUrl(server);
-                ott.m_Login = f.Length > 2 ? f[2] : "";
-                ott.m_Password = f.Length > 3 ? f[3] : "";
-                ott.m_ParentPassword = f.Length > 4 ? f[4] : "";
-                ott.GetProviderExtApi().ProviderExtApi_Logout();
+                Say("the row of " + _ProvRow + " opens no page");
+                return;
             }
-            else if (pt is Providers.TorrentTV.TorrentTVProviderType && server != null)
-                Providers.TorrentTV.TorrentTVProviderType.g_SiteUrl = server;
-            else if (prov is TricolorTVProvider && server != null)
-                ((TricolorTVProvider)prov).m_Host = server;
-            else if (pt is InternetTVProviderType && server != null)
+            if (f.Length > 1)
             {
-                NetProviders.m_ItvTvUrl = server;
-                NetProviders.m_ItvRadioUrl = f.Length > 2 ? f[2] : "";
-                // the lists with an address are switched on (as on the source's page)
-                foreach (Provider p in pt.GetProviders(EGetProvidersType.NormalProviders | EGetProvidersType.Disabled))
-                    ((InternetTVProvider)p).Enabled = !string.IsNullOrEmpty(((InternetTVProvider)p).IAutoUpdateInterface_GetChannelListUrlForDownload());
+                // the Host of a service (its API server), the receiver's Host
+                Fill("Host", f[1]);
+                if (!Fill("Login", f.Length > 2 ? f[2] : ""))
+                    Fill("Login_Key", f.Length > 2 ? f[2] : "");
+                Fill("Password", f.Length > 3 ? f[3] : "");
+                Fill("Parent Password", f.Length > 4 ? f[4] : "");
             }
-            if (added)
-                ProvidersManager.AddNewProviderTypeBeforeAction(pt, false);
-            TvSourcesManager._m.SaveTree(null, null);
+            ConfirmSource();
             _Prov = TvSourcesManager._m.GetTunerForDevice(mp.m_BaseDeviceID.m_ID);
-            Say((added ? "added " : "source ") + _Prov.GetCaption() + " (" + _Prov.GetType().Name + ")");
+            if (_Prov != null)
+                _ProvRow = _Prov.GetCaption();
+            ListTrees();
+        }
+
+        /// <summary>
+        /// The TV sources page's Import: the file typed into its file box; the page of the new
+        /// source opens and is confirmed.
+        /// </summary>
+        void Template(string file)
+        {
+            OpenSources();
+            TapShown("ExportImport_Import");
+            Type(System.IO.Path.GetFullPath(file));
+            PressButton("OK");
+            Show();
+            if (MenuCaption() != "TV Sources")
+                ConfirmSource();
         }
 
         class ConsoleLog : Tools.Log
@@ -141,101 +153,92 @@ namespace Example
             _Host.Ui.Pump(100);
         }
 
-        void RequestSettings()
+        void OpenProvPage()
         {
-            ApiManagerBase api = Api();
-            SessionSettings got = api.ProviderExtApi_GetStaticWayServerSettings();
-            if (got == null)
-            {
-                int done = 0;
-                if (!api.ProviderExtApi_RequestSettings(ss => { got = ss; Interlocked.Exchange(ref done, 1); }))
-                {
-                    Say("the service has no settings request");
-                    return;
-                }
-                WaitApi(() => Volatile.Read(ref done) == 1 || (api.m_SessionState == ESessionState.Error && PageError() != null));
-            }
-            Say("session " + api.m_SessionState);
-            if (api.m_SessionState == ESessionState.Error)
-                ShowPage();
-            if (got == null)
-                return;
-            Say(string.Format("settings: bitrate {0} ({1}), server {2} ({3}), caching {4} ({5}), time zone {6}",
-                got.m_Bitrate, string.Join(" ", got.m_Bitrates.ConvertAll(b => b.m_Value + "=" + b.Caption)),
-                got.m_SourceServer, string.Join(" ", got.m_SourceServerValues.ConvertAll(s => (s.ID.Length > 0 ? s.ID : s.Addr) + "=" + s.Caption)),
-                got.m_HttpCaching, string.Join(" ", got.m_HttpCachingValues), got.m_TimeZone));
+            Prov();
+            OpenSourcePage(_ProvRow);
         }
 
         /// <summary>
-        /// The settings page that a failed login opened, as it is now.
+        /// The page shows the settings the service sent (its choice boxes), or its error.
         /// </summary>
-        void ShowPage()
+        bool PageAnswered()
         {
-            if (PageError() != null)
-                Say("[page] error: " + PageError());
+            string s = _Host.Screen.Render();
+            return s.Contains("} Server ") || s.Contains("}Server ") || s.Contains("}Bitrate ") || Regex.IsMatch(s, @"\n\s*!");
         }
 
-        static string PageError()
+        /// <summary>
+        /// The page's Login button; the page is printed as the service answered.
+        /// </summary>
+        void Login()
         {
-            CPC.UI.MenuPanelInitParams p = UIC.UIManager.MainUIManager.LeftMenuPanelManager.CurrentMenuPanelParam;
-            return UIC.UIManager.MainUIManager._m.IUIMainApi_GetMenuMode() == CPC.UI.ELeftPanelMode.OTTProperties && p != null ? p.ErrorText : null;
+            PressButton("Custom");
+            WaitApi(PageAnswered);
+            Show();
         }
 
+        /// <summary>
+        /// The page opened (it asks the service for its settings itself), the setting chosen in
+        /// its list, OK; then the page once more, as the service now tells it.
+        /// </summary>
         void Settings(string args)
         {
             string value;
             string name = First(args, out value);
-            ApiManagerBase api = Api();
-            if (name.Length > 0)
+            OpenProvPage();
+            WaitApi(PageAnswered);
+            Show();
+            if (name.Length == 0)
             {
-                // as the settings page: the settings the service sent, edited
-                if (api.m_SessionSettings == null && api.ProviderExtApi_GetStaticWayServerSettings() == null)
-                    RequestSettings();
-                SessionSettings ss = new SessionSettings();
-                ss.SetSettingsFrom(api.m_SessionSettings ?? api.ProviderExtApi_GetStaticWayServerSettings() ?? new SessionSettings());
-                switch (name)
-                {
-                    case "bitrate": ss.m_Bitrate = Int(value, 0); break;
-                    case "server": ss.m_SourceServer = value; break;
-                    case "caching": ss.m_HttpCaching = Int(value, 0); break;
-                    case "timezone": ss.m_TimeZone = TimeSpan.FromHours(Int(value, 0)); break;
-                    default: Say("no setting " + name); return;
-                }
-                // as the settings page's OK: the changes go to the service, then the settings are read again
-                Say(api.ProviderExtApi_ChangeServerSettingsIfNeed(ss) ? "settings sent" : "nothing to send");
-                if (api.ProviderExtApi_GetStaticWayServerSettings() == null)
-                    WaitApi(() => api.m_SessionSettings == ss);
+                ConfirmSource();
+                return;
             }
-            RequestSettings();
+            string box;
+            switch (name)
+            {
+                case "server": box = "Server"; break;
+                case "bitrate": box = "Bitrate"; break;
+                case "caching": box = "HTTP Caching"; break;
+                case "timezone": box = "Timezone"; break;
+                default: Say("no setting " + name); return;
+            }
+            if (!Choose(box, value))
+                Say("the page has no " + box);
+            ConfirmSource();
+            // the service takes the change in its own time
+            _Host.Ui.Pump(1000);
+            OpenProvPage();
+            WaitApi(PageAnswered);
+            Show();
+            ConfirmSource();
         }
 
         /// <summary>
-        /// As the global guide links page: the link is stored, then the guides are updated.
+        /// The Internet TV page's Global Guide links: the first link typed in, the page's Update
+        /// (the guide through the task manager), OK on each page.
         /// </summary>
         void GuideLink(string url)
         {
-            XmlTvSource src = new XmlTvSource();
-            src.Alias = System.IO.Path.GetFileNameWithoutExtension(url);
-            src.Url = url;
-            TaskManager._m.Settings.m_EpgLinks = new List<XmlTvSource>() { src };
-            TaskManager._m.Settings.SaveSettings();
-            UpdateProviderRequestParams p = new UpdateProviderRequestParams(new List<Task>(), Task.EForceMode.ForceAlways);
-            p.IntervalMode = UpdateProviderRequestParams.EIntervalMode.ByForceMode;
-            TaskManager._m.GetGlobalGuideLinks(p);
-            RunTasks(p.Result);
+            OpenSourcePage(NetProviders.g_InternetTV.m_Caption);
+            TapShown("Global Guide links");
+            Fill("GuideUrlLabel", url);
+            PressButton("Custom");
+            WaitTasks();
+            PressButton("OK");
+            Show();
+            ConfirmSource();
         }
 
         void UpdateProvider(string args)
         {
-            // as the UpdateCurrentChannelList action (a user's update of one provider: due whatever the interval)
-            UpdateProviderRequestParams p = new UpdateProviderRequestParams(Task.EForceMode.None);
-            p.bNeedChannelList = true;
-            p.bNeedEpg = args == "guide";
-            foreach (Provider prov in Prov().GetProviders(EGetProvidersType.All))
-                prov.GetTaskListForProviderUpdate(p);
-            RunTasks(p.Result);
-            if (Prov() is OTTBaseProviderType)
-                Say("session " + Api().m_SessionState);
+            if (args == "guide")
+            {
+                MainMenuUpdate();
+                return;
+            }
+            Say("command line " + (CPC.Actions.ActionsManager._m.ExecuteCommandLine("/UpdateCurrentChannelList", false) ? "done" : "refused"));
+            WaitTasks();
             ListTrees();
         }
 
@@ -264,20 +267,7 @@ namespace Example
                 name = args;
                 minutes = "";
             }
-            Channel ch;
-            if (name.StartsWith("#"))
-            {
-                // a channel the service may not know: the first of the source's list under another ID
-                Node first = null;
-                foreach (Node n in Tree())
-                    if (first == null && n.Channel != null && Prov().IsDeviceFromThisType(n.Channel.m_ID.m_DevID))
-                        first = n;
-                ch = first.Channel.CloneMe();
-                ch.m_ID = new ChannelID(new OttID(ch.m_ID.OttID.Type, name.Substring(1)), ch.m_ID.m_DevID);
-                ch.m_Caption = name;
-            }
-            else
-                ch = ChannelNode(name).Channel.CloneMe();
+            Channel ch = ChannelNode(name).Channel.CloneMe();
             Provider prov = ProvidersManager._m.FindProviderForDeviceID(ch.m_ID.m_DevID);
             if (prov == null)
             {
@@ -291,7 +281,7 @@ namespace Example
                 Say(ch.m_Caption + ": " + ch.m_Url + " (the channel's own address)");
                 return;
             }
-            WaitApi(() => Volatile.Read(ref r.Done) == 1 || PageError() != null);
+            WaitApi(() => Volatile.Read(ref r.Done) == 1 || Regex.IsMatch(_Host.Screen.Render(), @"\n\s*!"));
             Say(ch.m_Caption + ": " + (r.Done == 0 ? "no answer" : string.IsNullOrEmpty(r.Url) ? "no stream URL" : r.Url));
         }
 

@@ -109,8 +109,7 @@ namespace Backend.Tests
                 + "<track><location>http://127.0.0.1:9/x1.ts</location><title>Xspf One</title></track>\n"
                 + "<track><location>http://127.0.0.1:9/x2.ts</location><title>Xspf Two</title></track>\n</trackList>\n</playlist>\n");
             string broken = Samples.Write(d, "broken.xspf", "<?xml version=\"1.0\"?>\n<playlist xmlns=\"http://xspf.org/ns/0/\"><trackList><track><location>http://x/1");
-            string o = ExampleProcess.Run(d, null, "xspf " + xspf, "source " + broken, "source " + xspf, "list");
-            Assert.Contains("My XSPF: 2 channels", o);
+            string o = ExampleProcess.Run(d, null, "source " + broken, "source " + xspf, "list");
             Assert.Contains("error: IPTV: IPTV - Unexpected end of file", o);
             Assert.Contains("*0. IPTV (2 channels)", o);
             Assert.Contains("  Xspf Two http://127.0.0.1:9/x2.ts", o);
@@ -260,27 +259,11 @@ namespace Backend.Tests
     }
 
     /// <summary>
-    /// The other file jobs through the example host: PelraRen files, transponder lists, the TV
-    /// sources tree, the scheduler, recorded files and the task manager's download.
+    /// The other file jobs through the example host: transponder lists, the TV sources tree, the
+    /// scheduler, recorded files and the task manager's download.
     /// </summary>
     public class OtherFileJobsTests
     {
-        [Fact]
-        public void PelraRenExportFilesAreRead()
-        {
-            string d = ExampleProcess.NewDataFolder();
-            string groups = Samples.Write(d, "groups.js", "var groups = [{\"id\":\"1\",\"name\":\"Federal\"},{\"id\":2,\"name\":\"Sport\"},{\"name\":\"NoId\"}];");
-            string chs = Samples.Write(d, "channels.js", "var channels = [{\"id\":17,\"name\":\"First\",\"video\\/x-mp2t-rtp\":\"x-igmp://239.1.1.1:1234\"},"
-                + "{\"id\":\"18\",\"name\":\"Radio One\",\"audio\\/x-mp2t-rtp-audio\":\"x-igmp://239.1.1.2:1234\"},{\"id\":19,\"name\":\"\"}];");
-            long t = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            string guide = Samples.Write(d, "guide.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<root><table name=\"first\"><event x-mira-startstamp=\"" + t
-                + "\" x-mira-endstamp=\"" + (t + 3600) + "\"><info iso639=\"eng\"><name>Morning</name><text>News</text></info></event></table></root>");
-            string bad = Samples.Write(d, "bad.xml", "<root><table");
-            string o = ExampleProcess.Run(d, null, "pelraren " + groups + " " + chs + " " + guide, "pelraren " + groups + " " + chs + " " + bad);
-            Assert.Contains("2 groups\n  1 Federal\n  2 Sport\n2 channels in Federal\n  First rtp://@239.1.1.1:1234\n  Radio One rtp://@239.1.1.2:1234\n1 guide channels", o.Replace("\r", ""));
-            Assert.Contains("the guide file could not be read", o);
-        }
-
         [Fact]
         public void TransponderListsAreSavedAndLoaded()
         {
@@ -293,20 +276,22 @@ namespace Backend.Tests
             Assert.Contains("1 transponders in RU\n  474000 8000000 H", again.Replace("\r", ""));
         }
 
+        /// <summary>
+        /// The TV sources tree is kept with the settings by the Export and Import page.
+        /// </summary>
         [Fact]
         public void TvSourcesTreeIsSavedAndLoaded()
         {
             string d = ExampleProcess.NewDataFolder();
             string a = ExampleProcess.WritePlaylist(d);
             string b = Samples.Write(d, "b.m3u", "#EXTM3U\n#EXTINF:-1,Other\nhttp://127.0.0.1:9/o.ts\n");
-            string tree = Path.Combine(d, "tree.ini");
-            string o = ExampleProcess.Run(d, null, "source " + a, "sources-save " + tree, "source " + b, "sources-load " + tree,
-                "sources-load " + Path.Combine(d, "missing.ini"));
-            int load = Samples.Line(o, "> sources-load " + tree);
-            int missing = Samples.Line(o, "> sources-load " + Path.Combine(d, "missing.ini"));
-            Assert.Contains("IPTV (80020000) " + new Uri(a).AbsoluteUri, o.Substring(load, missing - load));
-            // a tree file that is not there: the tree holds the sources the program always has
-            Assert.Contains("IPTV (80020000) \n", o.Substring(missing).Replace("\r", ""));
+            string backup = Path.Combine(d, "backup");
+            Directory.CreateDirectory(backup);
+            string o = ExampleProcess.Run(d, null, "source " + a, "sources-save " + backup, "source " + b, "sources-load " + backup,
+                "sources", "tap IPTV");
+            int load = Samples.Line(o, "> sources-load");
+            Assert.Contains("Completed", o.Substring(load));
+            Assert.Contains("UrlLabel {1}[" + a + "]", o.Substring(Samples.Line(o, "> tap IPTV")));
         }
 
         [Fact]

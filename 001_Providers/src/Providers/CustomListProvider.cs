@@ -143,6 +143,7 @@ namespace Providers
             ini.WriteString(key, "ProxyHost", m_ProxyHost);
             ini.WriteInt(key, "ProxyPort", m_ProxyPort);
             ini.WriteInt(key, "LogoSource", (int)m_LogoSource);
+            ini.WriteString(key, "UserAgent", ProviderParams.m_UserAgent);
         }
 
         internal override void Load(ProvidersConfigFile ini, string key)
@@ -163,6 +164,7 @@ namespace Providers
             m_ProxyHost = ini.ReadString(key, "ProxyHost", m_ProxyHost);
             m_ProxyPort = ini.ReadInt(key, "ProxyPort", m_ProxyPort);
             m_LogoSource = (ELogoSourceOfProvider)ini.ReadInt(key, "LogoSource", (int)m_LogoSource);
+            ProviderParams.m_UserAgent = ini.ReadString(key, "UserAgent", ProviderParams.m_UserAgent);
         }
 
         /// <summary>

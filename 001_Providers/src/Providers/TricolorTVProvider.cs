@@ -48,6 +48,14 @@ namespace Providers
             return GetBaseUrl() + "/v1.3/channels";
         }
 
+        /// <summary>
+        /// The receiver's page (TricolorReceiverProperties): its host.
+        /// </summary>
+        public override void ShowDialog(ProvidersEngine.MyDialogOwner owner, ProvidersEngine.DialogResultAction result_action)
+        {
+            PEMain.st.Dialogs.TricolorOptionsDlg(owner, this, result_action);
+        }
+
         public override bool IsRequestSetup()
         {
             return string.IsNullOrEmpty(m_Host);

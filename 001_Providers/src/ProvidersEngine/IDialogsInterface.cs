@@ -17,6 +17,7 @@ namespace ProvidersEngine
         void IptvBlindSearchOptionsDlg(MyDialogOwner owner, BlindSearchIPTVProvider prov, DialogResultAction action);
         void IptvBlindSearchScanDlg(BlindSearchIPTVProvider prov);
         void CydanorOptionsTvDlg(MyDialogOwner owner, Providers.OTTBase.OTTBaseProviderType prov, string err, DialogResultAction resultAction);
+        void TricolorOptionsDlg(MyDialogOwner owner, TricolorTVProvider prov, DialogResultAction resultAction);
         void BDADeviceOptionsDlg(MyDialogOwner owner, DeviceID devID, DialogResultAction resultAction);
         void CableTranspondersListDlg(MyDialogOwner owner, DvbTunerProvider prv, DialogResultAction resultAction);
         void LnbSettingDlg(MyDialogOwner owner, Providers.Satellite.Objects.Lnb lnb, DialogResultAction resultAction);

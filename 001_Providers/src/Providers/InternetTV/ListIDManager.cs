@@ -49,7 +49,8 @@ namespace Providers.InternetTV
             switch (id)
             {
                 case null:
-                    return devID.All.ToString("X8");
+                    // the family itself (its row on the TV sources page) is no list
+                    return devID.Compare(VirtualDevID.g_BaseInternetTVDeviceID.m_ID) == 0 ? NetProviders.g_InternetTV.m_Caption : devID.All.ToString("X8");
                 case "InternetRadio":
                     return PEMain.st.GetString(ProvidersEngine.EStrings.Device__InternetRadio);
                 case "InternetTV":

@@ -88,6 +88,9 @@ namespace CPC.PEWrapper {
 				CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode(CPC.UI.ELeftPanelMode.OTTProperties, CPC.UI.EVideoPanelMode.NoneExt, pi);
 			}
 		}
+		public void TricolorOptionsDlg(MyDialogOwner owner, TricolorTVProvider prov, ProvidersEngine.DialogResultAction resultAction) {
+			CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode(CPC.UI.ELeftPanelMode.TricolorReceiverProperties, CPC.UI.EVideoPanelMode.NoneExt, new CPC.UI.MenuPanelInitParams(prov, resultAction));
+		}
 		public void BDADeviceOptionsDlg(ProvidersEngine.MyDialogOwner owner, BaseTypes.DeviceID devID, ProvidersEngine.DialogResultAction resultAction) {
 			// An unknown device ID reports false to the caller instead of opening a panel.
 			Provider prov = ProvidersManager._m.FindProviderForDeviceID(devID);

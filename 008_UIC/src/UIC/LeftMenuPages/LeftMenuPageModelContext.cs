@@ -275,6 +275,7 @@ namespace UIC.LeftMenuPages
                 case CPC.UI.ELeftPanelMode.IPTV_GenUrl: return new TVSources.IptvGenUrlProperties(parent, state, creater, imps);
                 case CPC.UI.ELeftPanelMode.M3U_Template: return new TVSources.M3uTemplateProperties(parent, state, creater, imps);
                 case CPC.UI.ELeftPanelMode.ProgMediaClientProperties: return new TVSources.ProgMediaClientProperties(parent, state, creater, imps);
+                case CPC.UI.ELeftPanelMode.TricolorReceiverProperties: return new TVSources.TricolorReceiverProperties(parent, state, creater, imps);
                 case CPC.UI.ELeftPanelMode.XtreamCustom: return new TVSources.XtreamCustomProperties(parent, state, creater, imps);
                 case CPC.UI.ELeftPanelMode.Sat2IpProperties: return new TVSources.SatIpProperties(parent, state, creater, imps);
                 case CPC.UI.ELeftPanelMode.DVBTunerProperties: return new TVSources.DvbTunerProperties(parent, state, creater, imps);

@@ -13,11 +13,9 @@ namespace UIC.TVSources
         {
             _EnabledProxyCheckBox = new UIElemetModels.CheckBox.M3uEnableProxy(c, CustomListProvider);
             _ProxyHost = new UIElemetModels.TextBoxModel(c, c.Creater.RootGroup, CPC.Loc.GetString("Host"), CustomListProvider.m_ProxyHost, "Options_Host");
-            _ProxyHost.SetVisible(false);
             _ProxyPort = new UIElemetModels.TextBoxModel(c, c.Creater.RootGroup, CPC.Loc.GetString("Port"), CustomListProvider.m_ProxyPort.ToString(), "Options_Port");
-            _ProxyPort.SetVisible(false);
-            // Host and port start hidden. The checkbox receives them so it can show or hide them
-            // as it toggles.
+            // The checkbox receives host and port: hidden while it is off (also as the page
+            // opens), shown or hidden as it toggles.
             _EnabledProxyCheckBox.SetHostPort(_ProxyHost, _ProxyPort);
         }
 

@@ -318,15 +318,17 @@ namespace UIC.UIElemetModels
         {
             _View.SetText(t);
             _View.SetErrorColor(false);
+            _View.SetVisible(true);
         }
 
         /// <summary>
-        /// These handlers set the text but do not make the line visible.
+        /// The line, hidden until then, shows with its text.
         /// </summary>
         public void SetErrorText(string t)
         {
             _View.SetText(t);
             _View.SetErrorColor(true);
+            _View.SetVisible(true);
         }
     }
 

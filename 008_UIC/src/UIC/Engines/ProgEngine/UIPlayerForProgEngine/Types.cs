@@ -346,7 +346,8 @@ namespace CPC.UI
         WaitingSavingData,
         TeletextMenu,
         VOD,
-        VODInfo
+        VODInfo,
+        TricolorReceiverProperties
     };
 
     public enum EVideoPanelMode
