@@ -60,7 +60,6 @@ namespace Example
             Add("lists", "the channel lists", a => ListTrees());
 
             AddInputCommands();
-            AddFileCommands();
             AddProviderCommands();
             AddEngineCommands();
             AddSourceCommands();

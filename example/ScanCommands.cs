@@ -92,24 +92,6 @@ namespace Example
             Step("ok");
         }
 
-        /// <summary>
-        /// Types the text into the entry beside the caption.
-        /// </summary>
-        void Fill(string caption, string text)
-        {
-            _Host.Screen.Render();
-            Entry e = _Host.Screen.ActiveLayer.Descendants().OfType<Label>().Where(l => l.Text == caption)
-                .Select(l => ((Layout)l.Parent).Children.OfType<Entry>().FirstOrDefault()).FirstOrDefault(x => x != null);
-            int n = e == null ? -1 : _Host.Screen.Targets.IndexOf(e);
-            if (n < 0)
-            {
-                Say("no entry " + caption + " on the screen");
-                return;
-            }
-            Step("tap " + n);
-            Step("type " + text);
-        }
-
         void Transponders(string list)
         {
             OpenSource("DVB-T");

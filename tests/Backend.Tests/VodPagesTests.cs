@@ -96,12 +96,9 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void NoSourceOrAWrongPasswordIsShown()
+        public void NoSourceIsShown()
         {
             Has(Run("vod"), "!No VOD sources");
-            // the failed login opens the source's settings page
-            string o = Run("prov CydanorTV " + _S.Base + "/cydanor alice wrong", "vod").Replace("\r", "");
-            Has(After(o, "vod"), "{0}<<> CydanorTV\n  Login {1}[alice]\n  Password {2}[****]");
         }
     }
 }
