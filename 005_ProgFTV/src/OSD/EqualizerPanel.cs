@@ -7,8 +7,8 @@ using Xamarin.Forms;
 namespace ProgFTV.OSD
 {
     /// <summary>
-    /// The equalizer presets of the playback, the current one marked, or "no equalizer" when the
-    /// playback has none.
+    /// The equalizer presets of the playback, the current one marked (a tap chooses one), or "no
+    /// equalizer" when the playback has none.
     /// </summary>
     public class EqualizerPanel : BaseBottomPanel
     {
@@ -34,7 +34,15 @@ namespace ProgFTV.OSD
             if (presets == null)
                 return;
             foreach (CommonEqPreset p in presets)
-                Root.Children.Add(new Label() { Text = p.ID == current ? p.Name + " (current)" : p.Name });
+            {
+                Label l = new Label() { Text = p.ID == current ? p.Name + " (current)" : p.Name };
+                // a tap chooses the preset
+                short id = p.ID;
+                TapGestureRecognizer tap = new TapGestureRecognizer();
+                tap.Tapped += (s, e) => { eq.SetPreset(id); OnUpdate(); };
+                l.GestureRecognizers.Add(tap);
+                Root.Children.Add(l);
+            }
         }
     }
 }

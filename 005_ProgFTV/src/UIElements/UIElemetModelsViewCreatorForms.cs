@@ -125,7 +125,7 @@ namespace ProgFTV.UIElements
         public override IOptionsButtonView CreateButtonView(IGroup group, ButtonModel model) => Add(group, new OptionsButtonView(model));
         public override ILabelView CreateLabelTextView(IGroup group, LabelModel model, string caption, bool isCaption, bool isWrapContent, bool isFocusable) => Add(group, new LabelView(caption, isCaption, isWrapContent, isFocusable));
         public override IOptionsUrlPanelView CreateUrlPanelView(IGroup group, UrlPanelModel model) => Add(group, new UrlPanelView(model));
-        public override ILabelView CreateStatusLineView(IGroup group, StatusLineModel model) => Add(group, new LabelView("", false, true, false));
+        public override ILabelView CreateStatusLineView(IGroup group, StatusLineModel model) => Add(group, new StatusLineView());
         public override IOptionsProgressBarView CreateProgressBarView(IGroup group, ProgressBarModel model) => Add(group, new OptionsProgressBarView());
         public override ITextBoxBaseView CreateTextBoxView(IGroup group, TextBoxBaseModel model) => Add(group, new TextBoxView(model, false));
         public override ITextBoxBaseView CreatePasswordView(IGroup group, TextBoxBaseModel model) => Add(group, new TextBoxView(model, true));

@@ -196,7 +196,7 @@ namespace CPC.Engines
                 Write("TimeShiftSizeMB", (int)(tsSize >> 20));
                 changed = true;
             }
-            if ((tsFolder ?? "") != (_TimeShiftFolder ?? ""))
+            if ((tsFolder ?? "") != (_TimeShiftFolder ?? "") && (tsFolder ?? "") != TimeShiftFolder)
             {
                 _TimeShiftFolder = tsFolder ?? "";
                 Write("TimeShiftFolder", _TimeShiftFolder);
@@ -260,9 +260,19 @@ namespace CPC.Engines
             get { return _TimeShiftSize; }
         }
 
+        /// <summary>
+        /// Folder of the timeshift file, ending with a separator (the engine's settings join the
+        /// file name to it); empty when none was chosen.
+        /// </summary>
         public static string TimeShiftFolder
         {
-            get { return _TimeShiftFolder; }
+            get
+            {
+                string s = _TimeShiftFolder;
+                if (!string.IsNullOrEmpty(s) && !s.EndsWith("/") && !s.EndsWith("\\"))
+                    s += Path.DirectorySeparatorChar;
+                return s;
+            }
         }
 
         public static int BufferingMS

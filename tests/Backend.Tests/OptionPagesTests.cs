@@ -1,0 +1,265 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The option and information pages of the side menu, reached from the program's start as a
+    /// user reaches them (main menu, UI Options, the page's row, or where the program opens
+    /// them); an option changed on its page is read back by what uses it or by the page after a
+    /// restart.
+    /// </summary>
+    public class OptionPagesTests
+    {
+        static string After(string o, string text)
+        {
+            int i = o.IndexOf(text, StringComparison.Ordinal);
+            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
+            return o.Substring(i + text.Length).Replace("\r", "");
+        }
+
+        static string Run(string d, params string[] commands)
+        {
+            return ExampleProcess.Run(d, null, commands);
+        }
+
+        static string WithList(string d, params string[] commands)
+        {
+            string[] all = new string[commands.Length + 1];
+            all[0] = "source " + ExampleProcess.WritePlaylist(d);
+            commands.CopyTo(all, 1);
+            return Run(d, all);
+        }
+
+        static readonly string[] PlayNews2 = { "tap Channel list", "tap 3", "tap 3", "tap 4", "wait 300" };
+
+        static string[] Steps(string[] first, params string[] then)
+        {
+            string[] all = new string[first.Length + then.Length];
+            first.CopyTo(all, 0);
+            then.CopyTo(all, first.Length);
+            return all;
+        }
+
+        [Fact]
+        public void AudioPageSendsGainControlAndDelayToTheEngineAndLeavesTheVolumeToTheDevice()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = Run(d, "tap UI Options", "tap Options_Audio", "tap Not use device volume", "tap Automatic gain control",
+                "tap AGC Only by first period", "tap 6", "tap 6", "ok", "engine-settings");
+            Assert.Contains("delay 100 ms, processor settings off, on, 5000 ms, first period", After(o, "> engine-settings"));
+            // after a restart: the engine gets them at its start; the volume keys go to the system
+            string again = Run(d, "engine-settings", "key VolumeDown", "tap UI Options", "tap Options_Audio");
+            Assert.Contains("delay 100 ms, processor settings off, on, 5000 ms, first period", again);
+            Assert.Contains("key VolumeDown not handled (left to the system)", again);
+            Assert.Contains("{1}[x] Not use device volume\n  {2}[x] Automatic gain control", After(again, "> tap Options_Audio"));
+        }
+
+        [Fact]
+        public void EqualizerPresetChosenOnTheOsdReachesTheEngineAndAgainAfterARestart()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = WithList(d, Steps(PlayNews2, "key Menu", "tap Options_Audio", "tap Eq_Caption", "tap Eq_Rock", "engine-settings"));
+            Assert.Contains("Eq_Rock (current)", After(o, "> tap Eq_Rock"));
+            Assert.Contains("processor settings on, off, 5000 ms, every period, bands 0,80,48,-56,-80,-32,40,88,112,112,112", After(o, "> engine-settings"));
+            Assert.Contains("bands 0,80,48,-56,-80,-32,40,88,112,112,112", Run(d, "engine-settings"));
+        }
+
+        [Fact]
+        public void VideoPageRendererAndDeinterlaceReachTheEngineAtTheNextStart()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = Run(d, "tap UI Options", "tap Options_Video", "tap 32 BPP Video renderer", "tap 3", "tap YADIF", "ok");
+            Assert.Contains("Deinterlace (h.264) YADIF", After(o, "> tap YADIF"));
+            Assert.Contains("codecs vr32=1||dmpg2=1||dh264=1||", Run(d, "engine-settings"));
+        }
+
+        [Fact]
+        public void EngineChosenOnThePlayersPageIsTheOneThatPlays()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            // the console has no media player: choosing it stops the stand-in and says so
+            string o = WithList(d, Steps(new[] { "tap UI Options", "tap Options_Playback", "tap 1", "tap MediaPlayer", "ok", "key Back" },
+                Steps(PlayNews2, "engine")));
+            Assert.Contains("MediaPlayer is not available on this host", o);
+            Assert.Contains("engine stopped", After(o, "> engine"));
+            string again = Run(d, "ok", "tap UI Options", "tap Options_Playback", "tap 1", "tap Engine stand-in", "ok", "key Back", "tap Channel list", "tap 3", "tap 3", "tap 4", "wait 300", "engine");
+            Assert.Contains("{1}Engine MediaPlayer", After(again, "> tap Options_Playback"));
+            Assert.Contains("graph 1: Playing News 2", After(again, "> engine"));
+        }
+
+        [Fact]
+        public void TimeshiftModeSizeAndFolderReachTheEngineSettings()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string ts = Path.Combine(d, "ts");
+            string o = Run(d, "tap UI Options", "tap Timeshift", "tap 1", "tap TSMode_InFile", "tap 3", "tap 4", "type " + ts, "ok", "engine-settings",
+                "tap Timeshift", "tap 1", "tap TSMode_Disabled", "ok", "engine-settings", "tap Timeshift", "tap 1", "tap TSMode_InMemory", "ok", "engine-settings");
+            string[] runs = o.Replace("\r", "").Split("> engine-settings");
+            Assert.StartsWith("\ntimeshift " + Path.Combine(ts, "timeshift.ts") + " size 230686720", runs[1]);
+            Assert.StartsWith("\ntimeshift  size 0", runs[2]);
+            Assert.StartsWith("\ntimeshift  size 230686720", runs[3]);
+            Assert.Contains("Timeshift folder {4}[" + ts + "]", Run(d, "tap UI Options", "tap Timeshift", "tap 1", "tap TSMode_InFile"));
+        }
+
+        [Fact]
+        public void ParentPasswordIsAskedBeforeTheTvSourcesAndItsOldPasswordBeforeAChange()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            Run(d, "tap UI Options", "tap Parent control", "tap 1", "type 1234", "ok");
+            // a wrong password opens nothing, the right one the TV sources
+            string o = Run(d, "tap TV Sources", "tap 7", "type 99", "ok", "tap TV Sources", "tap 7", "type 1234", "ok");
+            Assert.Contains("Parent Password {7}[]", After(o, "> tap TV Sources"));
+            Assert.DoesNotContain("IPTV", After(o, "> type 99").Substring(0, After(o, "> type 99").IndexOf("> tap TV Sources")));
+            Assert.Contains("{0}<<> TV Sources", After(o, "> type 1234"));
+            // the old password is asked on the page; a wrong one keeps the page open
+            string change = Run(d, "tap UI Options", "tap Parent control", "tap 1", "type 0000", "tap 2", "type 5678", "ok");
+            Assert.Contains("Password is incorrect. Access denied", After(change, "> ok"));
+            Assert.Contains("<<> Parent control", After(change, "> ok"));
+        }
+
+        [Fact]
+        public void SettingsAndListsExportedToAFolderAreImportedIntoAnotherStart()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string exp = Path.Combine(d, "export");
+            string o = WithList(d, "tap UI Options", "tap Options_UserInterface", "tap 8", "ok", "tap Export and Import", "tap 1", "type " + exp, "custom", "wait 500");
+            Assert.Contains("Completed", After(o, "> wait 500"));
+            Assert.True(File.Exists(Path.Combine(exp, "UIOptions.ini")));
+            // an empty folder has nothing to import; the exported one brings the font and the list
+            string e = ExampleProcess.NewDataFolder();
+            Directory.CreateDirectory(Path.Combine(e, "empty"));
+            string i = Run(e, "tap UI Options", "tap Export and Import", "tap 1", "type " + Path.Combine(e, "empty"), "custom2", "wait 300", "ok",
+                "tap 1", "type " + exp, "custom2", "wait 800", "list", "key Back", "tap Options_UserInterface");
+            Assert.Contains("No exported settings in this folder", After(i, "> custom2"));
+            Assert.Contains("News 2 http://127.0.0.1:9/ch2.ts", After(i, "> list"));
+            Assert.Contains("Font size {7}<<> 105 {8}<>>", After(i, "> tap Options_UserInterface"));
+        }
+
+        [Fact]
+        public void LogLevelReachesTheEngineAndTheLogsAreExportedToTheFolderTyped()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string logs = Path.Combine(d, "logs-copy");
+            Directory.CreateDirectory(logs);
+            // a folder that is not there takes no logs
+            string o = Run(d, "tap UI Options", "tap Options_Debbuging", "tap 1", "tap Verbose", "key Back", "engine-settings",
+                "tap Options_Debbuging", "tap Export logs", "tap 5", "type " + logs + "-none", "ok", "wait 300", "ok",
+                "tap Export logs", "tap 5", "type " + logs, "ok", "wait 300", "ok", "tap Check files size");
+            Assert.Contains("log level 2", After(o, "> engine-settings"));
+            Assert.Contains("Some file error", After(o, "-none"));
+            Assert.Contains("Completed", After(o, "> type " + logs + "\n"));
+            Assert.NotEmpty(Directory.GetFiles(logs));
+            Assert.Contains("Logs folder: ", After(o, "> tap Check files size"));
+            Assert.Contains("log level 2", Run(d, "engine-settings"));
+        }
+
+        [Fact]
+        public void RelationsPageShowsTheGuideChannelsAndTheTimeOffsetsOfTheSource()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string list = Path.Combine(d, "rel.m3u");
+            File.WriteAllText(list, "#EXTM3U\n#EXTINF:-1 tvg-id=\"one.example\" tvg-name=\"One HD\",One\nhttp://127.0.0.1:9/1.ts\n"
+                + "#EXTINF:-1 tvg-shift=\"2\",Two\nhttp://127.0.0.1:9/2.ts\n");
+            string o = Run(d, "source " + list, "tap TV Sources", "tap 1", "tap Relations channels with guide channels", "tap Time offset table", "tap Relations table");
+            Assert.Contains("One - rel|one.example|One HD\n  Two - -", After(o, "> tap Relations channels"));
+            Assert.Contains("{2}>Relations table\n[video ChannelsRelations]\n  One - 00:00:00\n  Two - 02:00:00", After(o, "> tap Time offset table"));
+            Assert.Contains("{2}>Time offset table\n[video ChannelsRelations]\n  One - rel|one.example|One HD", After(o, "> tap Relations table"));
+        }
+
+        static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int p = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return p;
+        }
+
+        [Fact]
+        public void RegistrationPageShowsTheActivationServersRefusalAndTheLicenceStaysInvalid()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            using (ActivationServer.ActivationServerStandIn s = new ActivationServer.ActivationServerStandIn(FreePort()))
+            {
+                s.Start();
+                File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Registration]\nServer=" + s.Url + "\n");
+                string o = ExampleProcess.RunWith(d, new[] { "--platform", "Window", "--app", "GarroDor TV" }, "tap Registration", "tap 3", "type abc", "ok", "ok",
+                    "type ABCDEF-123456-ABCDEF-123456-ABCDEF", "ok", "ok", "cancel", "tap AboutMe");
+                Assert.Contains("Registration_Invalid_Key", After(o, "> type abc"));
+                Assert.Contains(ActivationServer.ActivationServerStandIn.RefusalMessage, After(o, "> type ABCDEF"));
+                Assert.Equal(1, s.Requests);
+                // the about page: the version and the licence state
+                Assert.Contains("{0}<<> GarroDor TV\n  4.8.0-sr2 (372)\n  Registration_InvalidLicense", After(o, "> tap AboutMe"));
+            }
+        }
+
+        [Fact]
+        public void AboutPageOpensTheCredits()
+        {
+            string o = Run(ExampleProcess.NewDataFolder(), "tap AboutMe", "tap Credits");
+            Assert.Contains("{0}<<> Credits\n  Credits_Text", After(o, "> tap Credits"));
+        }
+
+        [Fact]
+        public void UpdatingPageReportsWhatTheUpdateOfTheSourceFound()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string list = ExampleProcess.WritePlaylist(d);
+            File.AppendAllText(list, "#EXTINF:-1,Extra\nhttp://127.0.0.1:9/extra.ts\n");
+            string o = Run(d, "source " + list, "tap Update", "wait 1000", "screen");
+            Assert.Contains("IPTV - 13 new", After(o, "> screen"));
+            // the playlist gone: the update reports its error
+            string e = Run(ExampleProcess.NewDataFolder(), "source http://127.0.0.1:9/x.m3u", "tap Update", "wait 1000", "screen");
+            Assert.Contains("Report\n  !IPTV - Connection refused", After(e, "> screen"));
+        }
+
+        [Fact]
+        public void WaitingPageOfTheListUpdateOpensAtTheFirstStartOfAnEditionAndIsSkipped()
+        {
+            // its engine (a media player) is not on the console: the error is closed first
+            string o = ExampleProcess.Run(ExampleProcess.NewDataFolder(), "com.meldatra.progtva_pt2", "ok", "cancel");
+            Assert.Contains("{0}<<> This process can take time\n  {1}<Button_Skip>", After(o, "> ok"));
+            Assert.Contains("{0}Channel list", After(o, "> cancel"));
+        }
+
+        [Fact]
+        public void GuideKeyOpensTheChannelListOfTheGuideWhichBrowsesWithoutPlaying()
+        {
+            string o = WithList(ExampleProcess.NewDataFolder(), Steps(PlayNews2, "key Guide", "key DpadDown", "key Enter", "wait 300", "engine"));
+            Assert.Contains("{4}>News 2", After(o, "> key Guide"));
+            Assert.Contains("{5}>News 3", After(o, "> key Enter"));
+            // the guide's list browses: what plays stays
+            Assert.Contains("graph 1: Playing News 2", After(o, "> engine"));
+        }
+
+        [Fact]
+        public void HistoryListsTheChannelsPlayedAndPlaysTheOneTapped()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            // a second list (favourites) gives the root of the lists, where History is
+            string[] steps = Steps(PlayNews2, "key Menu", "tap Main menu", "tap Channel list", "tap 6", "wait 300", "key Menu", "tap Main menu", "tap Channel list", "long 7", "tap ChannelListCaption_Favorites",
+                "key Menu", "tap Main menu", "tap Channel list", "tap 0", "tap 0", "tap History", "tap 4", "wait 300", "engine");
+            string o = WithList(d, steps);
+            Assert.Contains("{0}<<> History {1}<≡> {2}<?>\n  {3}>News 4\n  {4}News 2", After(o, "> tap History"));
+            Assert.Contains("graph 1: Playing News 2", After(o, "> engine"));
+            // with the history option off the root has no History row
+            string off = Run(d, "tap UI Options", "tap 3", "tap 1", "ok", "key Back", "tap Channel list", "tap 0", "tap 0");
+            Assert.DoesNotContain("History", After(off, "> tap 0"));
+        }
+
+        [Fact]
+        public void DeletedChannelIsRestoredFromTheUndeletePage()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = WithList(d, "tap Channel list", "tap 3", "tap 3", "long 5", "tap Delete", "ok", "long 5", "tap Undelete", "tap 1", "ok", "list");
+            Assert.Contains("{0}<<> Undelete\n  {1}>News 3", After(o, "> tap Undelete"));
+            Assert.Contains("No channels", After(o, "> ok"));
+            Assert.Contains("News 3 http://127.0.0.1:9/ch3.ts", After(o, "> list"));
+            Assert.Contains("News 3 http://127.0.0.1:9/ch3.ts", Run(d, "list"));
+        }
+    }
+}
