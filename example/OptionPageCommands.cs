@@ -15,6 +15,10 @@ namespace Example
             // the platform: the console's device has its own volume, which the program may leave
             // to the system (the audio page's "Not use device volume")
             CPC.Customization.GlobalUI.IsGlobalAudioVolumePossible = true;
+            // an iOS build sells the Pro version in its store (here the store stand-in, which
+            // completes no purchase)
+            if (CPC.Customization.GlobalUI.CpcPlatform == CPC.Customization.ECpcPlatform.iOS)
+                CPC.Customization.GlobalUI.IsPossiblePurchasePro = true;
 
             Add("engine-settings", "the settings the engine (stand-in) received: timeshift, records, codecs, audio, log", a => EngineSettings());
         }

@@ -105,16 +105,28 @@ namespace Backend.Tests
             Assert.Contains("Timeshift folder {4}[" + ts + "]", Run(d, "tap UI Options", "tap Timeshift", "tap 1", "tap TSMode_InFile"));
         }
 
+        static string Last(string o, string text)
+        {
+            int i = o.LastIndexOf(text, StringComparison.Ordinal);
+            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
+            return o.Substring(i + text.Length).Replace("\r", "");
+        }
+
         [Fact]
-        public void ParentPasswordIsAskedBeforeTheTvSourcesAndItsOldPasswordBeforeAChange()
+        public void ParentPasswordIsAskedBeforeTheTvSourcesAndAnAdultMarkAndItsOldPasswordBeforeAChange()
         {
             string d = ExampleProcess.NewDataFolder();
-            Run(d, "tap UI Options", "tap Parent control", "tap 1", "type 1234", "ok");
-            // a wrong password opens nothing, the right one the TV sources
-            string o = Run(d, "tap TV Sources", "tap 7", "type 99", "ok", "tap TV Sources", "tap 7", "type 1234", "ok");
-            Assert.Contains("Parent Password {7}[]", After(o, "> tap TV Sources"));
-            Assert.DoesNotContain("IPTV", After(o, "> type 99").Substring(0, After(o, "> type 99").IndexOf("> tap TV Sources")));
-            Assert.Contains("{0}<<> TV Sources", After(o, "> type 1234"));
+            WithList(d, "tap UI Options", "tap Parent control", "tap 1", "type 1234", "ok");
+            // a wrong password opens nothing; the right one marks the channel adult and unlocks
+            // the TV sources for the rest of the run
+            string o = Run(d, "tap TV Sources", "tap 8", "type 99", "ok", "tap Channel list", "tap 3", "tap 3", "long 5", "tap Adult channel",
+                "tap 9", "type 1234", "ok", "long 5", "key Back", "key Back", "tap TV Sources");
+            Assert.Contains("Parent Password {8}[]", After(o, "> tap TV Sources"));
+            string wrong = After(o, "> type 99");
+            Assert.DoesNotContain("<<> TV Sources", wrong.Substring(0, wrong.IndexOf("> tap Channel list")));
+            Assert.Contains("Parent Password {9}[]", After(o, "> tap Adult channel"));
+            Assert.Contains("{4}[x] Adult channel", Last(o, "> long 5"));
+            Assert.Contains("{0}<<> TV Sources", Last(o, "> tap TV Sources"));
             // the old password is asked on the page; a wrong one keeps the page open
             string change = Run(d, "tap UI Options", "tap Parent control", "tap 1", "type 0000", "tap 2", "type 5678", "ok");
             Assert.Contains("Password is incorrect. Access denied", After(change, "> ok"));
@@ -140,20 +152,25 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void LogLevelReachesTheEngineAndTheLogsAreExportedToTheFolderTyped()
+        public void DebugPageLogLevelReachesTheEngineAndItsButtonsExportLogsShowSizesAndPlayATestFile()
         {
             string d = ExampleProcess.NewDataFolder();
             string logs = Path.Combine(d, "logs-copy");
             Directory.CreateDirectory(logs);
+            string ts = Path.Combine(d, "speed.ts");
+            File.WriteAllBytes(ts, new byte[1880]);
             // a folder that is not there takes no logs
             string o = Run(d, "tap UI Options", "tap Options_Debbuging", "tap 1", "tap Verbose", "key Back", "engine-settings",
                 "tap Options_Debbuging", "tap Export logs", "tap 5", "type " + logs + "-none", "ok", "wait 300", "ok",
-                "tap Export logs", "tap 5", "type " + logs, "ok", "wait 300", "ok", "tap Check files size");
+                "tap Export logs", "tap 5", "type " + logs, "ok", "wait 300", "ok", "tap Check files size", "ok",
+                "tap Speed test", "tap 5", "type " + ts, "ok", "wait 300", "engine");
             Assert.Contains("log level 2", After(o, "> engine-settings"));
             Assert.Contains("Some file error", After(o, "-none"));
             Assert.Contains("Completed", After(o, "> type " + logs + "\n"));
             Assert.NotEmpty(Directory.GetFiles(logs));
             Assert.Contains("Logs folder: ", After(o, "> tap Check files size"));
+            // the speed test plays the file chosen as a test
+            Assert.Contains("PlaybackFile " + ts + " test", After(o, "> engine"));
             Assert.Contains("log level 2", Run(d, "engine-settings"));
         }
 
@@ -188,19 +205,29 @@ namespace Backend.Tests
                 s.Start();
                 File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Registration]\nServer=" + s.Url + "\n");
                 string o = ExampleProcess.RunWith(d, new[] { "--platform", "Window", "--app", "GarroDor TV" }, "tap Registration", "tap 3", "type abc", "ok", "ok",
-                    "type ABCDEF-123456-ABCDEF-123456-ABCDEF", "ok", "ok", "cancel", "tap AboutMe");
+                    "type ABCDEF-123456-ABCDEF-123456-ABCDEF", "ok", "ok", "custom", "custom2", "cancel", "tap AboutMe", "tap Site and forum");
                 Assert.Contains("Registration_Invalid_Key", After(o, "> type abc"));
                 Assert.Contains(ActivationServer.ActivationServerStandIn.RefusalMessage, After(o, "> type ABCDEF"));
                 Assert.Equal(1, s.Requests);
+                // Buy opens the shop's page, Copy puts the hardware ID on the clipboard
+                Assert.Contains("[open] https://", After(o, "> custom"));
+                Assert.Matches("> custom2\n\\[clipboard\\] [0-9A-F]{4}-[0-9A-F]{4}", o.Replace("\r", ""));
                 // the about page: the version and the licence state
                 Assert.Contains("{0}<<> GarroDor TV\n  4.8.0-sr2 (372)\n  Registration_InvalidLicense", After(o, "> tap AboutMe"));
+                Assert.StartsWith("\n[open] https://", After(o, "> tap Site and forum"));
             }
         }
 
         [Fact]
-        public void AboutPageOpensTheCredits()
+        public void AboutPageOffersTheUpgradeWhichTheStoreDoesNotSellAndOpensTheCredits()
         {
-            string o = Run(ExampleProcess.NewDataFolder(), "tap AboutMe", "tap Credits");
+            // an iOS build sells the Pro version in its store (the stand-in): Buy is refused,
+            // Restore finds nothing bought, the use stays limited
+            string o = ExampleProcess.RunWith(ExampleProcess.NewDataFolder(), new[] { "--platform", "iOS" }, "tap AboutMe", "tap Limited using", "ok",
+                "tap Limited using", "cancel", "key Back", "tap AboutMe", "tap Credits");
+            Assert.Contains("Upgrade to Pro\n  {6}<Buy> {7}<Restore>", After(o, "> tap Limited using"));
+            Assert.Contains("[tooltip] The store did not complete the purchase", After(o, "> ok"));
+            Assert.Contains("{1}Limited using", Last(o, "> tap AboutMe"));
             Assert.Contains("{0}<<> Credits\n  Credits_Text", After(o, "> tap Credits"));
         }
 
