@@ -83,6 +83,13 @@ namespace Example
             // the platform: the console's engine (its stand-in) has DVB tuners, shown on the TV
             // sources page while DVB channels are on its air
             CPC.Customization.GlobalUI.IsDVB = true;
+            // the console's device has its own volume, which the program may leave to the system
+            // (the audio page's "Not use device volume")
+            CPC.Customization.GlobalUI.IsGlobalAudioVolumePossible = true;
+            // an iOS build sells the Pro version in its store (here the store stand-in, which
+            // completes no purchase)
+            if (CPC.Customization.GlobalUI.CpcPlatform == CPC.Customization.ECpcPlatform.iOS)
+                CPC.Customization.GlobalUI.IsPossiblePurchasePro = true;
             MainLifeCycle._m.Start(p);
         }
 

@@ -45,12 +45,11 @@ namespace ProgFTV.OSD
         }
 
         /// <summary>
-        /// A preset tapped: the equalizer takes it and the options keep it.
+        /// A preset tapped: the equalizer takes it.
         /// </summary>
         void Choose(IEqualizerImplementation eq, short id)
         {
             eq.SetPreset(id);
-            CPC.UIOptions.EqualizerPreset = id;
             CPC.CpcApi.Owner.Threads_AsyncUIRun(OnUpdate);
         }
     }

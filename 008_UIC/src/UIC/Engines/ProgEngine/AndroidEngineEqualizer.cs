@@ -74,6 +74,7 @@ namespace UIC.Engines.ProgEngine
 			{
 				_Settings.SetPreset(_List[id]);
 			}
+			CPC.UIOptions.EqualizerPreset = id;
 		}
 
 		public string GetCurrentPreset(out short id, string userCaption)
