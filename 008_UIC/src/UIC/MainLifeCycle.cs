@@ -141,6 +141,9 @@ namespace UIC
             ip.bIsAndroid = GlobalUI.CpcPlatform == ECpcPlatform.Android;
             ip.bIsProVersion = UIOptions.IsProVersion();
             ip.LastVersionOnSiteCfgPrefix = GlobalUI.LastVersionOnSiteCfgPrefix;
+            // the version history of the site that the version check reads: the options' address
+            // ([Update] HistoryUrl), else the edition's
+            ip.m_HistoryFileUri = UIOptions.Ini.ReadString("Update", "HistoryUrl", Manager.Current.GetDefault_Update_HistoryUrlOrNull() ?? "");
             ip.ChannelList = new CPC.UI.UIChList.UiChannelList(folder.OpenOrCreateFolder("Channels"));
             CPC.PEWrapper.AndroidBackApiImplementation backApi = new CPC.PEWrapper.AndroidBackApiImplementation();
             ip.BackApi = backApi;

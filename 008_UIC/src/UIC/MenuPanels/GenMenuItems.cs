@@ -299,7 +299,7 @@ namespace UIC.MenuPanels
 			{
 			// On other platforms the upgrade goes through the purchase dialog, and only when the
 			// purchase menu is possible.
-			if (PurchasesManager.IsPossibleMenu)
+			if (CPC.UI.PurchasesManager.IsPossibleMenu)
 				{
 				list.Add (new MenuPanelItem(Loc.GetString("UpgradeToProfessional"),new Action(() => 
 					{

@@ -64,8 +64,8 @@ namespace UIC.PopupDialogs
         {
             bool c = false;
 
-            // True when the URL in the field equals the stored one.
-            bool bUserChangedChanged = _UrlPanetl != null && _Channel.m_Url == _UrlPanetl.GetValueFromUI();
+            // True when the URL in the field differs from the stored one: the user changed it.
+            bool bUserChangedChanged = _UrlPanetl != null && _Channel.m_Url != _UrlPanetl.GetValueFromUI();
             c |= bUserChangedChanged;
 
             _Channel.m_Caption = _ChannelCaption.GetValueFromUI();
@@ -74,8 +74,8 @@ namespace UIC.PopupDialogs
 
             if (_UrlPanetl != null)
             {
-                // Only the URL field can set c here; a caption-only edit sets c false and is not
-                // saved for existing channels.
+                // With the URL field c ends true (a changed URL set it above, an unchanged one sets
+                // it here), so the caption is saved too; without the field it is not saved here.
                 c = c || _Channel.m_Url == _UrlPanetl.GetValueFromUI();
                 _Channel.m_Url = _UrlPanetl.GetValueFromUI();
                 ProgDvbCommon.InputHistory._m.AddHistory(ProgDvbCommon.InputHistory.Aliases.QuickLine, _Channel.m_Url);

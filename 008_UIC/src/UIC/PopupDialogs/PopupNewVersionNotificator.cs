@@ -124,7 +124,9 @@ namespace UIC.PopupDialogs
                 base_ = "http://files.example/tv_android/tv.beta.{0}.apk";
 
 
-            vp.InstallerUrl = string.Format(base_, vp.Version);
+            // the installer the version history names, else the edition's pattern
+            if (string.IsNullOrEmpty(vp.InstallerUrl))
+                vp.InstallerUrl = string.Format(base_, vp.Version);
 
             DialogParams p = new DialogParams();
             p.Url = vp.InstallerUrl;

@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The dialogs (rename, parental control, message boxes, the version notification and the
+    /// installer download, purchases), the folder and history menus, and the editions, each
+    /// driven from the program's start by the user's steps and read from the screen.
+    /// </summary>
+    public class DialogsAndEditionsTests
+    {
+        static string After(string o, string text)
+        {
+            int i = o.IndexOf(text, StringComparison.Ordinal);
+            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
+            return o.Substring(i + text.Length).Replace("\r", "");
+        }
+
+        static string Before(string o, string text)
+        {
+            int i = o.IndexOf(text, StringComparison.Ordinal);
+            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
+            return o.Substring(0, i).Replace("\r", "");
+        }
+
+        /// <summary>
+        /// The twelve channels' playlist as the source, then the commands.
+        /// </summary>
+        static string Run(string d, params string[] commands)
+        {
+            string[] all = new string[commands.Length + 1];
+            all[0] = "source " + ExampleProcess.WritePlaylist(d);
+            commands.CopyTo(all, 1);
+            return ExampleProcess.Run(d, null, all);
+        }
+
+        // the channel list, its IPTV list and the News folder; long press on a row of it
+        static readonly string[] ToNews = { "tap Channel list", "tap 3", "tap 3" };
+
+        static string[] Steps(params string[][] parts)
+        {
+            List<string> l = new List<string>();
+            foreach (string[] p in parts)
+                l.AddRange(p);
+            return l.ToArray();
+        }
+
+        #region rename, parental control, message boxes, menus
+
+        [Fact]
+        public void FavouritesListRenamedInItsDialogIsChosenForTheChannelAndKeepsItsName()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = Run(d, Steps(ToNews, new[] { "long 4", "tap Favorite+", "tap Rename", "tap 2", "tap 10", "type Kids", "ok", "tap Kids" }));
+            Assert.Contains("Rename {10}[ChannelListCaption_Favorites#1]", o);
+            Assert.Contains("{2}[ ] Kids\n", After(o, "> ok"));
+            Assert.Contains(" 1. Kids (1 channels)", ExampleProcess.Run(d, null, "lists"));
+        }
+
+        [Fact]
+        public void ChannelRenamedInItsPropertiesKeepsItsNameAndTheAddressTheUserChanged()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            Run(d, Steps(ToNews, new[] { "long 5", "tap Properties", "tap 9", "type Morning", "tap 10", "type http://127.0.0.1:9/morning.ts", "ok" }));
+            string o = ExampleProcess.Run(d, null, "list", "source " + Path.Combine(d, "list.m3u"), "list");
+            // the next update of the source gives the source's name back, the user's address stays
+            Assert.Contains("Morning http://127.0.0.1:9/morning.ts", Before(o, "> source"));
+            Assert.Contains("News 3 http://127.0.0.1:9/morning.ts", After(o, "> source"));
+            // a name changed alone is kept too
+            Run(d, Steps(ToNews, new[] { "long 5", "tap Properties", "tap 9", "type Evening", "ok" }));
+            Assert.Contains("Evening http://127.0.0.1:9/morning.ts", ExampleProcess.Run(d, null, "list"));
+        }
+
+        /// <summary>
+        /// The parent password set on its options page.
+        /// </summary>
+        static readonly string[] SetParentPassword = { "tap UI Options", "tap Parent control", "tap 1", "type 1234", "ok", "key Back" };
+
+        [Fact]
+        public void ParentPasswordIsAskedBeforeAChannelIsMarkedAdultAndAWrongOneRefuses()
+        {
+            string o = Run(ExampleProcess.NewDataFolder(), Steps(SetParentPassword, ToNews,
+                new[] { "long 4", "tap Adult channel", "tap 9", "type 9999", "ok", "long 4", "tap Adult channel", "tap 9", "type 1234", "ok", "long 4" }));
+            Assert.Contains("[dialog]\n  Please enter parent password\n  Parent Password {9}[]", After(o, "> tap Adult channel"));
+            // the wrong password left the channel as it was, the right one marked it
+            Assert.Contains("{4}[ ] Adult channel", Before(After(After(o, "> type 9999"), "> long 4"), "> tap Adult channel"));
+            Assert.Contains("{4}[x] Adult channel", After(After(o, "> type 1234"), "> long 4"));
+        }
+
+        [Fact]
+        public void TvSourcesAskForTheParentPasswordAndOpenOnlyWithTheRightOne()
+        {
+            string o = Run(ExampleProcess.NewDataFolder(), Steps(SetParentPassword,
+                new[] { "tap TV Sources", "tap 8", "type 12", "ok", "tap TV Sources", "tap 8", "type 1234", "ok" }));
+            Assert.Contains("Please enter parent password\n  Parent Password {8}[]", After(o, "> tap TV Sources"));
+            string wrong = After(After(o, "> type 12"), "> ok");
+            Assert.Contains("{0}Channel list", Before(wrong, "> tap TV Sources"));
+            Assert.DoesNotContain("<<> TV Sources", Before(wrong, "> tap TV Sources"));
+            Assert.Contains("{0}<<> TV Sources", After(After(o, "> type 1234"), "> ok"));
+        }
+
+        [Fact]
+        public void FolderMenuMarksItsChannelsAdultAndDeletesTheFolderOnlyAfterConfirmation()
+        {
+            string o = Run(ExampleProcess.NewDataFolder(), "tap Channel list", "tap 3", "long News", "tap Adult channel", "long News", "key Back",
+                "long Sport", "key Back", "long News", "tap Delete", "cancel", "list", "long News", "tap Delete", "ok", "list");
+            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[x] Adult channel", After(o, "> tap Adult channel"));
+            // the channels of another folder are not marked
+            Assert.Contains("{0}<<> Sport\n  {1}Delete\n  {2}[ ] Adult channel", After(o, "> long Sport"));
+            Assert.Contains("Confirmation_Delete / (News)", o);
+            Assert.Contains("News 1 http", Before(After(o, "> cancel"), "> ok"));
+            string deleted = After(o, "> ok");
+            Assert.DoesNotContain("News 1 http", deleted);
+            Assert.Contains("Sport 1 http", deleted);
+        }
+
+        [Fact]
+        public void HistoryRowOfTheListRootListsThePlayedChannelAndItsMenuClearsIt()
+        {
+            // a favourites list makes a second list, so the list's root with its rows is reached
+            string o = Run(ExampleProcess.NewDataFolder(), Steps(ToNews, new[] { "tap 4", "wait 300", "key Menu", "tap Main menu", "tap Channel list",
+                "long 4", "tap ChannelListCaption_Favorites", "key Menu", "tap Main menu", "tap Channel list", "tap 0", "tap 0",
+                "tap History", "tap 1", "tap Button_Clear", "tap Channel list", "tap 0", "tap 0" }));
+            Assert.Contains("{5}History\n  {6}OpenURL", After(o, "> tap 0\n[menu]\n  {0}<<> Root"));
+            Assert.Contains("{0}<<> History {1}<≡> {2}<?>\n  {3}>News 2", After(o, "> tap History"));
+            Assert.Contains("{1}Button_Clear", After(o, "> tap 1"));
+            string cleared = After(o, "> tap Button_Clear");
+            Assert.DoesNotContain("History", cleared);
+            Assert.Contains("{5}OpenURL", cleared);
+        }
+
+        [Fact]
+        public void ExitAsksFirstAndTheTypeMessageOpensTheManualByItsCustomButton()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string air = Path.Combine(d, "air.txt");
+            File.WriteAllText(air, "url=http://127.0.0.1:9/film.ts audio=eng:ac3 name=Film\n");
+            string o = ExampleProcess.RunWith(d, new[] { "--air", air }, "tap Exit", "cancel", "play http://127.0.0.1:9/film.ts", "custom",
+                "key Menu", "tap Main menu", "tap Exit", "ok", "screen");
+            Assert.Contains("Do you want to exit from GarroDor", After(o, "> tap Exit"));
+            Assert.Contains("{0}Channel list", Before(After(o, "> cancel"), "> play"));
+            Assert.Contains("{1}<Button_OK> {2}<Short manual> {3}<Button_Cancel>", Before(o, "> custom"));
+            Assert.Contains("[open] https://meldatra.example/manual#ac3", After(o, "> custom"));
+            Assert.EndsWith("> ok\n[app] closed\n", o.Replace("\r", ""));
+        }
+
+        #endregion
+
+        #region the version on the site and the installer
+
+        /// <summary>
+        /// A local HTTP server on a free port with these files; the version check reads the site's
+        /// version history from the address in the options ([Update] HistoryUrl).
+        /// </summary>
+        sealed class Site : IDisposable
+        {
+            readonly HttpListener _Server = new HttpListener();
+            public readonly string Root;
+            public readonly List<string> Asked = new List<string>();
+
+            public Site(Dictionary<string, byte[]> files)
+            {
+                TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                Root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+                _Server.Prefixes.Add(Root + "/");
+                _Server.Start();
+                Thread t = new Thread(() =>
+                {
+                    try
+                    {
+                        while (_Server.IsListening)
+                        {
+                            HttpListenerContext c = _Server.GetContext();
+                            byte[] b;
+                            lock (Asked)
+                                Asked.Add(c.Request.Url.AbsolutePath);
+                            c.Response.StatusCode = files.TryGetValue(c.Request.Url.AbsolutePath, out b) ? 200 : 404;
+                            c.Response.OutputStream.Write(b ?? new byte[0], 0, b == null ? 0 : b.Length);
+                            c.Response.Close();
+                        }
+                    }
+                    catch (HttpListenerException)
+                    {
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
+                });
+                t.IsBackground = true;
+                t.Start();
+            }
+
+            /// <summary>
+            /// A data folder whose options point the version check at this site's history.txt.
+            /// </summary>
+            public string DataFolder()
+            {
+                string d = ExampleProcess.NewDataFolder();
+                File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Update]\nHistoryUrl=" + Root + "/history.txt\n");
+                return d;
+            }
+
+            public void Dispose()
+            {
+                _Server.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The site with its version history (SITE in it stands for the site's address) and an
+        /// installer.
+        /// </summary>
+        static Site SiteWithHistory(string history)
+        {
+            Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+            Site s = new Site(files);
+            files["/history.txt"] = Encoding.UTF8.GetBytes(history.Replace("SITE", s.Root));
+            files["/tv.4.9.1.apk"] = new byte[70000];
+            return s;
+        }
+
+        static readonly string[] App = { "--app", "GarroDor" };
+
+        // the check runs at the start; the main menu is built anew when the About page is left
+        static readonly string[] CheckedAtStart = { "wait 1500", "tap AboutMe", "key Back" };
+
+        [Fact]
+        public void NewerVersionOnTheSiteIsOfferedAndItsInstallerIsDownloadedAndHandedToThePlatform()
+        {
+            using (Site s = SiteWithHistory("Droid 4.9.1 (2024-05-01)\n- Faster guide\nInstaller=SITE/tv.4.9.1.apk\n\n4.8.0\n- Older\n"))
+            {
+                string d = s.DataFolder();
+                string o = ExampleProcess.RunWith(d, App, Steps(CheckedAtStart, new[] { "tap Update GarroDor", "tap Whats new", "ok", "wait 2000" }));
+                Assert.Contains("{1}Last version on site 4.9.1", o);
+                Assert.Contains("New version is available", After(o, "> tap Update GarroDor"));
+                Assert.Contains("{8}<Whats new>\n  Faster guide\n", After(o, "> tap Whats new"));
+                Assert.Contains("Downloading tv.4.9.1.apk", After(o, "> ok"));
+                string f = Path.Combine(d, "Downloads", "MyInst_tv.4.9.1.apk");
+                Assert.Contains("[app] installing is not possible on this host: " + f, o);
+                Assert.Equal(70000, new FileInfo(f).Length);
+            }
+        }
+
+        [Fact]
+        public void InstallerTheSiteDoesNotHaveShowsTheErrorAndSkipDropsTheOffer()
+        {
+            using (Site s = SiteWithHistory("4.9.2\n- Fix\nInstaller=SITE/missing.apk\n"))
+            {
+                string o = ExampleProcess.RunWith(s.DataFolder(), App, Steps(CheckedAtStart,
+                    new[] { "tap Update GarroDor", "ok", "wait 1500", "cancel", "tap Update GarroDor", "custom", "tap AboutMe", "key Back" }));
+                Assert.Contains("Downloading missing.apk\n  The remote server returned an error: (404)", After(o, "> wait 1500"));
+                Assert.DoesNotContain("Update GarroDor", o.Substring(o.LastIndexOf("> key Back", StringComparison.Ordinal)));
+            }
+        }
+
+        [Fact]
+        public void OnlyTheNewestVersionOfThisEditionOnTheSiteCounts()
+        {
+            // the first block of the Droid edition (or of none) is the newest: here older than 4.8.372
+            using (Site s = SiteWithHistory("iOS 9.0.0\n- Not ours\nDroid 4.8.100\n- Older\n5.0.0\n- Below the newest\n"))
+            {
+                string o = ExampleProcess.RunWith(s.DataFolder(), App, CheckedAtStart);
+                Assert.Contains("/history.txt", s.Asked);
+                Assert.DoesNotContain("Update GarroDor", o);
+                Assert.DoesNotContain("Last version on site", o);
+            }
+        }
+
+        [Fact]
+        public void EditionThatHidesTheNotificationDoesNotAskTheSite()
+        {
+            using (Site s = SiteWithHistory("4.9.1\n- New\n"))
+            {
+                string o = ExampleProcess.RunWith(s.DataFolder(), new[] { "--package", "com.meldatra.progtva_client", "--app", "GarroDor" }, CheckedAtStart);
+                Assert.Empty(s.Asked);
+                Assert.DoesNotContain("Update GarroDor", o);
+            }
+        }
+
+        #endregion
+
+        #region purchases
+
+        [Fact]
+        public void UpgradeOfferedByTheStoreIsNotCompletedAndTheUserStaysLimited()
+        {
+            string o = ExampleProcess.Run(ExampleProcess.NewDataFolder(), null, "store-pro", "tap AboutMe", "tap Limited using", "ok",
+                "tap Limited using", "cancel", "key Back", "tap UpgradeToProfessional", "custom", "screen");
+            Assert.Contains("[dialog]\n  Upgrade to Pro\n  {6}<Buy> {7}<Restore> {8}<Button_Cancel>", After(o, "> tap Limited using"));
+            Assert.Contains("[tooltip] The store did not complete the purchase", After(o, "> ok"));
+            Assert.Contains("{1}Limited using", After(o, "> cancel"));
+            Assert.Contains("{5}UpgradeToProfessional", After(o, "> custom"));
+        }
+
+        [Fact]
+        public void PaidFunctionOffersTheUpgradeInsteadWhileTheStoreSellsIt()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = ExampleProcess.Run(d, null, "tap Scheduler", "tap Scheduler_new_task", "cancel", "store-pro", "tap Scheduler_new_task");
+            Assert.DoesNotContain("Upgrade to Pro", Before(o, "> store-pro"));
+            Assert.DoesNotContain("UpgradeToProfessional", Before(o, "> store-pro"));
+            Assert.Contains("ThisFunctionNotSupportedInThisVersion / Upgrade to Pro", After(o, "> store-pro"));
+        }
+
+        #endregion
+
+        #region editions
+
+        static string Edition(string option, string value, params string[] commands)
+        {
+            return ExampleProcess.RunWith(ExampleProcess.NewDataFolder(), new[] { option, value }, commands);
+        }
+
+        [Fact]
+        public void EditionsShowTheirDefaultsAndHideWhatTheyHide()
+        {
+            string infinity = Edition("--package", "com.meldatra.progtva_Infinity", "opt FontSize", "tap Channel list", "key Back", "tap TV Sources");
+            Assert.Contains("{1}TV Guide", infinity);
+            Assert.Contains("FontSize = 85", infinity);
+            Assert.Contains("{0}<<> Channel list {1}<≡> {2}<?>\n  {3}>No channels\n[video", After(infinity, "> tap Channel list"));
+            Assert.Contains("{0}<<> Infinity\n  Login {1}[]", After(infinity, "> tap TV Sources"));
+
+            string evsalio = Edition("--package", "com.meldatra.progtva_evsalio", "opt ColorScheme", "tap AboutMe");
+            Assert.Contains("{2}Scheduler\n  {3}UI Options", evsalio);
+            Assert.Contains("ColorScheme = Red", evsalio);
+            Assert.DoesNotContain("Site and forum", evsalio);
+            Assert.Contains("<Send support email>", evsalio);
+
+            string waiting = Edition("--package", "com.meldatra.progtva_pt2", "edition");
+            Assert.Contains("{0}<<> This process can take time\n  {1}<Button_Skip>", Before(waiting, "> edition"));
+        }
+
+        [Fact]
+        public void ExpiredEditionAndEditionOnAnotherDeviceCloseAtTheStart()
+        {
+            Assert.Contains("[app] closed\nready", Edition("--app", "BraviTia Pro").Replace("\r", ""));
+            Assert.StartsWith("[app] closed", Edition("--package", "com.meldatra.progtva_TurkmenistanIptv"));
+            Assert.DoesNotContain("[app] closed\nready", Edition("--app", "GarroDor").Replace("\r", ""));
+        }
+
+        #endregion
+    }
+}
