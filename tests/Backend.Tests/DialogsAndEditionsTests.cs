@@ -247,6 +247,9 @@ namespace Backend.Tests
                 string f = Path.Combine(d, "Downloads", "MyInst_tv.4.9.1.apk");
                 Assert.Contains("[app] installing is not possible on this host: " + f, o);
                 Assert.Equal(70000, new FileInfo(f).Length);
+                // the next start removes it
+                ExampleProcess.Run(d, null);
+                Assert.False(File.Exists(f));
             }
         }
 
@@ -337,6 +340,12 @@ namespace Backend.Tests
 
             string waiting = Edition("--package", "com.meldatra.progtva_pt2", "edition");
             Assert.Contains("{0}<<> This process can take time\n  {1}<Button_Skip>", Before(waiting, "> edition"));
+
+            // with channels, the channel list is the root at the start, in place of the main menu
+            string d = ExampleProcess.NewDataFolder();
+            ExampleProcess.RunWith(d, new[] { "--app", "ProgRadio" }, "source " + ExampleProcess.WritePlaylist(d));
+            string radio = ExampleProcess.RunWith(d, new[] { "--app", "ProgRadio" }, "edition");
+            Assert.Contains("[menu]\n  Channel list {0}<≡> {1}<?>\n  {2}>IPTV", Before(radio, "> edition"));
         }
 
         [Fact]
