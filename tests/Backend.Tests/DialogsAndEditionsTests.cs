@@ -122,6 +122,23 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void EditMenuOfThePlayingChannelOpensTheMenuOfItsFolder()
+        {
+            string o = Run(ExampleProcess.NewDataFolder(), Steps(ToNews, new[] { "tap 4", "wait 300", "key Menu", "tap Edit", "tap Folder properties" }));
+            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[ ] Adult channel", After(o, "> tap Folder properties"));
+        }
+
+        [Fact]
+        public void RatioForAllOfTheListMenuGoesToTheChannelsOfEveryFolderAndToThePicture()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = Run(d, Steps(ToNews, new[] { "tap 4", "wait 300", "key Menu", "tap Main menu", "tap Channel list", "tap 0", "tap 1",
+                "tap Ratio for all", "tap 16:9" }));
+            Assert.Contains("video zoom 100% ratio 16:9", After(o, "> tap 16:9"));
+            Assert.Contains("video zoom 100% ratio 16:9", After(ExampleProcess.Run(d, null, "play Sport 1"), "> play Sport 1"));
+        }
+
+        [Fact]
         public void HistoryRowOfTheListRootListsThePlayedChannelAndItsMenuClearsIt()
         {
             // a favourites list makes a second list, so the list's root with its rows is reached

@@ -21,7 +21,6 @@ namespace ChList
             Empty,
             Event,
             File,
-            List,
             Menu,
             Transponder,
             // Kinds the UI lists show besides channels and folders.
@@ -31,8 +30,10 @@ namespace ChList
             Track,
             KTChannel,
             WSChannel,
-            // The channel list page names a folder MenuFolder.
+            // The channel list page names a folder MenuFolder, the menus (folder properties, ratio
+            // for all) List.
             MenuFolder = Folder,
+            List = Folder,
             // The menu rows of the channel list (history, open URL) are made as Pan and read as Menu.
             Pan = Menu
         }

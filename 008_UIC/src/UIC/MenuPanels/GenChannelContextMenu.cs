@@ -1278,9 +1278,10 @@ namespace UIC.MenuPanels
 				{
 					var tvch = Main.GetCurrentChannel();
 
+					// what plays is a copy of the list's channel: it is found by its ID
 					foreach (var n in UIChList.State.CurrentNode.Nodes)
 					{
-						if (n.Type == Node.EType.Channel && n.Channel == tvch)
+						if (n.Type == Node.EType.Channel && tvch != null && n.Channel.m_ID.CompareIDes(tvch.m_ID) == 0)
 						{
 							SwitchRatio.SetRatio(r);
 							break;
