@@ -1,20 +1,16 @@
-using CPC.Customization;
-
 namespace Example
 {
     /// <summary>
-    /// The platform's part of the dialogs: what a platform with an app store declares. The dialogs
-    /// themselves are reached by the user's steps (tap, long, type, ok, cancel, custom).
+    /// The platform's part of the dialogs: an iOS build sells the Pro version in its store (here
+    /// the store stand-in, which completes no purchase). The dialogs themselves are reached by the
+    /// user's steps (tap, long, type, ok, cancel, custom).
     /// </summary>
     public partial class Commands
     {
         partial void AddDialogCommands()
         {
-            Add("store-pro", "the platform's store sells the Pro version (GlobalUI.IsPossiblePurchasePro, as a platform with a store declares it; the store stand-in answers unpaid)", a =>
-            {
-                GlobalUI.IsPossiblePurchasePro = true;
-                Say("the store offers the Pro version");
-            });
+            if (CPC.Customization.GlobalUI.CpcPlatform == CPC.Customization.ECpcPlatform.iOS)
+                CPC.Customization.GlobalUI.IsPossiblePurchasePro = true;
         }
     }
 }

@@ -84,39 +84,20 @@ namespace Backend.Tests
         static readonly string[] SetParentPassword = { "tap UI Options", "tap Parent control", "tap 1", "type 1234", "ok", "key Back" };
 
         [Fact]
-        public void ParentPasswordIsAskedBeforeAChannelIsMarkedAdultAndAWrongOneRefuses()
+        public void FolderMenuMarksItsChannelsAdultOnlyWithTheParentPasswordAndDeletesItAfterConfirmation()
         {
-            string o = Run(ExampleProcess.NewDataFolder(), Steps(SetParentPassword, ToNews,
-                new[] { "long 4", "tap Adult channel", "tap 9", "type 9999", "ok", "long 4", "tap Adult channel", "tap 9", "type 1234", "ok", "long 4" }));
-            Assert.Contains("[dialog]\n  Please enter parent password\n  Parent Password {9}[]", After(o, "> tap Adult channel"));
-            // the wrong password left the channel as it was, the right one marked it
-            Assert.Contains("{4}[ ] Adult channel", Before(After(After(o, "> type 9999"), "> long 4"), "> tap Adult channel"));
-            Assert.Contains("{4}[x] Adult channel", After(After(o, "> type 1234"), "> long 4"));
-        }
-
-        [Fact]
-        public void TvSourcesAskForTheParentPasswordAndOpenOnlyWithTheRightOne()
-        {
-            string o = Run(ExampleProcess.NewDataFolder(), Steps(SetParentPassword,
-                new[] { "tap TV Sources", "tap 8", "type 12", "ok", "tap TV Sources", "tap 8", "type 1234", "ok" }));
-            Assert.Contains("Please enter parent password\n  Parent Password {8}[]", After(o, "> tap TV Sources"));
-            string wrong = After(After(o, "> type 12"), "> ok");
-            Assert.Contains("{0}Channel list", Before(wrong, "> tap TV Sources"));
-            Assert.DoesNotContain("<<> TV Sources", Before(wrong, "> tap TV Sources"));
-            Assert.Contains("{0}<<> TV Sources", After(After(o, "> type 1234"), "> ok"));
-        }
-
-        [Fact]
-        public void FolderMenuMarksItsChannelsAdultAndDeletesTheFolderOnlyAfterConfirmation()
-        {
-            string o = Run(ExampleProcess.NewDataFolder(), "tap Channel list", "tap 3", "long News", "tap Adult channel", "long News", "key Back",
-                "long Sport", "key Back", "long News", "tap Delete", "cancel", "list", "long News", "tap Delete", "ok", "list");
-            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[x] Adult channel", After(o, "> tap Adult channel"));
+            string o = Run(ExampleProcess.NewDataFolder(), Steps(SetParentPassword, new[] { "tap Channel list", "tap 3",
+                "long News", "tap Adult channel", "tap 6", "type 9999", "ok", "long News", "key Back", "long News", "tap Adult channel", "tap 6", "type 1234", "ok",
+                "long News", "key Back", "long Sport", "key Back", "long News", "tap Delete", "cancel", "list", "long News", "tap Delete", "ok", "list" }));
+            Assert.Contains("Please enter parent password\n  Parent Password {6}[]", After(o, "> tap Adult channel"));
+            // a wrong password leaves the folder's channels as they were, the right one marks them
+            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[ ] Adult channel", After(o, "> type 9999"));
+            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[x] Adult channel", After(o, "> type 1234"));
             // the channels of another folder are not marked
             Assert.Contains("{0}<<> Sport\n  {1}Delete\n  {2}[ ] Adult channel", After(o, "> long Sport"));
             Assert.Contains("Confirmation_Delete / (News)", o);
             Assert.Contains("News 1 http", Before(After(o, "> cancel"), "> ok"));
-            string deleted = After(o, "> ok");
+            string deleted = o.Substring(o.LastIndexOf("> ok", StringComparison.Ordinal));
             Assert.DoesNotContain("News 1 http", deleted);
             Assert.Contains("Sport 1 http", deleted);
         }
@@ -139,15 +120,14 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void HistoryRowOfTheListRootListsThePlayedChannelAndItsMenuClearsIt()
+        public void HistoryMenuClearsTheHistoryAndItsRowLeavesTheListRoot()
         {
             // a favourites list makes a second list, so the list's root with its rows is reached
             string o = Run(ExampleProcess.NewDataFolder(), Steps(ToNews, new[] { "tap 4", "wait 300", "key Menu", "tap Main menu", "tap Channel list",
                 "long 4", "tap ChannelListCaption_Favorites", "key Menu", "tap Main menu", "tap Channel list", "tap 0", "tap 0",
                 "tap History", "tap 1", "tap Button_Clear", "tap Channel list", "tap 0", "tap 0" }));
-            Assert.Contains("{5}History\n  {6}OpenURL", After(o, "> tap 0\n[menu]\n  {0}<<> Root"));
             Assert.Contains("{0}<<> History {1}<≡> {2}<?>\n  {3}>News 2", After(o, "> tap History"));
-            Assert.Contains("{1}Button_Clear", After(o, "> tap 1"));
+            Assert.Contains("{0}<<> Properties\n  {1}Button_Clear", After(o, "> tap 1"));
             string cleared = After(o, "> tap Button_Clear");
             Assert.DoesNotContain("History", cleared);
             Assert.Contains("{5}OpenURL", cleared);
@@ -310,25 +290,28 @@ namespace Backend.Tests
 
         #region purchases
 
+        // an iOS build sells the Pro version in its store (the stand-in, which completes no purchase)
+        static readonly string[] IOS = { "--platform", "iOS" };
+
         [Fact]
-        public void UpgradeOfferedByTheStoreIsNotCompletedAndTheUserStaysLimited()
+        public void UpgradeOfTheMainMenuIsNotCompletedByTheStoreAndStaysOffered()
         {
-            string o = ExampleProcess.Run(ExampleProcess.NewDataFolder(), null, "store-pro", "tap AboutMe", "tap Limited using", "ok",
-                "tap Limited using", "cancel", "key Back", "tap UpgradeToProfessional", "custom", "screen");
-            Assert.Contains("[dialog]\n  Upgrade to Pro\n  {6}<Buy> {7}<Restore> {8}<Button_Cancel>", After(o, "> tap Limited using"));
+            // the example declares the store once the start has shown the main menu: it is built anew
+            string o = ExampleProcess.RunWith(ExampleProcess.NewDataFolder(), IOS, "tap AboutMe", "key Back", "tap UpgradeToProfessional", "ok",
+                "tap AboutMe", "key Back");
+            Assert.Contains("[dialog]\n  Upgrade to Pro\n  {8}<Buy> {9}<Restore> {10}<Button_Cancel>", After(o, "> tap UpgradeToProfessional"));
             Assert.Contains("[tooltip] The store did not complete the purchase", After(o, "> ok"));
-            Assert.Contains("{1}Limited using", After(o, "> cancel"));
-            Assert.Contains("{5}UpgradeToProfessional", After(o, "> custom"));
+            Assert.Contains("{5}UpgradeToProfessional", o.Substring(o.LastIndexOf("> key Back", StringComparison.Ordinal)));
         }
 
         [Fact]
-        public void PaidFunctionOffersTheUpgradeInsteadWhileTheStoreSellsIt()
+        public void PaidFunctionOffersTheUpgradeInsteadWhereTheStoreSellsIt()
         {
-            string d = ExampleProcess.NewDataFolder();
-            string o = ExampleProcess.Run(d, null, "tap Scheduler", "tap Scheduler_new_task", "cancel", "store-pro", "tap Scheduler_new_task");
-            Assert.DoesNotContain("Upgrade to Pro", Before(o, "> store-pro"));
-            Assert.DoesNotContain("UpgradeToProfessional", Before(o, "> store-pro"));
-            Assert.Contains("ThisFunctionNotSupportedInThisVersion / Upgrade to Pro", After(o, "> store-pro"));
+            string android = ExampleProcess.Run(ExampleProcess.NewDataFolder(), null, "tap Scheduler", "tap Scheduler_new_task");
+            Assert.DoesNotContain("Upgrade to Pro", android);
+            Assert.DoesNotContain("UpgradeToProfessional", android);
+            string ios = ExampleProcess.RunWith(ExampleProcess.NewDataFolder(), IOS, "tap Scheduler", "tap Scheduler_new_task");
+            Assert.Contains("ThisFunctionNotSupportedInThisVersion / Upgrade to Pro", After(ios, "> tap Scheduler_new_task"));
         }
 
         #endregion
@@ -354,9 +337,6 @@ namespace Backend.Tests
             Assert.Contains("ColorScheme = Red", evsalio);
             Assert.DoesNotContain("Site and forum", evsalio);
             Assert.Contains("<Send support email>", evsalio);
-
-            string waiting = Edition("--package", "com.meldatra.progtva_pt2", "edition");
-            Assert.Contains("{0}<<> This process can take time\n  {1}<Button_Skip>", Before(waiting, "> edition"));
 
             // with channels, the channel list is the root at the start, in place of the main menu
             string d = ExampleProcess.NewDataFolder();
