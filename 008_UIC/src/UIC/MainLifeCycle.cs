@@ -184,12 +184,12 @@ namespace UIC
             // or the last channel, or the root panel.
             CPC.CPCScheduler._m.Start();
             UicApi.Owner.GetAdcEngines().OnStart();
-            // the installers an earlier run downloaded are removed
-            UIC.PopupDialogs.PopupDownloadingInstaller.OnAppStart();
             if (p.Store != null)
                 CPC.UI.PurchasesManager._m = p.Store;
             if (CPC.UI.PurchasesManager._m != null)
                 CPC.UI.PurchasesManager._m.OnStart();
+            // the installers an earlier run downloaded are removed
+            UIC.PopupDialogs.PopupDownloadingInstaller.OnAppStart();
             if (!Manager.Current.IsCustomFirstPanelAfterStart())
             {
                 TrySetLastChannel(ETrySetLastChannelMode.AfterStart);
