@@ -68,7 +68,6 @@ namespace Example
             AddScanCommands();
             AddPageCommands();
             AddOptionPageCommands();
-            AddDialogCommands();
         }
 
         // the commands of each job area, in their own files
@@ -78,7 +77,6 @@ namespace Example
         partial void AddScanCommands();
         partial void AddPageCommands();
         partial void AddOptionPageCommands();
-        partial void AddDialogCommands();
 
         public void Run(string line)
         {
