@@ -36,8 +36,8 @@ namespace Example
             Add("ac3way", "CAPTION: how AC3 audio the engine does not decode plays, chosen on the Playback options page (e.g. MediaPlayer: the console's media player)", a =>
             {
                 OptionsPage("Options_Playback");
-                TapNow("Playback way for AC3 channels");
-                TapNow(a);
+                TapShown("Playback way for AC3 channels");
+                TapShown(a);
                 PressButton("OK");
                 Leave();
             });
@@ -89,18 +89,9 @@ namespace Example
             PressAction("ShowOSDMainMenu");
             _Host.Screen.Render();
             if (sub != null && _Host.Screen.Find(item) == null && _Host.Screen.Find(sub) != null)
-                TapNow(sub);
-            TapNow(item);
+                TapShown(sub);
+            TapShown(item);
             Settle();
-        }
-
-        /// <summary>
-        /// Taps the element that shows the text and lets the UI thread run what the tap posted.
-        /// </summary>
-        void TapNow(string text)
-        {
-            Tap(Target(text));
-            _Host.Ui.Pump(0);
         }
 
         /// <summary>
@@ -126,27 +117,6 @@ namespace Example
             }
             Tap(rows[i]);
             Settle();
-        }
-
-        /// <summary>
-        /// Over the video the channel menu's Main menu (the video plays on), else the home key.
-        /// </summary>
-        void OpenMainMenu()
-        {
-            if (MainUIManager._m.IUIMainApi_VideoPanel_GetMode() == EVideoPanelMode.Video2)
-                ChannelMenu("Main menu");
-            else
-                Key("Home");
-        }
-
-        /// <summary>
-        /// The main menu, UI Options, then the page.
-        /// </summary>
-        void OptionsPage(string page)
-        {
-            OpenMainMenu();
-            TapNow("UI Options");
-            TapNow(page);
         }
 
         /// <summary>
@@ -265,8 +235,8 @@ namespace Example
         /// </summary>
         void OpenChannelList()
         {
-            OpenMainMenu();
-            TapNow("Channel list");
+            ToMainMenu();
+            TapShown("Channel list");
             _Host.Screen.Render();
         }
 
@@ -283,7 +253,7 @@ namespace Example
                     break;
                 Key("Back");
             }
-            TapNow("OpenURL");
+            TapShown("OpenURL");
             _Host.Ui.Pump(0);
             _Host.Screen.Render();
             Tap(_Host.Screen.Targets.First(v => v is Entry && _Host.Layout._DialogPanel.IsVisible));
@@ -329,9 +299,9 @@ namespace Example
             if (c == "on")
                 PressAction("Teletext");
             else if (c == "sub")
-                TapNow("Teletext_Subpage");
+                TapShown("Teletext_Subpage");
             else if (c == "home")
-                TapNow("Teletext_Home");
+                TapShown("Teletext_Home");
             else if (c == "next" || c == "prev")
                 Tap(PageArrow(c == "next"));
             else

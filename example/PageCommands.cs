@@ -28,70 +28,12 @@ namespace Example
         #region steps on the screen
 
         /// <summary>
-        /// The buttons and rows the screen shows now.
-        /// </summary>
-        List<VisualElement> Shown()
-        {
-            _Host.Screen.Render();
-            return _Host.Screen.Targets;
-        }
-
-        Button CaptionButton(string id)
-        {
-            return _Host.Layout._LeftPanel.Descendants().OfType<Button>().FirstOrDefault(b => b.AutomationId == id && FormsFocus.IsShown(b));
-        }
-
-        /// <summary>
-        /// A tap on the element that shows the text; false when none does.
-        /// </summary>
-        bool TapText(string text)
-        {
-            Shown();
-            VisualElement v = _Host.Screen.Find(text);
-            if (v == null)
-                return false;
-            Tap(v);
-            _Host.Ui.Pump(50);
-            return true;
-        }
-
-        void Press(string key)
-        {
-            Key(key);
-            _Host.Ui.Pump(50);
-        }
-
-        /// <summary>
         /// The rows of the channel list shown in the left panel.
         /// </summary>
         List<VisualElement> ListRows()
         {
-            return Shown().Where(t => t is Label && t.Parent is IPlatformInput && _Host.Screen.ActiveLayer == _Host.Layout._LeftPanel).ToList();
-        }
-
-        bool IsMainMenu()
-        {
-            return !_Host.Layout._DialogPanel.IsVisible && _Host.Layout._LeftPanel.IsVisible && CaptionButton("Back") == null;
-        }
-
-        /// <summary>
-        /// The main menu: an open dialog is closed and Back pressed up to it; over the picture
-        /// alone the menu key opens the channel's menu, whose "Main menu" row is tapped.
-        /// </summary>
-        void ShowMainMenu()
-        {
-            for (int i = 0; i < 12 && !IsMainMenu(); i++)
-            {
-                if (!_Host.Layout._DialogPanel.IsVisible && !_Host.Layout._LeftPanel.IsVisible)
-                {
-                    Press("Menu");
-                    if (TapText("Main menu"))
-                        continue;
-                }
-                Press("Back");
-            }
-            if (!IsMainMenu())
-                throw new InvalidOperationException("the main menu did not open");
+            _Host.Screen.Render();
+            return _Host.Screen.Targets.Where(t => t is Label && t.Parent is IPlatformInput && _Host.Screen.ActiveLayer == _Host.Layout._LeftPanel).ToList();
         }
 
         /// <summary>
@@ -101,7 +43,7 @@ namespace Example
         {
             if (CaptionButton("Menu") != null && !_Host.Layout._DialogPanel.IsVisible)
                 return;
-            ShowMainMenu();
+            ToMainMenu();
             if (!TapText("Channel list") || CaptionButton("Menu") == null)
                 throw new InvalidOperationException("the channel list did not open");
         }
@@ -186,7 +128,10 @@ namespace Example
                 if (on == (type == "None"))
                     TapText("EnableGroup");
                 else
-                    Press("Back");
+                {
+                    Key("Back");
+                    Show();
+                }
             }
             ListChannels("");
         }

@@ -18,31 +18,12 @@ namespace Example
         }
 
         /// <summary>
-        /// One step of the user, as typed, and the screen after it.
-        /// </summary>
-        void Step(string line)
-        {
-            Say(". " + line);
-            Run(line);
-            _Host.Ui.Pump(0);
-            _Host.Screen.PrintIfChanged();
-        }
-
-        bool Shows(string text)
-        {
-            _Host.Screen.Render();
-            return _Host.Screen.Find(text) != null;
-        }
-
-        /// <summary>
-        /// The row of a source on the TV sources page (back to the main menu and to that page
-        /// first where it is not shown).
+        /// The row of a source on the TV sources page that shows the text, tapped.
         /// </summary>
         void OpenSource(string row)
         {
-            for (int i = 0; i < 5 && !Shows(row); i++)
-                Step(Shows("TV Sources") ? "tap TV Sources" : "key Back");
-            Step("tap " + row);
+            OpenSources();
+            TapShown(row);
         }
 
         void Scan(string a)
@@ -53,19 +34,18 @@ namespace Example
             if (kind == "dvb" && rest.Length > 0)
             {
                 OpenSource("DVB-T");
-                Step("tap Terristeral");
-                Step("tap " + rest);
+                TapShown("Terristeral");
+                TapShown(rest);
             }
             else if (kind == "sat" && rest.Length > 0)
             {
                 OpenSource("DVB-S");
                 // a new satellite tuner: the first tap only tells that it asks for its setup
-                if (Shows("DVB-S"))
-                    Step("tap DVB-S");
+                TapText("DVB-S");
                 // the converter on the tuner's first port, its page and its satellite
-                Step("tap #1");
-                Step("tap Satellite");
-                Step("tap " + rest);
+                TapShown("#1");
+                TapShown("Satellite");
+                TapShown(rest);
             }
             else if (kind == "iptv" && f.Length == 3)
             {
@@ -80,7 +60,8 @@ namespace Example
                 Say("scan dvb LIST | scan sat SATELLITE | scan iptv FROM TO PORT");
                 return;
             }
-            Step("custom");
+            PressButton("Custom");
+            Show();
             // the scanner page, each screen it shows, until its caption tells the end
             string finished = CPC.Loc.GetString("Scanner_Finished");
             DateTime end = DateTime.UtcNow.AddSeconds(60);
@@ -89,20 +70,23 @@ namespace Example
                 _Host.Ui.PumpFor(20);
                 _Host.Screen.PrintIfChanged();
             }
-            Step("ok");
+            PressButton("OK");
+            Show();
         }
 
         void Transponders(string list)
         {
             OpenSource("DVB-T");
-            Step("tap Terristeral");
+            TapShown("Terristeral");
             if (list.Length == 0)
             {
-                Step("key Back");
+                Key("Back");
+                Show();
                 return;
             }
-            Step("tap " + list);
-            Step("ok");
+            TapShown(list);
+            PressButton("OK");
+            Show();
         }
     }
 }

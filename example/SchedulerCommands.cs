@@ -29,12 +29,6 @@ namespace Example
 
         #region screen steps
 
-        IEnumerable<VisualElement> ShownTargets(Element layer)
-        {
-            _Host.Screen.Render();
-            return ConsoleScreen.TargetsOf(layer);
-        }
-
         /// <summary>
         /// Taps the element of the layer that shows the text, or one whose text begins with it and
         /// a space (the last one: the top dialog).
@@ -49,34 +43,6 @@ namespace Example
             Tap(v);
             _Host.Ui.Pump(0);
             return v;
-        }
-
-        bool IsMainMenuOn()
-        {
-            return _Host.Layout._LeftPanel.IsVisible && !_Host.Layout._DialogPanel.IsVisible
-                && MainUIManager._m.IUIMainApi_GetMenuMode() == ELeftPanelMode.Menu && MainUIManager._m.IUIMainApi_GetMenuSubMode() == EMenuMode.MainMenu;
-        }
-
-        /// <summary>
-        /// Up to the main menu: the back button of the left panel's caption, else the Back key
-        /// (it closes a dialog, shows the left panel over the video).
-        /// </summary>
-        void ToMainMenu()
-        {
-            for (int i = 0; i < 10 && !IsMainMenuOn(); i++)
-            {
-                Button up = _Host.Layout._LeftPanel.IsVisible && !_Host.Layout._DialogPanel.IsVisible
-                    ? ShownTargets(_Host.Layout._LeftPanel).OfType<Button>().FirstOrDefault(b => b.Text == "<") : null;
-                if (up != null)
-                {
-                    Tap(up);
-                    _Host.Ui.Pump(0);
-                }
-                else
-                    Key("Back");
-            }
-            if (!IsMainMenuOn())
-                throw new InvalidOperationException("the main menu does not show");
         }
 
         bool IsSchedulerPage()

@@ -33,33 +33,6 @@ namespace Example
         #region the screen as a user reads it
 
         /// <summary>
-        /// Lets the UI run and prints the screen when it changed.
-        /// </summary>
-        void Show()
-        {
-            _Host.Ui.Pump(0);
-            _Host.Screen.PrintIfChanged();
-        }
-
-        /// <summary>
-        /// The element that shows exactly this text (after a render of the screen), or null.
-        /// </summary>
-        VisualElement Shown(string text)
-        {
-            _Host.Screen.Render();
-            return _Host.Screen.Targets.FirstOrDefault(t => _Host.Screen.TextOf(t).Trim('<', '>', ' ') == text);
-        }
-
-        void TapShown(string text)
-        {
-            VisualElement v = Shown(text);
-            if (v == null)
-                throw new ArgumentException("no " + text + " on the screen");
-            Tap(v);
-            Show();
-        }
-
-        /// <summary>
         /// The row of a source on the TV sources page (its switch and caption).
         /// </summary>
         VisualElement SourceRow(string caption)
@@ -149,23 +122,6 @@ namespace Example
         void OpenSources()
         {
             MainMenu("TV Sources");
-        }
-
-        /// <summary>
-        /// The entry of the main menu (the Menu key; on a page that keeps it, Back until the menu
-        /// shows), tapped.
-        /// </summary>
-        void MainMenu(string entry)
-        {
-            for (int i = 0; i < 6 && Shown(entry) == null; i++)
-            {
-                if (_Host.Layout._DialogPanel.IsVisible)
-                    PressButton("Cancel");
-                else
-                    Key(i == 0 ? "Menu" : "Back");
-                Show();
-            }
-            TapShown(entry);
         }
 
         /// <summary>
