@@ -16,13 +16,6 @@ namespace Backend.Tests
     /// </summary>
     public class DialogsAndEditionsTests
     {
-        static string After(string o, string text)
-        {
-            int i = o.IndexOf(text, StringComparison.Ordinal);
-            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
-            return o.Substring(i + text.Length).Replace("\r", "");
-        }
-
         static string Before(string o, string text)
         {
             int i = o.IndexOf(text, StringComparison.Ordinal);
@@ -60,7 +53,7 @@ namespace Backend.Tests
             string d = ExampleProcess.NewDataFolder();
             string o = Run(d, Steps(ToNews, new[] { "long 4", "tap Favorite+", "tap Rename", "tap 2", "tap 10", "type Kids", "ok", "tap Kids" }));
             Assert.Contains("Rename {10}[ChannelListCaption_Favorites#1]", o);
-            Assert.Contains("{2}[ ] Kids\n", After(o, "> ok"));
+            Assert.Contains("{2}[ ] Kids\n", ExampleProcess.After(o, "> ok"));
             Assert.Contains(" 1. Kids (1 channels)", ExampleProcess.Run(d, null, "lists"));
         }
 
@@ -72,7 +65,7 @@ namespace Backend.Tests
             string o = ExampleProcess.Run(d, null, "list", "source " + Path.Combine(d, "list.m3u"), "list");
             // the next update of the source gives the source's name back, the user's address stays
             Assert.Contains("Morning http://127.0.0.1:9/morning.ts", Before(o, "> source"));
-            Assert.Contains("News 3 http://127.0.0.1:9/morning.ts", After(o, "> source"));
+            Assert.Contains("News 3 http://127.0.0.1:9/morning.ts", ExampleProcess.After(o, "> source"));
             // a name changed alone is kept too
             Run(d, Steps(ToNews, new[] { "long 5", "tap Properties", "tap 9", "type Evening", "ok" }));
             Assert.Contains("Evening http://127.0.0.1:9/morning.ts", ExampleProcess.Run(d, null, "list"));
@@ -89,14 +82,14 @@ namespace Backend.Tests
             string o = Run(ExampleProcess.NewDataFolder(), Steps(SetParentPassword, new[] { "tap Channel list", "tap 3",
                 "long News", "tap Adult channel", "tap 6", "type 9999", "ok", "long News", "key Back", "long News", "tap Adult channel", "tap 6", "type 1234", "ok",
                 "long News", "key Back", "long Sport", "key Back", "long News", "tap Delete", "cancel", "list", "long News", "tap Delete", "ok", "list" }));
-            Assert.Contains("Please enter parent password\n  Parent Password {6}[]", After(o, "> tap Adult channel"));
+            Assert.Contains("Please enter parent password\n  Parent Password {6}[]", ExampleProcess.After(o, "> tap Adult channel"));
             // a wrong password leaves the folder's channels as they were, the right one marks them
-            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[ ] Adult channel", After(o, "> type 9999"));
-            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[x] Adult channel", After(o, "> type 1234"));
+            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[ ] Adult channel", ExampleProcess.After(o, "> type 9999"));
+            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[x] Adult channel", ExampleProcess.After(o, "> type 1234"));
             // the channels of another folder are not marked
-            Assert.Contains("{0}<<> Sport\n  {1}Delete\n  {2}[ ] Adult channel", After(o, "> long Sport"));
+            Assert.Contains("{0}<<> Sport\n  {1}Delete\n  {2}[ ] Adult channel", ExampleProcess.After(o, "> long Sport"));
             Assert.Contains("Confirmation_Delete / (News)", o);
-            Assert.Contains("News 1 http", Before(After(o, "> cancel"), "> ok"));
+            Assert.Contains("News 1 http", Before(ExampleProcess.After(o, "> cancel"), "> ok"));
             string deleted = o.Substring(o.LastIndexOf("> ok", StringComparison.Ordinal));
             Assert.DoesNotContain("News 1 http", deleted);
             Assert.Contains("Sport 1 http", deleted);
@@ -106,7 +99,7 @@ namespace Backend.Tests
         public void EditMenuOfThePlayingChannelOpensTheMenuOfItsFolder()
         {
             string o = Run(ExampleProcess.NewDataFolder(), Steps(ToNews, new[] { "tap 4", "wait 300", "key Menu", "tap Edit", "tap Folder properties" }));
-            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[ ] Adult channel", After(o, "> tap Folder properties"));
+            Assert.Contains("{0}<<> News\n  {1}Delete\n  {2}[ ] Adult channel", ExampleProcess.After(o, "> tap Folder properties"));
         }
 
         [Fact]
@@ -115,8 +108,8 @@ namespace Backend.Tests
             string d = ExampleProcess.NewDataFolder();
             string o = Run(d, Steps(ToNews, new[] { "tap 4", "wait 300", "key Menu", "tap Main menu", "tap Channel list", "tap 0", "tap 1",
                 "tap Ratio for all", "tap 16:9" }));
-            Assert.Contains("video zoom 100% ratio 16:9", After(o, "> tap 16:9"));
-            Assert.Contains("video zoom 100% ratio 16:9", After(ExampleProcess.Run(d, null, "play Sport 1"), "> play Sport 1"));
+            Assert.Contains("video zoom 100% ratio 16:9", ExampleProcess.After(o, "> tap 16:9"));
+            Assert.Contains("video zoom 100% ratio 16:9", ExampleProcess.After(ExampleProcess.Run(d, null, "play Sport 1"), "> play Sport 1"));
         }
 
         [Fact]
@@ -126,9 +119,9 @@ namespace Backend.Tests
             string o = Run(ExampleProcess.NewDataFolder(), Steps(ToNews, new[] { "tap 4", "wait 300", "key Menu", "tap Main menu", "tap Channel list",
                 "long 4", "tap ChannelListCaption_Favorites", "key Menu", "tap Main menu", "tap Channel list", "tap 0", "tap 0",
                 "tap History", "tap 1", "tap Button_Clear", "tap Channel list", "tap 0", "tap 0" }));
-            Assert.Contains("{0}<<> History {1}<≡> {2}<?>\n  {3}>News 2", After(o, "> tap History"));
-            Assert.Contains("{0}<<> Properties\n  {1}Button_Clear", After(o, "> tap 1"));
-            string cleared = After(o, "> tap Button_Clear");
+            Assert.Contains("{0}<<> History {1}<≡> {2}<?>\n  {3}>News 2", ExampleProcess.After(o, "> tap History"));
+            Assert.Contains("{0}<<> Properties\n  {1}Button_Clear", ExampleProcess.After(o, "> tap 1"));
+            string cleared = ExampleProcess.After(o, "> tap Button_Clear");
             Assert.DoesNotContain("History", cleared);
             Assert.Contains("{5}OpenURL", cleared);
         }
@@ -141,10 +134,10 @@ namespace Backend.Tests
             File.WriteAllText(air, "url=http://127.0.0.1:9/film.ts audio=eng:ac3 name=Film\n");
             string o = ExampleProcess.RunWith(d, new[] { "--air", air }, "tap Exit", "cancel", "play http://127.0.0.1:9/film.ts", "custom",
                 "key Menu", "tap Main menu", "tap Exit", "ok", "screen");
-            Assert.Contains("Do you want to exit from GarroDor", After(o, "> tap Exit"));
-            Assert.Contains("{0}Channel list", Before(After(o, "> cancel"), "> play"));
+            Assert.Contains("Do you want to exit from GarroDor", ExampleProcess.After(o, "> tap Exit"));
+            Assert.Contains("{0}Channel list", Before(ExampleProcess.After(o, "> cancel"), "> play"));
             Assert.Contains("{1}<Button_OK> {2}<Short manual> {3}<Button_Cancel>", Before(o, "> custom"));
-            Assert.Contains("[open] https://meldatra.example/manual#ac3", After(o, "> custom"));
+            Assert.Contains("[open] https://meldatra.example/manual#ac3", ExampleProcess.After(o, "> custom"));
             Assert.EndsWith("> ok\n[app] closed\n", o.Replace("\r", ""));
         }
 
@@ -153,73 +146,24 @@ namespace Backend.Tests
         #region the version on the site and the installer
 
         /// <summary>
-        /// A local HTTP server on a free port with these files; the version check reads the site's
-        /// version history from the address in the options ([Update] HistoryUrl).
+        /// A data folder whose options point the version check at the site's history.txt
+        /// ([Update] HistoryUrl).
         /// </summary>
-        sealed class Site : IDisposable
+        static string DataFolder(LocalSite s)
         {
-            readonly HttpListener _Server = new HttpListener();
-            public readonly string Root;
-            public readonly List<string> Asked = new List<string>();
-
-            public Site(Dictionary<string, byte[]> files)
-            {
-                TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-                free.Start();
-                Root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
-                free.Stop();
-                _Server.Prefixes.Add(Root + "/");
-                _Server.Start();
-                Thread t = new Thread(() =>
-                {
-                    try
-                    {
-                        while (_Server.IsListening)
-                        {
-                            HttpListenerContext c = _Server.GetContext();
-                            byte[] b;
-                            lock (Asked)
-                                Asked.Add(c.Request.Url.AbsolutePath);
-                            c.Response.StatusCode = files.TryGetValue(c.Request.Url.AbsolutePath, out b) ? 200 : 404;
-                            c.Response.OutputStream.Write(b ?? new byte[0], 0, b == null ? 0 : b.Length);
-                            c.Response.Close();
-                        }
-                    }
-                    catch (HttpListenerException)
-                    {
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                    }
-                });
-                t.IsBackground = true;
-                t.Start();
-            }
-
-            /// <summary>
-            /// A data folder whose options point the version check at this site's history.txt.
-            /// </summary>
-            public string DataFolder()
-            {
-                string d = ExampleProcess.NewDataFolder();
-                File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Update]\nHistoryUrl=" + Root + "/history.txt\n");
-                return d;
-            }
-
-            public void Dispose()
-            {
-                _Server.Stop();
-            }
+            string d = ExampleProcess.NewDataFolder();
+            File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Update]\nHistoryUrl=" + s.Root + "/history.txt\n");
+            return d;
         }
 
         /// <summary>
         /// The site with its version history (SITE in it stands for the site's address) and an
         /// installer.
         /// </summary>
-        static Site SiteWithHistory(string history)
+        static LocalSite SiteWithHistory(string history)
         {
             Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
-            Site s = new Site(files);
+            LocalSite s = new LocalSite(files);
             files["/history.txt"] = Encoding.UTF8.GetBytes(history.Replace("SITE", s.Root));
             files["/tv.4.9.1.apk"] = new byte[70000];
             return s;
@@ -233,14 +177,14 @@ namespace Backend.Tests
         [Fact]
         public void NewerVersionOnTheSiteIsOfferedAndItsInstallerIsDownloadedAndHandedToThePlatform()
         {
-            using (Site s = SiteWithHistory("Droid 4.9.1 (2024-05-01)\n- Faster guide\nInstaller=SITE/tv.4.9.1.apk\n\n4.8.0\n- Older\n"))
+            using (LocalSite s = SiteWithHistory("Droid 4.9.1 (2024-05-01)\n- Faster guide\nInstaller=SITE/tv.4.9.1.apk\n\n4.8.0\n- Older\n"))
             {
-                string d = s.DataFolder();
+                string d = DataFolder(s);
                 string o = ExampleProcess.RunWith(d, App, Steps(CheckedAtStart, new[] { "tap Update GarroDor", "tap Whats new", "ok", "wait 2000" }));
                 Assert.Contains("{1}Last version on site 4.9.1", o);
-                Assert.Contains("New version is available", After(o, "> tap Update GarroDor"));
-                Assert.Contains("{8}<Whats new>\n  Faster guide\n", After(o, "> tap Whats new"));
-                Assert.Contains("Downloading tv.4.9.1.apk", After(o, "> ok"));
+                Assert.Contains("New version is available", ExampleProcess.After(o, "> tap Update GarroDor"));
+                Assert.Contains("{8}<Whats new>\n  Faster guide\n", ExampleProcess.After(o, "> tap Whats new"));
+                Assert.Contains("Downloading tv.4.9.1.apk", ExampleProcess.After(o, "> ok"));
                 string f = Path.Combine(d, "Downloads", "MyInst_tv.4.9.1.apk");
                 Assert.Contains("[app] installing is not possible on this host: " + f, o);
                 Assert.Equal(70000, new FileInfo(f).Length);
@@ -253,11 +197,11 @@ namespace Backend.Tests
         [Fact]
         public void InstallerTheSiteDoesNotHaveShowsTheErrorAndSkipDropsTheOffer()
         {
-            using (Site s = SiteWithHistory("4.9.2\n- Fix\nInstaller=SITE/missing.apk\n"))
+            using (LocalSite s = SiteWithHistory("4.9.2\n- Fix\nInstaller=SITE/missing.apk\n"))
             {
-                string o = ExampleProcess.RunWith(s.DataFolder(), App, Steps(CheckedAtStart,
+                string o = ExampleProcess.RunWith(DataFolder(s), App, Steps(CheckedAtStart,
                     new[] { "tap Update GarroDor", "ok", "wait 1500", "cancel", "tap Update GarroDor", "custom", "tap AboutMe", "key Back" }));
-                Assert.Contains("Downloading missing.apk\n  The remote server returned an error: (404)", After(o, "> wait 1500"));
+                Assert.Contains("Downloading missing.apk\n  The remote server returned an error: (404)", ExampleProcess.After(o, "> wait 1500"));
                 Assert.DoesNotContain("Update GarroDor", o.Substring(o.LastIndexOf("> key Back", StringComparison.Ordinal)));
             }
         }
@@ -266,9 +210,9 @@ namespace Backend.Tests
         public void OnlyTheNewestVersionOfThisEditionOnTheSiteCounts()
         {
             // the first block of the Droid edition (or of none) is the newest: here older than 4.8.372
-            using (Site s = SiteWithHistory("iOS 9.0.0\n- Not ours\nDroid 4.8.100\n- Older\n5.0.0\n- Below the newest\n"))
+            using (LocalSite s = SiteWithHistory("iOS 9.0.0\n- Not ours\nDroid 4.8.100\n- Older\n5.0.0\n- Below the newest\n"))
             {
-                string o = ExampleProcess.RunWith(s.DataFolder(), App, CheckedAtStart);
+                string o = ExampleProcess.RunWith(DataFolder(s), App, CheckedAtStart);
                 Assert.Contains("/history.txt", s.Asked);
                 Assert.DoesNotContain("Update GarroDor", o);
                 Assert.DoesNotContain("Last version on site", o);
@@ -278,9 +222,9 @@ namespace Backend.Tests
         [Fact]
         public void EditionThatHidesTheNotificationDoesNotAskTheSite()
         {
-            using (Site s = SiteWithHistory("4.9.1\n- New\n"))
+            using (LocalSite s = SiteWithHistory("4.9.1\n- New\n"))
             {
-                string o = ExampleProcess.RunWith(s.DataFolder(), new[] { "--package", "com.meldatra.progtva_client", "--app", "GarroDor" }, CheckedAtStart);
+                string o = ExampleProcess.RunWith(DataFolder(s), new[] { "--package", "com.meldatra.progtva_client", "--app", "GarroDor" }, CheckedAtStart);
                 Assert.Empty(s.Asked);
                 Assert.DoesNotContain("Update GarroDor", o);
             }
@@ -299,8 +243,8 @@ namespace Backend.Tests
             // the example declares the store once the start has shown the main menu: it is built anew
             string o = ExampleProcess.RunWith(ExampleProcess.NewDataFolder(), IOS, "tap AboutMe", "key Back", "tap UpgradeToProfessional", "ok",
                 "tap AboutMe", "key Back");
-            Assert.Contains("[dialog]\n  Upgrade to Pro\n  {8}<Buy> {9}<Restore> {10}<Button_Cancel>", After(o, "> tap UpgradeToProfessional"));
-            Assert.Contains("[tooltip] The store did not complete the purchase", After(o, "> ok"));
+            Assert.Contains("[dialog]\n  Upgrade to Pro\n  {8}<Buy> {9}<Restore> {10}<Button_Cancel>", ExampleProcess.After(o, "> tap UpgradeToProfessional"));
+            Assert.Contains("[tooltip] The store did not complete the purchase", ExampleProcess.After(o, "> ok"));
             Assert.Contains("{5}UpgradeToProfessional", o.Substring(o.LastIndexOf("> key Back", StringComparison.Ordinal)));
         }
 
@@ -311,7 +255,7 @@ namespace Backend.Tests
             Assert.DoesNotContain("Upgrade to Pro", android);
             Assert.DoesNotContain("UpgradeToProfessional", android);
             string ios = ExampleProcess.RunWith(ExampleProcess.NewDataFolder(), IOS, "tap Scheduler", "tap Scheduler_new_task");
-            Assert.Contains("ThisFunctionNotSupportedInThisVersion / Upgrade to Pro", After(ios, "> tap Scheduler_new_task"));
+            Assert.Contains("ThisFunctionNotSupportedInThisVersion / Upgrade to Pro", ExampleProcess.After(ios, "> tap Scheduler_new_task"));
         }
 
         #endregion
@@ -329,8 +273,8 @@ namespace Backend.Tests
             string infinity = Edition("--package", "com.meldatra.progtva_Infinity", "opt FontSize", "tap Channel list", "key Back", "tap TV Sources");
             Assert.Contains("{1}TV Guide", infinity);
             Assert.Contains("FontSize = 85", infinity);
-            Assert.Contains("{0}<<> Channel list {1}<≡> {2}<?>\n  {3}>No channels\n[video", After(infinity, "> tap Channel list"));
-            Assert.Contains("{0}<<> Infinity\n  Login {1}[]", After(infinity, "> tap TV Sources"));
+            Assert.Contains("{0}<<> Channel list {1}<≡> {2}<?>\n  {3}>No channels\n[video", ExampleProcess.After(infinity, "> tap Channel list"));
+            Assert.Contains("{0}<<> Infinity\n  Login {1}[]", ExampleProcess.After(infinity, "> tap TV Sources"));
 
             string evsalio = Edition("--package", "com.meldatra.progtva_evsalio", "opt ColorScheme", "tap AboutMe");
             Assert.Contains("{2}Scheduler\n  {3}UI Options", evsalio);

@@ -22,24 +22,14 @@ namespace Backend.Tests
         /// </summary>
         static string Run(string[] options, params string[] commands)
         {
-            string d = ExampleProcess.NewDataFolder();
-            string air = Path.Combine(d, "air.txt");
-            File.WriteAllLines(air, new string[]
+            return ExampleProcess.RunWithList(new string[]
             {
                 "url=" + News + " dvr=120 audio=eng,ger sub=eng,fra ttx desc=Morning_news name=News Two",
                 "url=" + Film + " audio=eng:ac3 name=Film",
                 "dvb=474000 sid=1 audio=eng level=80 quality=70 name=One",
                 "dvb=474000 sid=2 radio audio=eng name=Two Radio",
                 "url=udp://@239.1.1.2:1234 name=Blind Two",
-            });
-            string[] all = new string[commands.Length + 1];
-            all[0] = "source " + ExampleProcess.WritePlaylist(d);
-            commands.CopyTo(all, 1);
-            string[] o = new string[options.Length + 2];
-            o[0] = "--air";
-            o[1] = air;
-            options.CopyTo(o, 2);
-            return ExampleProcess.RunWith(d, o, all);
+            }, options, commands);
         }
 
         static string Run(params string[] commands)

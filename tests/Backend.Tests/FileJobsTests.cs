@@ -324,45 +324,15 @@ namespace Backend.Tests
         [Fact]
         public void TaskManagerDownloadsPlaylistsFromALocalAddress()
         {
-            Dictionary<string, string> files = new Dictionary<string, string>();
-            files["/list.m3u"] = File.ReadAllText(ExampleProcess.WritePlaylist(ExampleProcess.NewDataFolder()));
-            files["/itv.m3u"] = "#EXTM3U\n#EXTINF:-1 group-title=\"Music\",Radio Jazz\nhttp://127.0.0.1:9/jazz\n#EXTINF:-1,Web TV\nhttp://127.0.0.1:9/web.ts\n";
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            string root = "http://127.0.0.1:" + port;
-            using (HttpListener server = new HttpListener())
+            Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+            files["/list.m3u"] = File.ReadAllBytes(ExampleProcess.WritePlaylist(ExampleProcess.NewDataFolder()));
+            files["/itv.m3u"] = Encoding.UTF8.GetBytes("#EXTM3U\n#EXTINF:-1 group-title=\"Music\",Radio Jazz\nhttp://127.0.0.1:9/jazz\n#EXTINF:-1,Web TV\nhttp://127.0.0.1:9/web.ts\n");
+            using (LocalSite site = new LocalSite(files))
             {
-                server.Prefixes.Add(root + "/");
-                server.Start();
-                Thread t = new Thread(() =>
-                {
-                    try
-                    {
-                        while (server.IsListening)
-                        {
-                            HttpListenerContext c = server.GetContext();
-                            string text;
-                            c.Response.StatusCode = files.TryGetValue(c.Request.Url.AbsolutePath, out text) ? 200 : 404;
-                            byte[] b = Encoding.UTF8.GetBytes(text ?? "not found");
-                            c.Response.OutputStream.Write(b, 0, b.Length);
-                            c.Response.Close();
-                        }
-                    }
-                    catch (HttpListenerException)
-                    {
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                    }
-                });
-                t.IsBackground = true;
-                t.Start();
+                string root = site.Root;
                 string d = ExampleProcess.NewDataFolder();
                 string o = ExampleProcess.Run(d, null, "source " + root + "/missing.m3u", "source " + root + "/list.m3u",
                     "itv " + root + "/itv.m3u", "lists");
-                server.Stop();
                 Assert.Contains("error: IPTV: IPTV - The remote server returned an error: (404)", o);
                 Assert.Contains("IPTV - 12 new, 0 updated, 0 removed channels", o);
                 Assert.Contains("InternetTV_ListCaption - 2 new, 0 updated, 0 removed channels", o);

@@ -14,13 +14,6 @@ namespace Backend.Tests
     /// </summary>
     public class OptionPagesTests
     {
-        static string After(string o, string text)
-        {
-            int i = o.IndexOf(text, StringComparison.Ordinal);
-            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
-            return o.Substring(i + text.Length).Replace("\r", "");
-        }
-
         static string Run(string d, params string[] commands)
         {
             return ExampleProcess.Run(d, null, commands);
@@ -50,12 +43,12 @@ namespace Backend.Tests
             string d = ExampleProcess.NewDataFolder();
             string o = Run(d, "tap UI Options", "tap Options_Audio", "tap Not use device volume", "tap Automatic gain control",
                 "tap AGC Only by first period", "tap 6", "tap 6", "ok", "engine-settings");
-            Assert.Contains("delay 100 ms, processor settings off, on, 5000 ms, first period", After(o, "> engine-settings"));
+            Assert.Contains("delay 100 ms, processor settings off, on, 5000 ms, first period", ExampleProcess.After(o, "> engine-settings"));
             // after a restart: the engine gets them at its start; the volume keys go to the system
             string again = Run(d, "engine-settings", "key VolumeDown", "tap UI Options", "tap Options_Audio");
             Assert.Contains("delay 100 ms, processor settings off, on, 5000 ms, first period", again);
             Assert.Contains("key VolumeDown not handled (left to the system)", again);
-            Assert.Contains("{1}[x] Not use device volume\n  {2}[x] Automatic gain control", After(again, "> tap Options_Audio"));
+            Assert.Contains("{1}[x] Not use device volume\n  {2}[x] Automatic gain control", ExampleProcess.After(again, "> tap Options_Audio"));
         }
 
         [Fact]
@@ -63,8 +56,8 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string o = WithList(d, Steps(PlayNews2, "key Menu", "tap Options_Audio", "tap Eq_Caption", "tap Eq_Rock", "engine-settings"));
-            Assert.Contains("Eq_Rock (current)", After(o, "> tap Eq_Rock"));
-            Assert.Contains("processor settings on, off, 5000 ms, every period, bands 0,80,48,-56,-80,-32,40,88,112,112,112", After(o, "> engine-settings"));
+            Assert.Contains("Eq_Rock (current)", ExampleProcess.After(o, "> tap Eq_Rock"));
+            Assert.Contains("processor settings on, off, 5000 ms, every period, bands 0,80,48,-56,-80,-32,40,88,112,112,112", ExampleProcess.After(o, "> engine-settings"));
             Assert.Contains("bands 0,80,48,-56,-80,-32,40,88,112,112,112", Run(d, "engine-settings"));
         }
 
@@ -73,7 +66,7 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string o = Run(d, "tap UI Options", "tap Options_Video", "tap 32 BPP Video renderer", "tap 3", "tap YADIF", "ok");
-            Assert.Contains("Deinterlace (h.264) YADIF", After(o, "> tap YADIF"));
+            Assert.Contains("Deinterlace (h.264) YADIF", ExampleProcess.After(o, "> tap YADIF"));
             Assert.Contains("codecs vr32=1||dmpg2=1||dh264=1||", Run(d, "engine-settings"));
         }
 
@@ -85,10 +78,10 @@ namespace Backend.Tests
             string o = WithList(d, Steps(new[] { "tap UI Options", "tap Options_Playback", "tap 1", "tap MediaPlayer", "ok", "key Back" },
                 Steps(PlayNews2, "engine")));
             Assert.Contains("MediaPlayer is not available on this host", o);
-            Assert.Contains("engine stopped", After(o, "> engine"));
+            Assert.Contains("engine stopped", ExampleProcess.After(o, "> engine"));
             string again = Run(d, "ok", "tap UI Options", "tap Options_Playback", "tap 1", "tap Engine stand-in", "ok", "key Back", "tap Channel list", "tap 3", "tap 3", "tap 4", "wait 300", "engine");
-            Assert.Contains("{1}Engine MediaPlayer", After(again, "> tap Options_Playback"));
-            Assert.Contains("graph 1: Playing News 2", After(again, "> engine"));
+            Assert.Contains("{1}Engine MediaPlayer", ExampleProcess.After(again, "> tap Options_Playback"));
+            Assert.Contains("graph 1: Playing News 2", ExampleProcess.After(again, "> engine"));
         }
 
         [Fact]
@@ -121,16 +114,16 @@ namespace Backend.Tests
             // the TV sources for the rest of the run
             string o = Run(d, "tap TV Sources", "tap 8", "type 99", "ok", "tap Channel list", "tap 3", "tap 3", "long 5", "tap Adult channel",
                 "tap 9", "type 1234", "ok", "long 5", "key Back", "key Back", "tap TV Sources");
-            Assert.Contains("Parent Password {8}[]", After(o, "> tap TV Sources"));
-            string wrong = After(o, "> type 99");
+            Assert.Contains("Parent Password {8}[]", ExampleProcess.After(o, "> tap TV Sources"));
+            string wrong = ExampleProcess.After(o, "> type 99");
             Assert.DoesNotContain("<<> TV Sources", wrong.Substring(0, wrong.IndexOf("> tap Channel list")));
-            Assert.Contains("Parent Password {9}[]", After(o, "> tap Adult channel"));
+            Assert.Contains("Parent Password {9}[]", ExampleProcess.After(o, "> tap Adult channel"));
             Assert.Contains("{4}[x] Adult channel", Last(o, "> long 5"));
             Assert.Contains("{0}<<> TV Sources", Last(o, "> tap TV Sources"));
             // the old password is asked on the page; a wrong one keeps the page open
             string change = Run(d, "tap UI Options", "tap Parent control", "tap 1", "type 0000", "tap 2", "type 5678", "ok");
-            Assert.Contains("Password is incorrect. Access denied", After(change, "> ok"));
-            Assert.Contains("<<> Parent control", After(change, "> ok"));
+            Assert.Contains("Password is incorrect. Access denied", ExampleProcess.After(change, "> ok"));
+            Assert.Contains("<<> Parent control", ExampleProcess.After(change, "> ok"));
         }
 
         [Fact]
@@ -139,16 +132,16 @@ namespace Backend.Tests
             string d = ExampleProcess.NewDataFolder();
             string exp = Path.Combine(d, "export");
             string o = WithList(d, "tap UI Options", "tap Options_UserInterface", "tap 8", "ok", "tap Export and Import", "tap 1", "type " + exp, "custom", "wait 500");
-            Assert.Contains("Completed", After(o, "> wait 500"));
+            Assert.Contains("Completed", ExampleProcess.After(o, "> wait 500"));
             Assert.True(File.Exists(Path.Combine(exp, "UIOptions.ini")));
             // an empty folder has nothing to import; the exported one brings the font and the list
             string e = ExampleProcess.NewDataFolder();
             Directory.CreateDirectory(Path.Combine(e, "empty"));
             string i = Run(e, "tap UI Options", "tap Export and Import", "tap 1", "type " + Path.Combine(e, "empty"), "custom2", "wait 300", "ok",
                 "tap 1", "type " + exp, "custom2", "wait 800", "list", "key Back", "tap Options_UserInterface");
-            Assert.Contains("No exported settings in this folder", After(i, "> custom2"));
-            Assert.Contains("News 2 http://127.0.0.1:9/ch2.ts", After(i, "> list"));
-            Assert.Contains("Font size {7}<<> 105 {8}<>>", After(i, "> tap Options_UserInterface"));
+            Assert.Contains("No exported settings in this folder", ExampleProcess.After(i, "> custom2"));
+            Assert.Contains("News 2 http://127.0.0.1:9/ch2.ts", ExampleProcess.After(i, "> list"));
+            Assert.Contains("Font size {7}<<> 105 {8}<>>", ExampleProcess.After(i, "> tap Options_UserInterface"));
         }
 
         [Fact]
@@ -164,13 +157,13 @@ namespace Backend.Tests
                 "tap Options_Debbuging", "tap Export logs", "tap 5", "type " + logs + "-none", "ok", "wait 300", "ok",
                 "tap Export logs", "tap 5", "type " + logs, "ok", "wait 300", "ok", "tap Check files size", "ok",
                 "tap Speed test", "tap 5", "type " + ts, "ok", "wait 300", "engine");
-            Assert.Contains("log level 2", After(o, "> engine-settings"));
-            Assert.Contains("Some file error", After(o, "-none"));
-            Assert.Contains("Completed", After(o, "> type " + logs + "\n"));
+            Assert.Contains("log level 2", ExampleProcess.After(o, "> engine-settings"));
+            Assert.Contains("Some file error", ExampleProcess.After(o, "-none"));
+            Assert.Contains("Completed", ExampleProcess.After(o, "> type " + logs + "\n"));
             Assert.NotEmpty(Directory.GetFiles(logs));
-            Assert.Contains("Logs folder: ", After(o, "> tap Check files size"));
+            Assert.Contains("Logs folder: ", ExampleProcess.After(o, "> tap Check files size"));
             // the speed test plays the file chosen as a test
-            Assert.Contains("PlaybackFile " + ts + " test", After(o, "> engine"));
+            Assert.Contains("PlaybackFile " + ts + " test", ExampleProcess.After(o, "> engine"));
             Assert.Contains("log level 2", Run(d, "engine-settings"));
         }
 
@@ -182,39 +175,30 @@ namespace Backend.Tests
             File.WriteAllText(list, "#EXTM3U\n#EXTINF:-1 tvg-id=\"one.example\" tvg-name=\"One HD\",One\nhttp://127.0.0.1:9/1.ts\n"
                 + "#EXTINF:-1 tvg-shift=\"2\",Two\nhttp://127.0.0.1:9/2.ts\n");
             string o = Run(d, "source " + list, "tap TV Sources", "tap 1", "tap Relations channels with guide channels", "tap Time offset table", "tap Relations table");
-            Assert.Contains("One - rel|one.example|One HD\n  Two - -", After(o, "> tap Relations channels"));
-            Assert.Contains("{2}>Relations table\n[video ChannelsRelations]\n  One - 00:00:00\n  Two - 02:00:00", After(o, "> tap Time offset table"));
-            Assert.Contains("{2}>Time offset table\n[video ChannelsRelations]\n  One - rel|one.example|One HD", After(o, "> tap Relations table"));
-        }
-
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int p = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return p;
+            Assert.Contains("One - rel|one.example|One HD\n  Two - -", ExampleProcess.After(o, "> tap Relations channels"));
+            Assert.Contains("{2}>Relations table\n[video ChannelsRelations]\n  One - 00:00:00\n  Two - 02:00:00", ExampleProcess.After(o, "> tap Time offset table"));
+            Assert.Contains("{2}>Time offset table\n[video ChannelsRelations]\n  One - rel|one.example|One HD", ExampleProcess.After(o, "> tap Relations table"));
         }
 
         [Fact]
         public void RegistrationPageShowsTheActivationServersRefusalAndTheLicenceStaysInvalid()
         {
             string d = ExampleProcess.NewDataFolder();
-            using (ActivationServer.ActivationServerStandIn s = new ActivationServer.ActivationServerStandIn(FreePort()))
+            using (ActivationServer.ActivationServerStandIn s = new ActivationServer.ActivationServerStandIn(LocalSite.FreePort()))
             {
                 s.Start();
                 File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Registration]\nServer=" + s.Url + "\n");
                 string o = ExampleProcess.RunWith(d, new[] { "--platform", "Window", "--app", "GarroDor TV" }, "tap Registration", "tap 3", "type abc", "ok", "ok",
                     "type ABCDEF-123456-ABCDEF-123456-ABCDEF", "ok", "ok", "custom", "custom2", "cancel", "tap AboutMe", "tap Site and forum");
-                Assert.Contains("Registration_Invalid_Key", After(o, "> type abc"));
-                Assert.Contains(ActivationServer.ActivationServerStandIn.RefusalMessage, After(o, "> type ABCDEF"));
+                Assert.Contains("Registration_Invalid_Key", ExampleProcess.After(o, "> type abc"));
+                Assert.Contains(ActivationServer.ActivationServerStandIn.RefusalMessage, ExampleProcess.After(o, "> type ABCDEF"));
                 Assert.Equal(1, s.Requests);
                 // Buy opens the shop's page, Copy puts the hardware ID on the clipboard
-                Assert.Contains("[open] https://", After(o, "> custom"));
+                Assert.Contains("[open] https://", ExampleProcess.After(o, "> custom"));
                 Assert.Matches("> custom2\n\\[clipboard\\] [0-9A-F]{4}-[0-9A-F]{4}", o.Replace("\r", ""));
                 // the about page: the version and the licence state
-                Assert.Contains("{0}<<> GarroDor TV\n  4.8.0-sr2 (372)\n  Registration_InvalidLicense", After(o, "> tap AboutMe"));
-                Assert.StartsWith("\n[open] https://", After(o, "> tap Site and forum"));
+                Assert.Contains("{0}<<> GarroDor TV\n  4.8.0-sr2 (372)\n  Registration_InvalidLicense", ExampleProcess.After(o, "> tap AboutMe"));
+                Assert.StartsWith("\n[open] https://", ExampleProcess.After(o, "> tap Site and forum"));
             }
         }
 
@@ -225,10 +209,10 @@ namespace Backend.Tests
             // Restore finds nothing bought, the use stays limited
             string o = ExampleProcess.RunWith(ExampleProcess.NewDataFolder(), new[] { "--platform", "iOS" }, "tap AboutMe", "tap Limited using", "ok",
                 "tap Limited using", "cancel", "key Back", "tap AboutMe", "tap Credits");
-            Assert.Contains("Upgrade to Pro\n  {6}<Buy> {7}<Restore>", After(o, "> tap Limited using"));
-            Assert.Contains("[tooltip] The store did not complete the purchase", After(o, "> ok"));
+            Assert.Contains("Upgrade to Pro\n  {6}<Buy> {7}<Restore>", ExampleProcess.After(o, "> tap Limited using"));
+            Assert.Contains("[tooltip] The store did not complete the purchase", ExampleProcess.After(o, "> ok"));
             Assert.Contains("{1}Limited using", Last(o, "> tap AboutMe"));
-            Assert.Contains("{0}<<> Credits\n  Credits_Text", After(o, "> tap Credits"));
+            Assert.Contains("{0}<<> Credits\n  Credits_Text", ExampleProcess.After(o, "> tap Credits"));
         }
 
         [Fact]
@@ -238,10 +222,10 @@ namespace Backend.Tests
             string list = ExampleProcess.WritePlaylist(d);
             File.AppendAllText(list, "#EXTINF:-1,Extra\nhttp://127.0.0.1:9/extra.ts\n");
             string o = Run(d, "source " + list, "tap Update", "wait 1000", "screen");
-            Assert.Contains("IPTV - 13 new", After(o, "> screen"));
+            Assert.Contains("IPTV - 13 new", ExampleProcess.After(o, "> screen"));
             // the playlist gone: the update reports its error
             string e = Run(ExampleProcess.NewDataFolder(), "source http://127.0.0.1:9/x.m3u", "tap Update", "wait 1000", "screen");
-            Assert.Contains("Report\n  !IPTV - Connection refused", After(e, "> screen"));
+            Assert.Contains("Report\n  !IPTV - Connection refused", ExampleProcess.After(e, "> screen"));
         }
 
         [Fact]
@@ -249,18 +233,18 @@ namespace Backend.Tests
         {
             // its engine (a media player) is not on the console: the error is closed first
             string o = ExampleProcess.Run(ExampleProcess.NewDataFolder(), "com.meldatra.progtva_pt2", "ok", "cancel");
-            Assert.Contains("{0}<<> This process can take time\n  {1}<Button_Skip>", After(o, "> ok"));
-            Assert.Contains("{0}Channel list", After(o, "> cancel"));
+            Assert.Contains("{0}<<> This process can take time\n  {1}<Button_Skip>", ExampleProcess.After(o, "> ok"));
+            Assert.Contains("{0}Channel list", ExampleProcess.After(o, "> cancel"));
         }
 
         [Fact]
         public void GuideKeyOpensTheChannelListOfTheGuideWhichBrowsesWithoutPlaying()
         {
             string o = WithList(ExampleProcess.NewDataFolder(), Steps(PlayNews2, "key Guide", "key DpadDown", "key Enter", "wait 300", "engine"));
-            Assert.Contains("{4}>News 2", After(o, "> key Guide"));
-            Assert.Contains("{5}>News 3", After(o, "> key Enter"));
+            Assert.Contains("{4}>News 2", ExampleProcess.After(o, "> key Guide"));
+            Assert.Contains("{5}>News 3", ExampleProcess.After(o, "> key Enter"));
             // the guide's list browses: what plays stays
-            Assert.Contains("graph 1: Playing News 2", After(o, "> engine"));
+            Assert.Contains("graph 1: Playing News 2", ExampleProcess.After(o, "> engine"));
         }
 
         [Fact]
@@ -271,11 +255,11 @@ namespace Backend.Tests
             string[] steps = Steps(PlayNews2, "key Menu", "tap Main menu", "tap Channel list", "tap 6", "wait 300", "key Menu", "tap Main menu", "tap Channel list", "long 7", "tap ChannelListCaption_Favorites",
                 "key Menu", "tap Main menu", "tap Channel list", "tap 0", "tap 0", "tap History", "tap 4", "wait 300", "engine");
             string o = WithList(d, steps);
-            Assert.Contains("{0}<<> History {1}<≡> {2}<?>\n  {3}>News 4\n  {4}News 2", After(o, "> tap History"));
-            Assert.Contains("graph 1: Playing News 2", After(o, "> engine"));
+            Assert.Contains("{0}<<> History {1}<≡> {2}<?>\n  {3}>News 4\n  {4}News 2", ExampleProcess.After(o, "> tap History"));
+            Assert.Contains("graph 1: Playing News 2", ExampleProcess.After(o, "> engine"));
             // with the history option off the root has no History row
             string off = Run(d, "tap UI Options", "tap 3", "tap 1", "ok", "key Back", "tap Channel list", "tap 0", "tap 0");
-            Assert.DoesNotContain("History", After(off, "> tap 0"));
+            Assert.DoesNotContain("History", ExampleProcess.After(off, "> tap 0"));
         }
 
         [Fact]
@@ -283,9 +267,9 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string o = WithList(d, "tap Channel list", "tap 3", "tap 3", "long 5", "tap Delete", "ok", "long 5", "tap Undelete", "tap 1", "ok", "list");
-            Assert.Contains("{0}<<> Undelete\n  {1}>News 3", After(o, "> tap Undelete"));
-            Assert.Contains("No channels", After(o, "> ok"));
-            Assert.Contains("News 3 http://127.0.0.1:9/ch3.ts", After(o, "> list"));
+            Assert.Contains("{0}<<> Undelete\n  {1}>News 3", ExampleProcess.After(o, "> tap Undelete"));
+            Assert.Contains("No channels", ExampleProcess.After(o, "> ok"));
+            Assert.Contains("News 3 http://127.0.0.1:9/ch3.ts", ExampleProcess.After(o, "> list"));
             Assert.Contains("News 3 http://127.0.0.1:9/ch3.ts", Run(d, "list"));
         }
     }

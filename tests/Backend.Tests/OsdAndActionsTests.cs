@@ -13,24 +13,7 @@ namespace Backend.Tests
     {
         static string Run(string[] options, params string[] commands)
         {
-            string d = ExampleProcess.NewDataFolder();
-            string air = Path.Combine(d, "air.txt");
-            File.WriteAllText(air, "url=http://127.0.0.1:9/ch2.ts dvr=120 audio=eng,ger ttx name=News 2\n");
-            string[] all = new string[commands.Length + 1];
-            all[0] = "source " + ExampleProcess.WritePlaylist(d);
-            commands.CopyTo(all, 1);
-            string[] o = new string[options.Length + 2];
-            o[0] = "--air";
-            o[1] = air;
-            options.CopyTo(o, 2);
-            return ExampleProcess.RunWith(d, o, all).Replace("\r", "");
-        }
-
-        static string After(string o, string text)
-        {
-            int i = o.IndexOf(text, StringComparison.Ordinal);
-            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
-            return o.Substring(i + text.Length);
+            return ExampleProcess.RunWithList(new[] { "url=http://127.0.0.1:9/ch2.ts dvr=120 audio=eng,ger ttx name=News 2" }, options, commands);
         }
 
         [Fact]
@@ -40,7 +23,7 @@ namespace Backend.Tests
             Assert.Contains("> playing\nNews 3 (", o);
             Assert.Contains("> playing\nNews 1 (", o);
             // not cyclic: no channel before the first one
-            Assert.Contains("[beep]", After(o, "> playing\nNews 1 ("));
+            Assert.Contains("[beep]", ExampleProcess.After(o, "> playing\nNews 1 ("));
         }
 
         [Fact]
@@ -48,18 +31,18 @@ namespace Backend.Tests
         {
             string o = Run(new string[0], "play News 2", "key ZoomIn", "key V", "key B", "key Notification", "key Guide", "key Back",
                 "key TvTeletext", "key Back", "key MediaAudioTrack", "key Back", "key Menu", "key Back", "key LastChannel", "key MediaStop", "engine");
-            Assert.Contains("video zoom 102% ratio Auto", After(o, "> key ZoomIn"));
-            Assert.Contains("Zoom 102%", After(o, "> key ZoomIn"));
-            Assert.Contains("ratio 4:3", After(o, "> key V"));
-            Assert.Contains("letterbox 4:3", After(o, "> key B"));
-            Assert.Contains("<Menu>", After(o, "> key Notification"));
-            Assert.Contains("[video EPG2]", After(o, "> key Guide"));
-            Assert.Contains("[video Teletext]", After(o, "> key TvTeletext"));
-            Assert.Contains("{0}<<> Audio streams", After(o, "> key MediaAudioTrack"));
-            Assert.Contains("Options_Playback", After(o, "> key Menu"));
+            Assert.Contains("video zoom 102% ratio Auto", ExampleProcess.After(o, "> key ZoomIn"));
+            Assert.Contains("Zoom 102%", ExampleProcess.After(o, "> key ZoomIn"));
+            Assert.Contains("ratio 4:3", ExampleProcess.After(o, "> key V"));
+            Assert.Contains("letterbox 4:3", ExampleProcess.After(o, "> key B"));
+            Assert.Contains("<Menu>", ExampleProcess.After(o, "> key Notification"));
+            Assert.Contains("[video EPG2]", ExampleProcess.After(o, "> key Guide"));
+            Assert.Contains("[video Teletext]", ExampleProcess.After(o, "> key TvTeletext"));
+            Assert.Contains("{0}<<> Audio streams", ExampleProcess.After(o, "> key MediaAudioTrack"));
+            Assert.Contains("Options_Playback", ExampleProcess.After(o, "> key Menu"));
             // one channel played: no last channel to go back to
-            Assert.Contains("[beep]", After(o, "> key LastChannel"));
-            Assert.Contains("graph 1: Stopped", After(o, "> engine"));
+            Assert.Contains("[beep]", ExampleProcess.After(o, "> key LastChannel"));
+            Assert.Contains("graph 1: Stopped", ExampleProcess.After(o, "> engine"));
         }
 
         [Fact]
@@ -78,10 +61,10 @@ namespace Backend.Tests
             // UI options: always the time, the channel info hidden after 2 s (its least)
             string o = Run(new string[0], "tap UI Options", "tap Options_UserInterface", "tap Always to show time", "tap 16", "tap 16", "tap 16", "ok",
                 "play News 2", "wait 4500", "screen", "rec start", "key VolumeUp");
-            string clock = After(o, "> screen");
+            string clock = ExampleProcess.After(o, "> screen");
             Assert.Matches(@"\[osd\]\n  \d\d:\d\d\n", clock);
-            Assert.Contains("REC ", After(o, "> rec start"));
-            Assert.Contains("Volume 100", After(o, "> key VolumeUp"));
+            Assert.Contains("REC ", ExampleProcess.After(o, "> rec start"));
+            Assert.Contains("Volume 100", ExampleProcess.After(o, "> key VolumeUp"));
         }
 
         [Fact]
@@ -90,8 +73,8 @@ namespace Backend.Tests
             // UI options: the menu hidden after 2 s (its least)
             string o = Run(new string[0], "tap UI Options", "tap Options_UserInterface", "tap 18", "tap 18", "tap 18", "tap 18", "tap 18", "tap 18", "ok",
                 "play News 2", "key Menu", "wait 3500", "screen");
-            Assert.Contains("[menu]", After(o, "> key Menu"));
-            string after = After(o, "> wait 3500");
+            Assert.Contains("[menu]", ExampleProcess.After(o, "> key Menu"));
+            string after = ExampleProcess.After(o, "> wait 3500");
             Assert.Contains("[video Video2]", after);
             Assert.DoesNotContain("[menu]", after);
         }
@@ -104,17 +87,17 @@ namespace Backend.Tests
             File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Controls]\nSleepTimerDelay=1\n");
             string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "play News 2", "key Menu", "tap Options_Playback", "tap Sleeptimer",
                 "wait 62000", "wait 11000").Replace("\r", "");
-            Assert.Contains("SleeptimerDlg1", After(o, "> wait 62000"));
-            Assert.Contains("[app] closed", After(o, "> wait 11000"));
+            Assert.Contains("SleeptimerDlg1", ExampleProcess.After(o, "> wait 62000"));
+            Assert.Contains("[app] closed", ExampleProcess.After(o, "> wait 11000"));
         }
 
         [Fact]
         public void TapOnTheVideoShowsTheListAndLongBackAsksToExit()
         {
             string o = Run(new string[0], "play News 2", "key Back", "key Enter", "key Back", "key Back long", "ok");
-            Assert.Contains("{0}<<> Channel list", After(o, "> key Enter"));
-            Assert.Contains("Do you want to exit", After(o, "> key Back long"));
-            Assert.Contains("[app] closed", After(o, "> ok"));
+            Assert.Contains("{0}<<> Channel list", ExampleProcess.After(o, "> key Enter"));
+            Assert.Contains("Do you want to exit", ExampleProcess.After(o, "> key Back long"));
+            Assert.Contains("[app] closed", ExampleProcess.After(o, "> ok"));
         }
     }
 }

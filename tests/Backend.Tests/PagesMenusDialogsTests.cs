@@ -9,13 +9,6 @@ namespace Backend.Tests
     /// </summary>
     public class PagesMenusDialogsTests
     {
-        static string After(string o, string text)
-        {
-            int i = o.IndexOf(text, StringComparison.Ordinal);
-            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
-            return o.Substring(i + text.Length);
-        }
-
         static string Run(params string[] commands)
         {
             string d = ExampleProcess.NewDataFolder();
@@ -31,8 +24,8 @@ namespace Backend.Tests
             // News 2 plays from the list, then News 4 from the guide page
             string o = Run("tap Channel list", "tap 3", "tap 3", "tap 4", "key Guide", "tap News 4 -", "wait 300",
                 "key Menu", "tap Edit", "tap ChannelListCaption_Favorites", "list 1");
-            Assert.Contains("{0}<<> News 4\n  {1}Video functions", After(o, "> key Menu").Replace("\r", ""));
-            Assert.Contains("  News 4 * http://127.0.0.1:9/ch4.ts", After(o, "> list 1"));
+            Assert.Contains("{0}<<> News 4\n  {1}Video functions", ExampleProcess.After(o, "> key Menu").Replace("\r", ""));
+            Assert.Contains("  News 4 * http://127.0.0.1:9/ch4.ts", ExampleProcess.After(o, "> list 1"));
             Assert.DoesNotContain("News 2 *", o);
         }
 
@@ -41,24 +34,24 @@ namespace Backend.Tests
         {
             string o = Run("tap Channel list", "tap 3", "tap 3", "tap 3", "wait 300", "key ChannelPlus", "wait 1200", "playing",
                 "key ChannelMinus", "wait 1200", "key ChannelMinus", "wait 1200", "playing");
-            Assert.StartsWith("News 2 (", After(o, "> playing\n").Replace("\r", "").TrimStart('\n'));
+            Assert.StartsWith("News 2 (", ExampleProcess.After(o, "> playing\n").Replace("\r", "").TrimStart('\n'));
             // no channel before the first one (the options do not cycle): it stays
-            Assert.Contains("News 1 (", After(After(After(o, "> key ChannelMinus"), "> key ChannelMinus"), "> playing"));
+            Assert.Contains("News 1 (", ExampleProcess.After(ExampleProcess.After(ExampleProcess.After(o, "> key ChannelMinus"), "> key ChannelMinus"), "> playing"));
         }
 
         [Fact]
         public void OpenUrlRowOfTheListOpensItsDialogThatPlaysTheAddress()
         {
             string o = Run("tap Channel list", "tap OpenURL", "tap 6", "type http://127.0.0.1:9/x.ts", "ok", "wait 300", "engine");
-            Assert.Contains("Please enter url or file location", After(o, "> tap OpenURL"));
-            Assert.Contains("graph 1: Playing http://127.0.0.1:9/x.ts", After(o, "> engine"));
+            Assert.Contains("Please enter url or file location", ExampleProcess.After(o, "> tap OpenURL"));
+            Assert.Contains("graph 1: Playing http://127.0.0.1:9/x.ts", ExampleProcess.After(o, "> engine"));
         }
 
         [Fact]
         public void ChannelPropertiesDialogOpenedAnewShowsTheAddressOfItsChannel()
         {
             string o = Run("tap Channel list", "tap 3", "tap 3", "long 5", "tap Properties");
-            string dlg = After(o, "> tap Properties");
+            string dlg = ExampleProcess.After(o, "> tap Properties");
             Assert.Contains("ChName {9}[News 3]", dlg);
             Assert.Contains("ChUrl {10}[http://127.0.0.1:9/ch3.ts]", dlg);
         }

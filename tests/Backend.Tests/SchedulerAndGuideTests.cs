@@ -14,18 +14,7 @@ namespace Backend.Tests
     {
         static string Run(string[] options, params string[] commands)
         {
-            string d = ExampleProcess.NewDataFolder();
-            string[] all = new string[commands.Length + 1];
-            all[0] = "source " + ExampleProcess.WritePlaylist(d);
-            commands.CopyTo(all, 1);
-            return ExampleProcess.RunWith(d, options, all);
-        }
-
-        static string After(string o, string text)
-        {
-            int i = o.IndexOf(text, StringComparison.Ordinal);
-            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
-            return o.Substring(i + text.Length).Replace("\r", "");
+            return ExampleProcess.RunWithList(new string[0], options, commands);
         }
 
         [Fact]
@@ -52,9 +41,9 @@ namespace Backend.Tests
                 "tap 4", "tap 9", "type 0", "tap 4",
                 "tap 6", "tap 11", "key DpadUp", "key DpadUp", "key Enter", "cancel", "sched-list");
             Assert.Contains("Channel not found", o);
-            Assert.Contains("{4}Date 28.2.2027\n", After(o, "> type 2027"));
-            Assert.Contains("{4}Date 31.1.2027\n", After(o, "> type 0"));
-            Assert.Contains("{6}Duration 0:02:00\n", After(o, "> key Enter"));
+            Assert.Contains("{4}Date 28.2.2027\n", ExampleProcess.After(o, "> type 2027"));
+            Assert.Contains("{4}Date 31.1.2027\n", ExampleProcess.After(o, "> type 0"));
+            Assert.Contains("{6}Duration 0:02:00\n", ExampleProcess.After(o, "> key Enter"));
             Assert.Contains("0 scheduler tasks", o);
         }
 
@@ -71,13 +60,13 @@ namespace Backend.Tests
                 "tap " + day + " 10:00:00", "tap Duration", "tap 12", "type 0", "tap 15", "type 45", "tap Duration", "ok", "sched-list",
                 "tap " + day + " 12:00:00", "custom", "ok", "sched-list",
                 "tap Clear all tasks", "cancel", "sched-list", "tap Clear all tasks", "ok", "sched-list");
-            string changed = After(o, "> ok\n");
+            string changed = ExampleProcess.After(o, "> ok\n");
             Assert.Contains("3 scheduler tasks", changed);
             Assert.Contains(day + " 10:00:00 45 min News 1", changed);
-            Assert.Contains("2 scheduler tasks", After(changed, "> custom"));
-            Assert.DoesNotContain("News 2", After(After(changed, "> custom"), "> sched-list"));
-            Assert.Contains("2 scheduler tasks", After(o, "> cancel"));
-            string cleared = After(After(o, "> cancel"), "> ok");
+            Assert.Contains("2 scheduler tasks", ExampleProcess.After(changed, "> custom"));
+            Assert.DoesNotContain("News 2", ExampleProcess.After(ExampleProcess.After(changed, "> custom"), "> sched-list"));
+            Assert.Contains("2 scheduler tasks", ExampleProcess.After(o, "> cancel"));
+            string cleared = ExampleProcess.After(ExampleProcess.After(o, "> cancel"), "> ok");
             Assert.Contains("0 scheduler tasks", cleared);
             Assert.DoesNotContain("Clear all tasks", cleared);
         }
@@ -100,15 +89,15 @@ namespace Backend.Tests
             File.WriteAllText(file, record.Replace("Disabled=0", "Disabled=1") + "\n\n" + reminder + "\n\n"
                 + reminder.Replace("ID=2\n", "ID=3\n").Replace("Evening match", "Muted").Replace("Disabled=0", "Disabled=1") + "\n", Encoding.Unicode);
             string o = ExampleProcess.Run(d, null, "wait 3000", "screen", "ok", "wait 300", "playing", "sched-overlap " + day + "T10:30 10 News 4", "tap Back to channel");
-            string shown = After(o, "> screen");
+            string shown = ExampleProcess.After(o, "> screen");
             shown = shown.Substring(0, shown.IndexOf("> ok", StringComparison.Ordinal));
             Assert.Contains("Evening match", shown);
             Assert.Contains("\"News 3\"", shown);
             Assert.DoesNotContain("Muted", shown);
-            Assert.StartsWith("News 3 (http://127.0.0.1:9/ch3.ts)", After(o, "> playing\n"));
-            Assert.Contains("no overlap", After(o, "> sched-overlap"));
+            Assert.StartsWith("News 3 (http://127.0.0.1:9/ch3.ts)", ExampleProcess.After(o, "> playing\n"));
+            Assert.Contains("no overlap", ExampleProcess.After(o, "> sched-overlap"));
             // while a channel plays the scheduler page leads back to it
-            Assert.Contains("[video Video2]", After(o, "> tap Back to channel"));
+            Assert.Contains("[video Video2]", ExampleProcess.After(o, "> tap Back to channel"));
         }
 
         /// <summary>
@@ -120,14 +109,14 @@ namespace Backend.Tests
         {
             string o = Run(new string[0], "now News 1", "tap ≡", "tap EPG_Now", "tap ≡", "tap StyleOfChannelsWithLogoShort", "tap Epg_Grid",
                 "key Menu", "tap Zoom", "tap 150%", "key Menu", "tap Zoom");
-            string list = After(o, "> tap ≡");
+            string list = ExampleProcess.After(o, "> tap ≡");
             Assert.Contains("EPG_Menu", list);
             Assert.Contains("EPG_Now", list);
-            Assert.Contains("[video EPG_List]", After(o, "> tap EPG_Now"));
-            string grid = After(o, "> key Menu");
+            Assert.Contains("[video EPG_List]", ExampleProcess.After(o, "> tap EPG_Now"));
+            string grid = ExampleProcess.After(o, "> key Menu");
             Assert.Contains("[video EPG_GridNormal]", grid);
             Assert.Contains("{2}Zoom", grid);
-            Assert.Contains("[x] 150%", After(After(o, "> tap 150%"), "> tap Zoom"));
+            Assert.Contains("[x] 150%", ExampleProcess.After(ExampleProcess.After(o, "> tap 150%"), "> tap Zoom"));
         }
 
         /// <summary>
@@ -148,8 +137,8 @@ namespace Backend.Tests
             string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "guide-link " + Path.Combine(d, "missing.xml"), "now News 2",
                 "guide-link " + new Uri(guide).AbsoluteUri, "now News 2");
             Assert.Contains("the update completed", o);
-            Assert.Contains("now: -\nnext: -", After(o, "> now News 2"));
-            string second = After(After(o, "> now News 2"), "> now News 2");
+            Assert.Contains("now: -\nnext: -", ExampleProcess.After(o, "> now News 2"));
+            string second = ExampleProcess.After(ExampleProcess.After(o, "> now News 2"), "> now News 2");
             Assert.Matches("now: \\d\\d:\\d\\d-\\d\\d:\\d\\d Current show", second);
             Assert.Matches("next: \\d\\d:\\d\\d-\\d\\d:\\d\\d Next show", second);
         }

@@ -11,16 +11,6 @@ namespace Backend.Tests
     /// </summary>
     public class ShellJobsTests
     {
-        /// <summary>
-        /// The part of the output after the first line holding text.
-        /// </summary>
-        static string After(string o, string text)
-        {
-            int i = o.IndexOf(text, StringComparison.Ordinal);
-            Assert.True(i >= 0, "no \"" + text + "\" in:\n" + o);
-            return o.Substring(i + text.Length);
-        }
-
         [Fact]
         public void FocusedChannelOfTheListPlaysOnOk()
         {
@@ -29,10 +19,10 @@ namespace Backend.Tests
             // the list's root holds the source, the source its groups; Enter opens them, then the
             // second channel of the first group plays
             string o = ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "key Enter", "key Enter", "key DpadDown", "key Enter", "wait 300", "engine");
-            string folder = After(After(o, "> key Enter"), "> key Enter");
+            string folder = ExampleProcess.After(ExampleProcess.After(o, "> key Enter"), "> key Enter");
             Assert.Contains(">News 1", folder.Substring(0, folder.IndexOf("> key DpadDown")));
-            Assert.Contains(">News 2", After(o, "> key DpadDown"));
-            Assert.Contains("graph 1: Playing News 2", After(o, "> engine"));
+            Assert.Contains(">News 2", ExampleProcess.After(o, "> key DpadDown"));
+            Assert.Contains("graph 1: Playing News 2", ExampleProcess.After(o, "> engine"));
         }
 
         [Fact]
@@ -40,10 +30,10 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string o = ExampleProcess.Run(d, null, "key Menu", "key DpadDown", "key DpadDown", "key DpadDown", "key DpadDown", "key Enter", "key Back");
-            string sub = After(o, "> key Enter");
+            string sub = ExampleProcess.After(o, "> key Enter");
             Assert.Contains("UI Options", sub);
             Assert.Contains("Options_Record", sub);
-            Assert.Contains("{3}UI Options", After(sub, "> key Back"));
+            Assert.Contains("{3}UI Options", ExampleProcess.After(sub, "> key Back"));
         }
 
         [Fact]
@@ -61,7 +51,7 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string list = ExampleProcess.WritePlaylist(d);
-            string o = After(ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap 3", "long 4"), "> long 4");
+            string o = ExampleProcess.After(ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap 3", "long 4"), "> long 4");
             Assert.Contains("<<> News 2", o);
             Assert.Contains("OpenChannel", o);
             Assert.Contains("Properties", o);
@@ -75,9 +65,9 @@ namespace Backend.Tests
             File.WriteAllText(air, "url=http://127.0.0.1:9/ch2.ts dvr=120 audio=eng ttx name=News 2\n");
             string o = ExampleProcess.RunWith(d, new string[] { "--air", air }, "source " + ExampleProcess.WritePlaylist(d), "play News 2", "wait 300",
                 "ttx on", "ttx put 100 0 Index page", "screen", "ttx on", "ts back", "screen");
-            string ttx = After(o, "> ttx put");
+            string ttx = ExampleProcess.After(o, "> ttx put");
             Assert.Contains("Index page", ttx.Substring(0, ttx.IndexOf("> ttx on")));
-            Match m = Regex.Match(After(o, "> ts back"), @"(\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d)\s+cursor \d+%");
+            Match m = Regex.Match(ExampleProcess.After(o, "> ts back"), @"(\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d) (\d\d:\d\d:\d\d)\s+cursor \d+%");
             Assert.True(m.Success, o);
             // begin, the viewed time a step back from live, end
             Assert.True(string.CompareOrdinal(m.Groups[1].Value, m.Groups[2].Value) < 0 && string.CompareOrdinal(m.Groups[2].Value, m.Groups[3].Value) < 0, m.Value);
