@@ -8,24 +8,16 @@ namespace ProgFTV.UIElements
     /// A choice as one row: caption and the chosen value; a tap on the row opens the model's list
     /// of choices.
     /// </summary>
-    class ComboBoxView : StackLayout, ITextBoxBaseView
+    class ComboBoxView : CaptionRowView, ITextBoxBaseView
     {
-        readonly Label _Caption = new Label() { VerticalOptions = LayoutOptions.Center };
         readonly Label _Value = new Label() { VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.EndAndExpand };
 
         public ComboBoxView(TextBoxBaseModel model)
         {
-            Orientation = StackOrientation.Horizontal;
-            Children.Add(_Caption);
             Children.Add(_Value);
             TapGestureRecognizer tap = new TapGestureRecognizer();
             tap.Tapped += (s, e) => model.OnShowPopupDialog();
             GestureRecognizers.Add(tap);
-        }
-
-        public void SetCaption(string s)
-        {
-            _Caption.Text = s;
         }
 
         public void SetValue(string s)
@@ -34,28 +26,6 @@ namespace ProgFTV.UIElements
         }
 
         public string GetValue() => _Value.Text ?? "";
-
-        public void SetTooltip(string s)
-        {
-            AutomationProperties.SetHelpText(this, s);
-        }
-
-        public void SetEnabled(bool en)
-        {
-            IsEnabled = en;
-        }
-
-        public void SetVisible(bool en)
-        {
-            IsVisible = en;
-        }
-
-        /// <summary>
-        /// Xamarin.Forms lays the row out itself.
-        /// </summary>
-        public void SetMinWidthID(ESetMinWidthIDParam param)
-        {
-        }
 
         /// <summary>
         /// The value is not typed, so there is no text change to report.

@@ -10,10 +10,9 @@ namespace ProgFTV.UIElements
     /// A tap on the row opens the pickers (the model makes them, SetupPicker, the first time) or,
     /// when they are open, ends the editing as Leave does.
     /// </summary>
-    class DateTimePickerView : StackLayout, IDateTimePickerView
+    class DateTimePickerView : CaptionRowView, IDateTimePickerView
     {
         readonly DateTimePickerModel _Model;
-        readonly Label _Caption = new Label() { VerticalOptions = LayoutOptions.Center };
         readonly Label _Value = new Label() { VerticalOptions = LayoutOptions.Center };
         readonly List<MyNumberPickerView> _Pickers = new List<MyNumberPickerView>();
         bool _Editing;
@@ -21,8 +20,6 @@ namespace ProgFTV.UIElements
         public DateTimePickerView(DateTimePickerModel model)
         {
             _Model = model;
-            Orientation = StackOrientation.Horizontal;
-            Children.Add(_Caption);
             Children.Add(_Value);
             TapGestureRecognizer tap = new TapGestureRecognizer();
             tap.Tapped += (s, e) =>
@@ -54,39 +51,12 @@ namespace ProgFTV.UIElements
             return p;
         }
 
-        public void SetCaption(string s)
-        {
-            _Caption.Text = s;
-        }
-
         public void SetValue(string s)
         {
             _Value.Text = s;
         }
 
         public string GetValue() => _Value.Text ?? "";
-
-        public void SetTooltip(string s)
-        {
-            AutomationProperties.SetHelpText(this, s);
-        }
-
-        public void SetEnabled(bool en)
-        {
-            IsEnabled = en;
-        }
-
-        public void SetVisible(bool en)
-        {
-            IsVisible = en;
-        }
-
-        /// <summary>
-        /// Xamarin.Forms lays the row out itself.
-        /// </summary>
-        public void SetMinWidthID(ESetMinWidthIDParam param)
-        {
-        }
 
         /// <summary>
         /// Editing ends: the model takes the value of the pickers and shows it, the pickers close

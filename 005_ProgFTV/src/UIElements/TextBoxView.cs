@@ -7,18 +7,15 @@ namespace ProgFTV.UIElements
     /// <summary>
     /// A text or password field as one row: caption and the editable value.
     /// </summary>
-    class TextBoxView : StackLayout, ITextBoxBaseView
+    class TextBoxView : CaptionRowView, ITextBoxBaseView
     {
         readonly TextBoxBaseModel _Model;
-        readonly Label _Caption = new Label() { VerticalOptions = LayoutOptions.Center };
         readonly Entry _Entry = new Entry() { HorizontalOptions = LayoutOptions.FillAndExpand };
 
         public TextBoxView(TextBoxBaseModel model, bool isPassword)
         {
             _Model = model;
-            Orientation = StackOrientation.Horizontal;
             _Entry.IsPassword = isPassword;
-            Children.Add(_Caption);
             Children.Add(_Entry);
         }
 
@@ -27,39 +24,12 @@ namespace ProgFTV.UIElements
             _Model.OnTextChanged();
         }
 
-        public void SetCaption(string s)
-        {
-            _Caption.Text = s;
-        }
-
         public void SetValue(string s)
         {
             _Entry.Text = s;
         }
 
         public string GetValue() => _Entry.Text ?? "";
-
-        public void SetTooltip(string s)
-        {
-            AutomationProperties.SetHelpText(this, s);
-        }
-
-        public void SetEnabled(bool en)
-        {
-            IsEnabled = en;
-        }
-
-        public void SetVisible(bool en)
-        {
-            IsVisible = en;
-        }
-
-        /// <summary>
-        /// Xamarin.Forms lays the row out itself.
-        /// </summary>
-        public void SetMinWidthID(ESetMinWidthIDParam param)
-        {
-        }
 
         public void ITextBox_EnableChangedEvent()
         {
