@@ -9,11 +9,19 @@ namespace ProgFTV.OSD
     /// </summary>
     public class ClockTopPanel : BaseTopPanel
     {
-        public readonly StackLayout Root = new StackLayout() { AutomationId = "clock" };
+        public readonly StackLayout Root = new StackLayout();
         readonly Label _Time = new Label() { AutomationId = "time" };
 
-        public ClockTopPanel(IOSDPanelOwner owner) : base(owner)
+        public ClockTopPanel(IOSDPanelOwner owner) : this(owner, "clock")
         {
+        }
+
+        /// <summary>
+        /// A panel that shows the clock among its views, with its own name.
+        /// </summary>
+        protected ClockTopPanel(IOSDPanelOwner owner, string automationId) : base(owner)
+        {
+            Root.AutomationId = automationId;
             Root.Children.Add(_Time);
             UpdateTime();
         }

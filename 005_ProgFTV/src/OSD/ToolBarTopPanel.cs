@@ -10,9 +10,8 @@ namespace ProgFTV.OSD
     /// </summary>
     public class ToolBarTopPanel : ClockTopPanel
     {
-        public ToolBarTopPanel(IOSDPanelOwner owner) : base(owner)
+        public ToolBarTopPanel(IOSDPanelOwner owner) : base(owner, "toolbar")
         {
-            Root.AutomationId = "toolbar";
             Root.Orientation = StackOrientation.Horizontal;
             Button menu = new Button() { Text = "Menu", AutomationId = "mainmenu" };
             menu.Clicked += (s, e) => MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.Menu, EVideoPanelMode.NoChange, new MenuPanelInitParams(EMenuMode.MainMenu));
