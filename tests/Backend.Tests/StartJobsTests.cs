@@ -70,12 +70,14 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string list = ExampleProcess.WritePlaylist(d);
-            string o = ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap ?", "type sport", "type xyz");
+            string o = ExampleProcess.Run(d, null, "source " + list, "tap Channel list", "tap 3", "tap ?", "type sport", "type xyz", "key Back");
             string found = o.Substring(o.IndexOf("> type sport"));
             Assert.Contains("{3}>[sport]\n  {4}Sport 1", found.Replace("\r", ""));
             Assert.Contains("{9}Sport 6", found);
             Assert.DoesNotContain("News 1", found.Substring(0, found.IndexOf("> type xyz")));
             Assert.Contains("No channels", found.Substring(found.IndexOf("> type xyz")));
+            // Back ends the search: the list shows its folders again
+            Assert.Contains("{3}News\n  {4}Sport", ExampleProcess.After(o, "> key Back"));
         }
 
         [Fact]

@@ -27,13 +27,16 @@ namespace ProgFTV.MainForm
             return _SearchMode != ESearchMode.Disabled;
         }
 
+        /// <summary>
+        /// The line empties before the search ends, so that the list shows all again.
+        /// </summary>
         public override void SwitchSearchModeView(ESearchMode mode, MyKeycode key)
         {
-            _SearchMode = mode;
-            _Text.IsVisible = mode != ESearchMode.Disabled;
             if (mode == ESearchMode.Disabled)
                 _Text.Text = "";
-            else
+            _SearchMode = mode;
+            _Text.IsVisible = mode != ESearchMode.Disabled;
+            if (mode != ESearchMode.Disabled)
                 _Text.Focus();
         }
 
