@@ -80,6 +80,8 @@ namespace Example
             p.OSDManager = Layout.OSDManager;
             p.LeftMenuPanelCaption = Layout.LeftMenuPanelCaption;
             p.Store = new StoreStandIn.StoreStandInManager();
+            // the edition the platform builds itself (its GalnoTor mode)
+            p.CustomModeFactory = mode => new UIC.Customization.PelroFenCustom();
             // the platform: the console's engine (its stand-in) has DVB tuners, shown on the TV
             // sources page while DVB channels are on its air
             CPC.Customization.GlobalUI.IsDVB = true;
