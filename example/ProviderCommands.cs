@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using BaseTypes;
-using ChList;
+using CPC.Actions;
 using ExchangeHub;
 using Providers;
 using Providers.Devices;
-using Providers.OTTBase;
 
 namespace Example
 {
     /// <summary>
     /// The provider jobs: a source of a family joins the TV sources tree with its server and
-    /// account (as its settings page does on OK), logs in and out, updates its channel list and
-    /// guide through the task manager, gives stream URLs and settings (the films: VodCommands.cs).
+    /// account (as its settings page does on OK), logs in, updates its channel list and guide
+    /// through the task manager, takes settings and a guide shift on its page, and gives the stream
+    /// address of a channel played live or from its archive (the films: VodCommands.cs).
     /// </summary>
     public partial class Commands
     {
@@ -26,10 +26,9 @@ namespace Example
             Add("prov-template", "FILE: the TV sources page's Import of a source template (.tvst); the template's page that opens is confirmed", Template);
             Add("prov-log", "print the providers' log (on/off)", a => ProvidersManager._m.g_Log = a == "off" ? null : new ConsoleLog());
             Add("prov-login", "the source's page: its Login button (logout, then the settings request), the page as the service answered", a => { OpenProvPage(); Login(); ConfirmSource(); });
-            Add("prov-logout", "log the source out", a => { Api().ProviderExtApi_Logout(); WaitApi(() => !Api().IsSessionReady); Say("session " + Api().m_SessionState); });
             Add("prov-update", "[guide]: the UpdateCurrentChannelList action (guide: the main menu's Update, every source with its guide)", UpdateProvider);
-            Add("prov-url", "[-MINUTES] N|NAME: the stream URL of a channel of the current list (MINUTES ago: from the archive)", StreamUrl);
-            Add("prov-shift", "HOURS: the guide shift of the source (its settings page's EPG shift)", a => { ((BaseNetProviderType)Prov()).SetProviderEpgShiftAndUpdateChannels(TimeSpan.FromHours(Int(a, 0))); Say("guide shift " + ((BaseNetProviderType)Prov()).ProviderEpgShift); });
+            Add("prov-url", "[-MINUTES] NAME: the channel played from the channel list's search (-MINUTES: then the rewind key pressed on the OSD's timeshift bar until it shows that time, OK); the stream address the engine was handed", StreamUrl);
+            Add("prov-shift", "HOURS: the source's page, its Guide time offset list (+H:00), OK", Shift);
             Add("prov-settings", "[server|bitrate|caching|timezone CHOICE]: the source's page with the settings the service sent; one of them chosen (CHOICE: as its list shows it) and sent with OK", Settings);
         }
 
@@ -124,14 +123,6 @@ namespace Example
             return _Prov;
         }
 
-        ApiManagerBase Api()
-        {
-            OTTBaseProvider p = Prov().GetProviders(EGetProvidersType.All)[0] as OTTBaseProvider;
-            if (p == null)
-                throw new InvalidOperationException(_Prov.GetCaption() + " has no service API");
-            return p.GetApiManager();
-        }
-
         /// <summary>
         /// Lets the UI thread run until done() or 20 s.
         /// </summary>
@@ -211,27 +202,28 @@ namespace Example
                 MainMenuUpdate();
                 return;
             }
-            Say("command line " + (CPC.Actions.ActionsManager._m.ExecuteCommandLine("/UpdateCurrentChannelList", false) ? "done" : "refused"));
+            Say("command line " + (ActionsManager._m.ExecuteCommandLine("/UpdateCurrentChannelList", false) ? "done" : "refused"));
             WaitTasks();
             ListTrees();
         }
 
         /// <summary>
-        /// The URL comes from the provider as the engine asks for it when a channel plays
-        /// (ProgDvbEngineGraph.BackApi_UpdateDynamicUrl).
+        /// The source's page, its Guide time offset list (the choice +H:00), OK.
         /// </summary>
-        class UrlReceiver : IGetUrlBaseCommandResult
+        void Shift(string hours)
         {
-            public int Done;
-            public string Url;
-
-            public void IGetUrlBaseCommandResult_OnFinish(Provider prov, GetUrlBaseParams prms, string url)
-            {
-                Url = url;
-                Interlocked.Exchange(ref Done, 1);
-            }
+            int h = Int(hours, 0);
+            OpenProvPage();
+            if (!Choose("Guide time offset", (h < 0 ? "-" : h > 0 ? "+" : "") + Math.Abs(h) + ":00"))
+                Say("the page has no Guide time offset");
+            ConfirmSource();
         }
 
+        /// <summary>
+        /// The channel plays from the list's search; from the archive: the key of the rewind
+        /// action steps the OSD's timeshift bar back until its cursor shows the time MINUTES ago
+        /// (or moves no more), then OK on the bar. What the engine (stand-in) was handed is printed.
+        /// </summary>
         void StreamUrl(string args)
         {
             string name;
@@ -241,22 +233,80 @@ namespace Example
                 name = args;
                 minutes = "";
             }
-            Channel ch = ChannelNode(name).Channel.CloneMe();
-            Provider prov = ProvidersManager._m.FindProviderForDeviceID(ch.m_ID.m_DevID);
-            if (prov == null)
+            Channel before = EngineChannel();
+            PlayFromList(name);
+            Channel live = EngineGets(name, before);
+            if (live == null || minutes.Length == 0)
             {
-                Say("no provider for " + ch.m_Caption);
+                Say(name + ": " + (live == null ? "no stream address reached the engine" : live.m_Url));
                 return;
             }
-            DateTime t = minutes.Length > 0 ? DateTime.UtcNow.AddMinutes(Int(minutes, 0)) : CrossPlatformCpp.ChannelTime.GetTimeForOtt();
-            UrlReceiver r = new UrlReceiver();
-            if (!prov.UpdateDynamicUrlBeforeOpenChannel(new GetUrlBaseParams(ch, t, 0), r, true))
+            Rewind(DateTime.Now.AddMinutes(Int(minutes, 0)));
+            Key("Enter");
+            Channel archive = EngineGets(name, live);
+            Say(name + ": " + (archive == null ? "no archive, " + live.m_Url + " plays on" : archive.m_Url));
+        }
+
+        Channel EngineChannel()
+        {
+            EngineStandIn.StandInGraph g = _Host.Engine.CurrentGraph;
+            return g == null ? null : g.Channel;
+        }
+
+        /// <summary>
+        /// Lets the program run until the engine plays a channel of that name other than the one
+        /// before (10 s at most); the channel the engine plays, or null.
+        /// </summary>
+        Channel EngineGets(string name, Channel before)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(10);
+            Channel ch = EngineChannel();
+            while ((ch == null || ch == before || ch.m_Caption != name) && DateTime.UtcNow < end)
             {
-                Say(ch.m_Caption + ": " + ch.m_Url + " (the channel's own address)");
+                _Host.Ui.Pump(50);
+                ch = EngineChannel();
+            }
+            Settle();
+            return ch != null && ch != before && ch.m_Caption == name ? ch : null;
+        }
+
+        /// <summary>
+        /// The key of the rewind action pressed until the cursor time of the OSD's timeshift bar
+        /// is at the time or before it, or moves no more.
+        /// </summary>
+        void Rewind(DateTime to)
+        {
+            BaseAction a = FindAction("PlaybackPrev");
+            MyKeycode k = a == null ? MyKeycode.Unknown : a.BindUserKey != MyKeycode.Unknown ? a.BindUserKey : a.BindKey_OS;
+            if (k == MyKeycode.Unknown)
+            {
+                Say("no key for PlaybackPrev");
                 return;
             }
-            WaitApi(() => Volatile.Read(ref r.Done) == 1 || Regex.IsMatch(_Host.Screen.Render(), @"\n\s*!"));
-            Say(ch.m_Caption + ": " + (r.Done == 0 ? "no answer" : string.IsNullOrEmpty(r.Url) ? "no stream URL" : r.Url));
+            int n = 0;
+            string shown = null;
+            while (n < 10000)
+            {
+                bool toOS;
+                UIC.UIManager.MainUIManager._m.DispatchKeyEvent(k, true, false, 0, null, out toOS);
+                _Host.Ui.Pump(0);
+                UIC.UIManager.MainUIManager._m.DispatchKeyEvent(k, false, false, 0, null, out toOS);
+                n++;
+                Xamarin.Forms.Label view = _Host.Layout._OsdParentPanel.Descendants().OfType<Xamarin.Forms.Label>().FirstOrDefault(x => x.AutomationId == "view");
+                TimeSpan t;
+                if (view == null || view.Text == shown || !TimeSpan.TryParse(view.Text, out t))
+                    break;
+                shown = view.Text;
+                // the bar shows the time of day: the difference is taken within a day
+                double behind = (t - to.TimeOfDay).TotalHours;
+                if (behind > 12)
+                    behind -= 24;
+                else if (behind < -12)
+                    behind += 24;
+                if (behind <= 0)
+                    break;
+            }
+            Say("key " + k + " pressed " + n + " times, the bar at " + (shown ?? "--"));
         }
 
         #endregion

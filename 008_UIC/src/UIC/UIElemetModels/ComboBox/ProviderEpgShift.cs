@@ -53,6 +53,14 @@ namespace UIC.UIElemetModels.ComboBox
     }
 
     /// <summary>
+    /// The pages that hold the list (OttProperties, AdditionIptvOptionsPanel) apply it by OnOK.
+    /// </summary>
+    public override void OnOK()
+    {
+      OnOK2();
+    }
+
+    /// <summary>
     /// Returns true only when a different offset was applied and channels were updated; the same
     /// offset or an unknown caption returns false.
     /// </summary>
