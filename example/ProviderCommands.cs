@@ -134,9 +134,14 @@ namespace Example
             _Host.Ui.Pump(100);
         }
 
+        /// <summary>
+        /// The source's page from the main menu (over the video: the channel menu's Main menu).
+        /// </summary>
         void OpenProvPage()
         {
             Prov();
+            if (UIC.UIManager.MainUIManager._m.IUIMainApi_VideoPanel_GetMode() == CPC.UI.EVideoPanelMode.Video2)
+                OpenMainMenu();
             OpenSourcePage(_ProvRow);
         }
 
