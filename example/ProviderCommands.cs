@@ -135,13 +135,11 @@ namespace Example
         }
 
         /// <summary>
-        /// The source's page from the main menu (over the video: the channel menu's Main menu).
+        /// The source's page from the main menu.
         /// </summary>
         void OpenProvPage()
         {
             Prov();
-            if (UIC.UIManager.MainUIManager._m.IUIMainApi_VideoPanel_GetMode() == CPC.UI.EVideoPanelMode.Video2)
-                OpenMainMenu();
             OpenSourcePage(_ProvRow);
         }
 

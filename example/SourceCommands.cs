@@ -156,20 +156,23 @@ namespace Example
         }
 
         /// <summary>
-        /// Lets the program run until its task manager has been idle for a while (60 s at most),
-        /// then prints the task reports that came since the last print.
+        /// Lets the program run until its task manager has been idle for a while, or a page shows
+        /// an error (60 s at most), then prints the task reports that came since the last print.
         /// </summary>
         void WaitTasks()
         {
             DateTime end = DateTime.UtcNow.AddSeconds(60);
             int idle = 0;
-            while (idle < 8 && DateTime.UtcNow < end)
+            bool error = false;
+            while (idle < 8 && !error && DateTime.UtcNow < end)
             {
                 _Host.Ui.Pump(50);
                 idle = TaskManager._m.GetState().TaskCount == 0 ? idle + 1 : 0;
+                // a page that shows an error waits for the user
+                error = Regex.IsMatch(_Host.Screen.Render(), @"\n\s*!");
             }
             Show();
-            if (idle < 8)
+            if (idle < 8 && !error)
                 Say("tasks still running");
             foreach (TaskReport r in TaskReportManager._m.GetCopyReports())
                 if (_Reported.Add(r))

@@ -172,7 +172,7 @@ namespace Backend.Tests
         static readonly string[] App = { "--app", "GarroDor" };
 
         // the check runs at the start; the main menu is built anew when the About page is left
-        static readonly string[] CheckedAtStart = { "wait 1500", "tap AboutMe", "key Back" };
+        static readonly string[] CheckedAtStart = { "wait 3000", "tap AboutMe", "key Back" };
 
         [Fact]
         public void NewerVersionOnTheSiteIsOfferedAndItsInstallerIsDownloadedAndHandedToThePlatform()
