@@ -15,8 +15,9 @@ using EngineStandIn;
 namespace Example
 {
     /// <summary>
-    /// The command table: each command line is "name arguments" and goes to the program's own
-    /// classes; the result is printed.
+    /// The command table: each command line is "name arguments": what a user hands in (keys,
+    /// taps, typed text), a short way to a job made of such steps, or a look at what the program
+    /// and the stand-ins hold; the result is printed.
     /// </summary>
     public partial class Commands
     {
@@ -125,7 +126,6 @@ namespace Example
             return l;
         }
 
-
         static string Show(object v)
         {
             if (v is TimeSpan)
@@ -162,7 +162,6 @@ namespace Example
 
         #region actions and keys
 
-
         static MyKeycode ParseKey(string s)
         {
             return (MyKeycode)Enum.Parse(typeof(MyKeycode), s.Trim(), true);
@@ -173,7 +172,6 @@ namespace Example
             foreach (BaseAction a in ActionsManager._m.ActionsList)
                 Say(string.Format("{0}: key {1}, system key {2}, remote \"{3}\" ({4})", a.GetECommandString(), a.BindUserKey, a.BindKey_OS, a.RcKey, a.GetCaption()));
         }
-
 
         void EngineState()
         {
@@ -255,11 +253,9 @@ namespace Example
             }
         }
 
-
         #endregion
 
         #region panels
-
 
         /// <summary>
         /// The caption over the left panel, as the screen shows it.
@@ -269,7 +265,6 @@ namespace Example
             Xamarin.Forms.Label l = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<Xamarin.Forms.Label>(_Host.Layout._LeftPanel.Descendants()), x => x.AutomationId == "caption");
             return l == null ? null : l.Text;
         }
-
 
         #endregion
     }
