@@ -68,6 +68,7 @@ namespace Example
             AddScanCommands();
             AddPageCommands();
             AddOptionPageCommands();
+            AddRestCommands();
         }
 
         // the commands of each job area, in their own files
@@ -77,6 +78,7 @@ namespace Example
         partial void AddScanCommands();
         partial void AddPageCommands();
         partial void AddOptionPageCommands();
+        partial void AddRestCommands();
 
         public void Run(string line)
         {
