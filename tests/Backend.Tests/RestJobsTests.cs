@@ -1,11 +1,12 @@
 using System;
+using System.IO;
 using Xunit;
 
 namespace Backend.Tests
 {
     /// <summary>
     /// The remaining jobs, each run from the program's start through the example host: the
-    /// PelroFen source of its edition against the replacement server.
+    /// PelroFen source of its edition against the replacement server, the actions on their keys.
     /// </summary>
     public class RestJobsTests : IClassFixture<ProviderServerFixture>
     {
@@ -42,6 +43,34 @@ namespace Backend.Tests
             Assert.Contains("  !PelroFen - The remote server returned an error: (401) Unauthorized. (" + _S.Base
                 + "/xtream/get.php?username=alice&password=wrong&type=m3u_plus&output=m3u8&server=czeh)", after);
             Assert.Contains("*0. PelroFen (5 channels)", after);
+        }
+
+        /// <summary>
+        /// The actions without a default key get one on the binding page (and keep it); on the
+        /// desktop the list, menu and page keys act, the update key takes the changed playlist, the
+        /// exit key asks first. The console's platform has no application window: no fullscreen key.
+        /// </summary>
+        [Fact]
+        public void KeysOfTheListMenuFavouriteHistoryUpdateAndExitActions()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string list = ExampleProcess.WritePlaylist(d);
+            string[] window = { "--platform", "Window" };
+            ExampleProcess.RunWith(d, window, "source " + list, "tap UI Options", "tap Options_Controls", "custom", "tap Favorite", "key J",
+                "tap History", "key K", "tap Action_UpdateCurrentChannelList", "key U", "tap Action_Exit", "key X", "ok", "ok");
+            File.AppendAllText(list, "#EXTINF:-1 group-title=\"Sport\",Sport 7\nhttp://127.0.0.1:9/ch13.ts\n");
+            File.SetLastWriteTimeUtc(list, DateTime.UtcNow.AddMinutes(1));
+            string o = ExampleProcess.RunWith(d, window, "play News 2", "key L", "key PageDown", "key PageUp", "key Back", "key K", "key Back",
+                "key O", "key Back", "key U", "wait 1500", "key J", "long News 2", "key Back", "key X", "cancel", "key F").Replace("\r", "");
+            Assert.Contains("{4}>News 2", ExampleProcess.After(o, "> key L"));
+            Assert.Contains("{14}>Sport 6", ExampleProcess.After(o, "> key PageDown"));
+            Assert.Contains("{4}>News 2", ExampleProcess.After(o, "> key PageUp"));
+            Assert.Contains("{0}<<> History", ExampleProcess.After(o, "> key K"));
+            Assert.Contains("{0}<<> News 2\n  {1}Video functions", ExampleProcess.After(o, "> key O"));
+            Assert.Contains("{15}Sport 7", ExampleProcess.After(o, "> key J"));
+            Assert.Contains("[x] ChannelListCaption_Favorites", ExampleProcess.After(o, "> long News 2"));
+            Assert.Contains("Do you want to exit", ExampleProcess.After(o, "> key X"));
+            Assert.Contains("key F not handled", o);
         }
     }
 }
