@@ -1,5 +1,7 @@
 using System;
+using CPC.Actions;
 using Providers;
+using UIC.UIManager;
 
 namespace Example
 {
@@ -12,6 +14,19 @@ namespace Example
         partial void AddRestCommands()
         {
             Add("pelrofen", "HOST LOGIN PASSWORD [SERVER [BITRATE]]: the PelroFen service at HOST (the platform's address of it); the edition's servers entry of the main menu (its PelroFen row, while the source is not set up), Login and Password typed in, the server and bitrate chosen as their lists show them, OK", PelroFen);
+            Add("hold", "KEY MS: a key held down for MS milliseconds, then released (MyKeycode; the platform sends no repeats of it)", Hold);
+        }
+
+        void Hold(string args)
+        {
+            string rest;
+            MyKeycode k = ParseKey(First(args, out rest));
+            bool toOS;
+            bool done = MainUIManager._m.DispatchKeyEvent(k, true, false, 0, null, out toOS);
+            _Host.Ui.PumpFor(Math.Max(1, Int(rest, 1000)));
+            MainUIManager._m.DispatchKeyEvent(k, false, false, 0, null, out toOS);
+            Say("key " + k + " held" + (done ? "" : " (not handled)"));
+            Show();
         }
 
         void PelroFen(string args)

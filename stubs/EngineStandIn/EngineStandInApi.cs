@@ -85,6 +85,26 @@ namespace EngineStandIn
         {
             _Events = new StandInEvents(Note);
             Scanner = new StandInScanner(Air, _Events);
+            Air.Changed += OnAirChanged;
+        }
+
+        /// <summary>
+        /// The stream that plays changed on the air: the engine tells its network state now (e.g.
+        /// it buffers, or its connection failed, or it plays again).
+        /// </summary>
+        void OnAirChanged(StandInAir.Stream s)
+        {
+            ENetworkConnectionStatus st;
+            lock (_cs)
+            {
+                StandInGraph g = FindGraph(Graph_Current);
+                if (g == null || g.Channel == null || g.Air == null || !(s.Url != null ? s.Url == g.Air.Url : s.FrequencyKHz == g.Air.FrequencyKHz && s.Sid == g.Air.Sid))
+                    return;
+                g.Air = s;
+                g.State = st = s.State;
+            }
+            int buffer = st == ENetworkConnectionStatus.Playing ? 100 : s.BufferPercent;
+            _Events.Post(() => _BackApi.DoChangeTunerState((int)st, buffer, 0));
         }
 
         /// <summary>
@@ -466,7 +486,7 @@ namespace EngineStandIn
             Channel ch = g.Channel;
             _Events.Post(() =>
             {
-                _BackApi.DoChangeTunerState((int)st, st == ENetworkConnectionStatus.Playing ? 100 : 0, 0);
+                _BackApi.DoChangeTunerState((int)st, st == ENetworkConnectionStatus.Playing ? 100 : air != null ? air.BufferPercent : 0, 0);
                 if (st != ENetworkConnectionStatus.Playing)
                     return;
                 if (air != null && (air.Name.Length > 0 || air.Description.Length > 0))
@@ -632,7 +652,7 @@ namespace EngineStandIn
                     return null;
                 StringBuilder sb = new StringBuilder();
                 bool ok = g.State == ENetworkConnectionStatus.Playing;
-                sb.AppendFormat("dn{0},dt0,ds0,db{1},dq-1,dl{2},dp0,dr0", (int)g.State, ok ? 100 : 0, ok ? 1 : 0);
+                sb.AppendFormat("dn{0},dt0,ds0,db{1},dq-1,dl{2},dp0,dr0", (int)g.State, ok ? 100 : g.Air != null ? g.Air.BufferPercent : 0, ok ? 1 : 0);
                 if (g.Channel != null)
                 {
                     sb.AppendFormat(",tt{0},{1}", (int)g.Channel.m_TunerType, g.TimeshiftText());

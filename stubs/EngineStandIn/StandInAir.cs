@@ -9,10 +9,13 @@
 // audio: the audio languages, ":ac3" marks AC3 audio, which the engine does not decode itself;
 // sub: DVB subtitle languages; ttx: a teletext stream; radio: no video; dvr: seconds of the
 // stream's own timeshift window; level, quality: the signal; desc, name: what the stream tells
-// about itself.
+// about itself; state: what the engine's network reports while it opens the stream, a state of
+// ENetworkConnectionStatus and its buffer percent (state=Buffering:40 stays buffering at 40%,
+// state=NetError_TimeOut fails; without it the stream plays).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using BaseEngine;
 using BaseTypes;
 
 namespace EngineStandIn
@@ -32,6 +35,8 @@ namespace EngineStandIn
             public int DvrSeconds;
             public int Level = 75;
             public int Quality = 60;
+            public ENetworkConnectionStatus State = ENetworkConnectionStatus.Playing;
+            public int BufferPercent = 100;
             public readonly List<ChannelLngStream> Tracks = new List<ChannelLngStream>();
 
             public ushort VideoPid
@@ -100,6 +105,10 @@ namespace EngineStandIn
                     case "level": s.Level = Int(v); break;
                     case "quality": s.Quality = Int(v); break;
                     case "desc": s.Description = v.Replace('_', ' '); break;
+                    case "state":
+                        Enum.TryParse(v.Split(':')[0], out s.State);
+                        s.BufferPercent = v.Contains(":") ? Int(v.Substring(v.IndexOf(':') + 1)) : 0;
+                        break;
                     case "audio":
                         foreach (string a in v.Split(','))
                         {
@@ -127,8 +136,16 @@ namespace EngineStandIn
                 _Streams.RemoveAll(x => x.Url != null ? x.Url == s.Url : x.FrequencyKHz == s.FrequencyKHz && x.Sid == s.Sid);
                 _Streams.Add(s);
             }
+            Action<Stream> changed = Changed;
+            if (changed != null)
+                changed(s);
             return true;
         }
+
+        /// <summary>
+        /// A stream came on the air (or in place of the one with its address or service).
+        /// </summary>
+        public event Action<Stream> Changed;
 
         /// <summary>
         /// Lines of the form above; empty lines and lines starting with # are skipped.

@@ -80,8 +80,9 @@ namespace EngineStandIn
             AudioPid = -1;
             AudioType = -1;
             SubtitlesEnabled = false;
-            // An address (IPTV, files) always opens; a tuner channel only when it is on the air.
-            State = (fileName != null || !string.IsNullOrEmpty(ch.m_Url) || air != null) ? ENetworkConnectionStatus.Playing : ENetworkConnectionStatus.NetError_NotSupported;
+            // An address (IPTV, files) always opens; a tuner channel only when it is on the air; a
+            // stream on the air as its state tells.
+            State = air != null ? air.State : (fileName != null || !string.IsNullOrEmpty(ch.m_Url)) ? ENetworkConnectionStatus.Playing : ENetworkConnectionStatus.NetError_NotSupported;
         }
 
         public void Stop()

@@ -1,12 +1,14 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Backend.Tests
 {
     /// <summary>
     /// The remaining jobs, each run from the program's start through the example host: the
-    /// PelroFen source of its edition against the replacement server, the actions on their keys.
+    /// PelroFen source of its edition against the replacement server, the actions on their keys,
+    /// the OSD's network states and held keys.
     /// </summary>
     public class RestJobsTests : IClassFixture<ProviderServerFixture>
     {
@@ -71,6 +73,41 @@ namespace Backend.Tests
             Assert.Contains("[x] ChannelListCaption_Favorites", ExampleProcess.After(o, "> long News 2"));
             Assert.Contains("Do you want to exit", ExampleProcess.After(o, "> key X"));
             Assert.Contains("key F not handled", o);
+        }
+
+        const string News2 = "url=http://127.0.0.1:9/ch2.ts dvr=120 name=News 2";
+
+        /// <summary>
+        /// The stream that plays buffers, then its connection fails, then it plays again (as the
+        /// engine stand-in's air tells): the OSD shows each state while the channel list is open.
+        /// </summary>
+        [Fact]
+        public void NetworkStatesOfThePlayingStreamShowOnTheOsd()
+        {
+            string o = ExampleProcess.RunWithList(new[] { News2 }, new string[0], "play News 2", "wait 5500", "key Back",
+                "air url=http://127.0.0.1:9/ch2.ts state=Buffering:40 name=News 2", "wait 300",
+                "air url=http://127.0.0.1:9/ch2.ts state=NetError_TimeOut name=News 2", "wait 300", "air " + News2, "wait 1000");
+            string buffering = ExampleProcess.After(o, "state=Buffering:40 name=News 2\n"), error = ExampleProcess.After(o, "state=NetError_TimeOut name=News 2\n");
+            Assert.Contains("[osd]\n  Buffering 40%", buffering.Substring(0, buffering.IndexOf("> air")));
+            Assert.Contains("[osd]\n  News 2\n  state_NetError_TimeOut", error.Substring(0, error.IndexOf("> air")));
+            string playing = ExampleProcess.After(o, "> air " + News2);
+            Assert.Contains("[osd]\n  News 2\n", playing);
+            Assert.DoesNotContain("state_NetError_TimeOut", playing);
+        }
+
+        /// <summary>
+        /// On a paused live stream a press of Left steps the timeshift bar back once; a Left held
+        /// down (with no repeats from the platform) steps once, then repeats until released.
+        /// </summary>
+        [Fact]
+        public void HeldLeftKeyOnAPausedStreamStepsOnceThenRepeats()
+        {
+            string o = ExampleProcess.RunWithList(new[] { News2 }, new string[0], "play News 2", "key Back", "key MediaPlayPause",
+                "key DpadLeft", "wait 2500", "engine", "hold DpadLeft 1600", "wait 2501", "engine");
+            Assert.Contains("ChangePosition -10\n", ExampleProcess.After(o, "> wait 2500"));
+            // one step more would be 20 s
+            Match m = Regex.Match(ExampleProcess.After(o, "> wait 2501"), @"\(paused\), delay (\d+)s");
+            Assert.True(m.Success && int.Parse(m.Groups[1].Value) >= 40, o);
         }
     }
 }

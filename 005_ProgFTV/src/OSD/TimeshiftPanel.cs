@@ -27,6 +27,7 @@ namespace ProgFTV.OSD
         readonly Label _CursorPercent = new Label() { AutomationId = "position" };
         readonly CommonTimeShiftTrackBar _Bar = new CommonTimeShiftTrackBar();
         readonly TimeShiftTrackBarModel _Model;
+        readonly KeyRepeatsHelper _Repeats;
 
         public TimeshiftPanel(IOSDPanelOwner osd) : base(osd)
         {
@@ -41,6 +42,7 @@ namespace ProgFTV.OSD
             Root.Children.Add(_CursorPercent);
             _Model = new TimeShiftTrackBarModel(this);
             _Model._Inited = true;
+            _Repeats = new KeyRepeatsHelper(_Model);
             InvalidateFromModel();
         }
 
@@ -98,8 +100,21 @@ namespace ProgFTV.OSD
             _Model.OnInitParamEvent(action);
         }
 
+        /// <summary>
+        /// Left and right step the cursor once when pressed, then repeat while held (also where
+        /// the platform does not repeat a held key) until released.
+        /// </summary>
         public override bool OsdOnKeypress(MyKeycode key, bool isDown, ref bool ProcessByGui)
         {
+            MyKeycode k = MyKeycodes.Update(key);
+            if (k == MyKeycode.DpadLeft || k == MyKeycode.DpadRight)
+            {
+                if (isDown)
+                    _Repeats.RepeatKeyTimer_OnButtonDown(k == MyKeycode.DpadRight);
+                else
+                    _Repeats.RepeatKeyTimer_OnButtonUp(k == MyKeycode.DpadRight);
+                return true;
+            }
             return _Model.OsdOnKeypress(key, isDown);
         }
 
@@ -124,6 +139,7 @@ namespace ProgFTV.OSD
 
         public override void OnDestroy()
         {
+            _Repeats.OnDestroy();
             _Model.OnDestroy2();
         }
     }
