@@ -69,6 +69,7 @@ namespace Example
             AddScanCommands();
             AddPageCommands();
             AddOptionPageCommands();
+            AddRestCommands();
         }
 
         // the commands of each job area, in their own files
@@ -78,6 +79,7 @@ namespace Example
         partial void AddScanCommands();
         partial void AddPageCommands();
         partial void AddOptionPageCommands();
+        partial void AddRestCommands();
 
         public void Run(string line)
         {
