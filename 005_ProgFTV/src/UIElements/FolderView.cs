@@ -7,29 +7,16 @@ namespace ProgFTV.UIElements
     /// A folder path as one row: caption, the editable path and a "..." button that opens the
     /// folder picker of the model.
     /// </summary>
-    class FolderView : StackLayout, IFolderView
+    class FolderView : CaptionRowView, IFolderView
     {
-        readonly Label _Caption = new Label() { VerticalOptions = LayoutOptions.Center };
         readonly Entry _Entry = new Entry() { HorizontalOptions = LayoutOptions.FillAndExpand };
 
         public FolderView(UIC.UIElemetModels.Folder.BaseModel model)
         {
-            Orientation = StackOrientation.Horizontal;
             Button browse = new Button() { Text = "..." };
             browse.Clicked += (s, e) => model.BrowserButton_Click();
-            Children.Add(_Caption);
             Children.Add(_Entry);
             Children.Add(browse);
-        }
-
-        public void SetCaption(string s)
-        {
-            _Caption.Text = s;
-        }
-
-        public void SetTooltip(string s)
-        {
-            AutomationProperties.SetHelpText(this, s);
         }
 
         public void SetValue(string s)
@@ -38,10 +25,5 @@ namespace ProgFTV.UIElements
         }
 
         public string GetValue() => _Entry.Text ?? "";
-
-        public void SetEnabled(bool en)
-        {
-            IsEnabled = en;
-        }
     }
 }

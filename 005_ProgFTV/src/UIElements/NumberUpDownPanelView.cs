@@ -10,29 +10,22 @@ namespace ProgFTV.UIElements
     /// A number as one row: caption, "&lt;", the value and "&gt;"; the buttons and the left and
     /// right keys step the value through the model.
     /// </summary>
-    class NumberUpDownPanelView : StackLayout, INumberUpDownPanelView, IPlatformInput
+    class NumberUpDownPanelView : CaptionRowView, INumberUpDownPanelView, IPlatformInput
     {
         readonly UIC.UIElemetModels.NumberUpDownPanel.BaseModel _Model;
-        readonly Label _Caption = new Label() { VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.FillAndExpand };
         readonly Label _Value = new Label() { VerticalOptions = LayoutOptions.Center };
 
         public NumberUpDownPanelView(UIC.UIElemetModels.NumberUpDownPanel.BaseModel model)
         {
             _Model = model;
-            Orientation = StackOrientation.Horizontal;
+            _Caption.HorizontalOptions = LayoutOptions.FillAndExpand;
             Button left = new Button() { Text = "<" };
             left.Clicked += (s, e) => _Model.Left_Click(null, null);
             Button right = new Button() { Text = ">" };
             right.Clicked += (s, e) => _Model.Right_Click(null, null);
-            Children.Add(_Caption);
             Children.Add(left);
             Children.Add(_Value);
             Children.Add(right);
-        }
-
-        public void SetCaption(string s)
-        {
-            _Caption.Text = s;
         }
 
         public void SetToolTip(string s)
@@ -49,23 +42,6 @@ namespace ProgFTV.UIElements
         {
             int v;
             return int.TryParse(_Value.Text, out v) ? v : 0;
-        }
-
-        public void SetVisible(bool v)
-        {
-            IsVisible = v;
-        }
-
-        public void SetEnabled(bool en)
-        {
-            IsEnabled = en;
-        }
-
-        /// <summary>
-        /// Xamarin.Forms lays the row out itself.
-        /// </summary>
-        public void SetMinWidthID(ESetMinWidthIDParam param)
-        {
         }
 
         public void RequestFocus()
