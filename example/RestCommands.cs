@@ -22,9 +22,10 @@ namespace Example
             string rest;
             MyKeycode k = ParseKey(First(args, out rest));
             bool toOS;
-            bool done = MainUIManager._m.DispatchKeyEvent(k, true, false, 0, null, out toOS);
+            bool done = MainUIManager._m.DispatchKeyEvent(k, true, false, 0, null, out toOS) || PlatformKey(k, true, 0, false);
             _Host.Ui.PumpFor(Math.Max(1, Int(rest, 1000)));
-            MainUIManager._m.DispatchKeyEvent(k, false, false, 0, null, out toOS);
+            if (!MainUIManager._m.DispatchKeyEvent(k, false, false, 0, null, out toOS))
+                PlatformKey(k, false, 0, false);
             Say("key " + k + " held" + (done ? "" : " (not handled)"));
             Show();
         }
