@@ -172,20 +172,29 @@ namespace ProviderServer
         }
 
         /// <summary>
+        /// The channel cid of a request in a session, or null when an error has answered it.
+        /// </summary>
+        static Channel SessionChannel(Ctx c, string prov, EDialect d, out Token t)
+        {
+            t = Session(c, prov, d);
+            if (t == null)
+                return null;
+            Channel ch = Data.FindChannel(c["cid"]);
+            if (ch == null)
+                Error(c, ERR_NOT_FOUND, "Channel not found");
+            return ch;
+        }
+
+        /// <summary>
         /// Stream URL of a channel (cid: id or number); a start time (gmt or time, Unix seconds)
         /// asks for the archive. Protected channels need protect_code = the parental code.
         /// </summary>
         static void GetUrl(Ctx c, string prov, EDialect d, string startText)
         {
-            Token t = Session(c, prov, d);
-            if (t == null)
-                return;
-            Channel ch = Data.FindChannel(c["cid"]);
+            Token t;
+            Channel ch = SessionChannel(c, prov, d, out t);
             if (ch == null)
-            {
-                Error(c, ERR_NOT_FOUND, "Channel not found");
                 return;
-            }
             User u = Data.FindUser(t.Login);
             if (ch.Protected && c["protect_code"] != u.ParentCode)
             {
@@ -347,15 +356,10 @@ namespace ProviderServer
         /// </summary>
         static void EpgXml(Ctx c, string prov, EDialect d)
         {
-            Token t = Session(c, prov, d);
-            if (t == null)
-                return;
-            Channel ch = Data.FindChannel(c["cid"]);
+            Token t;
+            Channel ch = SessionChannel(c, prov, d, out t);
             if (ch == null)
-            {
-                Error(c, ERR_NOT_FOUND, "Channel not found");
                 return;
-            }
             DateTime from, to;
             DateTime day;
             if (c["day"] != "" && DateTime.TryParseExact(c["day"], "ddMMyy", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out day))

@@ -1,5 +1,5 @@
 // Part of the replacement of the provider services for local runs: the Megogo partner API
-// ({ApiServerUrl}/auth/by_partners, /tv/channels, /stream, and {ApiServerUrl}epg).
+// ({ApiServerUrl}/auth/by_partners, /tv/channels, /stream and /epg).
 // Signature: sign = md5(isdn + partner_key + token) in hex, where isdn is the subscriber login,
 // partner_key the partner key of data.json and token the subscriber's password. A login with a
 // right signature opens a session; later requests name it by the same sign.
@@ -16,9 +16,7 @@ namespace ProviderServer
 
         public static bool Handle(Ctx c)
         {
-            // "{ApiServerUrl}epg" may come without a slash ("/megogoepg").
-            string rest = c.Segment0.Length > PROV.Length ? c.Segment0.Substring(PROV.Length) : c.Rest;
-            switch (rest.Trim('/').ToLowerInvariant())
+            switch (c.Rest.Trim('/').ToLowerInvariant())
             {
                 case "auth/by_partners": Login(c); return true;
                 case "tv/channels": Channels(c); return true;

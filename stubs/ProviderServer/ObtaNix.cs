@@ -1,5 +1,5 @@
 // Part of the replacement of the provider services for local runs: the ObtaNix guide
-// ({ApiServerUrl}epg?token=..&channels=a,b&time=unix&period=days) in the XML form that its
+// ({ApiServerUrl}/epg?token=..&channels=a,b&time=unix&period=days) in the XML form that its
 // GuideCommand reads. The code has no ObtaNix login or channel list command, so the token comes
 // from the Cydanor-form login of this route set (/obtanix/login?login=..&pass=.. answers with
 // <token>), and channel_list/get_url/settings answer in the Cydanor form with token=.. as the session.

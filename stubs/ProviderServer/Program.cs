@@ -131,14 +131,7 @@ namespace ProviderServer
                 else
                 {
                     Func<Ctx, bool> h;
-                    if (!g_Routes.TryGetValue(c.Segment0, out h))
-                    {
-                        // "{ApiServerUrl}epg" joined without a slash ("/megogoepg").
-                        foreach (KeyValuePair<string, Func<Ctx, bool>> r in g_Routes)
-                            if (c.Segment0.StartsWith(r.Key, StringComparison.OrdinalIgnoreCase))
-                                h = r.Value;
-                    }
-                    if (h != null)
+                    if (g_Routes.TryGetValue(c.Segment0, out h))
                         done = h(c);
                 }
                 if (!done && !c.Sent)

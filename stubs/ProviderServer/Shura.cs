@@ -1,5 +1,5 @@
 // Part of the replacement of the provider services for local runs: the ShuraTV feed list
-// (http://pl.tvshka.net/?uid=<login>&srv=<1..3>&type=xml, here /shura/?uid=..) and the guide files
+// ({ApiServerUrl}/?uid=<login>&srv=<1..3>&type=xml, the option "ApiServer": here B/shura) and the guide files
 // that ShuraTV's GuideCommand fetches from the host of a channel's stream link:
 // /{channel id}/epg/week.xml and /{channel id}/epg/archive.xml.
 

@@ -103,7 +103,7 @@ namespace ProviderServer
         }
 
         /// <summary>MPEG-TS null packets (PID 0x1FFF).</summary>
-        static byte[] NullPackets(int count)
+        internal static byte[] NullPackets(int count)
         {
             byte[] b = new byte[188 * count];
             for (int i = 0; i < count; i++)

@@ -165,18 +165,7 @@ namespace ProviderServer
                 c.Text(404, "text/plain", "not in the archive");
                 return;
             }
-            byte[] b = new byte[188 * 64];
-            for (int i = 0; i < 64; i++)
-            {
-                int o = i * 188;
-                b[o] = 0x47;
-                b[o + 1] = 0x1F;
-                b[o + 2] = 0xFF;
-                b[o + 3] = (byte)(0x10 | (i & 0x0F));
-                for (int j = 4; j < 188; j++)
-                    b[o + j] = 0xFF;
-            }
-            c.Bytes(200, "video/mp2t", b);
+            c.Bytes(200, "video/mp2t", Streams.NullPackets(64));
         }
     }
 }

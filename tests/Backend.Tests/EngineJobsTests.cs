@@ -174,28 +174,6 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void DvbScanReadsTheSignalAndFindsTheChannels()
-        {
-            string o = ScannerTests.Run("scan dvb Germany Berlin", "list", "play One", "playing");
-            Assert.Contains("474 - 8000 L [80%] 80 Q [70%] 70", o);
-            Assert.Contains("482 - 8000 L [0%] 0", o);
-            Assert.Contains("Scanner_ReportHeader {1}474 8000 {2}One {3}>Two Radio {4}<Button_OK>", o);
-            Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio", o.Replace("\r", ""));
-            Assert.Contains("One (), video PID 272", o);
-        }
-
-        [Fact]
-        public void IptvBlindSearchLocksOnlyLiveAddresses()
-        {
-            string o = Run("scan iptv 239.1.1.1 239.1.1.3 1234", "list");
-            Assert.Contains("Request 3 steps", o);
-            Assert.Contains("udp://@239.1.1.3:1234", o);
-            Assert.Contains("Scanner_ReportHeader {1}239.1.1.2 {2}>Blind Two {3}<Button_OK>", o);
-            Assert.Contains("Blind Two udp://@239.1.1.2:1234", o);
-            Assert.DoesNotContain("239.1.1.3:1234 udp", o);
-        }
-
-        [Fact]
         public void TeletextPagesAndSubpages()
         {
             string o = Run("play " + News, "ttx on", "ttx put 100 1 Index", "ttx put 150 1 Weather", "ttx put 150 2 Weather tomorrow",

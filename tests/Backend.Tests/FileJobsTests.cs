@@ -45,6 +45,21 @@ namespace Backend.Tests
         }
 
         /// <summary>
+        /// An XMLTV guide of one channel: Past show, Current show (begun an hour ago) and Next
+        /// show, two hours each.
+        /// </summary>
+        public static string XmltvGuide(string id, string name)
+        {
+            DateTime now = DateTime.UtcNow;
+            StringBuilder g = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<tv><channel id=\"" + id + "\"><display-name>" + name + "</display-name></channel>\n");
+            string[] titles = { "Past show", "Current show", "Next show" };
+            for (int i = 0; i < 3; i++)
+                g.AppendFormat("<programme start=\"{0}\" stop=\"{1}\" channel=\"{2}\"><title lang=\"en\">{3}</title></programme>\n",
+                    XmltvTime(now.AddHours(2 * i - 3)), XmltvTime(now.AddHours(2 * i - 1)), id, titles[i]);
+            return g.Append("</tv>\n").ToString();
+        }
+
+        /// <summary>
         /// A JTV channel (NAME.ndx and NAME.pdt): its titles start two hours apart, the second one
         /// an hour ago; the times are local wall-clock times as FILETIME.
         /// </summary>
@@ -196,13 +211,7 @@ namespace Backend.Tests
             string d = ExampleProcess.NewDataFolder();
             // the channel is named otherwise than in the guide: its tvg-id finds it
             string list = Samples.Write(d, "list.m3u", "#EXTM3U\n#EXTINF:-1 tvg-id=\"sport1\",Sport HD\nhttp://127.0.0.1:9/s.ts\n");
-            DateTime now = DateTime.UtcNow;
-            StringBuilder g = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<tv><channel id=\"sport1\"><display-name>Sport One</display-name></channel>\n");
-            string[] titles = { "Past show", "Current show", "Next show" };
-            for (int i = 0; i < 3; i++)
-                g.AppendFormat("<programme start=\"{0}\" stop=\"{1}\" channel=\"sport1\"><title lang=\"en\">{2}</title></programme>\n",
-                    Samples.XmltvTime(now.AddHours(2 * i - 3)), Samples.XmltvTime(now.AddHours(2 * i - 1)), titles[i]);
-            string guide = Samples.Write(d, "guide.xml", g.Append("</tv>\n").ToString());
+            string guide = Samples.Write(d, "guide.xml", Samples.XmltvGuide("sport1", "Sport One"));
             string broken = Samples.Write(d, "broken.xml", "<?xml version=\"1.0\"?>\n<tv><programme start=\"2024");
             string o = ExampleProcess.Run(d, null, "source " + list + " " + broken, "source " + list + " " + guide, "now Sport HD");
             Assert.Contains("error: IPTV: IPTV - No guide data in", o);

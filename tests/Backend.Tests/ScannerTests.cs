@@ -49,13 +49,16 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void ARegionScansOnlyTheTranspondersOfItsBlock()
+        public void ARegionScansOnlyTheTranspondersOfItsBlockAndReadsTheirSignal()
         {
-            string o = Run("scan dvb Austria", "list");
-            Assert.Contains("506 - 8000", o);
-            Assert.DoesNotContain("474 - 8000", o);
-            Assert.Contains("list Stand-in DVB-T tuner\n  Drei", o.Replace("\r", ""));
-            Assert.DoesNotContain("  One", o);
+            string o = Run("scan dvb Germany Berlin", "list", "play One", "playing");
+            Assert.Contains("474 - 8000 L [80%] 80 Q [70%] 70", o);
+            Assert.Contains("482 - 8000 L [0%] 0", o);
+            Assert.DoesNotContain("506 - 8000", o);
+            Assert.Contains("Scanner_ReportHeader {1}474 8000 {2}One {3}>Two Radio {4}<Button_OK>", o);
+            Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio", o.Replace("\r", ""));
+            Assert.DoesNotContain("Drei", o);
+            Assert.Contains("One (), video PID 272", o);
         }
 
         [Fact]
@@ -99,6 +102,17 @@ namespace Backend.Tests
             Assert.Contains("LNB_LOF1 {3}[9750]", o);
             Assert.Contains("Scanner_ReportHeader {1}11766 H 27500 {2}>Sat One", o);
             Assert.Contains("list Hot Bird 13.0E (13.0° E)\n  Sat One", o.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void IptvBlindSearchLocksOnlyLiveAddresses()
+        {
+            string o = Run("scan iptv 239.1.1.1 239.1.1.3 1234", "list");
+            Assert.Contains("Request 3 steps", o);
+            Assert.Contains("udp://@239.1.1.3:1234", o);
+            Assert.Contains("Scanner_ReportHeader {1}239.1.1.2 {2}>Blind Two {3}<Button_OK>", o);
+            Assert.Contains("Blind Two udp://@239.1.1.2:1234", o);
+            Assert.DoesNotContain("239.1.1.3:1234 udp", o);
         }
 
         [Fact]

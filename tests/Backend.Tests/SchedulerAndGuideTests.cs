@@ -127,13 +127,7 @@ namespace Backend.Tests
         public void GuideLinkIsSetOnItsPage()
         {
             string d = ExampleProcess.NewDataFolder();
-            DateTime now = DateTime.UtcNow;
-            StringBuilder g = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<tv><channel id=\"n2\"><display-name>News 2</display-name></channel>\n");
-            string[] titles = { "Past show", "Current show", "Next show" };
-            for (int i = 0; i < 3; i++)
-                g.AppendFormat("<programme start=\"{0}\" stop=\"{1}\" channel=\"n2\"><title lang=\"en\">{2}</title></programme>\n",
-                    Samples.XmltvTime(now.AddHours(2 * i - 3)), Samples.XmltvTime(now.AddHours(2 * i - 1)), titles[i]);
-            string guide = Samples.Write(d, "guide.xml", g.Append("</tv>\n").ToString());
+            string guide = Samples.Write(d, "guide.xml", Samples.XmltvGuide("n2", "News 2"));
             string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "guide-link " + Path.Combine(d, "missing.xml"), "now News 2",
                 "guide-link " + new Uri(guide).AbsoluteUri, "now News 2");
             Assert.Contains("the update completed", o);

@@ -7,17 +7,14 @@ namespace ProgFTV.UIElements
     /// A TV source as one row: a switch (on when the source is used) and its name. A tap on the
     /// row flips the switch and lets the model add, set up or drop the source.
     /// </summary>
-    class TvSourcesMenuPanelItemView : StackLayout, ITvSourcesMenuPanelItemView
+    class TvSourcesMenuPanelItemView : CaptionRowView, ITvSourcesMenuPanelItemView
     {
         // The row takes the taps of the switch too, so every flip by the user reaches the model.
         readonly Switch _Switch = new Switch() { InputTransparent = true };
-        readonly Label _Caption = new Label() { VerticalOptions = LayoutOptions.Center };
 
         public TvSourcesMenuPanelItemView(TvSourcesMenuPanelItem model)
         {
-            Orientation = StackOrientation.Horizontal;
-            Children.Add(_Switch);
-            Children.Add(_Caption);
+            Children.Insert(0, _Switch);
             TapGestureRecognizer tap = new TapGestureRecognizer();
             tap.Tapped += (s, e) =>
             {
@@ -27,15 +24,9 @@ namespace ProgFTV.UIElements
             GestureRecognizers.Add(tap);
         }
 
-        public void ITvSourcesMenuPanelItemView_SetCaption(string s)
-        {
-            _Caption.Text = s;
-        }
+        public void ITvSourcesMenuPanelItemView_SetCaption(string s) => SetCaption(s);
 
-        public void ITvSourcesMenuPanelItemView_SetDesription(string s)
-        {
-            AutomationProperties.SetHelpText(this, s);
-        }
+        public void ITvSourcesMenuPanelItemView_SetDesription(string s) => SetTooltip(s);
 
         public void ITvSourcesMenuPanelItemView_SetChecked(bool v)
         {

@@ -7,18 +7,15 @@ namespace ProgFTV.UIElements
     /// An address or file field as one row: caption, the editable value and a "..." button that
     /// opens the model's menu of sources.
     /// </summary>
-    class UrlPanelView : StackLayout, IOptionsUrlPanelView
+    class UrlPanelView : CaptionRowView, IOptionsUrlPanelView
     {
-        readonly Label _Caption = new Label() { VerticalOptions = LayoutOptions.Center };
         readonly Entry _Entry = new Entry() { HorizontalOptions = LayoutOptions.FillAndExpand };
 
         public UrlPanelView(UrlPanelModel model)
         {
-            Orientation = StackOrientation.Horizontal;
             Button more = new Button() { Text = "..." };
             more.Clicked += (s, e) => model.OptionsUrlPanel_Click(false);
             _Entry.TextChanged += (s, e) => model.OnTextChange(e.NewTextValue);
-            Children.Add(_Caption);
             Children.Add(_Entry);
             Children.Add(more);
         }
@@ -30,31 +27,17 @@ namespace ProgFTV.UIElements
 
         public string IOptionsUrlPanelView_GetValue() => _Entry.Text ?? "";
 
-        public void IOptionsUrlPanelView_SetCaption(string s)
-        {
-            _Caption.Text = s;
-        }
+        public void IOptionsUrlPanelView_SetCaption(string s) => SetCaption(s);
 
-        public void IOptionsUrlPanelView_SetDescription(string s)
-        {
-            AutomationProperties.SetHelpText(this, s);
-        }
+        public void IOptionsUrlPanelView_SetDescription(string s) => SetTooltip(s);
 
-        public void IOptionsUrlPanelView_SetEnabled(bool en)
-        {
-            IsEnabled = en;
-        }
+        public void IOptionsUrlPanelView_SetEnabled(bool en) => SetEnabled(en);
 
         public void IOptionsUrlPanelView_DoEnterText()
         {
             _Entry.Focus();
         }
 
-        /// <summary>
-        /// Xamarin.Forms lays the row out itself.
-        /// </summary>
-        public void IOptionsUrlPanelView_SetMinWidthID(ESetMinWidthIDParam param)
-        {
-        }
+        public void IOptionsUrlPanelView_SetMinWidthID(ESetMinWidthIDParam param) => SetMinWidthID(param);
     }
 }
