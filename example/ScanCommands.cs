@@ -13,7 +13,7 @@ namespace Example
     {
         partial void AddScanCommands()
         {
-            Add("scan", "dvb LIST | sat SATELLITE | iptv FROM TO PORT: the DVB-T tuner's page with its transponder list LIST (as its Terristeral field offers it), the DVB-S tuner's converter page with its satellite, or the IPTV blind search page with that range, then Scan, the scanner page until it has finished, and OK", Scan);
+            Add("scan", "dvb LIST | sat SATELLITE | satip HOST SATELLITE | iptv FROM TO PORT: the DVB-T tuner's page with its transponder list LIST (as its Terristeral field offers it), the DVB-S tuner's converter page with its satellite, the SAT>IP server's page with its host and the satellite of its first input, or the IPTV blind search page with that range, then Scan, the scanner page until it has finished, and OK", Scan);
             Add("transponders", "[LIST]: the transponder lists the DVB-T tuner's page offers (its Terristeral field); with LIST that one is chosen and kept (OK)", Transponders);
         }
 
@@ -47,6 +47,14 @@ namespace Example
                 TapShown("Satellite");
                 TapShown(rest);
             }
+            else if (kind == "satip" && f.Length > 1)
+            {
+                // the SAT>IP server's page: its host and the satellite of its first input
+                OpenSource("SAT>IP");
+                Fill("Host", f[0]);
+                TapShown("Satellite");
+                TapShown(rest.Substring(rest.IndexOf(' ') + 1).Trim());
+            }
             else if (kind == "iptv" && f.Length == 3)
             {
                 OpenSource("IPTV blind search");
@@ -57,7 +65,7 @@ namespace Example
             }
             else
             {
-                Say("scan dvb LIST | scan sat SATELLITE | scan iptv FROM TO PORT");
+                Say("scan dvb LIST | scan sat SATELLITE | scan satip HOST SATELLITE | scan iptv FROM TO PORT");
                 return;
             }
             PressButton("Custom");

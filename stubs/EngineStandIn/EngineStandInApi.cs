@@ -915,9 +915,15 @@ namespace EngineStandIn
         public const uint SatelliteTunerID = 0x00000002;
 
         /// <summary>
+        /// The device ID of the SAT>IP server (while its channels are on the air): sub ID 11, the
+        /// one the TV sources page captions SAT>IP.
+        /// </summary>
+        public const uint SatIpServerID = 0x000B0003;
+
+        /// <summary>
         /// A DVB-T tuner while terrestrial DVB channels are on the air, a DVB-S tuner while
-        /// satellite ones are (records "hexID,tuner type,state,hex
-        /// caps,DLL name,hex sub ID,name"); no plugins or remote control modules.
+        /// satellite ones are, a SAT>IP server while its channels are (records "hexID,tuner
+        /// type,state,hex caps,DLL name,hex sub ID,name"); no plugins or remote control modules.
         /// </summary>
         public override string EnAPI_Devices_GetList(EDeviceListType typeofList)
         {
@@ -928,6 +934,8 @@ namespace EngineStandIn
                 l.Add(string.Format("{0:X8},{1},{2},0,standin,1,Stand-in DVB-T tuner", DvbTunerID, (int)ETunerTypes.Terrestrial, (int)BaseEngine.DeviceInfo.EState.Started));
             if (Air.HasSatellite)
                 l.Add(string.Format("{0:X8},{1},{2},0,standin,2,Stand-in DVB-S tuner", SatelliteTunerID, (int)ETunerTypes.Satellite, (int)BaseEngine.DeviceInfo.EState.Started));
+            if (Air.HasSatIp)
+                l.Add(string.Format("{0:X8},{1},{2},0,standin,3,Stand-in SAT>IP server", SatIpServerID, (int)ETunerTypes.Satellite, (int)BaseEngine.DeviceInfo.EState.Started));
             return string.Join("||", l);
         }
 
@@ -937,7 +945,7 @@ namespace EngineStandIn
         public override bool EnAPI_Devices_StartDevices(string devices)
         {
             StartedDevices = devices ?? "";
-            return string.IsNullOrEmpty(devices) || ((Air.HasDvb || Air.HasSatellite) && devices.Contains("standin"));
+            return string.IsNullOrEmpty(devices) || ((Air.HasDvb || Air.HasSatellite || Air.HasSatIp) && devices.Contains("standin"));
         }
 
         public override string EnAPI_EnumCodecs(string type, Dictionary<string, string> list)

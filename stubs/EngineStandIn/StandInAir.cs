@@ -4,7 +4,7 @@
 //   dvb=474000 sid=1 audio=eng,ger:ac3 sub=eng ttx level=80 quality=70 name=One
 //   url=udp://@239.1.1.1:1234 dvr=120 desc=News all day name=Blind one
 // dvb: the transponder frequency in kHz (a DVB channel, found by a scan of that frequency; from
-// 3 GHz on a satellite one);
+// 3 GHz on a satellite one); satip: received through a SAT>IP server on the network, not a tuner;
 // url: an address that is live (it locks in a blind search); sid: the service number;
 // audio: the audio languages, ":ac3" marks AC3 audio, which the engine does not decode itself;
 // sub: DVB subtitle languages; ttx: a teletext stream; radio: no video; dvr: seconds of the
@@ -30,6 +30,7 @@ namespace EngineStandIn
             public string Name = "";
             public string Description = "";
             public bool Radio;
+            public bool SatIp;
             public bool Teletext;
             public bool Ac3;
             public int DvrSeconds;
@@ -100,6 +101,7 @@ namespace EngineStandIn
                     case "url": s.Url = v; break;
                     case "sid": s.Sid = (ushort)Int(v); break;
                     case "radio": s.Radio = true; break;
+                    case "satip": s.SatIp = true; break;
                     case "ttx": s.Teletext = true; break;
                     case "dvr": s.DvrSeconds = Int(v); break;
                     case "level": s.Level = Int(v); break;
@@ -192,7 +194,7 @@ namespace EngineStandIn
             {
                 lock (_cs)
                 {
-                    return _Streams.Exists(x => x.Url == null && x.FrequencyKHz < SatelliteFromKHz);
+                    return _Streams.Exists(x => x.Url == null && !x.SatIp && x.FrequencyKHz < SatelliteFromKHz);
                 }
             }
         }
@@ -206,7 +208,21 @@ namespace EngineStandIn
             {
                 lock (_cs)
                 {
-                    return _Streams.Exists(x => x.Url == null && x.FrequencyKHz >= SatelliteFromKHz);
+                    return _Streams.Exists(x => x.Url == null && !x.SatIp && x.FrequencyKHz >= SatelliteFromKHz);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True while any channel of a SAT>IP server is on the air: the stand-in then has one.
+        /// </summary>
+        public bool HasSatIp
+        {
+            get
+            {
+                lock (_cs)
+                {
+                    return _Streams.Exists(x => x.SatIp);
                 }
             }
         }

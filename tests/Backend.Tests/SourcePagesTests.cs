@@ -72,6 +72,40 @@ namespace Backend.Tests
         }
 
         /// <summary>
+        /// A SAT>IP server that the engine stand-in reports (its channels on the air): its row, its
+        /// page (host, the satellite of an input), Scan, and the channel found plays; the page keeps
+        /// what was filled in.
+        /// </summary>
+        [Fact]
+        public void SatIpServerScansItsInputAndTheChannelPlays()
+        {
+            string d = ScannerTests.NewFolder(true);
+            File.WriteAllLines(Path.Combine(d, "air.txt"), new string[] { "dvb=11766000 sid=5 satip audio=eng name=Sat One" });
+            string o = ScannerTests.RunIn(d, "scan satip 127.0.0.1 Hot Bird 13.0E (13.0° E)", "list", "play Sat One", "sources", "tap SAT>IP").Replace("\r", "");
+            Assert.DoesNotContain("DVB-S tuner", o);
+            Assert.Contains("Scanner_ReportHeader {1}11766 H 27500 {2}>Sat One", o);
+            Assert.Contains("list Stand-in SAT>IP server\n  Sat One", o);
+            Assert.Contains("plays Sat One", o);
+            Assert.Contains("<<> SAT>IP 127.0.0.1\n  Host {1}[127.0.0.1]\n  {2}Satellite Hot Bird 13.0E (13.0° E)", After(o, "tap SAT>IP"));
+        }
+
+        /// <summary>
+        /// The DVB over IP and media server rows: DVB over IP's playlist gives its channels; the
+        /// media server's address, port and password are kept (nothing asks the server for
+        /// channels).
+        /// </summary>
+        [Fact]
+        public void DvbOverIpAndMediaServerPages()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string f = Samples.Write(d, "dvb.m3u", "#EXTM3U\n#EXTINF:-1,Multi One\nudp://@239.1.1.2:1234\n");
+            string o = Run(d, "sources", "tap DVB over IP", "field UrlLabel " + f, "ok", "tap Media server", "field Host 127.0.0.1",
+                "field Port 8089", "field Password pw", "ok", "ok", "update", "list", "sources", "tap 127.0.0.1");
+            Assert.Contains("list DVB over IP\n  Multi One udp://@239.1.1.2:1234", o);
+            Assert.Contains("Host {1}[127.0.0.1]\n  Port {2}[8089]\n  Password {3}[****]", After(o, "tap 127.0.0.1"));
+        }
+
+        /// <summary>
         /// A playlist in a single-byte codepage reads right once the page's codepage is chosen.
         /// </summary>
         [Fact]

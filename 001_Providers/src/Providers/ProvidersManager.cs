@@ -79,7 +79,8 @@ namespace Providers
 
         /// <summary>
         /// A settings page acts on a source (scan, relations...) that may not be in the tree yet:
-        /// its tuner is added first (nothing happens when it already is there).
+        /// its tuner is added first; one already there is saved, which puts the providers the page
+        /// set up to use (SAT>IP: the inputs given a list), as for a tuner added.
         /// </summary>
         public static void AddNewProviderTypeBeforeAction(Provider p, bool needScanIfNeed)
         {
@@ -89,9 +90,12 @@ namespace Providers
 
         public static void AddNewProviderTypeBeforeAction(ProviderType pt, bool needScanIfNeed)
         {
-            if (pt == null || TvSourcesManager._m.GetTunerForDevice(pt.GetDeviceID()) != null)
+            if (pt == null)
                 return;
-            TvSourcesManager._m.AddNewNetProviderTuner(pt, needScanIfNeed);
+            if (TvSourcesManager._m.GetTunerForDevice(pt.GetDeviceID()) != null)
+                TvSourcesManager._m.SaveTree(null, null);
+            else
+                TvSourcesManager._m.AddNewNetProviderTuner(pt, needScanIfNeed);
         }
 
         public Tools.Log g_Log = null;

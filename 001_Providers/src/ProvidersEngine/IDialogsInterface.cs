@@ -18,6 +18,8 @@ namespace ProvidersEngine
         void IptvBlindSearchScanDlg(BlindSearchIPTVProvider prov);
         void CydanorOptionsTvDlg(MyDialogOwner owner, Providers.OTTBase.OTTBaseProviderType prov, string err, DialogResultAction resultAction);
         void TricolorOptionsDlg(MyDialogOwner owner, TricolorTVProvider prov, DialogResultAction resultAction);
+        void SatIpOptionsDlg(MyDialogOwner owner, SatIpProviderType prov, DialogResultAction action);
+        void ProgMediaClientOptionsDlg(MyDialogOwner owner, ProgMediaClientProvider prov, DialogResultAction resultAction);
         void BDADeviceOptionsDlg(MyDialogOwner owner, DeviceID devID, DialogResultAction resultAction);
         void CableTranspondersListDlg(MyDialogOwner owner, DvbTunerProvider prv, DialogResultAction resultAction);
         void LnbSettingDlg(MyDialogOwner owner, Providers.Satellite.Objects.Lnb lnb, DialogResultAction resultAction);

@@ -10,6 +10,8 @@ namespace Providers
         public SatIpProvider(DeviceIDWT devID, ProviderType pt)
             : base(devID, pt)
         {
+            // no list: "None" on the server's page
+            m_TransponderListID = Satellite.CTransponderListID.Empty;
         }
     }
 }

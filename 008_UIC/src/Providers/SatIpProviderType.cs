@@ -55,10 +55,19 @@ namespace Providers
             {
                 if (p == null)
                     continue;
-                if (type == EGetProvidersType.All || p.GetTranponderListID() != null)
+                if (type == EGetProvidersType.All || !p.GetTranponderListID().IsEmpty())
                     list.Add(p);
             }
             return list;
+        }
+
+        /// <summary>
+        /// The server's page (SatIpProperties): its host and the lists of its inputs.
+        /// </summary>
+        public override bool ShowBasicDialog(ProvidersEngine.MyDialogOwner owner, ProvidersEngine.DialogResultAction result_action)
+        {
+            PEMain.st.Dialogs.SatIpOptionsDlg(owner, this, result_action);
+            return true;
         }
 
         public override bool IsRequestSetup()
@@ -99,7 +108,7 @@ namespace Providers
             for (int i = 0; i < inputs.Count; i++)
             {
                 string id = ini.ReadString(key, "Input" + i.ToString() + "TransponderList", "");
-                inputs[i].SetTransponderID(string.IsNullOrEmpty(id) ? null : new Satellite.CTransponderListID(inputs[i].GetTunerType(), id));
+                inputs[i].SetTransponderID(string.IsNullOrEmpty(id) ? Satellite.CTransponderListID.Empty : new Satellite.CTransponderListID(inputs[i].GetTunerType(), id));
             }
         }
     }

@@ -49,9 +49,10 @@ namespace Providers.Devices
 
         // The numbers the first-commit code compares with (TvSourcesMenuPanelItem's hints: 1, 2/9,
         // 3 the program's own client, 4, 6, 11 SAT>IP, 12, 22; WelriLioCustom 17; OttProperties 23;
-        // TvSourcesSettingsPage 2); 3 and 11 belong to devices that are no family here.
+        // TvSourcesSettingsPage 2); 11 is the engine's SAT>IP device, no family here.
         public const int SUB_INTERNET_TV = 1;
         public const int SUB_IPTV = 2;
+        public const int SUB_PROG_MEDIA_CLIENT = 3;
         public const int SUB_CYDANOR_TV = 4;
         public const int SUB_NASCHE_TV = 5;
         public const int SUB_TORRENT_TV = 6;
@@ -59,6 +60,7 @@ namespace Providers.Devices
         public const int SUB_RODINA_TV = 8;
         public const int SUB_PRESET_M3U_IPTV = 9;
         public const int SUB_SHURA_TV = 10;
+        public const int SUB_SAT_IP = 11;
         public const int SUB_FILE_TELEPORT = 12;
         public const int SUB_BLIND_SEARCH_IPTV = 13;
         public const int SUB_LANVI_TIX = 14;
@@ -67,6 +69,7 @@ namespace Providers.Devices
         public const int SUB_GEN_URL_IPTV = 17;
         public const int SUB_XTREAM_CODES = 18;
         public const int SUB_EDEM_TV = 19;
+        public const int SUB_DVB_OVER_IP = 20;
 
         /// <summary>
         /// GetSortNetProviderIndex: the group of a family is in the bits of SI_MASK (plain lists,
@@ -169,6 +172,8 @@ namespace Providers.Devices
         public static MetaProvider g_SovokTV = new MetaProvider("SovokTV", new DeviceIDWT(0, SUB_SOVOK_TV, ETunerTypes.IPTV), "SovokTV", false, id => new SovokTV.SovokTvProviderType());
         public static MetaProvider g_Stalker = new MetaProvider("Stalker portal", new DeviceIDWT(0, SUB_STALKER, ETunerTypes.IPTV), "Stalker", false, id => new Stalker.StalkerProviderType(id));
         public static MetaProvider g_Tricolor = new MetaProvider("Tricolor receiver", new DeviceIDWT(0, SUB_TRICOLOR, ETunerTypes.IPTV), "Tricolor", false, id => new TricolorTVProviderType());
+        public static MetaProvider g_DvbOverIP = new MetaProvider("DVB over IP", new DeviceIDWT(0, SUB_DVB_OVER_IP, ETunerTypes.IPTV), "DvbOverIP", false, id => CreateSingleIptv(id, t => new DvbOverIPProvider(id, t)));
+        public static MetaProvider g_ProgMediaClient = new MetaProvider("Media server", new DeviceIDWT(0, SUB_PROG_MEDIA_CLIENT, ETunerTypes.IPTV), "ProgMediaClient", false, id => CreateSingleIptv(id, t => new ProgMediaClientProvider(id, t)));
 
         /// <summary>
         /// The built-in families (Xtream Codes among them: its editions only make it the default),
@@ -180,7 +185,7 @@ namespace Providers.Devices
             List<MetaProvider> list = new List<MetaProvider>
             {
                 g_InternetTV, g_Iptv, g_FileTeleport, g_NascheTV, g_RodnoeTV,
-                g_TorrentTV, g_CydanorTV, g_RodinaTV, g_ShuraTV, g_LanviTix, g_SovokTV, g_Stalker, g_Tricolor, g_XtreamCodes
+                g_TorrentTV, g_CydanorTV, g_RodinaTV, g_ShuraTV, g_LanviTix, g_SovokTV, g_Stalker, g_Tricolor, g_XtreamCodes, g_DvbOverIP, g_ProgMediaClient
             };
             list.AddRange(TvSourcesTemplates.TvSourcesTemplateManager.GetMetaProviders());
             if (PEMain.st.BackApi != null)
@@ -222,7 +227,7 @@ namespace Providers.Devices
                 switch (devID.m_TunerType)
                 {
                     case ETunerTypes.Satellite:
-                        return new SatelliteTunerProviderType(devID);
+                        return devID.m_ID.SubID == SUB_SAT_IP ? new SatIpProviderType(devID) : new SatelliteTunerProviderType(devID);
                     case ETunerTypes.Cable:
                     case ETunerTypes.Terrestrial:
                     case ETunerTypes.Terristial2:
