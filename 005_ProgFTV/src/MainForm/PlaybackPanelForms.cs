@@ -60,7 +60,8 @@ namespace ProgFTV.MainForm
 
         /// <summary>
         /// The zoom scales the surface; its width is scaled again so that the picture shows in
-        /// the manual ratio instead of its own.
+        /// the manual ratio instead of its own. A channel with the default letterbox takes the
+        /// Video options page's.
         /// </summary>
         void Apply()
         {
@@ -71,7 +72,7 @@ namespace ProgFTV.MainForm
                 scaleX = (double)_Ratio.X / _Ratio.Y / own;
             _Surface.Scale = _Zoom / 100.0;
             _Surface.ScaleX = scaleX;
-            _State.Text = string.Format("video zoom {0}% ratio {1} letterbox {2}", _Zoom, RatioFunctions.Ratio2Sting(_Ratio), LetterBoxFunctions.GetLetterBoxCaption(_LetterBox));
+            _State.Text = string.Format("video zoom {0}% ratio {1} letterbox {2}", _Zoom, RatioFunctions.Ratio2Sting(_Ratio), LetterBoxFunctions.GetLetterBoxCaption(_LetterBox != ELetterBox.Def ? _LetterBox : CPC.UI.VideoOptionsManager.LetterBox));
         }
 
         #region IPlaybackPanelBase
