@@ -224,14 +224,14 @@ namespace CPC.Actions
             }
         }
         /// <summary>
-        /// Returns to the last video panel mode, with the menu beside Video2 and the wall
+        /// Returns to the last video panel mode, with the main menu beside Video2 and no menu
         /// otherwise.
         /// </summary>
         public static void BackToChannelClick()
         {
             EVideoPanelMode curVP = CpcApi.UICOwner.PlaybackUI_LastPanelMode();
             CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode((curVP == EVideoPanelMode.Video2) ?
-                ELeftPanelMode.Menu : ELeftPanelMode.None, curVP, new MenuPanelInitParams());
+                ELeftPanelMode.Menu : ELeftPanelMode.None, curVP, new MenuPanelInitParams(EMenuMode.MainMenu));
         }		
     }
 
