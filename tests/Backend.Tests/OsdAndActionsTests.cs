@@ -92,12 +92,19 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void TapOnTheVideoShowsTheListAndLongBackAsksToExit()
+        public void TapOnTheVideoShowsTheOsdThenTheListOrTheListAtOnceByTheOptionAndLongBackAsksToExit()
         {
-            string o = Run(new string[0], "play News 2", "key Back", "key Enter", "key Back", "key Back long", "ok");
-            Assert.Contains("{0}<<> Channel list", ExampleProcess.After(o, "> key Enter"));
+            string o = Run(new string[0], "play News 2", "key Back", "key Enter", "key Enter", "key Back", "key Back long", "ok");
+            string tap2 = ExampleProcess.After(ExampleProcess.After(o, "> key Enter"), "> key Enter");
+            string tap1 = ExampleProcess.After(o, "> key Enter").Replace(tap2, "");
+            Assert.Contains("<Menu>", tap1);
+            Assert.DoesNotContain("Channel list", tap1);
+            Assert.Contains("{0}<<> Channel list", tap2);
             Assert.Contains("Do you want to exit", ExampleProcess.After(o, "> key Back long"));
             Assert.Contains("[app] closed", ExampleProcess.After(o, "> ok"));
+            // with "Open channel list on first tap" on, the first tap opens the list
+            string first = Run(new string[0], "tap UI Options", "tap Options_Controls", "tap Open channel list on first tap", "ok", "play News 2", "key Back", "key Enter");
+            Assert.Contains("{0}<<> Channel list", ExampleProcess.After(first, "> key Enter"));
         }
     }
 }

@@ -78,9 +78,7 @@ namespace CPC.UI
         {
             IUIMainApi ma = CpcApi.UICOwner.GetMainActivityApi();
             EVideoTapMode mode;
-            // Mode starts only as OnlyOSD or OnlyMenu, so the None cases below are not reached
-            // from here.
-            mode = LeftPanelMode.IsNone(ma.IUIMainApi_GetMenuMode()) ? EVideoTapMode.OnlyOSD : EVideoTapMode.OnlyMenu;
+            mode = LeftPanelMode.IsNone(ma.IUIMainApi_GetMenuMode()) ? EVideoTapMode.None : EVideoTapMode.OnlyMenu;
 
             EVideoTapModeOSD osd = OSD.BaseOSDManager._mBase.GetCurrentTapMode();
 
