@@ -349,17 +349,22 @@ namespace Example
         }
 
         /// <summary>
-        /// The localization texts in Localization of the data folder.
+        /// The localization texts in Localization of the data folder: their names and the IDs
+        /// Localization_Set takes (the file; "" for the default English), and the name of the
+        /// current one.
         /// </summary>
         public Dictionary<string, string> Localization_GetItems(out string selected, string currentLocalization)
         {
             Dictionary<string, string> d = new Dictionary<string, string>();
-            d[""] = "English";
+            d["English"] = "";
             string dir = Path.Combine(DataPath, "Localization");
             if (Directory.Exists(dir))
                 foreach (string f in Directory.GetFiles(dir, "*.txt"))
-                    d[Path.GetFileName(f)] = Path.GetFileNameWithoutExtension(f);
-            selected = currentLocalization ?? "";
+                    d[Path.GetFileNameWithoutExtension(f)] = Path.GetFileName(f);
+            selected = "English";
+            foreach (KeyValuePair<string, string> kv in d)
+                if (kv.Value == (currentLocalization ?? ""))
+                    selected = kv.Key;
             return d;
         }
 

@@ -71,6 +71,19 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void LocalizationChosenOnTheUiPageGivesItsTextsAndStaysChosenAfterARestart()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            Directory.CreateDirectory(Path.Combine(d, "Localization"));
+            File.WriteAllText(Path.Combine(d, "Localization", "German.txt"), "UI Options=Einstellungen\nOptions_UserInterface=Oberflaeche\nLocalizationLabel=Sprache\n");
+            string o = Run(d, "tap UI Options", "tap Options_UserInterface", "tap LocalizationLabel", "tap German", "ok");
+            Assert.Contains("{0}<<> Einstellungen\n  {1}Oberflaeche", ExampleProcess.After(o, "> ok"));
+            string again = Run(d, "tap Einstellungen", "tap Oberflaeche", "ok", "tap Oberflaeche", "key Back");
+            Assert.Contains("{1}Sprache German", again);
+            Assert.DoesNotContain("error:", again);
+        }
+
+        [Fact]
         public void EngineChosenOnThePlayersPageIsTheOneThatPlays()
         {
             string d = ExampleProcess.NewDataFolder();
