@@ -47,6 +47,9 @@ namespace ProgFTV.MainForm
             _MenuPanel = new LeftPageForms(page);
             page.AfterCreateLeftPanel();
             page.bAfterCreateLeftPanelCalled = true;
+            // a page opened with an error (a failed login) is told it as the parameters of an open page
+            if (imps != null && !string.IsNullOrEmpty(imps.ErrorText))
+                _MenuPanel.OnUpdateOfParameter(imps);
             PlaceListView(page, content);
             if (focus >= 0)
                 creator.ILeftMenuPageOwnerApi_SetFocus(focus);
