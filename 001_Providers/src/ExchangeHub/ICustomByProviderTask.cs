@@ -6,5 +6,9 @@ namespace ExchangeHub
     public interface ICustomByProviderTask
     {
         void ICustomByProviderTask_OnFinish();
+        /// <summary>
+        /// The update failed; the task reports err when it finishes.
+        /// </summary>
+        void ICustomByProviderTask_OnError(string err);
     }
 }

@@ -56,6 +56,16 @@ namespace Providers.OTTBase
             return true;
         }
 
+        /// <summary>
+        /// The list was not updated: the task of the queue reports the error.
+        /// </summary>
+        public override void OnError(string err, ref bool repeat)
+        {
+            if (m_Task != null)
+                m_Task.ICustomByProviderTask_OnError(err);
+            base.OnError(err, ref repeat);
+        }
+
         public override Task.ESortIndex ICustomUpdateProcess_GetSortIndex()
         {
             return Task.ESortIndex.ChannelList;

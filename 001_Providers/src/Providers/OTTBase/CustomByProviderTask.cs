@@ -16,6 +16,7 @@ namespace Providers.OTTBase
         private ManualResetEvent m_evFinish = null;
         private readonly object m_Lock = new object();
         private bool m_bFinished = false;
+        private string m_Error = null;
 
         public CustomByProviderTask(ICustomUpdateProcess process, EForceMode forceMode)
             : base("")
@@ -83,12 +84,19 @@ namespace Providers.OTTBase
             }
         }
 
+        public void ICustomByProviderTask_OnError(string err)
+        {
+            m_Error = err;
+        }
+
         /// <summary>
-        /// The process did its work in Prepare; the task finishes without a download.
+        /// The process did its work in Prepare; the task finishes without a download, with the
+        /// error of the process when it failed.
         /// </summary>
         public override bool TryOfflineUpdate(List<ExchangeHub.Task> newTasks, ref string error)
         {
-            OnFinish(EResult.OK, newTasks);
+            error = m_Error;
+            OnFinish(m_Error == null ? EResult.OK : EResult.Error, newTasks);
             return true;
         }
 
