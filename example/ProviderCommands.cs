@@ -144,12 +144,13 @@ namespace Example
         }
 
         /// <summary>
-        /// The page shows the settings the service sent (its choice boxes), or its error.
+        /// The page shows the settings the service sent (its choice boxes), that it is connected (a
+        /// service without settings), or its error.
         /// </summary>
         bool PageAnswered()
         {
             string s = _Host.Screen.Render();
-            return s.Contains("} Server ") || s.Contains("}Server ") || s.Contains("}Bitrate ") || Regex.IsMatch(s, @"\n\s*!");
+            return s.Contains("} Server ") || s.Contains("}Server ") || s.Contains("}Bitrate ") || s.Contains("state_Connected") || Regex.IsMatch(s, @"\n\s*!");
         }
 
         /// <summary>

@@ -458,13 +458,12 @@ namespace Providers.OTTBase
         }
 
         /// <summary>
-        /// Queues the service's get-settings command; it stores the settings and calls proc.
+        /// Queues the service's get-settings command; it stores the settings and calls proc. A
+        /// service without one answers proc with no settings once it is logged in.
         /// </summary>
         public virtual bool ProviderExtApi_RequestSettings(OTTBaseProvider.OnReceiveSettinsEventHandler proc)
         {
-            GetSettingsBaseCommand cmd = MakeGetSettingsCommand(proc);
-            if (cmd == null)
-                return false;
+            GetSettingsBaseCommand cmd = MakeGetSettingsCommand(proc) ?? new GetSettingsBaseCommand(this, proc);
             // the settings page asks (also while it is open after a failed login): the service
             // is logged in again with the account as the page has it
             lock (m_StackLock)

@@ -46,6 +46,15 @@ namespace Providers.OTTBase
                 m_Proc(ss);
         }
 
+        /// <summary>
+        /// A service without a settings request (this class itself): logged in, it has no
+        /// settings to send.
+        /// </summary>
+        protected override void OnNoRequest()
+        {
+            ApplyResultIfNeed(new SessionSettings());
+        }
+
         public override bool ApplyResult(string text, out bool repeat)
         {
             repeat = false;
