@@ -33,6 +33,14 @@ namespace Backend.Tests
             Assert.Contains("News {0}<≡> {1}<?>\n  {2}>First News\n  {3}World Report", ExampleProcess.After(o, "> tap News"));
         }
 
+        [Fact]
+        public void PelroFenGuideComesFromThePlaylistHeader()
+        {
+            string o = PelroFen("pelrofen " + _S.Base + "/xtream alice alice-pass", "key Back", "tap PelroFen", "tap News", "tap First News", "key Menu");
+            Assert.Matches(@"now \d\d:\d\d-\d\d:\d\d \w", ExampleProcess.After(o, "> tap First News"));
+            Assert.Contains("{2}Guide", ExampleProcess.After(o, "> key Menu"));
+        }
+
         /// <summary>
         /// Once set up, the servers entry opens the source's page itself; a wrong password, with
         /// the server and bitrate chosen, ends in the update page's error, and the list stays.

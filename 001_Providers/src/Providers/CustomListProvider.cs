@@ -237,7 +237,20 @@ namespace Providers
                 }
             }
             if (m_bImportXmlTVFromM3u && !g_Custom_SkipGuideLinksFromM3u)
+            {
+                List<string> known = new List<string>() { m_XmlTvLink1.Url, m_XmlTvLink2.Url };
                 SetGuideLinksFromM3u(info.EpgUrl);
+                // a link the header gives for the first time was not known when the update was
+                // queued: its guide is downloaded now
+                foreach (XmlTvLink link in new XmlTvLink[] { m_XmlTvLink1, m_XmlTvLink2 })
+                {
+                    if (!link.bFromM3u || known.Contains(link.Url))
+                        continue;
+                    ExchangeHub.XmlTvSource src = new ExchangeHub.XmlTvSource();
+                    src.Url = link.Url;
+                    newTasks.Add(new ExchangeHub.GuideDownloaderTask(src, this, fm, src.GetAlias(), isManual, GetCaption()));
+                }
+            }
 
             ChList.ImportChannelsParams ip = new ChList.ImportChannelsParams(channels, this, ChList.EUpdateChannelsMode.UpdateWithoutDialog);
             ChList.ChannelList._m.ImportChannels(ip, true);
