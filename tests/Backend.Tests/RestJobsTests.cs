@@ -63,13 +63,13 @@ namespace Backend.Tests
             File.AppendAllText(list, "#EXTINF:-1 group-title=\"Sport\",Sport 7\nhttp://127.0.0.1:9/ch13.ts\n");
             File.SetLastWriteTimeUtc(list, DateTime.UtcNow.AddMinutes(1));
             string o = ExampleProcess.RunWith(d, window, "play News 2", "key L", "key PageDown", "key PageUp", "key Back", "key K", "key Back",
-                "key O", "key Back", "key U", "wait 1500", "key J", "long News 2", "key Back", "key X", "cancel", "key F").Replace("\r", "");
-            Assert.Contains("{4}>News 2", ExampleProcess.After(o, "> key L"));
-            Assert.Contains("{14}>Sport 6", ExampleProcess.After(o, "> key PageDown"));
-            Assert.Contains("{4}>News 2", ExampleProcess.After(o, "> key PageUp"));
+                "key O", "key Back", "key U", "wait 1500", "key J", "tap IPTV", "tap All channels", "long News 2", "key Back", "key X", "cancel", "key F").Replace("\r", "");
+            Assert.Contains("{3}>IPTV", ExampleProcess.After(o, "> key L"));
+            Assert.Contains("{6}>www.manual.example/pam", ExampleProcess.After(o, "> key PageDown"));
+            Assert.Contains("{3}>IPTV", ExampleProcess.After(o, "> key PageUp"));
             Assert.Contains("{0}<<> History", ExampleProcess.After(o, "> key K"));
             Assert.Contains("{0}<<> News 2\n  {1}Video functions", ExampleProcess.After(o, "> key O"));
-            Assert.Contains("{15}Sport 7", ExampleProcess.After(o, "> key J"));
+            Assert.Contains("{15}Sport 7", ExampleProcess.After(o, "> tap All channels"));
             Assert.Contains("[x] ChannelListCaption_Favorites", ExampleProcess.After(o, "> long News 2"));
             Assert.Contains("Do you want to exit", ExampleProcess.After(o, "> key X"));
             Assert.Contains("key F not handled", o);

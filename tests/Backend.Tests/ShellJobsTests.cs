@@ -57,6 +57,19 @@ namespace Backend.Tests
             Assert.Contains("Properties", o);
         }
 
+        /// <summary>
+        /// A search by name in a folder of the list ends when it plays its only match: the list is
+        /// whole again.
+        /// </summary>
+        [Fact]
+        public void SearchEndsWhenItsChannelPlays()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "tap Channel list", "tap IPTV", "tap News", "play Sport 6", "list");
+            Assert.Contains("plays Sport 6", o);
+            Assert.Contains("    News 1 http://127.0.0.1:9/ch1.ts", ExampleProcess.After(o, "> list\n"));
+        }
+
         [Fact]
         public void TeletextAndTimeshiftViewsDrawFromTheirModels()
         {

@@ -15,9 +15,11 @@ namespace ProgFTV.MainForm
         public ChannelSearchManagerForms(StackLayout place)
         {
             place.Children.Add(_Text);
+            // The emptied line ends the search in the list too: set from this handler (a match
+            // that plays), Forms changes it after the handler, when the search is already off.
             _Text.TextChanged += (s, e) =>
             {
-                if (_SearchMode != ESearchMode.Disabled)
+                if (_SearchMode != ESearchMode.Disabled || string.IsNullOrEmpty(e.NewTextValue))
                     OnTextChanged();
             };
         }
@@ -25,6 +27,14 @@ namespace ProgFTV.MainForm
         public override bool IsSeachModeVisible()
         {
             return _SearchMode != ESearchMode.Disabled;
+        }
+
+        /// <summary>
+        /// The search line goes with the channel list it searches.
+        /// </summary>
+        public override void OnClosePanel()
+        {
+            SwitchSearchModeView(ESearchMode.Disabled, MyKeycode.Unknown);
         }
 
         /// <summary>

@@ -348,6 +348,10 @@ namespace CPC.Engines
             if (ChList.ChannelList._m != null)
             {
                 ChList.ChannelTree tree = p.Node == null ? null : p.Node.ParentChannelTree;
+                // a match of the search at the lists' root is a node of the search's merged copy
+                // (no list ID): its Source is the node of the list it came from
+                if (ChList.ChannelList.GetListID(tree) == "" && p.Node != null && p.Node.Source is ChList.Node)
+                    tree = ((ChList.Node)p.Node.Source).ParentChannelTree;
                 listID = ChList.ChannelList.GetListID(tree ?? ChList.ChannelList._m.GetCurrentTree());
             }
             if (owner != null && owner.GetIsChannelsHistory())
