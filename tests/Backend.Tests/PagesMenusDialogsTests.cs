@@ -55,5 +55,18 @@ namespace Backend.Tests
             Assert.Contains("ChName {9}[News 3]", dlg);
             Assert.Contains("ChUrl {10}[http://127.0.0.1:9/ch3.ts]", dlg);
         }
+
+        /// <summary>
+        /// The properties of the channel that plays (the channel menu's Edit): its new name and
+        /// address go to the list, and played again from it the channel gets the new address.
+        /// </summary>
+        [Fact]
+        public void PropertiesOfThePlayingChannelAreSavedToTheList()
+        {
+            string o = Run("play News 2", "wait 300", "key Menu", "tap Edit", "tap Properties", "field ChName Morning", "field ChUrl http://127.0.0.1:9/morning.ts", "ok",
+                "list", "play News 3", "play Morning", "engine");
+            Assert.Contains("    Morning http://127.0.0.1:9/morning.ts", ExampleProcess.After(o, "> list"));
+            Assert.Contains("SetChannel Morning http://127.0.0.1:9/morning.ts", ExampleProcess.After(o, "> engine"));
+        }
     }
 }

@@ -118,9 +118,13 @@ namespace ChList.Storage
                     list.RemoveAt(i);
                     dest = GetOrCreateDevGroup(ch.m_ID.m_DevID.All);
                 }
-                else
+                else if (list[i] != ch)
                 {
-                    list[i] = ch;
+                    // ch is a copy (the playing channel is one): the stored object, which the
+                    // trees' nodes hold, takes its values
+                    Channel c = ch.CloneMe();
+                    foreach (System.Reflection.FieldInfo f in typeof(Channel).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                        f.SetValue(list[i], f.GetValue(c));
                 }
                 g.Channels = list;
                 g.m_bChanged = true;
