@@ -287,8 +287,9 @@ namespace ChList
                     if (tree == null)
                     {
                         FavoritesTreeView new_list = new FavoritesTreeView(i);
+                        // not selected: the list on the screen (UIChList.State) stays the current one
                         ChannelList._m.AddNewTree(new_list,
-                            PredefindedTreeCaptions._m.GetFavoritesCaption(i), true);
+                            PredefindedTreeCaptions._m.GetFavoritesCaption(i), false);
 
                         new_list.TotalRecreate(FavChannels);
                         new_list.Save(null);
