@@ -37,11 +37,13 @@ namespace Example
         }
 
         /// <summary>
-        /// The channel list page ("Channel list" of the main menu).
+        /// The channel list page ("Channel list" of the main menu; the guide's list beside its page
+        /// is another).
         /// </summary>
         void ShowList()
         {
-            if (CaptionButton("Menu") != null && !_Host.Layout._DialogPanel.IsVisible)
+            bool guide = _Host.Layout._VideoPanel.Descendants().OfType<StackLayout>().Any(x => x.AutomationId == "guide" && FormsFocus.IsShown(x));
+            if (CaptionButton("Menu") != null && !_Host.Layout._DialogPanel.IsVisible && !guide)
                 return;
             ToMainMenu();
             if (!TapText("Channel list") || CaptionButton("Menu") == null)
@@ -159,27 +161,31 @@ namespace Example
         }
 
         /// <summary>
-        /// The row of the recorded files' list at the channel list's root opens it; its files are
-        /// printed.
+        /// The row of the recorded files' list at the channel list's root opens it; the files its
+        /// page shows are printed (those in folders from its "All channels").
         /// </summary>
         void Recorded(string args)
         {
-            ChannelTree rec = ChannelList._m.GetTreesList().FirstOrDefault(t => t is RecordedTreeView);
-            Node first;
-            if (rec == null || rec.GetCountOfChannels(out first) == 0)
+            ShowListRoot();
+            VisualElement row = ListRows().FirstOrDefault(r => _Host.Screen.TextOf(r) == "ChannelListCaption_Recorded");
+            if (row == null)
             {
                 Say("0 recorded files");
                 return;
             }
-            ShowListRoot();
-            VisualElement row = ListRows().FirstOrDefault(r => _Host.Screen.TextOf(r) == rec.GetTreeCaption());
-            if (row != null)
+            Tap(row);
+            Show();
+            // files in folders: the list's "All channels" shows them in one row each
+            VisualElement all = ListRows().FirstOrDefault(r => _Host.Screen.TextOf(r) == "All channels");
+            if (all != null)
             {
-                Tap(row);
-                _Host.Ui.Pump(100);
+                Tap(all);
+                Show();
             }
-            Say(rec.GetCountOfChannels(out first) + " recorded files");
-            PrintNodes(rec.Nodes, "  ");
+            List<VisualElement> files = ListRows().Where(f => _Host.Screen.TextOf(f) != "No channels").ToList();
+            Say(files.Count + " recorded files");
+            foreach (VisualElement f in files)
+                Say("  " + _Host.Screen.TextOf(f));
         }
 
         #endregion
