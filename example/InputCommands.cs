@@ -44,7 +44,17 @@ namespace Example
             return v;
         }
 
+        /// <summary>
+        /// A touch is the user's activity for the program, as a platform tells it (the sleep timer).
+        /// </summary>
         static bool Tap(VisualElement v)
+        {
+            bool done = TapView(v);
+            MainUIManager._m.IUIMainApi_AnyEventForNotSleep();
+            return done;
+        }
+
+        static bool TapView(VisualElement v)
         {
             if (v is Button)
                 ((Button)v).SendClicked();
@@ -145,7 +155,7 @@ namespace Example
             if (b == null)
                 Say("no " + role + " button");
             else
-                b.SendClicked();
+                Tap(b);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Backend.Tests
         {
             string d = ExampleProcess.NewDataFolder();
             string o = Run(d, Steps(ToNews, new[] { "long 4", "tap Favorite+", "tap Rename", "tap 2", "tap 10", "type Kids", "ok", "tap Kids" }));
-            Assert.Contains("Rename {10}[ChannelListCaption_Favorites#1]", o);
+            Assert.Contains("Rename {10}>[ChannelListCaption_Favorites#1]", o);
             Assert.Contains("{2}[ ] Kids\n", ExampleProcess.After(o, "> ok"));
             Assert.Contains(" 1. Kids (1 channels)", ExampleProcess.Run(d, null, "lists"));
         }

@@ -85,9 +85,13 @@ namespace Backend.Tests
             // the options file holds a sleep timer of one minute (the page offers 15 minutes and more)
             string d = ExampleProcess.NewDataFolder();
             File.WriteAllText(Path.Combine(d, "UIOptions.ini"), "[Controls]\nSleepTimerDelay=1\n");
+            // a localization whose warning tells the seconds left
+            Directory.CreateDirectory(Path.Combine(d, "Localization"));
+            File.WriteAllText(Path.Combine(d, "Localization", "English.txt"), "SleeptimerDlg1=Exit in {0} s\n");
             string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "play News 2", "key Menu", "tap Options_Playback", "tap Sleeptimer",
                 "wait 62000", "wait 11000").Replace("\r", "");
-            Assert.Contains("SleeptimerDlg1", ExampleProcess.After(o, "> wait 62000"));
+            // the warning counts down and has no button
+            Assert.Matches(@"> wait 62000\n(.*\n)*\[dialog\]\n  \{0\}Exit in \d s / SleeptimerDlg2\n> wait 11000", o);
             Assert.Contains("[app] closed", ExampleProcess.After(o, "> wait 11000"));
         }
 

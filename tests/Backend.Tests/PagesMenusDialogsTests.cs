@@ -47,6 +47,22 @@ namespace Backend.Tests
             Assert.Contains("graph 1: Playing http://127.0.0.1:9/x.ts", ExampleProcess.After(o, "> engine"));
         }
 
+        /// <summary>
+        /// A dialog takes the focus once it has opened: the parent password field, and the
+        /// address field of Open URL opened by keys alone.
+        /// </summary>
+        [Fact]
+        public void DialogsTakeTheFocusSoTypedTextGoesIntoThem()
+        {
+            string o = Run("tap UI Options", "tap Parent control", "tap 1", "type 1234", "ok", "key Back", "tap TV Sources", "wait 300", "type 1234", "ok",
+                "key Back", "tap Channel list", "key DpadDown", "key Enter", "type http://127.0.0.1:9/x.ts", "ok", "wait 300", "engine");
+            string password = ExampleProcess.After(o, "> tap TV Sources");
+            Assert.Contains("Parent Password {8}>[****]", ExampleProcess.After(password, "> type 1234"));
+            Assert.Contains("<<> TV Sources", ExampleProcess.After(password, "> ok"));
+            Assert.Contains("{6}>[http://127.0.0.1:9/x.ts]", ExampleProcess.After(o, "> type http"));
+            Assert.Contains("graph 1: Playing http://127.0.0.1:9/x.ts", ExampleProcess.After(o, "> engine"));
+        }
+
         [Fact]
         public void ChannelPropertiesDialogOpenedAnewShowsTheAddressOfItsChannel()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BaseTypes;
 using CPC;
 using CPC.Engines;
@@ -86,6 +87,12 @@ namespace ProgFTV.MainForm
             if (ctx.IsNeedButtons())
                 creator.AddButtons(ctx, creator.RootGroup);
             ctx.AfterCreate();
+            // no animation here: the dialog is on the screen and has finished opening at once
+            ctx.AfterCreateLeftPanel();
+            ctx.AfterFinishAnimation();
+            // a dialog that does not place the focus itself gives it to its first entry
+            if (!ctx.IsCustomFocusElement())
+                d.Content.Descendants().OfType<Entry>().FirstOrDefault()?.Focus();
         }
 
         /// <summary>

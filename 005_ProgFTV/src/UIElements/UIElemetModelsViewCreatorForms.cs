@@ -59,13 +59,14 @@ namespace ProgFTV.UIElements
         }
 
         /// <summary>
-        /// OK, Cancel and the custom buttons of the page, those that it has a caption for.
+        /// OK, Cancel and the custom buttons of the page, those that it has a caption for (a page
+        /// without an OK caption has the default one, a dialog has none).
         /// </summary>
         public void AddButtons(LeftMenuPageModelContext context, IGroup group)
         {
             StackLayout row = Add(group, new StackLayout() { Orientation = StackOrientation.Horizontal });
             string ok = context.GetOKButtomCaptionOrNull();
-            if (ok != LeftMenuPageModelContext.NO_OK_BUTTON)
+            if (ok != LeftMenuPageModelContext.NO_OK_BUTTON && (ok != null || !(context is UIC.PopupDialogs.PopupUIElemetsBaseContext)))
                 AddButton(row, EMenuPanelDialogButton.OK, ok ?? CPC.Loc.GetString("Button_OK"));
             AddButton(row, EMenuPanelDialogButton.Cancel, context.GetCancelCaption());
             AddButton(row, EMenuPanelDialogButton.Custom, context.GetCustomButtomCaptionOrNull());
