@@ -120,6 +120,34 @@ namespace Backend.Tests
         }
 
         /// <summary>
+        /// The guide's search keeps the rows that hold its text until Back; the grid with video
+        /// shows each channel's events in the window of its zoom with the description of the
+        /// current one, and a tap on an event plays its channel.
+        /// </summary>
+        [Fact]
+        public void GuideSearchesAndItsGridShowsTheEventsOfItsZoom()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            DateTime now = DateTime.UtcNow;
+            StringBuilder g = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<tv><channel id=\"n2\"><display-name>News 2</display-name></channel>\n");
+            string[] titles = { "Current show", "Next show", "Late show" };
+            int[] hours = { -1, 1, 4, 6 };
+            for (int i = 0; i < 3; i++)
+                g.AppendFormat("<programme start=\"{0}\" stop=\"{1}\" channel=\"n2\"><title lang=\"en\">{2}</title><desc lang=\"en\">About the {2}</desc></programme>\n",
+                    Samples.XmltvTime(now.AddHours(hours[i])), Samples.XmltvTime(now.AddHours(hours[i + 1])), titles[i]);
+            string guide = Samples.Write(d, "guide.xml", g.Append("</tv>\n").ToString());
+            string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d) + " " + guide, "tap Guide", "tap ?", "type next", "key Back",
+                "tap ≡", "tap StyleOfChannelsWithLogoShort", "tap Epg_Grid+TV", "key Menu", "tap Zoom", "tap 50%", "tap Late show", "wait 300", "playing").Replace("\r", "");
+            string found = ExampleProcess.After(o, "> type next");
+            Assert.Matches("News 2 - .*Current show / .*Next show\n> key Back", found);
+            Assert.Contains("News 1 - - / -", ExampleProcess.After(found, "> key Back"));
+            string grid = ExampleProcess.After(o, "> tap Epg_Grid+TV");
+            Assert.Matches("News 2 \\{\\d+\\}.*Current show \\{\\d+\\}.*Next show\n  About the Current show\n", grid.Substring(0, grid.IndexOf("> key Menu")));
+            Assert.Matches("News 2 \\{\\d+\\}.*Current show \\{\\d+\\}.*Next show \\{\\d+\\}.*Late show\n", ExampleProcess.After(o, "> tap 50%"));
+            Assert.StartsWith("News 2 (", ExampleProcess.After(o, "> playing\n"));
+        }
+
+        /// <summary>
         /// The guide links page of the internet TV source takes a link and updates the guide
         /// from it; a link to no file updates nothing.
         /// </summary>
