@@ -167,17 +167,34 @@ namespace Backend.Tests
             Assert.Contains("log level 2", Run(d, "engine-settings"));
         }
 
+        /// <summary>
+        /// The relations page's commands show while it has rows: the automatic sets link the
+        /// channels to the guide's channels of their names (strict: the same words), Offset for
+        /// all gives all the chosen row's offset, Reset drops the links or the offsets.
+        /// </summary>
         [Fact]
         public void RelationsPageShowsTheGuideChannelsAndTheTimeOffsetsOfTheSource()
         {
             string d = ExampleProcess.NewDataFolder();
             string list = Path.Combine(d, "rel.m3u");
             File.WriteAllText(list, "#EXTM3U\n#EXTINF:-1 tvg-id=\"one.example\" tvg-name=\"One HD\",One\nhttp://127.0.0.1:9/1.ts\n"
-                + "#EXTINF:-1 tvg-shift=\"2\",Two\nhttp://127.0.0.1:9/2.ts\n");
-            string o = Run(d, "source " + list, "tap TV Sources", "tap 1", "tap Relations channels with guide channels", "tap Time offset table", "tap Relations table");
-            Assert.Contains("One - rel|one.example|One HD\n  Two - -", ExampleProcess.After(o, "> tap Relations channels"));
-            Assert.Contains("{2}>Relations table\n[video ChannelsRelations]\n  One - 00:00:00\n  Two - 02:00:00", ExampleProcess.After(o, "> tap Time offset table"));
-            Assert.Contains("{2}>Time offset table\n[video ChannelsRelations]\n  One - rel|one.example|One HD", ExampleProcess.After(o, "> tap Relations table"));
+                + "#EXTINF:-1 tvg-shift=\"2\",Two HD\nhttp://127.0.0.1:9/2.ts\n");
+            string guide = Path.Combine(d, "guide.xml");
+            File.WriteAllText(guide, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<tv><channel id=\"g1\"><display-name>one</display-name></channel>"
+                + "<channel id=\"g2\"><display-name>Two-HD</display-name></channel></tv>\n");
+            string o = Run(d, "source " + list + " " + guide, "tap TV Sources", "tap 1", "tap Relations channels with guide channels", "tap Strict auto set",
+                "tap Not strict auto set", "tap Relation reset", "tap Time offset table", "tap Two HD - ", "tap Offset for all", "tap Relation reset", "tap Relations table");
+            Assert.Contains("{1}Strict auto set\n  {2}Not strict auto set\n  {3}>Relation reset\n  {4}Time offset table\n[video ChannelsRelations]\n"
+                + "  {5}One - rel|one.example|One HD\n  {6}Two HD - -", ExampleProcess.After(o, "> tap Relations channels"));
+            Assert.Matches("One - .*\\|g1\\|one\n  \\{6\\}Two HD - -\n", ExampleProcess.After(o, "> tap Strict auto set"));
+            Assert.Matches("Two HD - .*\\|g2\\|Two-HD\n", ExampleProcess.After(o, "> tap Not strict auto set"));
+            Assert.Contains("One - -\n  {6}Two HD - -\n", ExampleProcess.After(o, "> tap Relation reset"));
+            Assert.Contains("{1}Offset for all\n  {2}Relation reset\n  {3}>Relations table\n[video ChannelsRelations]\n  {4}One - 00:00:00\n  {5}Two HD - 02:00:00",
+                ExampleProcess.After(o, "> tap Time offset table"));
+            string offsets = ExampleProcess.After(o, "> tap Offset for all");
+            Assert.Contains("One - 02:00:00\n  {5}Two HD - 02:00:00\n", offsets);
+            Assert.Contains("One - 00:00:00\n  {5}Two HD - 00:00:00\n", ExampleProcess.After(offsets, "> tap Relation reset"));
+            Assert.Contains("{4}>Time offset table\n[video ChannelsRelations]\n  {5}One - -", ExampleProcess.After(o, "> tap Relations table"));
         }
 
         [Fact]

@@ -26,6 +26,11 @@ namespace EPG
         /// Upper-case channel ID text → source, guide channel ID, guide channel name.
         /// </summary>
         private Dictionary<string, string[]> m_Relations = new Dictionary<string, string[]>();
+        /// <summary>
+        /// Source → its guide channels (name and ID) of its last import, which the relations
+        /// table links the channels to.
+        /// </summary>
+        private Dictionary<string, List<ImportEpgChannel>> m_GuideChannels = new Dictionary<string, List<ImportEpgChannel>>();
 
         public ChannelList ChannelList => m_ChannelList;
 
@@ -180,6 +185,7 @@ namespace EPG
             lock (this)
             {
                 relations = m_Relations;
+                m_GuideChannels[sourceID] = guide.ConvertAll(i => new ImportEpgChannel() { Caption = i.Caption, Xmltv_TvgID = i.Xmltv_TvgID });
             }
 
             foreach (Channel ch in channels)
@@ -206,6 +212,33 @@ namespace EPG
                     result.Add(new KeyValuePair<Channel, ImportEpgChannel>(ch, found));
             }
             return result;
+        }
+
+        /// <summary>
+        /// Links each channel to the guide channel of a source's last import that has its name
+        /// (strict: the same words, else the same letters and digits) by an automatic EPG alias;
+        /// a channel without one keeps its alias.
+        /// </summary>
+        public void AutoSetAliases(List<Channel> channels, bool strict)
+        {
+            Dictionary<string, List<ImportEpgChannel>> guides;
+            lock (this)
+            {
+                guides = new Dictionary<string, List<ImportEpgChannel>>(m_GuideChannels);
+            }
+            Func<string, string> name = strict ? (Func<string, string>)NormName : LooseName;
+            foreach (Channel ch in channels)
+            {
+                foreach (KeyValuePair<string, List<ImportEpgChannel>> g in guides)
+                {
+                    ImportEpgChannel found = g.Value.Find(i => name(i.Caption) == name(ch.m_Caption));
+                    if (found != null)
+                    {
+                        ch.SetEpgAlias(EChangesSourceType.Auto, new EpgAlias(new EpgAliasFileID(g.Key), found.Caption, found.Xmltv_TvgID));
+                        break;
+                    }
+                }
+            }
         }
     }
 }
