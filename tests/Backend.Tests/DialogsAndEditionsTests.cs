@@ -290,6 +290,32 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void EditionsListOnlyTheSourcesTheyKeep()
+        {
+            string welrilio = Edition("--package", "com.meldatra.progtva_welrilio", "sources");
+            Assert.Contains("{0}<<> TV Sources\n  {1}[ ] WelriLio English\n", welrilio);
+            Assert.Contains("{6}[ ] WelriLio Plus Full\n  {7}<Button_OK>", welrilio);
+            string obtanix = Edition("--long-name", "GarroDor ObtaNix", "sources");
+            Assert.Contains("[ ] ObtaNix", obtanix);
+            Assert.DoesNotContain("CydanorTV", obtanix);
+            Assert.DoesNotContain("LanviTix", obtanix);
+        }
+
+        /// <summary>
+        /// Each of WelriLio's presets is its own source: one set up is the one ticked and kept.
+        /// </summary>
+        [Fact]
+        public void WelriLioPresetIsItsOwnSource()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string[] package = { "--package", "com.meldatra.progtva_welrilio" };
+            ExampleProcess.RunWith(d, package, "sources", "tap WelriLio English", "ok", "ok");
+            string o = ExampleProcess.RunWith(d, package, "sources").Replace("\r", "");
+            Assert.Contains("{1}[x] WelriLio English\n  {2}[ ] WelriLio Latino", o);
+            Assert.Contains("TunerCount=1\n", File.ReadAllText(Path.Combine(d, "DiseqTree.ini")).Replace("\r", ""));
+        }
+
+        [Fact]
         public void ExpiredEditionAndEditionOnAnotherDeviceCloseAtTheStart()
         {
             Assert.Contains("[app] closed\nready", Edition("--app", "BraviTia Pro").Replace("\r", ""));

@@ -149,6 +149,7 @@ namespace UIC
             ip.BackApi = backApi;
             ip.SyncController = backApi;
             ip.DialogsApi = new CPC.PEWrapper.MyDialogsInterface();
+            ip.DeviceFilter = Manager.Current;
             ProvidersEngineInterface.Init(ip, null);
 
             ExchangeHub.TaskManagerStartParams tp = new ExchangeHub.TaskManagerStartParams();

@@ -86,10 +86,13 @@ namespace Providers.Devices
         public const int SUB_TEMPLATES = 22;
 
         /// <summary>
-        /// The base ID of the family of a network device; a template is a family of its own.
+        /// The base ID of the family of a network device; a template is a family of its own, and so
+        /// is each service of the URL-generated IPTV (its DllID chooses the service).
         /// </summary>
         public static DeviceID GetFamilyBaseID(DeviceID id)
         {
+            if (id.IsNetDevice && id.SubID == SUB_GEN_URL_IPTV)
+                return id;
             return id.IsNetDevice && id.SubID == SUB_TEMPLATES ? new DeviceID(id.All & 0xFFFFFF00) : id.GetNetBaseDeviceID();
         }
 

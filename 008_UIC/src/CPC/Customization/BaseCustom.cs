@@ -20,7 +20,7 @@ namespace CPC.Customization
     /// Holds the defaults each edition starts from. An edition overrides only the members it
     /// changes, and Manager.Current holds the one instance in use.
     /// </summary>
-    public class BaseCustom
+    public class BaseCustom : Providers.Devices.IDeviceFilder
     {
         /// <summary>
         /// Feature flags that IsHide checks. A flag for which IsHide returns true removes that
