@@ -285,6 +285,25 @@ namespace Backend.Tests
         }
 
         /// <summary>
+        /// Scheduler tasks imported on the Export and Import page are taken at once, and a task
+        /// added then is added to them.
+        /// </summary>
+        [Fact]
+        public void ImportedSchedulerTasksAreTakenAtOnce()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string backup = Path.Combine(d, "backup");
+            Directory.CreateDirectory(backup);
+            string day = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "sched-add " + day + "T10:00 60 News 1",
+                "sources-save " + backup, "sched-list", "tap Clear all tasks", "ok", "sched-list", "sources-load " + backup, "sched-list",
+                "sched-add " + day + "T12:00 30 News 2", "sched-list");
+            Assert.Contains("0 scheduler tasks", o);
+            Assert.Contains("1 scheduler tasks", ExampleProcess.After(o, "> sources-load"));
+            Assert.Contains("2 scheduler tasks\n  " + day + " 10:00:00 60 min News 1", ExampleProcess.After(o, "> sched-add " + day + "T12:00"));
+        }
+
+        /// <summary>
         /// Tasks added in the scheduler page's dialog are kept over a restart; the dialog tells
         /// when a new recording overlaps one planned (one that only touches it does not).
         /// </summary>

@@ -27,13 +27,19 @@ namespace CPC
 
         CPCScheduler()
         {
-            SchedulerProcessor.OnCleared += () =>
+            SchedulerProcessor.OnCleared += Reload;
+        }
+
+        /// <summary>
+        /// The tasks are read again from the scheduler's file (it was cleared, or an import
+        /// replaced it).
+        /// </summary>
+        public void Reload()
+        {
+            lock (_Sync)
             {
-                lock (_Sync)
-                {
-                    _List = null;
-                }
-            };
+                _List = null;
+            }
         }
 
         /// <summary>

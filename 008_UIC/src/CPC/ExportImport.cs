@@ -69,6 +69,7 @@ namespace CPC
                     if (ch.DirectoryExists())
                         CopyFiles(ch, GetChannelsFolder(dataFolder), "*", onlyIfNewer);
                 }
+                CPCScheduler._m.Reload();
             }
             catch (System.Exception e)
             {
