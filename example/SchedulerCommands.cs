@@ -24,7 +24,7 @@ namespace Example
             Add("sched-overlap", "START LENGTH CHANNEL: as sched-add (once an earlier tooltip went), then whether the screen tells that the recording overlaps another", a => NewTask(a, true));
             Add("sched-list", "the scheduler page and its tasks", a => SchedulerPage());
             Add("now", "CHANNEL: the guide page, and the now and next of the channel's row", NowNext);
-            Add("guide-link", "URL: the global guide links page of the internet TV source (TV sources): the link typed into the first field, Update, and OK once the page tells the update completed", GuideLink);
+            Add("guide-link", "URL: the global guide links page of the internet TV source (TV sources): the link typed into the first field, Update, and OK once the page tells the update completed or its error", GuideLink);
         }
 
         #region screen steps
@@ -189,14 +189,15 @@ namespace Example
             Tap(first);
             Type(url);
             PressButton("Custom");
-            // the page's status line tells when the update ended
+            // the page's status line tells when the update ended: Completed, or the error
             DateTime end = DateTime.UtcNow.AddSeconds(60);
             Func<bool> completed = () => _Host.Layout._LeftPanel.Descendants().OfType<Label>().Any(l => l.IsVisible && l.Text == "Completed");
-            while (!completed() && DateTime.UtcNow < end)
+            Func<bool> error = () => _Host.Layout._LeftPanel.Descendants().OfType<Label>().Any(l => l.IsVisible && l.TextColor == Color.Red && !string.IsNullOrEmpty(l.Text));
+            while (!completed() && !error() && DateTime.UtcNow < end)
                 _Host.Ui.Pump(50);
             _Host.Ui.PumpFor(200);
             _Host.Screen.Print();
-            Say(completed() ? "the update completed" : "the update did not complete");
+            Say(completed() ? "the update completed" : error() ? "the update ended with an error" : "the update did not complete");
             PressButton("OK");
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -141,6 +142,20 @@ namespace Backend.Tests
             string second = ExampleProcess.After(ExampleProcess.After(o, "> now News 2"), "> now News 2");
             Assert.Matches("now: \\d\\d:\\d\\d-\\d\\d:\\d\\d Current show", second);
             Assert.Matches("next: \\d\\d:\\d\\d-\\d\\d:\\d\\d Next show", second);
+        }
+
+        /// <summary>
+        /// A link that answers 404: the page keeps the error it shows.
+        /// </summary>
+        [Fact]
+        public void GuideLinkErrorStaysOnItsPage()
+        {
+            using (LocalSite site = new LocalSite(new Dictionary<string, byte[]>()))
+            {
+                string o = ExampleProcess.After(Run(new string[0], "guide-link " + site.Root + "/guide.xml"), "> guide-link");
+                Assert.Contains("\n  !" + site.Root + "/guide.xml - The remote server returned an error: (404)", o);
+                Assert.Contains("the update ended with an error", o);
+            }
         }
     }
 }

@@ -14,7 +14,8 @@ namespace ExchangeHub
         public delegate void ErrorEventHandler(string text);
 
         /// <summary>
-        /// Raised when the queue ran empty or was cancelled.
+        /// Raised when the queue ran empty without an error line (OnErrorEvent told it) or was
+        /// cancelled.
         /// </summary>
         public event FinishEventHandler OnFinishEvent = null;
         /// <summary>
@@ -28,6 +29,7 @@ namespace ExchangeHub
 
         private List<TaskReport> m_Reports = new List<TaskReport>();
         private bool m_bFilesUpdated = false;
+        private bool m_bError = false;
 
         public void OnStart()
         {
@@ -55,6 +57,7 @@ namespace ExchangeHub
             }
             if (bError)
             {
+                m_bError = true;
                 ErrorEventHandler ev = OnErrorEvent;
                 if (ev != null)
                     ev(r.GetText());
@@ -96,6 +99,7 @@ namespace ExchangeHub
         public void OnCancel()
         {
             m_bFilesUpdated = false;
+            m_bError = false;
             FinishEventHandler ev = OnFinishEvent;
             if (ev != null)
                 ev();
@@ -114,8 +118,9 @@ namespace ExchangeHub
                     files();
             }
             FinishEventHandler ev = OnFinishEvent;
-            if (ev != null)
+            if (ev != null && !m_bError)
                 ev();
+            m_bError = false;
         }
     }
 }
