@@ -191,7 +191,7 @@ namespace Backend.Tests
             Assert.Contains("Request 3 steps", o);
             Assert.Contains("udp://@239.1.1.3:1234", o);
             Assert.Contains("Scanner_ReportHeader {1}239.1.1.2 {2}>Blind Two {3}<Button_OK>", o);
-            Assert.Contains("Blind Two udp://@239.1.1.2:1234", o);
+            Assert.Contains("list IPTV blind search\n  Blind Two udp://@239.1.1.2:1234", o.Replace("\r", ""));
             Assert.DoesNotContain("239.1.1.3:1234 udp", o);
         }
 

@@ -59,6 +59,13 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ASecondRegionReplacesOnlyTheChannelsOfItsTransponders()
+        {
+            string o = Run("scan dvb Germany Berlin", "scan dvb Austria", "list");
+            Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio\n  Drei\n", o.Replace("\r", ""));
+        }
+
+        [Fact]
         public void TransponderWithoutSignalFindsNoChannelsAndOnlyGoesBack()
         {
             string d = NewFolder(true);

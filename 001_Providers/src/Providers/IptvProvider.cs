@@ -4,7 +4,8 @@ namespace Providers
 {
     /// <summary>
     /// IPTV client provider: a playlist URL (or a scan for BlindSearchIPTVProvider) with a caption
-    /// the user may change; _DEFAULT_NAME is shown while no caption is set.
+    /// the user may change; _DEFAULT_NAME (when empty, the source's caption) is shown while no
+    /// caption is set.
     /// </summary>
     public class IptvProvider : CustomListProvider
     {
@@ -44,7 +45,7 @@ namespace Providers
 
         public override string GetCaption()
         {
-            return string.IsNullOrEmpty(m_Caption) ? _DEFAULT_NAME : m_Caption;
+            return !string.IsNullOrEmpty(m_Caption) ? m_Caption : string.IsNullOrEmpty(_DEFAULT_NAME) ? base.GetCaption() : _DEFAULT_NAME;
         }
 
         public override bool IsUserCaption()
