@@ -49,16 +49,18 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void ARegionScansOnlyTheTranspondersOfItsBlockAndReadsTheirSignal()
+        public void ARegionScansOnlyTheTranspondersOfItsBlockAndASecondReplacesOnlyTheChannelsOfItsOwn()
         {
-            string o = Run("scan dvb Germany Berlin", "list", "play One", "playing");
-            Assert.Contains("474 - 8000 L [80%] 80 Q [70%] 70", o);
-            Assert.Contains("482 - 8000 L [0%] 0", o);
-            Assert.DoesNotContain("506 - 8000", o);
-            Assert.Contains("Scanner_ReportHeader {1}474 8000 {2}One {3}>Two Radio {4}<Button_OK>", o);
-            Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio", o.Replace("\r", ""));
-            Assert.DoesNotContain("Drei", o);
-            Assert.Contains("One (), video PID 272", o);
+            string o = Run("scan dvb Germany Berlin", "list", "play One", "playing", "scan dvb Austria", "list");
+            string first = o.Substring(0, o.IndexOf("> scan dvb Austria"));
+            Assert.Contains("474 - 8000 L [80%] 80 Q [70%] 70", first);
+            Assert.Contains("482 - 8000 L [0%] 0", first);
+            Assert.DoesNotContain("506 - 8000", first);
+            Assert.Contains("Scanner_ReportHeader {1}474 8000 {2}One {3}>Two Radio {4}<Button_OK>", first);
+            Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio\n", first.Replace("\r", ""));
+            Assert.DoesNotContain("Drei", first);
+            Assert.Contains("One (), video PID 272", first);
+            Assert.Contains("list Stand-in DVB-T tuner\n  One\n  Two Radio\n  Drei\n", o.Replace("\r", ""));
         }
 
         [Fact]
@@ -111,7 +113,7 @@ namespace Backend.Tests
             Assert.Contains("Request 3 steps", o);
             Assert.Contains("udp://@239.1.1.3:1234", o);
             Assert.Contains("Scanner_ReportHeader {1}239.1.1.2 {2}>Blind Two {3}<Button_OK>", o);
-            Assert.Contains("Blind Two udp://@239.1.1.2:1234", o);
+            Assert.Contains("list IPTV blind search\n  Blind Two udp://@239.1.1.2:1234", o.Replace("\r", ""));
             Assert.DoesNotContain("239.1.1.3:1234 udp", o);
         }
 
