@@ -4,7 +4,8 @@
 // get_profile (a registered mac) make the token good for the other calls, which send it as
 // "Authorization: Bearer <token>" (401 otherwise); logout.
 // type=itv: get_genres, get_all_channels, get_ordered_list, create_link, get_short_epg,
-// get_epg_info; type=epg: get_simple_data_table; type=vod and type=series: get_categories,
+// get_epg_info (an archive plays the created link with utc=<start>&lutc=<now> added, which the
+// stream answers); type=epg: get_simple_data_table; type=vod and type=series: get_categories,
 // get_genres_by_category_alias, get_ordered_list (films; movie_id gives seasons or files,
 // season_id episodes, episode_id files), create_link.
 

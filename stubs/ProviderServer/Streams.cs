@@ -15,7 +15,7 @@ namespace ProviderServer
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
         /// <summary>
-        /// /stream/{service}/{item}.{ts|m3u8|mp4}?t=token[&amp;start=unix];
+        /// /stream/{service}/{item}.{ts|m3u8|mp4}?t=token[&amp;start=unix][&amp;utc=unix&amp;lutc=unix];
         /// ShuraTV: /stream/shura/{uid}/{srv}/{item}.{ts|m3u8}[?archive=unix]
         /// </summary>
         public static bool HandleStream(Ctx c)

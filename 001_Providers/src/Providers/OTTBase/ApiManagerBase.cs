@@ -527,7 +527,7 @@ namespace Providers.OTTBase
 
         public virtual bool ProviderExtApi_IsNeedParentPassword()
         {
-            return false;
+            return true;
         }
 
         /// <summary>

@@ -82,6 +82,10 @@ namespace Providers.OTTBase
                     break;
             }
             ApiManagerBase.m_Log.WriteLine("No stream URL: " + err);
+            // the service's answer (e.g. a wrong protect code) is shown to the user, on the UI thread
+            BaseTypes.ISyncController sync = ExchangeHub.TaskManager._m == null ? null : ExchangeHub.TaskManager._m.m_SyncControl;
+            if (!string.IsNullOrEmpty(err) && sync != null && PEMain.st.BackApi != null)
+                sync.SyncController_Invoke(() => PEMain.st.BackApi.ShowErrorMessageBox(err));
             Report(null);
             return false;
         }

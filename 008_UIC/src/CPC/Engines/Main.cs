@@ -313,8 +313,9 @@ namespace CPC.Engines
             }
             bool ok;
             // a provider whose stream address is asked from its service hands it to the engine
-            // when it comes (ProgDvbEngine.IGetUrlBaseCommandResult_OnFinish)
-            if (prov.UpdateDynamicUrlBeforeOpenChannel(new Providers.OTTBase.GetUrlBaseParams(chEngine, p.utcTime, (int)p.ForcePlaybackWay), Engine as Providers.OTTBase.IGetUrlBaseCommandResult, false))
+            // when it comes (ProgDvbEngine.IGetUrlBaseCommandResult_OnFinish); it asks with the
+            // channel's own address and makes the archive address itself
+            if (prov.UpdateDynamicUrlBeforeOpenChannel(new Providers.OTTBase.GetUrlBaseParams(ch, p.utcTime, (int)p.ForcePlaybackWay), Engine as Providers.OTTBase.IGetUrlBaseCommandResult, false))
                 ok = true;
             else
             {

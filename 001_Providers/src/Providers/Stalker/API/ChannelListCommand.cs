@@ -66,7 +66,10 @@ namespace Providers.Stalker.API
 					ch.IsProtected = DataItems.Get(it, "censored") == "1";
 					int h = MyStrings.SafeToInt(DataItems.Get(it, "tv_archive_duration"));
 					if (h > 0)
+					{
 						ch.ArchiveRecordTime = TimeSpan.FromHours(h);
+						ch.CatchupType = ECatchupType.TypeUtcArchive;
+					}
 					res.Add(ch);
 				}
 			}
