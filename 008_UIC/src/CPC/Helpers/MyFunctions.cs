@@ -32,7 +32,7 @@ namespace CPC.Helpers
             ExchangeHub.UpdateProviderRequestParams p = new ExchangeHub.UpdateProviderRequestParams(ExchangeHub.Task.EForceMode.Force);
             p.bNeedChannelList = true;
             p.bNeedEpg = true;
-            p.IntervalMode = ExchangeHub.UpdateProviderRequestParams.EIntervalMode.ByForceMode;
+            p.IntervalMode = ExchangeHub.UpdateProviderRequestParams.EIntervalMode.FromSettings;
             ExchangeHub.TaskManager._m.GetAllTasks(p);
             if (p.Result.Count > 0)
                 ExchangeHub.TaskManager._m.AddTasks(p.Result);
