@@ -74,7 +74,10 @@ namespace Providers.TvSourcesTemplates
             {
                 TvSourcesTemplate t = ReadTemplate(f);
                 if (t == null)
+                {
+                    EnableOttFamily(f);
                     continue;
+                }
                 if (t.Number > 0 && t.Number <= 0xFF && FindByNumber(list, t.Number) == null)
                 {
                     SetNumber(t, t.Number);
@@ -89,6 +92,27 @@ namespace Providers.TvSourcesTemplates
                 list.Add(t);
             }
             return list;
+        }
+
+        /// <summary>
+        /// The line an edition installs, "API=ott:NAME||ProviderName=TEXT": it switches on the OTT
+        /// family whose DllName is NAME.
+        /// </summary>
+        private static void EnableOttFamily(PclFile file)
+        {
+            foreach (string line in file.ReadAllLines())
+            {
+                foreach (string part in line.Split(new string[] { "||" }, StringSplitOptions.None))
+                {
+                    if (!part.StartsWith("API=ott:", StringComparison.OrdinalIgnoreCase))
+                        continue;
+                    foreach (NetProviders.MetaProvider mp in NetProviders.GetAllMetaProviders())
+                    {
+                        if (string.Equals(mp.m_DllName, part.Substring(8).Trim(), StringComparison.OrdinalIgnoreCase))
+                            EnabledNetDevicesList.SetEnabled(mp.m_BaseDeviceID.m_ID, true);
+                    }
+                }
+            }
         }
 
         private static PclFolder TemplatesFolder(PclFolder root)
