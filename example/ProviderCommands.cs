@@ -259,13 +259,13 @@ namespace Example
 
         /// <summary>
         /// Lets the program run until the engine plays a channel of that name other than the one
-        /// before (10 s at most); the channel the engine plays, or null.
+        /// before, with its address (10 s at most); the channel the engine plays, or null.
         /// </summary>
         Channel EngineGets(string name, Channel before)
         {
             DateTime end = DateTime.UtcNow.AddSeconds(10);
             Channel ch = EngineChannel();
-            while ((ch == null || ch == before || ch.m_Caption != name) && DateTime.UtcNow < end)
+            while ((ch == null || ch == before || ch.m_Caption != name || !Channel.IsReadableUrl(ch.m_Url)) && DateTime.UtcNow < end)
             {
                 _Host.Ui.Pump(50);
                 ch = EngineChannel();

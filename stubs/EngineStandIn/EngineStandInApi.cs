@@ -44,6 +44,8 @@ namespace EngineStandIn
         /// </summary>
         public string UiPlayerUrl;
 
+        string _UrlAskedFor;
+
         // state set by the calls
         public string LogPath;
         public int LogLevel;
@@ -413,6 +415,13 @@ namespace EngineStandIn
             UIC.Engines.ProgEngine.UIPlayerForProgEngine.Manager m = _PlayerManager;
             string url = ch.m_Url;
             int op = IDOfSetChannelOperation;
+            // a channel handed without its address (a service's, before its login): the engine
+            // asks the program for it once (UpdateDynamicUrl); the address comes as a new setting
+            // of the channel
+            string asked = _UrlAskedFor;
+            _UrlAskedFor = Channel.IsReadableUrl(url) || string.IsNullOrEmpty(url) ? null : ch.m_Caption;
+            if (_UrlAskedFor != null && _UrlAskedFor != asked)
+                _Events.Post(() => _BackApi.DoUpdateDynamicUrl(StandInChannelText.Write(ch)));
             if (notSupported >= 0)
                 _Events.Post(() => _BackApi.DoNotSupportedChannel(url, "AC3", notSupported, false));
             if (toUiPlayer && m != null)

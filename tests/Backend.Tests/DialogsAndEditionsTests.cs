@@ -296,7 +296,7 @@ namespace Backend.Tests
             Assert.Contains("{0}<<> TV Sources\n  {1}[ ] WelriLio English\n", welrilio);
             Assert.Contains("{6}[ ] WelriLio Plus Full\n  {7}<Button_OK>", welrilio);
             string obtanix = Edition("--long-name", "GarroDor ObtaNix", "sources");
-            Assert.Contains("[ ] ObtaNix", obtanix);
+            Assert.Contains("[x] ObtaNix", obtanix);
             Assert.DoesNotContain("CydanorTV", obtanix);
             Assert.DoesNotContain("LanviTix", obtanix);
         }
