@@ -299,6 +299,7 @@ namespace Backend.Tests
             Assert.Contains("[x] ObtaNix", obtanix);
             Assert.DoesNotContain("CydanorTV", obtanix);
             Assert.DoesNotContain("LanviTix", obtanix);
+            Assert.DoesNotContain("SovokTV", obtanix);
         }
 
         /// <summary>

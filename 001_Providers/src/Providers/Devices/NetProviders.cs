@@ -146,6 +146,9 @@ namespace Providers.Devices
                 case SUB_PELRO_FEN:
                 case SUB_XTREAM_CODES:
                 case SUB_EDEM_TV:
+                case SUB_SOVOK_TV:
+                case SUB_FILE_TELEPORT:
+                case SUB_STALKER:
                     return true;
                 default:
                     return false;
