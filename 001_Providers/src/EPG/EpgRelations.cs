@@ -229,9 +229,10 @@ namespace EPG
             Func<string, string> name = strict ? (Func<string, string>)NormName : LooseName;
             foreach (Channel ch in channels)
             {
+                string own = name(ch.m_Caption);
                 foreach (KeyValuePair<string, List<ImportEpgChannel>> g in guides)
                 {
-                    ImportEpgChannel found = g.Value.Find(i => name(i.Caption) == name(ch.m_Caption));
+                    ImportEpgChannel found = g.Value.Find(i => name(i.Caption) == own);
                     if (found != null)
                     {
                         ch.SetEpgAlias(EChangesSourceType.Auto, new EpgAlias(new EpgAliasFileID(g.Key), found.Caption, found.Xmltv_TvgID));

@@ -95,8 +95,8 @@ namespace Providers.TvSourcesTemplates
         }
 
         /// <summary>
-        /// The line an edition installs, "API=ott:NAME||ProviderName=TEXT": it switches on the OTT
-        /// family whose DllName is NAME.
+        /// The line an edition installs, "API=ott:NAME||ProviderName=TEXT": the OTT family whose
+        /// DllName is NAME is on by default (the user's own choice, once saved, stays).
         /// </summary>
         private static void EnableOttFamily(PclFile file)
         {
@@ -109,7 +109,7 @@ namespace Providers.TvSourcesTemplates
                     foreach (NetProviders.MetaProvider mp in NetProviders.GetAllMetaProviders())
                     {
                         if (string.Equals(mp.m_DllName, part.Substring(8).Trim(), StringComparison.OrdinalIgnoreCase))
-                            EnabledNetDevicesList.SetEnabled(mp.m_BaseDeviceID.m_ID, true);
+                            mp.m_bDefaultEnabled = true;
                     }
                 }
             }

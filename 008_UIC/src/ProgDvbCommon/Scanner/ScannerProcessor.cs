@@ -224,9 +224,12 @@ namespace ProgDvbCommon.Scanner
             // list's or the blind search's, stands for all of them).
             ChList.Storage.DevChannelsGroup g = replace ? ChList.ChannelList._m.GetDevGroup(prov.GetDeviceID().All) : null;
             if (g != null)
+            {
+                List<TransponderInfo> reached = _Transponders.GetRange(0, Math.Min(_CurrentIndex + 1, _Transponders.Count));
                 lock (g)
-                    list.InsertRange(0, g.Channels.FindAll(ch => !_Transponders.GetRange(0, Math.Min(_CurrentIndex + 1, _Transponders.Count))
-                        .Exists(tr => !string.IsNullOrEmpty(tr.m_Url) || tr.m_Frequency == ch.m_Frequency && tr.m_IsVertPol == ch.m_IsVertPol)));
+                    list.InsertRange(0, g.Channels.FindAll(ch => !reached.Exists(tr => !string.IsNullOrEmpty(tr.m_Url)
+                        || tr.m_Frequency == ch.m_Frequency && tr.m_IsVertPol == ch.m_IsVertPol)));
+            }
             ChList.ImportChannelsParams p = new ChList.ImportChannelsParams(list, prov,
                 replace ? ChList.EUpdateChannelsMode.UpdateWithoutDialog : ChList.EUpdateChannelsMode.Add);
             // A chosen tree takes the channels of the scanned source from now on.
