@@ -424,7 +424,7 @@ namespace ChList
 			TreeParams m_Param = null;
 			List<ETunerTypes> tuner_types_list = new List<ETunerTypes>();
 
-			if (!ChannelsReader.LoadTree(GetCurrentPath().OpenFileInfo(shortname), out m_Param, chTree))
+			if (!ChannelsReader.LoadTree(folder.OpenFileInfo(shortname), out m_Param, chTree))
 				return false;
 
 			m_Parameters = m_Param;
@@ -616,12 +616,12 @@ namespace ChList
 					return (string)obj;
 				case EGroupType.Provider:
 					if (n.Type == EType.Channel)
-						return n.Channel.m_ProviderName;
+						return GetNormalProviderName(n.Channel.m_ProviderName, null) == null ? (string)obj : n.Channel.m_ProviderName;
 					else
 						return (string)obj;
 				case EGroupType.Net:
 					if (n.Type == EType.Channel)
-						return n.Channel.m_NetworkName;
+						return GetNormalProviderName(n.Channel.m_NetworkName, null) == null ? (string)obj : n.Channel.m_NetworkName;
 					else
 						return (string)obj;
 				default:
