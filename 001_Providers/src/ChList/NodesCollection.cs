@@ -109,9 +109,9 @@ namespace ChList
         }
 
         /// <summary>
-        /// New IDs are appended and the list is re-sorted once at the end. Sorting only after the
-        /// loop means that searches for later IDs in the same call still find the sorted old part.
-        /// A duplicate ID within one call can be added twice.
+        /// New IDs are inserted at their sorted position, so searches for later IDs in the same
+        /// call still see an ordered list.
+        /// A duplicate ID within one call is added only once.
         /// </summary>
         public void Delete(List<ChannelID> id_list)
         {
@@ -121,7 +121,7 @@ namespace ChList
                 int i = m_DeletedChannels.BinarySearch(id, this);
                 if (i < 0)
                 {
-                    m_DeletedChannels.Add(id);
+                    m_DeletedChannels.Insert(~i, id);
                     any = true;
                 }
             }
