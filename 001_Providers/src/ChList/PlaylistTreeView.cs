@@ -255,7 +255,7 @@ namespace ChList
             int pos = Nodes.Count;
             if (node != null)
             {
-                pos = node.Index;
+                pos = node.IsTopLevel ? node.Index : node.Parent.Index;
                 if (after)
                     pos++;
             }
