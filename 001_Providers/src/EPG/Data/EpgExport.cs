@@ -83,9 +83,9 @@ namespace EPG.Data
         public static void ExportXmlTV(string fileName, EpgDataStorage magazine, List<EpgChannel> channel_list)
         {
             StringBuilder sb = new StringBuilder();
-            ExportXmlTV(sb, magazine, channel_list);
             try
             {
+                ExportXmlTV(sb, magazine, channel_list);
                 File.WriteAllText(fileName, sb.ToString(), Encoding.UTF8);
             }
             catch (Exception)
@@ -168,6 +168,7 @@ namespace EPG.Data
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
