@@ -415,8 +415,8 @@ namespace EPG.Data
 
             try
             {
-                 using (System.IO.FileStream fsPdt = new System.IO.FileStream(PdtFileName, System.IO.FileMode.Open))
-                 using (System.IO.FileStream fsNdx = new System.IO.FileStream(NdxFileName, System.IO.FileMode.Open))
+                 using (System.IO.FileStream fsPdt = new System.IO.FileStream(PdtFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                 using (System.IO.FileStream fsNdx = new System.IO.FileStream(NdxFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                         enc = JtvImport.DetectEncodingByLargesString(fsPdt, fsNdx, defEncoding);
             }
             catch (Exception e)
@@ -530,8 +530,8 @@ namespace EPG.Data
 
             try
             {
-                 using (System.IO.FileStream fsPdt = new System.IO.FileStream(PdtFileName, System.IO.FileMode.Open))
-                 using (System.IO.FileStream fsNdx = new System.IO.FileStream(NdxFileName, System.IO.FileMode.Open))
+                 using (System.IO.FileStream fsPdt = new System.IO.FileStream(PdtFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                 using (System.IO.FileStream fsNdx = new System.IO.FileStream(NdxFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                  {
                      result = RawReadJTVList(fsPdt, fsNdx, enc, NdxFileName);
                  }
