@@ -282,7 +282,11 @@ namespace ExchangeHub
 				// The copy is counted instead of m_Tasks directly; the task being run is counted
 				// through m_TempTask, and service tasks are never counted.
 				List<Task> ts = new List<Task>();
-				ts.AddRange(m_Tasks);
+				if (WaitHandle.WaitAny(m_LockWaitHandles, TimeSpan.FromSeconds(5), false) == 1)
+				{
+					ts.AddRange(m_Tasks);
+					m_evLock.Set();
+				}
 				int nCount = 0;
 				foreach (Task t in ts)
 				{
@@ -799,14 +803,14 @@ namespace ExchangeHub
 					// LastDownloadError before this wait returns.
 					m_WebClient.DownloadFileAsync(new Uri(url), fn, task, task.m_MyWebClientExtParams);
 					WaitHandle[] waitHandle = new WaitHandle[] { m_evTermitate, m_evDownloaded, m_evCancelCurrentTask };
-					// On cancel, the client is told to stop, and the code waits for its completion
-					// callback so the next download does not overlap this one.
-					if (WaitHandle.WaitAny(waitHandle) == 2)
+					// On cancel or terminate, the client is told to stop, and the code waits for its
+					// completion callback so the next download does not overlap this one.
+					if (WaitHandle.WaitAny(waitHandle) != 1)
 					{
 						try
 						{
 							m_WebClient.CancelAsync();
-							WaitHandle[] waitHandleC = new WaitHandle[] { m_evTermitate, m_evDownloaded };
+							WaitHandle[] waitHandleC = new WaitHandle[] { m_evDownloaded };
 							WaitHandle.WaitAny(waitHandleC);
 
 						}
@@ -879,15 +883,15 @@ namespace ExchangeHub
 		}
 		/// <summary>
 		/// Saves a provider's guide only when no other queued guide task for the same provider is
-		/// still pending; if the lock cannot be taken, it saves anyway.
+		/// still pending; if the lock cannot be taken, it does not save.
 		/// </summary>
 		void SaveGuideIfNeedForTask(Task t)
 		{
 			Providers.Provider p = t.IsGuide() ? t.GetProviderForGuide() : null;
 			if (p == null) return;
 			bool bNeedSave = true;
-			// Callers may already hold m_evLock (OfferEpgDataToOtherTasks does); this wait then
-			// runs out after five seconds and the save goes ahead.
+			// Callers must not hold m_evLock; otherwise this wait runs out after five seconds
+			// and the save is skipped.
 			if (WaitHandle.WaitAny(m_LockWaitHandles, TimeSpan.FromSeconds(5), false) == 1)   
 			{
 				bNeedSave = false;
@@ -911,6 +915,7 @@ namespace ExchangeHub
 
 		public void OfferEpgDataToOtherTasks(string url, List<EPG.Data.ImportEpgChannel> epgList)
 		{
+			List<Task> toSave = new List<Task>();
 			
 			if (WaitHandle.WaitAny(m_LockWaitHandles, TimeSpan.FromSeconds(5), false) == 1)
 			{
@@ -923,7 +928,7 @@ namespace ExchangeHub
 						{
 							if (task.OfferDataFromOtherTask(url, epgList))
 							{
-								SaveGuideIfNeedForTask(task);
+								toSave.Add(task);
 								// The index is stepped back so the element that moves into
 								// position i is not skipped.
 								m_Tasks.RemoveAt(i--);
@@ -934,6 +939,12 @@ namespace ExchangeHub
 				catch { }
 				m_evLock.Set();
 			}
+			try
+			{
+				foreach (Task t in toSave)
+					SaveGuideIfNeedForTask(t);
+			}
+			catch { }
 		}
 		void AfterFinishTask(Task.EResult result, Task t)   
 		{
@@ -952,8 +963,8 @@ namespace ExchangeHub
 			{
 				if (Tools.MyUrl.IsLocalFile(url))
 				{
-					// Local files return local time, not UTC like the remote branch.
-					return System.IO.File.GetLastWriteTime(url);
+					// Local files return UTC, like the remote branch.
+					return System.IO.File.GetLastWriteTimeUtc(url);
 				}
 				else
 				{
