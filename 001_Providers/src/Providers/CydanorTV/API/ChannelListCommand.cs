@@ -220,14 +220,14 @@ namespace Providers.CydanorTV.API
                                             {
                                                 string val = xmlreader.ReadString();
                                                 // The epg times are read as unsigned 32-bit numbers
-                                                // and passed to DateTime.FromBinary.
-                                                curChannel.EpgStart = DateTime.FromBinary(MyStrings.SafeToUInt32(val));
+                                                // of seconds since 1970-01-01 UTC.
+                                                curChannel.EpgStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(MyStrings.SafeToUInt32(val)).ToLocalTime();
                                             }
                                             break;
                                         case "epg_stop":
                                             {
                                                 string val = xmlreader.ReadString();
-                                                curChannel.EpgStop = DateTime.FromBinary(MyStrings.SafeToUInt32(val));
+                                                curChannel.EpgStop = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(MyStrings.SafeToUInt32(val)).ToLocalTime();
                                             }
                                             break;
                                         case "error":
