@@ -216,6 +216,10 @@ namespace Providers.CydanorTV.API
 									case "images":
 										level = ELevel.Channel;
 										break;
+
+									case "genres":
+										level = ELevel.Channel;
+										break;
 								}
 								break;
 						}
