@@ -50,6 +50,7 @@ namespace Providers.Megogo.API
             MegogoChannel curCh = new MegogoChannel();
             // A new ELevel is Root, the first enum member, so parsing starts outside any channel.
             ELevel level = new ELevel();
+            int chDepth = -1;
             try
             {
                 using (System.IO.StringReader reader = new System.IO.StringReader(text))
@@ -69,6 +70,7 @@ namespace Providers.Megogo.API
                                                 // their attributes cannot overwrite the outer one.
                                                 if (level == ELevel.Root)
                                                 {
+                                                    chDepth = xmlreader.Depth;
                                                     // An object with no title leaves the level at Root,
                                                     // so its id, vod and other attributes are not read
                                                     // into the current channel.
@@ -147,19 +149,20 @@ namespace Providers.Megogo.API
                                 {
                                     switch (Tools.CfgString.ToLower(xmlreader.Name))
                                     {
-                                        // Every closing object, at any depth, adds the current
-                                        // channel and resets to Root, so a nested object would end
-                                        // the outer channel early and add a partly filled one.
+                                        // Only the closing tag of the object that started the
+                                        // current channel adds it and resets to Root; nested or
+                                        // untitled objects add nothing.
                                         case "object":
                                             {
+                                                if (level != ELevel.Root && xmlreader.Depth == chDepth)
                                                 {
                                                     // Each Megogo channel is given a fixed archive
                                                     // window of 14 days whatever the reply says.
                                                     curCh.ArchiveRecordTime = System.TimeSpan.FromDays(14);
                                                     res.Add(curCh);
+                                                    curCh = new MegogoChannel();
+                                                    level = ELevel.Root;
                                                 }
-                                                curCh = new MegogoChannel();
-                                                level = ELevel.Root;
                                             }
                                             break;
                                         case "qualities":
