@@ -288,6 +288,7 @@ namespace Providers.RodinaTV
 											switch(level)
 											{
 												case ELevel.Channels:
+												case ELevel.Categories:
 													level = ELevel.Root;
 													break;
 												case ELevel.ParametersBitrate:
