@@ -28,7 +28,7 @@ namespace Providers.Stalker.API
             {
                 // device_id is sent empty and device_id2 is left blank.
                 url = string.Format(@"{0}/server/load.php?type=stb&action=do_auth&login={1}&password={2}&device_id={3}&device_id2=&JsHttpRequest=1-xml",
-                    ApiManager.GetStalkerAPIUrl(), ApiManagerBase.GetLogin(), ApiManagerBase.GetPassword(), "");
+                    ApiManager.GetStalkerAPIUrl(), Uri.EscapeDataString(ApiManagerBase.GetLogin()), Uri.EscapeDataString(ApiManagerBase.GetPassword()), "");
             }
             else
             {
