@@ -153,8 +153,11 @@ namespace Providers.Tricolor
                 if (e.Error == null)
                 {
                     // Only the first line of the response is parsed.
-                    var sr = new StreamReader(e.Result);
-                    string json = sr.ReadLine();
+                    string json;
+                    using (var sr = new StreamReader(e.Result))
+                    {
+                        json = sr.ReadLine();
+                    }
                     TricolorTVProvider.g_Log.WriteLine("TricolorPutCommand readed :" + json);
                     string url = TricolorParsers.ParseJsonWithUrl(json);
                     TricolorTVProvider.g_Log.WriteLine("result link: " + (url == null ? "NULL" : url));
