@@ -148,12 +148,13 @@ namespace Providers
             // the current one.
             UpdateTreeObjects();
 
-            // The old file is deleted before writing, so keys from a larger earlier tree do not
-            // survive. If writing then fails, the catch only logs it and no file is left.
-            folder.DeleteFile(shortfname);
+            // The tree is written to a fresh temporary file, so keys from a larger earlier tree do
+            // not survive, and that file replaces the old one only once it has been saved.
+            string tmpfname = shortfname + ".tmp";
+            folder.DeleteFile(tmpfname);
             try
             {
-                ProvidersConfigFile ini = new ProvidersConfigFile(folder.OpenFileInfo(shortfname));
+                ProvidersConfigFile ini = new ProvidersConfigFile(folder.OpenFileInfo(tmpfname));
 
                 // записать в _folder параметры из состояния объектов
 
@@ -176,7 +177,8 @@ namespace Providers
 
                 }
 
-                ini.Save();
+                if (ini.Save())
+                    folder.OpenFileInfo(tmpfname).MoveTo(folder.OpenFileInfo(shortfname));
 
                 // Old local M3U copies are cleaned up only after the ini has been saved
                 // successfully.
