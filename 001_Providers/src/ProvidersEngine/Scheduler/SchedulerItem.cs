@@ -438,9 +438,8 @@ namespace ProvidersEngine.Scheduler
                 DateTime localEnd = end_window_time.ToLocalTime();
                 DateTime localStart = t.ToLocalTime();
 
-                // The weekday check is made on a UTC value, while the start is built on the local
-                // date; near local midnight these can refer to different days.
-                if (IsGoodDayLocal(utc_current_time))
+                // The weekday check is made on the local date, the same date the start is built on.
+                if (IsGoodDayLocal(localNow))
                 {
                     localStart = utc_current_time.ToLocalTime().Date + localStart.ToLocalTime().TimeOfDay;
                     utc_today_start_time = localStart.ToUniversalTime();
@@ -521,9 +520,9 @@ namespace ProvidersEngine.Scheduler
             DateTime localItemStart = this.m_UtcStartTime.ToLocalTime();
 
             DateTime day = localStartTime;
-            // The loop compares a local day against the UTC end, then steps one day at a time.
+            // The loop compares a local day against the local end, then steps one day at a time.
             // Each occurrence is clipped to the local window before it is converted back to UTC.
-            while (day < end_time)
+            while (day.Date < localEndTime)
             {
                 if (IsGoodDayLocal(day))
                 {
