@@ -100,8 +100,10 @@ namespace Tools
                 return null;
 
             int dspos = url.IndexOf("://");
-            int atpos = url.IndexOf("@");
-            if (atpos >= 0)
+            int start = (dspos >= 0) ? dspos + 3 : 0;
+            int endpos = url.IndexOfAny(new char[] { '/', '?', '#' }, start);
+            int atpos = url.IndexOf("@", start);
+            if (atpos >= 0 && (endpos < 0 || atpos < endpos))
             {
                 if (dspos >= 0)
                 {
