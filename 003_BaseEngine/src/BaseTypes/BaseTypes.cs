@@ -233,7 +233,7 @@ namespace BaseTypes.ChannelsTreeFormat
 
         /// <summary>
         /// Copy constructor; m_ShortProviderIDs shares the same array, and the bitrate limits are
-        /// not copied and stay zero.
+        /// copied as they are.
         /// </summary>
         public TreeParams(TreeParams tree)
         {
@@ -249,6 +249,8 @@ namespace BaseTypes.ChannelsTreeFormat
             m_bOther = tree.m_bOther;
             m_bCompactStyle = tree.m_bCompactStyle;
             m_ShortProviderIDs = tree.m_ShortProviderIDs;
+            m_MaxBitrate = tree.m_MaxBitrate;
+            m_MinBitrate = tree.m_MinBitrate;
 
         }
 
