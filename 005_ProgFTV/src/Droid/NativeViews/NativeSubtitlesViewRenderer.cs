@@ -107,6 +107,11 @@ namespace ProgFTV.Droid.NativeViews
         /// </summary>
         public void MyInvalidate()
         {
+            if (!Control.Dispatcher.CheckAccess())
+            {
+                Control.Dispatcher.BeginInvoke(new Action(MyInvalidate));
+                return;
+            }
             double w = _View.Width;
             double h = _View.Height;
             lock (this)
@@ -156,7 +161,7 @@ namespace ProgFTV.Droid.NativeViews
                                 if (textWidth > w - border2 + 1)
                                 {
                                     scale = (float)(w * 0.9f / (textWidth + border2));
-                                    fontSizeOrg *= scale;
+                                    fontSize = fontSizeOrg * scale;
 
                                     t = new FormattedText("WWWWW", System.Globalization.CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight,
                                     new Typeface(ProgFTV.WPF.App.g_UiWindow.FontFamily.Source), fontSize, Brushes.White, CPC.UI.DisplayState.Density);
@@ -164,7 +169,7 @@ namespace ProgFTV.Droid.NativeViews
                                 }
                                 // The text block starts roughly three line-spacings above the
                                 // bottom border.
-                                double h1 = h - (fontSize * _Font.FontFamily.LineSpacing * scale*3 + _LeftBorder);
+                                double h1 = h - (fontSize * _Font.FontFamily.LineSpacing * 3 + _LeftBorder);
                                 // Centres the estimated line width horizontally.
                                 double w1 = (w - textWidth) / 2;
                                 if(_Lines.Count <= 2)
