@@ -110,9 +110,10 @@ namespace CPC.Actions
             if (c == null) return null;
             if (c.Type == Node.EType.Event)
             {
-                // Casts the event node to ChannelTree to search it. This depends on event nodes
-                // being that type.
-                ChannelTree tr = (ChannelTree)c;
+                // Searches the source tree of the channel list for the playing channel.
+                IUIChannelTree t = ChannelList._m.m_UiChannelTree;
+                ChannelTree tr = (t != null) ? t.GetSourceTree() : null;
+                if (tr == null) return null;
                 BaseTypes.Channel chan = Engines.Main.GetCurrentChannel();
                 return tr.FindChannel(chan);
             }
