@@ -26,7 +26,7 @@ namespace Example
             Add("air", "LINE: put a stream on the engine stand-in's air (dvb=KHZ|url=ADDRESS [sid=N] [audio=eng,ger:ac3] [sub=eng] [ttx] [radio] [dvr=S] [level=N quality=N] [desc=T] name=NAME)",
                 a => Say(_Host.Engine.Air.Add(a) ? "on the air" : "no dvb= or url="));
             Add("ts", "back|fwd|start|live: the key of a timeshift action, then OK on the OSD's timeshift bar", Timeshift);
-            Add("vol", "up|down|mute: the key of a volume action", a => PressAction(a == "up" ? "VolumeUp" : a == "down" ? "Down" : "Mute"));
+            Add("vol", "up|down|mute: the key of a volume action", a => PressAction(a == "up" ? "VolumeUp" : a == "down" ? "VolumeDown" : "Mute"));
             Add("eq", "[N]: the equalizer of the channel menu (menu key, Eq_Caption), then preset N on the OSD", Equalizer);
             Add("audio", "[N]: the audio streams menu (the key of ChangeAudio), then its row N", a => { PressAction("ChangeAudio"); TapMenuRow(a); });
             Add("subs", "[N]: the subtitles of the channel menu (menu key, Subtitles), then its row N (0: none)", a => { ChannelMenu("Subtitles"); TapMenuRow(a); });

@@ -40,7 +40,7 @@ namespace Backend.Tests
         public void ActionByCommandLineReachesTheEngine()
         {
             string d = ExampleProcess.NewDataFolder();
-            string o = ExampleProcess.Run(d, null, "cmd /Down", "engine");
+            string o = ExampleProcess.Run(d, null, "cmd /VolumeDown", "engine");
             Assert.Contains("command line done", o);
             Assert.Contains("engine started, volume 95", o);
             Assert.Contains("SetVolume 95", o);

@@ -33,7 +33,7 @@ namespace CPC.Actions
         }
 		public override string GetECommandString()
         {
-            return "Down";
+            return "VolumeDown";
         }
 
         public override void Execute(string prm)
