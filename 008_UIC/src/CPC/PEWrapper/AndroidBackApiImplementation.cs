@@ -241,8 +241,8 @@ default: return v.ToString();
 		}
 		/// <summary>
 		/// Blocks the calling thread until the UI thread has run the delegate. Called from the UI
-		/// thread itself, it waits on its own queued work. If the delegate throws, Set is never
-		/// reached and the wait does not end.
+		/// thread itself, it waits on its own queued work. If the delegate throws, the event is
+		/// still set and the wait ends.
 		/// </summary>
 		public void SyncController_Invoke(Delegate method, object[] args) {
 			if (method == null) {
@@ -251,8 +251,11 @@ default: return v.ToString();
 			}
 			System.Threading.ManualResetEvent Event = new System.Threading.ManualResetEvent(false);
 			CpcApi.Owner.Threads_UIRun(()=> {
-				method.DynamicInvoke(args);
-				Event.Set();
+				try {
+					method.DynamicInvoke(args);
+				} finally {
+					Event.Set();
+				}
 			});
 			// The event is manual-reset, so once set it stays signalled and this second wait
 			// returns at once.
