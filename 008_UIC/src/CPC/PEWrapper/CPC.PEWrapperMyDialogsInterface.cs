@@ -75,8 +75,8 @@ namespace CPC.PEWrapper {
 			CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode(CPC.UI.ELeftPanelMode.ProgMediaClientProperties, CPC.UI.EVideoPanelMode.NoneExt, new CPC.UI.MenuPanelInitParams(prov, resultAction));
 		}
 		public void CydanorOptionsTvDlg(ProvidersEngine.MyDialogOwner owner, OTTBaseProviderType prov, string err, ProvidersEngine.DialogResultAction resultAction) {
-			// prov.GetTvProvider() runs before the null check below, so a null prov throws here.
-			CPC.UI.MenuPanelInitParams pi = new CPC.UI.MenuPanelInitParams(prov.GetTvProvider(), resultAction);
+			// A null prov passes a null TV provider into the init params.
+			CPC.UI.MenuPanelInitParams pi = new CPC.UI.MenuPanelInitParams(prov != null ? prov.GetTvProvider() : null, resultAction);
 			pi.ErrorText = err;
 
 
