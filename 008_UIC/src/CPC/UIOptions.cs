@@ -668,8 +668,8 @@ namespace CPC
         }
 
         /// <summary>
-        /// The file is written only when the count or any element differs. The list reference is
-        /// kept as given, not copied.
+        /// The file is written when the count or any element differs, or when the stored list
+        /// itself is assigned back. The list reference is kept as given, not copied.
         /// </summary>
         public static List<short> UserPresetValues
         {
@@ -677,7 +677,7 @@ namespace CPC
             set
             {
                 // Throws if value is null.
-                bool bIdentical = (_UserPresetValues.Count == value.Count);
+                bool bIdentical = !ReferenceEquals(_UserPresetValues, value) && (_UserPresetValues.Count == value.Count);
                 for (int i = 0; bIdentical && i < value.Count; i++)
                 {
                     bIdentical = (_UserPresetValues[i] == value[i]);
@@ -690,9 +690,9 @@ namespace CPC
                         sb.Append(v);
                         sb.Append(';');
                     }
-                    // Drops the trailing ';'. With an empty list, Length is 0 and Remove(-1, 1)
-                    // throws, so nothing is stored.
-                    sb = sb.Remove(sb.Length - 1, 1);
+                    // Drops the trailing ';'. With an empty list, nothing is dropped and an empty
+                    // value is stored.
+                    if (sb.Length > 0) sb = sb.Remove(sb.Length - 1, 1);
                     _UserPresetValues = value;
                     _Ini.WriteString("Audio", "UserPresetValues", sb.ToString());
                 }
