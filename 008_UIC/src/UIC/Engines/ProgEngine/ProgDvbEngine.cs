@@ -319,6 +319,9 @@ namespace UIC.Engines.ProgEngine
                 SetChannelJniHelper(_LastSetlChannel, _LastSetChannelParams, _LastSetChannelMode, _LastForcePlaybackWayt);
             }
                 
+            // Removed first, so that a resume without a suspend before it adds no second handler.
+            StaticProgEngineEvents.UpdateRecordState_RemoveEvent(CPCScheduler._m.OnUpdateRecordStateProc);
+            StaticProgEngineEvents.UpdateRecordState_AddEvent(CPCScheduler._m.OnUpdateRecordStateProc);
             StartTimer();
         }
 
