@@ -430,7 +430,10 @@ namespace UIC.Engines.ProgEngine.UIPlayerForProgEngine
                         if (old != null)
                         {
                             old.MPStop();
-                            _MediaPlayerOwnerForEngine = null;
+                            if (_MediaPlayerOwnerForEngine != null)
+                            {
+                                _MediaPlayerOwnerForEngine._bPlayState = false;
+                            }
                         }
                     });
                 }
