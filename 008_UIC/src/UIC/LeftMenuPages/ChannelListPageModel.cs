@@ -322,6 +322,8 @@ namespace UIC.LeftMenuPages
                     _DelayedCommand = cmd;
                     return true;
                 }
+                if (_ChannelListModel == null)
+                    return false;
 
 				switch (cmd)
 				{
