@@ -119,6 +119,7 @@ namespace UIC.OptionsPages
 			if (state.m_Stack.Count <= 1)
 			{
 				_AfterThatLabel.SetVisible(false);
+				_AfterThatGroup.RemoveAll();
 				return;
 			}
 
