@@ -88,5 +88,10 @@ namespace UIC.PopupDialogs
 			return true;
 		}
 
+		public override void BeforeDestory()
+		{
+			ClearEvents();
+		}
+
 	}
 }
