@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Linq;
 
 using UIC.UIElemetModels;
 using UIC.LeftMenuPages;
@@ -65,8 +66,8 @@ namespace UIC.TVSources
 		{
 			SetParameters();
 			MenuPanelInitParams imps = new MenuPanelInitParams();
-			// Takes the first filtered provider; an empty list throws here.
-			if (_ProviderTypeForRelation != null) imps.Provider = _ProviderTypeForRelation.GetProviders(EGetProvidersType.FromUiFiltered)[0];
+			// Takes the first filtered provider; an empty list leaves no provider.
+			if (_ProviderTypeForRelation != null) imps.Provider = _ProviderTypeForRelation.GetProviders(EGetProvidersType.FromUiFiltered).FirstOrDefault();
 			UIC.UIManager.MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.ChannelsRelationsCommandMenu,
 					EVideoPanelMode.ChannelsRelations, imps);
 		}
