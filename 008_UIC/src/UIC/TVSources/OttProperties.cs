@@ -119,7 +119,7 @@ namespace UIC.TVSources
                 }
             }
             // EPG shift is offered only to providers that do not log in.
-            _ProviderEpgShift.SetVisible(!_ProviderType.GetProviderExtApi().ProviderExtApi_IsNeedLogin());
+            _ProviderEpgShift.SetVisible(_ProviderType.GetProviderExtApi() == null || !_ProviderType.GetProviderExtApi().ProviderExtApi_IsNeedLogin());
 
             if (_ProviderType.IsNeedUseHLS())
             {
@@ -263,7 +263,6 @@ namespace UIC.TVSources
             _StatusLine.SetNormalText(CPC.Loc.GetString("state_Connecting"));
             // These controls are hidden until the new settings arrive and OnReceiveSettings shows
             // them again. The divider stays when the HLS checkbox still sits under it.
-            if (_HostBaseUrl != null) _HostBaseUrl.SetVisible(false);
             _BitrateCombobox.SetVisible(false);
             _TimeZoneCombobox.SetVisible(false);
             _HttpCachingCombobox.SetVisible(false); // HTTP cache
