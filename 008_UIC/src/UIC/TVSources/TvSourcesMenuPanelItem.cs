@@ -155,7 +155,7 @@ namespace UIC.TVSources
                         {
                             // A row counts as checked when a tuner exists for it, even if the
                             // device is not enabled.
-                            return m_TunerOrNull != null || m_DeviceInfo.Enabled;
+                            return m_TunerOrNull != null || (m_DeviceInfo != null && m_DeviceInfo.Enabled);
                         }
                 }
                 return false;
@@ -252,6 +252,10 @@ namespace UIC.TVSources
                     break;
                 default:
                     return;
+            }
+            if (m_DeviceInfo is null)
+            {
+                return;
             }
             // Ticking a network provider opens the add-provider dialog, and the add action unticks
             // the row if that dialog fails.
