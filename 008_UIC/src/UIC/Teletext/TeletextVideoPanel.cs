@@ -84,6 +84,7 @@ namespace UIC.Teletext
                 if (_Timer != null)
                 {
                     NoPCL.API.Owner.Timer_Destroy(_Timer);
+                    _Timer = null;
                 }
             }
 
@@ -116,7 +117,7 @@ namespace UIC.Teletext
             if (_TeletextPageNumberDisabled)
             {
                 _TeletextPageNumberDisabled = false;
-                UicApi.Owner.Threads_UIRun(() => { _TeletextPageNumber.Enable(true); });
+                UicApi.Owner.Threads_UIRun(() => { if (_Timer != null) _TeletextPageNumber.Enable(true); });
             }
 
             DateTime now = DateTime.UtcNow;
@@ -137,7 +138,7 @@ namespace UIC.Teletext
                         // closing.
                         UicApi.Owner.Threads_UIRun(() =>
                         {
-                            if (_First)
+                            if (_First && _Timer != null)
                             {
                                 _First = false;
                                 _TeletextPageNumber.BackFocusable();
