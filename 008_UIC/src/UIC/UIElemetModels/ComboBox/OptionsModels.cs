@@ -24,6 +24,7 @@ namespace UIC.UIElemetModels.ComboBox
 		public Ac3PlaybackMode(UIC.LeftMenuPages.LeftMenuPageModelContext context) : base(context)
 		{
 			var modes = new List<CPC.Engines.EnginesSettings.EAc3PlaybackWay>();
+			modes.Add(CPC.Engines.EnginesSettings.EAc3PlaybackWay.AsUsual);
 
 			if (CPC.Customization.GlobalUI.IsExternalPossible)
 				modes.Add(CPC.Engines.EnginesSettings.EAc3PlaybackWay.ExternalPlayer);
@@ -41,8 +42,8 @@ namespace UIC.UIElemetModels.ComboBox
 				modes.Add(CPC.Engines.EnginesSettings.EAc3PlaybackWay.ForceMediaCodec);
 			}
 
-			// The field initializer is overwritten here. AsUsual is never offered, yet
-			// GetCurrentMode falls back to it when nothing matches.
+			// The field initializer is overwritten here. AsUsual is always offered, and
+			// GetCurrentMode also falls back to it when nothing matches.
 			_Modes = modes.ToArray();
 			CreateView(context, null);
 
@@ -145,9 +146,9 @@ namespace UIC.UIElemetModels.ComboBox
 				modes.Add(CPC.Engines.EnginesSettings.EVodPlaybackWay.ExternalPlayer);
 			if (UicApi.Owner.GetAdcEngines().IsMediaCodecsPossible())
 			{
-				// This list is empty, so MediaCodec is never added even when media codecs are
+				// MediaCodec is added only when media codecs are
 				// available.
-				var extra = new List<CPC.Engines.EnginesSettings.EVodPlaybackWay>();
+				var extra = new List<CPC.Engines.EnginesSettings.EVodPlaybackWay> { CPC.Engines.EnginesSettings.EVodPlaybackWay.MediaCodec };
 				modes.AddRange(extra);
 			}
 
@@ -725,8 +726,8 @@ namespace UIC.UIElemetModels.ComboBox
 		private BaseTypes.EDiseqTypes _Current;
 		public BaseTypes.EDiseqTypes Current { get { return _Current; } }
 		/// <summary>
-		/// Positioner can be read from an existing port, but it is not offered here.
-		/// GetLnbTypeFromUI maps its caption back to None.
+		/// Positioner can be read from an existing port and is offered here as well.
+		/// GetLnbTypeFromUI maps an unknown caption back to None.
 		/// </summary>
 		private BaseTypes.EDiseqTypes[] _Types = new BaseTypes.EDiseqTypes[]
 		{
@@ -736,6 +737,7 @@ namespace UIC.UIElemetModels.ComboBox
 			BaseTypes.EDiseqTypes.Switch_MultiSwitch ,
 			BaseTypes.EDiseqTypes.Switch_Bust,
 			BaseTypes.EDiseqTypes.Switch_22,
+			BaseTypes.EDiseqTypes.Positioner,
 		};
 		public EventHandler OnChangeEvent;
 
