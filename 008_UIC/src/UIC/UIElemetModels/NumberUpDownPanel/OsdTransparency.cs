@@ -39,10 +39,11 @@ namespace UIC.UIElemetModels.NumberUpDownPanel
 
         private void ConverAndSetValue(int v)
         {
-            // Compared in percent with the value loaded at start; _Current is not updated here, so
-            // each change keeps reapplying.
+            // Compared in percent with the last applied value; _Current is updated here, so
+            // only a real change is reapplied.
             if (_Current != v)
             {
+                _Current = v;
                 if (v == 100)
                     v = 255;
                 else
