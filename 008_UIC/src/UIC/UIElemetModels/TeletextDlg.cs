@@ -199,6 +199,7 @@ namespace UIC.PopupDialogs.Teletext
 
          // Starts on page 100, subpage 0.
          _RendererView.Render.SetPageNumber(100, 0);
+         _SubPages.SetPage(100, 0);
          _RendererView.Render.UpdateLastPage(1000);
          _RendererView.Invalidate();
 
@@ -322,7 +323,7 @@ namespace UIC.PopupDialogs.Teletext
                   {
                      // Focus moves to the page-number box only once, on the first status change
                      // after opening.
-                     if (_First)
+                     if (_First && _Timer != null)
                      {
                         _First = false;
                         _TeletextPageNumber.BackFocusable();
@@ -475,6 +476,7 @@ namespace UIC.PopupDialogs.Teletext
             if (_Timer != null)
             {
                NoPCL.API.Owner.Timer_Destroy(_Timer);
+               _Timer = null;
             }
          }
          if (_API != null) _API.EnableParser(false, 0);
@@ -593,20 +595,22 @@ namespace UIC.PopupDialogs.Teletext
       {
          if (v != m_CurrentPage)
          {
+            bool[] arr = (bool[])m_PressentArray.Clone();
             if (_API != null)
             {
-               if (!_API.GetPresentSubPageArray(v, m_PressentArray)) return;
+               if (!_API.GetPresentSubPageArray(v, arr)) return;
             }
             bool b = false;
-            for (int n = 0; n < m_PressentArray.Length; n++)
+            for (int n = 0; n < arr.Length; n++)
             {
-               if (m_PressentArray[n])
+               if (arr[n])
                {
                   b = true;
                   break;
                }
             }
             if (!b) return;
+            m_PressentArray = arr;
          }
 
          // Computed before the fields are overwritten, so it compares against the previous page
