@@ -302,5 +302,19 @@ namespace Backend.Tests
             Assert.Contains("News 3 http://127.0.0.1:9/ch3.ts", ExampleProcess.After(o, "> list"));
             Assert.Contains("News 3 http://127.0.0.1:9/ch3.ts", Run(d, "list"));
         }
+
+        /// <summary>
+        /// A channel deleted again among others in one call is restored by one undelete.
+        /// </summary>
+        [Fact]
+        public void ChannelDeletedAgainAmongOthersIsRestoredByOneUndelete()
+        {
+            ChList.CDeletedChannels deleted = new ChList.CDeletedChannels();
+            BaseTypes.Channel ch = new BaseTypes.Channel { m_ID = new BaseTypes.ChannelID { m_SID = 5 } };
+            deleted.Delete(new System.Collections.Generic.List<BaseTypes.ChannelID> { ch.m_ID });
+            deleted.Delete(new System.Collections.Generic.List<BaseTypes.ChannelID> { new BaseTypes.ChannelID { m_SID = 1 }, new BaseTypes.ChannelID { m_SID = 2 }, ch.m_ID });
+            deleted.UndeleteChannel(ch);
+            Assert.False(deleted.IsDeleted(ch.m_ID));
+        }
     }
 }
