@@ -25,7 +25,7 @@ namespace Providers.RodinaTV
 			string rnd = ((RodinaTVApiManager)ApiManagerBase).m_lastRandomString;
 
 			s = CalculateMD5Hash(rnd + CalculateMD5Hash(s));
-			string url = string.Format("{0}/auth.xml?sid={1}&login={2}&passwd={3}", ApiManagerBase.GetProviderType().ApiServerUrl, ((RodinaTVApiManager)ApiManagerBase).m_lastSID, ApiManagerBase.GetLogin(), s);
+			string url = string.Format("{0}/auth.xml?sid={1}&login={2}&passwd={3}", ApiManagerBase.GetProviderType().ApiServerUrl, ((RodinaTVApiManager)ApiManagerBase).m_lastSID, Uri.EscapeDataString(ApiManagerBase.GetLogin()), s);
 			return url;
 		}
 		public override void OnError(string err, ref bool repeat)

@@ -30,7 +30,7 @@ namespace Providers.CydanorTV.API
             // only the default list is requested.
             if (!string.IsNullOrEmpty(pwd))
             {
-                url += "&show=all&protect_code=" + pwd;
+                url += "&show=all&protect_code=" + Uri.EscapeDataString(pwd);
             }
             
             return url;

@@ -23,7 +23,7 @@ namespace Providers.CydanorTV.API
 			// The MAC is sent as the client serial number.
 			string iptv_number = ApiManager.g_CydanorApi.MAC;
 			return string.Format("{0}/xml/login?login={1}&pass={2}&device=all&settings=all&softid={3}&cli_serial={4}",
-				ApiManagerBase.GetProviderType().ApiServerUrl, ApiManagerBase.GetLogin(), ApiManagerBase.GetPassword(), AppID,
+				ApiManagerBase.GetProviderType().ApiServerUrl, Uri.EscapeDataString(ApiManagerBase.GetLogin()), Uri.EscapeDataString(ApiManagerBase.GetPassword()), AppID,
 				iptv_number);
 		}
 

@@ -24,9 +24,9 @@ namespace Providers.Megogo.API
             string login = m.g_UserID;
             string url = string.Format("{0}/auth/by_partners?isdn={1}&partner_key={2}&token={3}&sign={4}",
                 ApiManagerBase.GetProviderType().ApiServerUrl,
-                login,
+                Uri.EscapeDataString(login),
                 m.g_PartnerId,
-                token,
+                Uri.EscapeDataString(token),
                 sign);
             return url;
         }

@@ -15,9 +15,9 @@ namespace Providers.SovokTV.API
 
         protected override string MakeUrl()
         {
-            // Login and password are placed in the query string as they are, without URL encoding.
+            // Login and password are URL-encoded into the query string.
             return string.Format(@"{0}/login?login={1}&pass={2}", ApiManagerBase.GetProviderType().ApiServerUrl,
-                    ApiManagerBase.GetLogin(), ApiManagerBase.GetPassword());
+                    System.Uri.EscapeDataString(ApiManagerBase.GetLogin()), System.Uri.EscapeDataString(ApiManagerBase.GetPassword()));
         }
 
         protected override string ErrorXmlHelper(XmlReader reader)
