@@ -37,6 +37,15 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void KeyPressedAfterTheLearnDialogClosedIsNoRowsKey()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            // one row's dialog closed by Clear, another's by OK, before a key was pressed
+            string o = ExampleProcess.Run(d, null, "tap UI Options", "tap Options_Controls", "custom", "tap Action_Pause", "cancel", "tap Action_Stop", "ok", "key P");
+            Assert.Contains("key P not handled", o);
+        }
+
+        [Fact]
         public void ActionByCommandLineReachesTheEngine()
         {
             string d = ExampleProcess.NewDataFolder();
