@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Linq;
 
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
@@ -77,7 +78,7 @@ namespace UIC.TVSources
 		{
 			UIC.UIManager.MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.GlobalGuideLinks,
 				EVideoPanelMode.NoneExt,
-				new CPC.UI.MenuPanelInitParams(InternetTVProviderType.GetProviders(EGetProvidersType.FromUiFiltered)[0]));
+				new CPC.UI.MenuPanelInitParams(InternetTVProviderType.GetProviders(EGetProvidersType.FromUiFiltered).FirstOrDefault()));
 		}
 		public override bool ApplyOptions()
 		{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Linq;
 
 using CPC;
 using CPC.Customization;
@@ -68,8 +69,8 @@ namespace UIC.TVSources
 
         void GlobalLinks(object sender, EventArgs ev)
         {
-            // Indexes the first provider with [0], so it needs at least one provider of this type.
-            UIC.UIManager.MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.GlobalGuideLinks, EVideoPanelMode.NoneExt, new MenuPanelInitParams(_ProviderType.GetProviders(Providers.EGetProvidersType.AllProviders)[0]));
+            // Takes the first provider; with none the guide links page opens without one.
+            UIC.UIManager.MainUIManager._m.IUIMainApi_SwitchMode(ELeftPanelMode.GlobalGuideLinks, EVideoPanelMode.NoneExt, new MenuPanelInitParams(_ProviderType.GetProviders(Providers.EGetProvidersType.AllProviders).FirstOrDefault()));
         }
 
         public override string GetCaption()
