@@ -50,18 +50,19 @@ namespace UIC.Teletext
         {
             if (v != m_CurrentPage)
             {
+                bool[] arr = (bool[])m_PressentArray.Clone();
                 if (_API != null)
                 {
-                    // Fills the present array for the new page; with no API the previous page's
-                    // flags are reused.
-                    if (!_API.GetPresentSubPageArray(v, m_PressentArray))
+                    // Fills a copy of the present array for the new page; with no API the previous
+                    // page's flags are reused.
+                    if (!_API.GetPresentSubPageArray(v, arr))
                         return;
                 }
 
                 bool subPageAvaliable = false;
-                for (int i = 0; i < m_PressentArray.Length; i++)
+                for (int i = 0; i < arr.Length; i++)
                 {
-                    if (m_PressentArray[i])
+                    if (arr[i])
                     {
                         subPageAvaliable = true;
                         break;
@@ -71,6 +72,7 @@ namespace UIC.Teletext
                 // No subpages available for this page, do not update
                 if (!subPageAvaliable)
                     return;
+                m_PressentArray = arr;
             }
 
             // UpdatePage runs only if the page stayed the same or the subpage number did.
