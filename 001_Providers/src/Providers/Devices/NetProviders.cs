@@ -47,9 +47,8 @@ namespace Providers.Devices
             }
         }
 
-        // The numbers the first-commit code compares with (TvSourcesMenuPanelItem's hints: 1, 2/9,
-        // 3 the program's own client, 4, 6, 11 SAT>IP, 12, 22; WelriLioCustom 17; OttProperties 23;
-        // TvSourcesSettingsPage 2); 11 is the engine's SAT>IP device, no family here.
+        // Sub-IDs of the network device families (the SubID of a network DeviceID); 11 is the
+        // engine's SAT>IP device, which has no family here.
         public const int SUB_INTERNET_TV = 1;
         public const int SUB_IPTV = 2;
         public const int SUB_PROG_MEDIA_CLIENT = 3;

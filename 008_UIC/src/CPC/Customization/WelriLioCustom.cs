@@ -71,11 +71,11 @@ namespace CPC.Customization
 
         public override void AddCustomMetaProviders(List<NetProviders.MetaProvider> list)
         {
-            // Entry i gets device number i+1, so the first preset gets 1; with the fixed values 17
-            // and type 5 this pairs each entry with its preset.
+            // Entry i gets device number i+1, so the first preset gets 1; in the URL-generated IPTV
+            // family this pairs each entry with its preset.
             for (int i = 0; i < GenUrlIptvProvider.g_DefaultValues.Count; i++)
             {
-                NetProviders.MetaProvider p = new NetProviders.MetaProvider(GenUrlIptvProvider.g_DefaultValues[i].Caption, new DeviceIDWT((ushort)(i + 1), 17, (ETunerTypes)5), "", false);
+                NetProviders.MetaProvider p = new NetProviders.MetaProvider(GenUrlIptvProvider.g_DefaultValues[i].Caption, new DeviceIDWT((ushort)(i + 1), NetProviders.SUB_GEN_URL_IPTV, ETunerTypes.IPTV), "", false);
                 list.Add(p);
             }
         }

@@ -1,4 +1,5 @@
 using Providers;
+using Providers.Devices;
 using Providers.OTTBase;
 using System;
 
@@ -107,8 +108,8 @@ namespace UIC.TVSources
             _TimeZoneCombobox = new UIElemetModels.ComboBox.OttTimeZone(this, m_SessionSettings);
             _ProviderEpgShift = new UIElemetModels.ComboBox.ProviderEpgShift(this, _ProviderType);
 
-            // Only providers with SubID 23 get an editable list name.
-            if (_ProviderType.GetDeviceID().SubID == 23)
+            // Only Stalker portal providers get an editable list name.
+            if (_ProviderType.GetDeviceID().SubID == NetProviders.SUB_STALKER)
             {
                 _CaptionTextBox = new UIElemetModels.TextBoxModel(this, 
                                               Creater.RootGroup, CPC.Loc.GetString("ListName"), _ProviderType.GetCaption(), 

@@ -50,7 +50,7 @@ namespace UIC.TVSources
                         {
                             return InternetTVProvider.GetCaption(m_DeviceInfo.m_ID.m_ID);
                         }
-                        else if (m_DeviceInfo.m_ID.SubID == 11)
+                        else if (m_DeviceInfo.m_ID.SubID == NetProviders.SUB_SAT_IP)
                         {
                             return SatIpProviderType.stGetCaption();
                         }
@@ -83,55 +83,55 @@ namespace UIC.TVSources
                             // here get an empty description.
                             switch (m_DeviceInfo.m_ID.m_ID.SubID)
                             {
-                                case 1:
+                                case NetProviders.SUB_INTERNET_TV:
                                     {
                                         return Loc.GetString("InternetTVToolTip");
                                     }
-                                case 2:
-                                case 9:
+                                case NetProviders.SUB_IPTV:
+                                case NetProviders.SUB_PRESET_M3U_IPTV:
                                     {
                                         return Loc.GetString("CustomM3uList");
                                     }
-                                case 22:
+                                case NetProviders.SUB_TEMPLATES:
                                     {
                                         // Template providers keep their comment text; a localized
                                         // version is used where there is one.
                                         var text = TvSourcesTemplateManager.GetProviderComment(m_DeviceInfo.m_ID.m_ID);
                                         return Loc.GetStringOrOregenal(text);
                                     }
-                                case 3:
+                                case NetProviders.SUB_PROG_MEDIA_CLIENT:
                                     {
                                         return Loc.GetStringApp("MeldaTraClientHint");
                                     }
-                                case 6:
+                                case NetProviders.SUB_TORRENT_TV:
                                     {
                                         return Loc.GetStringApp("TorrentTVClientHint");
                                     }
-                                case 4:
+                                case NetProviders.SUB_CYDANOR_TV:
                                     {
                                         return Providers.CydanorTV.CydanorTvProviderType.GetProvidersTextList();
                                     }
-                                case 12:
+                                case NetProviders.SUB_FILE_TELEPORT:
                                     {
                                         return FileTeleportProviderType.GetProvidersTextList();
                                     }
-                                case 5:
+                                case NetProviders.SUB_NASCHE_TV:
                                     {
                                         break;
                                     }
-                                case 7:
+                                case NetProviders.SUB_RODNOE_TV:
                                     {
                                         break;
                                     }
-                                case 8:
+                                case NetProviders.SUB_RODINA_TV:
                                     {
                                         break;
                                     }
-                                case 10:
+                                case NetProviders.SUB_SHURA_TV:
                                     {
                                         break;
                                     }
-                                case 11:
+                                case NetProviders.SUB_SAT_IP:
                                     {
                                         break;
                                     }

@@ -115,7 +115,7 @@ namespace UIC.TVSources
             bool isFirst = true;
             foreach (var dev in TvSourcesDialogState._m._Devices)
             {
-                if (dev.m_ID.m_ID.SubID == 2)
+                if (dev.m_ID.m_ID.SubID == NetProviders.SUB_IPTV)
                 {
                     // Only the first custom m3u device, and any enabled one, shows as a normal
                     // row; the others show as "one more m3u list" entries.
@@ -130,7 +130,7 @@ namespace UIC.TVSources
             TvSourcesMenuPanelItem last = null;
             foreach (var dev in TvSourcesDialogState._m._Devices)
             {
-                if (dev.IsNetProvider && dev.m_ID.m_ID.SubID != 2)
+                if (dev.IsNetProvider && dev.m_ID.m_ID.SubID != NetProviders.SUB_IPTV)
                 {
                     var newSortIdx = NetProviders.GetSortNetProviderIndex(dev.m_ID.m_ID, dev.m_ID.m_TunerType);
 
