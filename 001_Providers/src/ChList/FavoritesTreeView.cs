@@ -268,7 +268,7 @@ namespace ChList
             // and 2 exist.
             uint CurrentPresess = GetFavoritesChannelsPressent(FavChannels);
 
-            FavoritesTreeView[] FavoritesNamed = new FavoritesTreeView[9];
+            FavoritesTreeView[] FavoritesNamed = new FavoritesTreeView[BIT_COUNT];
             List<FavoritesTreeView> FavoritesExisting = InfoFunctions.GetFavoritesTreeView();
             foreach (FavoritesTreeView tree in FavoritesExisting)
             {

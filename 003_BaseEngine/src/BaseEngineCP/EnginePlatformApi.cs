@@ -358,11 +358,8 @@ namespace BaseEngineCP
         public bool IsBuffering { get { return _State == ENetworkConnectionStatus.Buffering; } }
         public bool IsError { get { return (int)_State < 0; } }
         protected ENetworkConnectionStatus __State;
-        public bool IsPlaybackOrNone { get { lock (_Sync) { return (int)_State == 0 || _State == ENetworkConnectionStatus.Playing; } } }
+        public bool IsPlaybackOrNone { get { lock (_Sync) { return _State == ENetworkConnectionStatus.Offline || _State == ENetworkConnectionStatus.Playing; } } }
         public bool IsPlaybackOrBuffering { get { lock (_Sync) { return _State == ENetworkConnectionStatus.Buffering || _State == ENetworkConnectionStatus.Playing; } } }
-        /// <summary>
-        /// Unlike IsPlaybackOrNone, this tests Offline by name instead of state value 0.
-        /// </summary>
         public bool IsPlaybackOrBufferingOrNone { get { lock (_Sync) { return _State == ENetworkConnectionStatus.Buffering || _State == ENetworkConnectionStatus.Playing || _State == ENetworkConnectionStatus.Offline; } } }
         public abstract void SetState(ENetworkConnectionStatus state, int buffering);
 
@@ -431,7 +428,7 @@ namespace BaseEngineCP
         /// </summary>
         public bool IsEmptyState(bool isFileMode)
         {
-            return _State == ENetworkConnectionStatus.Playing || (int)_State == 0 || (isFileMode && _State == ENetworkConnectionStatus.Buffering);
+            return _State == ENetworkConnectionStatus.Playing || _State == ENetworkConnectionStatus.Offline || (isFileMode && _State == ENetworkConnectionStatus.Buffering);
         }
 
         protected int _Buffering = 0;

@@ -9,7 +9,7 @@ namespace ProgDvbCommon
     public class EqualizerPreset
     {
         public string m_Name;
-        public short[] m_Bands = new short[10];
+        public short[] m_Bands = new short[AudioProcessorSettings.BANDS];
 
         public EqualizerPreset(string name, short[] bands)
         {

@@ -121,7 +121,7 @@ namespace ChList.Import {
 				}
 				dest.m_Url = Url;
 				Tools.ItvFunctions.SetChannelFakeAudioVideoPids(dest, Type2 == BaseTypes.EChannelType.Tv);
-				dest.m_VideoPID = (ushort)(Type2 == BaseTypes.EChannelType.Tv ? 100 : 0);
+				dest.m_VideoPID = (ushort)(Type2 == BaseTypes.EChannelType.Tv ? Tools.ItvFunctions.FAKE_VIDEO_PID : 0);
 				dest.m_VideoFormat = BaseTypes.EVideoFormatType.VideoFormatMPeg2;
 				dest.m_IndexInSourceList = (ushort)IndexInList;
 				dest.m_LogoUrl = LogoName;

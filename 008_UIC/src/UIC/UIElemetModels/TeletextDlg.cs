@@ -493,7 +493,7 @@ namespace UIC.PopupDialogs.Teletext
    class TeletextCodepages
    {
       Dictionary<TeletextApi.ECodePage, string> _CodepageNames = new Dictionary<TeletextApi.ECodePage, string>();
-      TeletextApi.ECodePage _Current = (TeletextApi.ECodePage)0;
+      TeletextApi.ECodePage _Current = TeletextApi.ECodePage.NONE;
 
       public TeletextCodepages()
       {
@@ -562,7 +562,7 @@ namespace UIC.PopupDialogs.Teletext
 
    class TeletextSubPageManager
    {
-      bool[] m_PressentArray = new bool[100 + 2];
+      bool[] m_PressentArray = new bool[MAX_SUB_PAGE + 2];
       int m_CurrentPage = -1;
       int m_Value2 = 0;
       TeletextApi _API;
@@ -679,12 +679,12 @@ namespace UIC.PopupDialogs.Teletext
       /// </summary>
       public int GetNextSubPage(int direction, int current)
       {
-         for (int i = 0; i <= 100; i++)
+         for (int i = 0; i <= MAX_SUB_PAGE; i++)
          {
             current += direction;
             // Adding 100 keeps the remainder non-negative for a single step of -1 from 0, giving
             // 99.
-            int actual = (100 + current) % 100;
+            int actual = (MAX_SUB_PAGE + current) % MAX_SUB_PAGE;
             if (actual >= 0 && m_PressentArray[actual])
             {
                return actual;
@@ -701,8 +701,8 @@ namespace UIC.PopupDialogs.Teletext
       /// </summary>
       public int GetNextPage(int direction)
       {
-         int c = m_CurrentPage - 100;
-         bool[] v = new bool[1000];
+         int c = m_CurrentPage - MIN_PAGE;
+         bool[] v = new bool[MAX_PAGE + 1];
          if (_API != null)
          {
             if (!_API.GetPresentPageArray(v)) return m_CurrentPage;
@@ -716,7 +716,7 @@ namespace UIC.PopupDialogs.Teletext
             c += direction;
             // Offset c is relative to page 100, so with cMin = 900 and c = 899 + 1 the result is
             // (900 + 900) % 900 + 100 = 100.
-            int actpage = (cMin + c) % cMin + 100;
+            int actpage = (cMin + c) % cMin + MIN_PAGE;
             if (actpage >= 0 && v[actpage])
             {
                return actpage;
