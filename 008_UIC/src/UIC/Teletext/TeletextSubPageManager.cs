@@ -25,10 +25,10 @@ namespace UIC.Teletext
         /// -1 means no page chosen yet, so the first SetPage always queries the API.
         /// </summary>
         int m_CurrentPage = -1;
-        int m_Value2 = 0;
+        int m_CurrentSubPage = 0;
         public int GetValue()
         {
-            return m_Value2;
+            return m_CurrentSubPage;
         }
 
         public int GetPageValue()
@@ -76,10 +76,10 @@ namespace UIC.Teletext
             }
 
             // UpdatePage runs only if the page stayed the same or the subpage number did.
-            bool bNeedUpdate = m_CurrentPage == v || m_Value2 == subpage;
+            bool bNeedUpdate = m_CurrentPage == v || m_CurrentSubPage == subpage;
 
             m_CurrentPage = v;
-            m_Value2 = subpage;
+            m_CurrentSubPage = subpage;
 
             if (bNeedUpdate)
                 UpdatePage();

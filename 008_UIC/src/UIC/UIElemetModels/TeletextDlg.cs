@@ -564,7 +564,7 @@ namespace UIC.PopupDialogs.Teletext
    {
       bool[] m_PressentArray = new bool[MAX_SUB_PAGE + 2];
       int m_CurrentPage = -1;
-      int m_Value2 = 0;
+      int m_CurrentSubPage = 0;
       TeletextApi _API;
 
       const int MAX_SUB_PAGE = 100;
@@ -573,7 +573,7 @@ namespace UIC.PopupDialogs.Teletext
 
       public int GetValue()
       {
-         return m_Value2;
+         return m_CurrentSubPage;
       }
       public int GetPageValue()
       {
@@ -617,10 +617,10 @@ namespace UIC.PopupDialogs.Teletext
          // and subpage.
          bool update = (
             m_CurrentPage == v 
-         || m_Value2 == subpage);
+         || m_CurrentSubPage == subpage);
 
          m_CurrentPage = v;
-         m_Value2 = subpage;
+         m_CurrentSubPage = subpage;
          if (update)
          {
             UpdatePage();
