@@ -480,16 +480,16 @@ namespace ChList
 				Node f = n1.Type == Node.EType.Folder ? n1 : n2;
 				if (f.Nodes.Count > 0 && f.Nodes[0].Type == EType.Channel) {
 					Channel c1 = n1 == f ? f.Nodes[0].Channel : n1.Channel, c2 = n2 == f ? f.Nodes[0].Channel : n2.Channel;
-					if ((ChannelsTreeFormat.ESortType)m_Parameters.m_SortType == ChannelsTreeFormat.ESortType.Stirred)
+					if (m_Parameters.m_SortType == ChannelsTreeFormat.ESortType.Stirred)
 						return c1.m_TempPositionInTree - c2.m_TempPositionInTree;
-					if ((ChannelsTreeFormat.ESortType)m_Parameters.m_SortType == ChannelsTreeFormat.ESortType.Ordinary)
+					if (m_Parameters.m_SortType == ChannelsTreeFormat.ESortType.Ordinary)
 						return c1.m_IndexInSourceList - c2.m_IndexInSourceList;
 				}
 				return n1 == f ? -1 : 1;
 			}
 			if (n1.Type == Node.EType.Folder && n2.Type == Node.EType.Folder)
 				if (n1.Nodes.Count > 0 && n2.Nodes.Count > 0 && n1.Nodes[0].Type == EType.Channel && n2.Nodes[0].Type == EType.Channel)
-					switch ((ChannelsTreeFormat.ESortType)m_Parameters.m_SortType) {
+					switch (m_Parameters.m_SortType) {
 						case ChannelsTreeFormat.ESortType.Stirred:
 							return n1.Nodes[0].Channel.m_TempPositionInTree - n2.Nodes[0].Channel.m_TempPositionInTree;
 						case ChannelsTreeFormat.ESortType.Ordinary:

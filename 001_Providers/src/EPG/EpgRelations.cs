@@ -226,7 +226,7 @@ namespace EPG
             {
                 guides = new Dictionary<string, List<ImportEpgChannel>>(m_GuideChannels);
             }
-            Func<string, string> name = strict ? (Func<string, string>)NormName : LooseName;
+            Func<string, string> name = strict ? NormName : LooseName;
             foreach (Channel ch in channels)
             {
                 string own = name(ch.m_Caption);

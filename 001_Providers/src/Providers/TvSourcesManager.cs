@@ -665,7 +665,7 @@ namespace Providers
             int totalTuners = 0;
 			for (int i = 0; ok && i < m_Tuners.Count; i++)
 			{
-				if (!IsGoodDeviceForSimple((DeviceInfoWrapper)m_Tuners[i].DeviceInfo))
+				if (!IsGoodDeviceForSimple(m_Tuners[i].DeviceInfo))
 				{
 					ok = false;
 				}

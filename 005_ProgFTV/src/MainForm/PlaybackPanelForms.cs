@@ -150,7 +150,7 @@ namespace ProgFTV.MainForm
         {
             if (ch == null)
                 return;
-            ch = ((ChList.Storage.ChannelsStorage)ChList.ChannelList._m).FindChannel(ch.m_ID) ?? ch;
+            ch = ChList.ChannelList._m.FindChannel(ch.m_ID) ?? ch;
             _Zoom = ch.m_Zoom >= CPC.Actions.ZoomIn.ZoomMin && ch.m_Zoom <= CPC.Actions.ZoomIn.ZoomMax ? ch.m_Zoom : 100;
             _Ratio = ch.m_Ratio;
             _LetterBox = ch.m_LetterBox;

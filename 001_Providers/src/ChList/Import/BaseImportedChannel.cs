@@ -77,14 +77,14 @@ namespace ChList.Import {
 				return;
 			var enChannels = ConvertChannels(Channels, prov, epgFileID, logoRootUrl);
 
-			ImportChannelsParams ipar = new ImportChannelsParams(enChannels, (Providers.Provider)prov, EUpdateChannelsMode.UpdateWithoutDialog);
+			ImportChannelsParams ipar = new ImportChannelsParams(enChannels, prov, EUpdateChannelsMode.UpdateWithoutDialog);
 			ChannelList._m.ImportChannels(ipar, true);
 
 			ExchangeHub.TaskReportManager._m.AddImportChannelsReportIfNeed(_TaskCaption, ipar);
 		}
 
 		public static void ImportChannel2(System.Collections.Generic.List<BaseTypes.Channel> enChannels, string taskCaption, Providers.BaseNetProvider prov) {
-			ImportChannelsParams ipar = new ImportChannelsParams(enChannels, (Providers.Provider)prov, EUpdateChannelsMode.UpdateWithoutDialog);
+			ImportChannelsParams ipar = new ImportChannelsParams(enChannels, prov, EUpdateChannelsMode.UpdateWithoutDialog);
 			ChannelList._m.ImportChannels(ipar, true);
 
 			ExchangeHub.TaskReportManager._m.AddImportChannelsReportIfNeed(taskCaption, ipar);

@@ -35,7 +35,7 @@ namespace CPC.Actions
                 return;
             // The stored copy is read so that cycling continues from the persisted letterbox
             // value.
-            ch = ((ChList.Storage.ChannelsStorage)ChList.ChannelList._m).FindChannel(ch.m_ID);
+            ch = ChList.ChannelList._m.FindChannel(ch.m_ID);
             if (ch == null)
                 return;
 
@@ -59,7 +59,7 @@ namespace CPC.Actions
             BaseTypes.Channel ch = Main.GetCurrentChannel();
             if (ch != null)
             {
-                var chS = ((ChList.Storage.ChannelsStorage)ChList.ChannelList._m).FindChannel(ch.m_ID);
+                var chS = ChList.ChannelList._m.FindChannel(ch.m_ID);
                 if (chS != null)
                 {
                     chS.m_LetterBox = lb;

@@ -37,7 +37,7 @@ namespace CPC.Actions
 
             // The next ratio is based on the stored channel, since that is where SetRatio saves
             // the setting.
-            ch = ((ChList.Storage.ChannelsStorage)ChList.ChannelList._m).FindChannel(ch.m_ID);
+            ch = ChList.ChannelList._m.FindChannel(ch.m_ID);
             if (ch == null)
                 return;
 
@@ -84,7 +84,7 @@ namespace CPC.Actions
             BaseTypes.Channel ch = Main.GetCurrentChannel();
             if (ch != null)
             {
-                var chS = ((ChList.Storage.ChannelsStorage)ChList.ChannelList._m).FindChannel(ch.m_ID);
+                var chS = ChList.ChannelList._m.FindChannel(ch.m_ID);
                 if (chS != null)
                 {
                     chS.m_Ratio = ratio;

@@ -85,7 +85,7 @@ namespace CPC.Actions
             {
                 // The setting goes on the stored copy of the channel found by ID, so it persists
                 // for that channel.
-                var chS = ((ChList.Storage.ChannelsStorage)ChList.ChannelList._m).FindChannel(ch.m_ID);
+                var chS = ChList.ChannelList._m.FindChannel(ch.m_ID);
                 if (chS != null)
                 {
                     chS.m_Zoom = percent;

@@ -566,15 +566,15 @@ namespace UIC.LeftMenuPages {
 
 					// покажем прошедшее время, в любом случае
 					_ElapsedTime.SetValueText(String.Format("{0:00}:{1:00}:{2:00}",
-						(int)elapsed.Hours,
-						(int)elapsed.Minutes,
-						(int)elapsed.Seconds));
+						elapsed.Hours,
+						elapsed.Minutes,
+						elapsed.Seconds));
 
 					// Покажем время окончания
 					_LeftTime.SetValueText(left == TimeSpan.Zero ? "" : String.Format("{0:00}:{1:00}:{2:00}",
-						(int)left.Hours,
-						(int)left.Minutes,
-						(int)left.Seconds));
+						left.Hours,
+						left.Minutes,
+						left.Seconds));
 					_LeftTime.SetVisible(left != TimeSpan.Zero);
 
 					// UI

@@ -641,7 +641,7 @@ namespace UIC.MenuPanels
 
 			internal ChannelTagItem(EChannelCodecClass wayID, string mediacodec)
 			{
-				this.Tag = (EChannelPlaybackModeTag)PlaybackModes.MEDIA_CODEC;
+				this.Tag = PlaybackModes.MEDIA_CODEC;
 				this._WayID = wayID;
 				this.Caption = mediacodec;
 			}
@@ -650,7 +650,7 @@ namespace UIC.MenuPanels
 			{
 				// Both branches compare the same way; codec-specific entries count as current
 				// whenever the channel's tag is the media-codec tag.
-				if (Tag == (EChannelPlaybackModeTag)PlaybackModes.MEDIA_CODEC)
+				if (Tag == PlaybackModes.MEDIA_CODEC)
 				{
 					return this.Tag == CPC.Engines.PlaybackEnginesManager.GetChannelPlaybackTag(ch				);
 				}
@@ -772,7 +772,7 @@ namespace UIC.MenuPanels
 
 					if (
 						UicApi.Owner.GetAdcEngines().IsMediaCodecsPossible())
-						tagList.Add(new ChannelTagItem((EChannelPlaybackModeTag)PlaybackModes.MEDIA_CODEC));
+						tagList.Add(new ChannelTagItem(PlaybackModes.MEDIA_CODEC));
 
 					tagList.Add(new ChannelTagItem(EChannelPlaybackModeTag.NetworkProgEngine));
 
@@ -804,7 +804,7 @@ namespace UIC.MenuPanels
 					{
 						var r = tagList[n];
 
-						if (r.Tag == (EChannelPlaybackModeTag)PlaybackModes.MEDIA_CODEC)
+						if (r.Tag == PlaybackModes.MEDIA_CODEC)
 						{
 							// Picking a specific codec stores its name in the playback way for
 							// this codec class and reapplies engine settings only when the name
@@ -1029,7 +1029,7 @@ namespace UIC.MenuPanels
 				{
 					MenuPanelItem item = new MenuPanelItem(PredefindedTreeCaptions._m.GetFavoritesCaption(i), OnMultiFavoriteClick, null);
 					item.IsCheckable = true;
-					item.Checked = ((long)ch.Favorites & ((long)1 << i)) != 0;
+					item.Checked = (ch.Favorites & ((long)1 << i)) != 0;
 					list.Add(item);
 				}
 
@@ -1080,7 +1080,7 @@ namespace UIC.MenuPanels
 				prms.Text = PredefindedTreeCaptions._m.GetFavoritesCaption(index);
 				// The group index rides in the tag so the rename callback updates the right
 				// caption.
-				prms.Tag = (object)index;
+				prms.Tag = index;
 				prms.RenameEvent = delegate(string newName, object tag)
 				{
 					PredefindedTreeCaptions._m.SetFavoritesCaption((int)tag,
@@ -1220,7 +1220,7 @@ namespace UIC.MenuPanels
 				prms.bIncludeExt = false;
 				prms.bIncludeTrees = false;
 				prms.DevIDList = devList;
-				((ChList.Storage.ChannelsStorage)ChannelList._m).Save(prms);
+				ChannelList._m.Save(prms);
 			}
 		}
 		private static bool CollectRatioFromNodeList(List<Node> nodes, ref Ratio currentRatio, ref bool notSame, ref bool inited)

@@ -247,7 +247,7 @@ namespace UIC.OptionsPages
 
                 q.AppendLine("");
 
-                q.AppendLine(((ChList.Storage.ChannelsStorage)ChList.ChannelList._m).GetChannelsCount().ToString() + " channels");
+                q.AppendLine(ChList.ChannelList._m.GetChannelsCount().ToString() + " channels");
                 q.Append(String.Format( "{0} Guide items", EPG.EpgInstance.MainStorage.GetTotalChannelsCount() ));
             }
 

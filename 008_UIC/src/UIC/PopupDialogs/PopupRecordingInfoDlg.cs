@@ -36,7 +36,7 @@ namespace UIC.PopupDialogs
         {
             _Graph = p.Tag as BaseXtvGraph2;
             if (_Graph == null) _RecordID = (RecordProcessID)p.Tag;
-            else _RecordID = ((Graph)_Graph).IsAnyRecordingInGraph();
+            else _RecordID = _Graph.IsAnyRecordingInGraph();
 
             _RecordStatus= _RecordID.GetStatus();
             _GraphDescription = ProgDvbCommon.MultiChannel.MultiChannelManagerBase.g_MultiChannelManagerBase.GetGraphDescription(_RecordID.GetGraphID());
@@ -114,7 +114,7 @@ namespace UIC.PopupDialogs
         public override bool OnCancel()
         {
             base.OnCancel();
-            if (_Graph != null) ((Graph)_Graph).Close();
+            if (_Graph != null) _Graph.Close();
             else _RecordID.Stop();
             return false;
         }

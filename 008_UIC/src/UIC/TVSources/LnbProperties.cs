@@ -206,7 +206,7 @@ namespace UIC.TVSources
 			List<Provider> allProviders = _ProviderType.GetProviders(EGetProvidersType.FromUiFiltered);
 			foreach (Provider p in allProviders)
 			{
-				((Provider)(DvbTunerProvider)p).UpdateProviderParamsFromTree();
+				((DvbTunerProvider)p).UpdateProviderParamsFromTree();
 			}
 		}
 	}

@@ -96,7 +96,7 @@ namespace UIC.UIManager
 				_LastPustTime = DateTime.UtcNow;
 				if (_MyTimer == null)
 				{
-					_MyTimer = API.Owner.Timer_Create((int)CPC.UIOptions.DeleyForAutomaticOpenFirstChannelInSearchListMS, _MyTimer_Elapsed, 0);
+					_MyTimer = API.Owner.Timer_Create(CPC.UIOptions.DeleyForAutomaticOpenFirstChannelInSearchListMS, _MyTimer_Elapsed, 0);
 				}
 			}
 		}

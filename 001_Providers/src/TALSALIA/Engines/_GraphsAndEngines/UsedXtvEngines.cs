@@ -20,7 +20,7 @@ namespace TALSALIA.Engines._GraphsAndEngines
 				BaseXtvGraph2 graph = I.Engine_GetCurrentGraph();
 				// Engines with no current graph are skipped.
 				if (graph != null)
-				if (((Graph)graph).ID.Equals(gr.ID))
+				if (graph.ID.Equals(gr.ID))
 					return I;
 			}
 			return null;

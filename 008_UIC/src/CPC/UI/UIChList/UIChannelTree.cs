@@ -709,7 +709,7 @@ namespace CPC.UI.UIChList {
       if (ch != null) {
         // Во первых нам нужен актуальный канал m_CurrentInList
         // На него мы установим тот же селектор что и для ch
-				ch = ((ChList.Storage.ChannelsStorage)ChannelList._m).FindChannel(ch.m_ID);
+				ch = ChannelList._m.FindChannel(ch.m_ID);
         if (ch != null) {
           Node node = m_SourceTree.FindChannel(ch);
           if (node != null) {

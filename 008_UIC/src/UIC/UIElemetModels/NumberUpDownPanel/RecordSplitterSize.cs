@@ -22,7 +22,7 @@ namespace UIC.UIElemetModels.NumberUpDownPanel
 
         public override void OnOK()
         {
-            long ls = (long)GetValueFromUI();
+            long ls = GetValueFromUI();
             // Converts MB to bytes by shifting left 20 bits: 2048 becomes 2147483648. A long is
             // used, so large values do not overflow.
             CPC.Engines.EnginesSettings.Record.m_SplitBySize = ls << 20; //in mb

@@ -22,7 +22,7 @@ namespace UIC.UIElemetModels.NumberUpDownPanel
 
         public override void OnOK()
         {
-            long ls = (long)GetValueFromUI();
+            long ls = GetValueFromUI();
             CPC.Engines.EnginesSettings.Record.m_bDoSplitByTime = ls > 0;
             // The interval is stored even when it is zero; the flag alone disables splitting.
             CPC.Engines.EnginesSettings.Record.m_SplitByTime = TimeSpan.FromMinutes(ls);
