@@ -587,9 +587,8 @@ namespace Providers
 
                 // No tuner owns v's device, so an empty list is returned.
                 if (pt == null) return ar;
-                ProviderType ptyp = pt as ProviderType;
 
-                if (ptyp is SatelliteTunerProviderType)
+                if (pt is SatelliteTunerProviderType)
                 {
                     foreach (ProviderType tuner in m_Tuners)
                     {
@@ -607,10 +606,10 @@ namespace Providers
                         }
                     }
                 }
-                else if (ptyp is DvbTunerProviderType)
+                else if (pt is DvbTunerProviderType)
                 {
                     // for cable and ground tv, finds only one transponder all
-                    CTransponderListID transponderMainTuner = ((DvbTunerProviderType)ptyp).GetSingleProviderTransponderID();
+                    CTransponderListID transponderMainTuner = ((DvbTunerProviderType)pt).GetSingleProviderTransponderID();
 
                     BaseEngine.ProviderParams dip = ((DvbTunerProviderType)pt).GetSingleTunerProvider().ProviderParams;
                     if (dip != null) ar.Add(dip.Clone());

@@ -148,8 +148,7 @@ namespace UIC.UIElemetModels.ComboBox
 			{
 				// MediaCodec is added only when media codecs are
 				// available.
-				var extra = new List<CPC.Engines.EnginesSettings.EVodPlaybackWay> { CPC.Engines.EnginesSettings.EVodPlaybackWay.MediaCodec };
-				modes.AddRange(extra);
+				modes.Add(CPC.Engines.EnginesSettings.EVodPlaybackWay.MediaCodec);
 			}
 
 			_Modes = modes.ToArray();
