@@ -13,11 +13,11 @@ namespace Backend.Tests
     public class RestJobsTests : IClassFixture<ProviderServerFixture>
     {
         const string Magic = "com.meldatra.progtva_magic";
-        readonly ProviderServerFixture _S;
+        readonly ProviderServerFixture _Server;
 
         public RestJobsTests(ProviderServerFixture s)
         {
-            _S = s;
+            _Server = s;
         }
 
         string PelroFen(params string[] commands)
@@ -28,7 +28,7 @@ namespace Backend.Tests
         [Fact]
         public void PelroFenRowOfTheServersPageEndsInTheServiceChannelList()
         {
-            string o = PelroFen("pelrofen " + _S.Base + "/xtream alice alice-pass", "key Back", "tap PelroFen", "tap News");
+            string o = PelroFen("pelrofen " + _Server.Base + "/xtream alice alice-pass", "key Back", "tap PelroFen", "tap News");
             Assert.Contains("PelroFen - 5 new, 0 updated, 0 removed channels", o);
             Assert.Contains("News {0}<≡> {1}<?>\n  {2}>First News\n  {3}World Report", ExampleProcess.After(o, "> tap News"));
         }
@@ -36,7 +36,7 @@ namespace Backend.Tests
         [Fact]
         public void PelroFenGuideComesFromThePlaylistHeader()
         {
-            string o = PelroFen("pelrofen " + _S.Base + "/xtream alice alice-pass", "key Back", "tap PelroFen", "tap News", "tap First News", "key Menu");
+            string o = PelroFen("pelrofen " + _Server.Base + "/xtream alice alice-pass", "key Back", "tap PelroFen", "tap News", "tap First News", "key Menu");
             Assert.Matches(@"now \d\d:\d\d-\d\d:\d\d \w", ExampleProcess.After(o, "> tap First News"));
             Assert.Contains("{2}Guide", ExampleProcess.After(o, "> key Menu"));
         }
@@ -48,9 +48,9 @@ namespace Backend.Tests
         [Fact]
         public void PelroFenWrongPasswordShowsTheServiceErrorAndKeepsTheList()
         {
-            string o = PelroFen("pelrofen " + _S.Base + "/xtream alice alice-pass", "pelrofen " + _S.Base + "/xtream alice wrong Czech Middle");
+            string o = PelroFen("pelrofen " + _Server.Base + "/xtream alice alice-pass", "pelrofen " + _Server.Base + "/xtream alice wrong Czech Middle");
             string after = ExampleProcess.After(o, "alice wrong Czech Middle\n");
-            Assert.Contains("  !PelroFen - The remote server returned an error: (401) Unauthorized. (" + _S.Base
+            Assert.Contains("  !PelroFen - The remote server returned an error: (401) Unauthorized. (" + _Server.Base
                 + "/xtream/get.php?username=alice&password=wrong&type=m3u_plus&output=m3u8&server=czeh)", after);
             Assert.Contains("*0. PelroFen (5 channels)", after);
         }
