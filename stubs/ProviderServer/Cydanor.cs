@@ -146,10 +146,10 @@ namespace ProviderServer
             string code = c["protect_code"];
             bool showProtected = c["show"] == "all" && code != "" && (code == u.ParentCode || code == u.Password);
             XElement groups = new XElement("groups");
-            foreach (Group g in Data.g.Groups)
+            foreach (Group g in Data.Root.Groups)
             {
                 XElement chs = new XElement("channels");
-                foreach (Channel ch in Data.g.Channels.Where(x => x.Group == g.Id && (!x.Protected || showProtected)))
+                foreach (Channel ch in Data.Root.Channels.Where(x => x.Group == g.Id && (!x.Protected || showProtected)))
                 {
                     Ev cur = Data.Current(ch);
                     chs.Add(new XElement("item",
@@ -249,7 +249,7 @@ namespace ProviderServer
         /// <summary>The account settings with the offered values (the form the login answer and settings?var=all give).</summary>
         public static XElement SettingsXml(string prov, string login, string var)
         {
-            Options o = Data.g.Settings;
+            Options o = Data.Root.Settings;
             XElement s = new XElement("settings");
             bool all = var == "all" || var == "";
             if (all || var == "timeshift")
@@ -290,7 +290,7 @@ namespace ProviderServer
             Token t = Session(c, prov, d);
             if (t == null)
                 return;
-            Options o = Data.g.Settings;
+            Options o = Data.Root.Settings;
             string var = c["var"], val = c["val"];
             int n;
             bool ok;
@@ -330,7 +330,7 @@ namespace ProviderServer
             if (!int.TryParse(c["period"], out hours) || hours <= 0)
                 hours = 24;
             DateTime to = from.AddHours(hours);
-            IEnumerable<Channel> chs = Data.g.Channels;
+            IEnumerable<Channel> chs = Data.Root.Channels;
             if (c["cid"] != "")
             {
                 Channel one = Data.FindChannel(c["cid"]);
@@ -384,7 +384,7 @@ namespace ProviderServer
         {
             if (Session(c, prov, d) == null)
                 return;
-            c.Xml(Response(new XElement("genres", Data.g.VodGenres.Select(g => new XElement("item", new XElement("id", g.Id), new XElement("name", g.Name))))));
+            c.Xml(Response(new XElement("genres", Data.Root.VodGenres.Select(g => new XElement("item", new XElement("id", g.Id), new XElement("name", g.Name))))));
         }
 
         /// <summary>
@@ -394,7 +394,7 @@ namespace ProviderServer
         {
             if (Session(c, prov, d) == null)
                 return;
-            IEnumerable<Film> films = Data.g.Films;
+            IEnumerable<Film> films = Data.Root.Films;
             string genre = c["genre"];
             if (genre != "" && genre != "0" && genre != "*")
                 films = films.Where(f => f.Genres.Contains(genre));

@@ -115,18 +115,18 @@ namespace ProviderServer
 
     static class Data
     {
-        public static DataRoot g = new DataRoot();
+        public static DataRoot Root = new DataRoot();
         static readonly Dictionary<string, Dictionary<string, string>> g_Settings = new Dictionary<string, Dictionary<string, string>>();
 
         public static void Load(string file)
         {
             JsonSerializerOptions o = new JsonSerializerOptions { PropertyNameCaseInsensitive = true, IncludeFields = true, ReadCommentHandling = JsonCommentHandling.Skip };
-            g = JsonSerializer.Deserialize<DataRoot>(File.ReadAllText(file), o);
+            Root = JsonSerializer.Deserialize<DataRoot>(File.ReadAllText(file), o);
         }
 
         public static User FindUser(string login)
         {
-            return g.Users.FirstOrDefault(u => u.Login == login);
+            return Root.Users.FirstOrDefault(u => u.Login == login);
         }
 
         /// <summary>The user when login and password match, else null.</summary>
@@ -141,26 +141,26 @@ namespace ProviderServer
         {
             if (string.IsNullOrEmpty(idOrNumber))
                 return null;
-            Channel ch = g.Channels.FirstOrDefault(c => c.Id == idOrNumber);
+            Channel ch = Root.Channels.FirstOrDefault(c => c.Id == idOrNumber);
             if (ch == null)
-                ch = g.Channels.FirstOrDefault(c => c.Number.ToString() == idOrNumber);
+                ch = Root.Channels.FirstOrDefault(c => c.Number.ToString() == idOrNumber);
             return ch;
         }
 
         public static Group FindGroup(string id)
         {
-            return g.Groups.FirstOrDefault(x => x.Id == id) ?? new Group { Id = id, Name = id };
+            return Root.Groups.FirstOrDefault(x => x.Id == id) ?? new Group { Id = id, Name = id };
         }
 
         public static Film FindFilm(string id)
         {
-            return g.Films.FirstOrDefault(f => f.Id == id);
+            return Root.Films.FirstOrDefault(f => f.Id == id);
         }
 
         /// <summary>The film of a file id, with the file.</summary>
         public static Film FindFilmByFile(string fileId, out FilmFile file)
         {
-            foreach (Film f in g.Films)
+            foreach (Film f in Root.Films)
             {
                 foreach (FilmFile ff in f.Files)
                 {
@@ -182,7 +182,7 @@ namespace ProviderServer
 
         public static IEnumerable<VodGenre> AllGenres()
         {
-            foreach (VodGenre v in g.VodGenres)
+            foreach (VodGenre v in Root.VodGenres)
             {
                 yield return v;
                 foreach (VodGenre s in v.Sub)
@@ -254,7 +254,7 @@ namespace ProviderServer
                 string key = provider + "/" + login;
                 if (!g_Settings.TryGetValue(key, out d))
                 {
-                    d = new Dictionary<string, string>(g.Settings.Defaults);
+                    d = new Dictionary<string, string>(Root.Settings.Defaults);
                     g_Settings[key] = d;
                 }
                 return d;

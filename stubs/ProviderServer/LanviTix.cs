@@ -19,7 +19,7 @@ namespace ProviderServer
             string rest = c.Rest.ToLowerInvariant();
             if (rest == "api/json/channel_list.json")
             {
-                c.Json(Data.g.Channels.Select(ch => new
+                c.Json(Data.Root.Channels.Select(ch => new
                 {
                     id = ch.Id,
                     name = ch.Name,
@@ -32,7 +32,7 @@ namespace ProviderServer
             Match m = g_Epg.Match(c.Rest);
             if (m.Success)
             {
-                Channel ch = Data.g.Channels.FirstOrDefault(x => x.Id == m.Groups[1].Value);
+                Channel ch = Data.Root.Channels.FirstOrDefault(x => x.Id == m.Groups[1].Value);
                 DateTime day;
                 if (ch == null)
                 {

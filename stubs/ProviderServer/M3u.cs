@@ -37,7 +37,7 @@ namespace ProviderServer
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("#EXTM3U url-tvg=\"{0}/itv/xmltv.xml\"\n", c.Base);
-            foreach (Channel ch in Data.g.Channels.Where(x => which == "all" || (which == "radio") == x.Radio))
+            foreach (Channel ch in Data.Root.Channels.Where(x => which == "all" || (which == "radio") == x.Radio))
             {
                 sb.AppendFormat("#EXTINF:-1 tvg-id=\"{0}\" tvg-name=\"{1}\" tvg-logo=\"{2}/logos/{3}\" group-title=\"{4}\"{5},{1}\n",
                     ch.TvgId, ch.Name, c.Base, ch.Logo, Data.FindGroup(ch.Group).Name,
@@ -57,7 +57,7 @@ namespace ProviderServer
             DateTime from = c["from"] != "" ? Data.FromUnix(c["from"]) : DateTime.UtcNow.Date.AddDays(-1);
             DateTime to = c["to"] != "" ? Data.FromUnix(c["to"]) : DateTime.UtcNow.Date.AddDays(7);
             string only = c["channel"];
-            var chs = Data.g.Channels.Where(ch => only == "" || ch.TvgId == only || ch.Id == only).ToList();
+            var chs = Data.Root.Channels.Where(ch => only == "" || ch.TvgId == only || ch.Id == only).ToList();
             if (chs.Count == 0)
             {
                 c.Text(404, "text/plain", "unknown channel " + only);

@@ -45,7 +45,7 @@ namespace ProviderServer
         static void Login(Ctx c)
         {
             string isdn = c["isdn"], key = c["partner_key"], token = c["token"], sign = c["sign"];
-            if (key != Data.g.PartnerKey)
+            if (key != Data.Root.PartnerKey)
             {
                 c.Json(new { result = "error", message = "Unknown partner" });
                 return;
@@ -79,7 +79,7 @@ namespace ProviderServer
         {
             if (Auth(c) == null)
                 return;
-            c.Xml(new XElement("response", Data.g.Channels.Where(ch => !ch.Radio).Select(ch =>
+            c.Xml(new XElement("response", Data.Root.Channels.Where(ch => !ch.Radio).Select(ch =>
             {
                 Ev cur = Data.Current(ch);
                 return new XElement("object",

@@ -21,7 +21,7 @@ namespace ProviderServer
             if (rest == "groups.json")
             {
                 StringBuilder sb = new StringBuilder("var groups = [");
-                sb.Append(string.Join(",", Data.g.Groups.Select(g => string.Format("{{\"id\":{0},\"name\":{1},\"logo\":{2},\"target\":\"channels/{0}.json\"}}",
+                sb.Append(string.Join(",", Data.Root.Groups.Select(g => string.Format("{{\"id\":{0},\"name\":{1},\"logo\":{2},\"target\":\"channels/{0}.json\"}}",
                     g.Id, Ctx.ToJson(g.Name), Ctx.ToJson(c.Base + "/logos/group" + g.Id + ".png")))));
                 sb.Append("];\n");
                 c.Text(200, "application/javascript", sb.ToString());
@@ -30,7 +30,7 @@ namespace ProviderServer
             Match m = Regex.Match(rest, @"^channels/([^/]+)\.json$");
             if (m.Success)
             {
-                Group g = Data.g.Groups.FirstOrDefault(x => x.Id == m.Groups[1].Value);
+                Group g = Data.Root.Groups.FirstOrDefault(x => x.Id == m.Groups[1].Value);
                 if (g == null)
                 {
                     c.Text(404, "text/plain", "unknown group " + m.Groups[1].Value);
@@ -39,7 +39,7 @@ namespace ProviderServer
                 // The parser matches the stream keys with their JSON escape ("video\/..."), so
                 // they are written by hand.
                 StringBuilder sb = new StringBuilder("var channels = [");
-                sb.Append(string.Join(",", Data.g.Channels.Where(ch => ch.Group == g.Id).Select(ch => string.Format(
+                sb.Append(string.Join(",", Data.Root.Channels.Where(ch => ch.Group == g.Id).Select(ch => string.Format(
                     "{{\"id\":{0},\"name\":{1},\"categoryName\":{2},\"logo\":{3},\"{4}\":\"x-igmp://239.255.0.{5}:1234\"}}",
                     ch.Id, Ctx.ToJson(ch.Name), Ctx.ToJson(g.Name), Ctx.ToJson(c.Base + "/logos/" + ch.Logo),
                     ch.Radio ? "audio\\/x-mp2t-rtp-audio" : "video\\/x-mp2t-rtp", ch.Number))));
@@ -52,7 +52,7 @@ namespace ProviderServer
                 DateTime from = DateTime.UtcNow.AddHours(-24), to = DateTime.UtcNow.AddDays(3);
                 if (c["from"] != "") from = Data.FromUnix(c["from"]);
                 if (c["to"] != "") to = Data.FromUnix(c["to"]);
-                c.Xml(new XElement("tables", Data.g.Channels.Select(ch => new XElement("table", new XAttribute("name", ch.TvgId),
+                c.Xml(new XElement("tables", Data.Root.Channels.Select(ch => new XElement("table", new XAttribute("name", ch.TvgId),
                     Data.Events(ch, from, to).Select(e => new XElement("event",
                         new XAttribute("x-mira-startstamp", Data.Unix(e.Start)),
                         new XAttribute("x-mira-endstamp", Data.Unix(e.Stop)),

@@ -122,7 +122,7 @@ namespace ProviderServer
         static void Channels(Ctx c)
         {
             c.Xml(new XElement("response",
-                Array("channels", Data.g.Channels.Select(ch => new XElement("row",
+                Array("channels", Data.Root.Channels.Select(ch => new XElement("row",
                     Item("number", ch.Number),
                     Item("title", ch.Name),
                     Item("has_passwd", ch.Protected ? 1 : 0),
@@ -133,16 +133,16 @@ namespace ProviderServer
                     Array("bitrates", (ch.Hd ? new[] { 148, 141 } : new[] { 148 }).Select(b => new XElement("item", b))),
                     Array("categories", new[] { new XElement("item", ch.Group) }),
                     Array("languages", new[] { new XElement("item", "en") })))),
-                Array("categories", Data.g.Groups.Select(g => new XElement("row", Item("number", g.Id), Item("title", g.Name))))));
+                Array("categories", Data.Root.Groups.Select(g => new XElement("row", Item("number", g.Id), Item("title", g.Name))))));
         }
 
         static void GetSettings(Ctx c, Token t)
         {
             string br = Data.Setting(PROV, t.Login, "bitrate_id"), dc = Data.Setting(PROV, t.Login, "dc");
             c.Xml(new XElement("response",
-                Array("bitrates", Data.g.Settings.Bitrates.Select(b => new XElement("row",
+                Array("bitrates", Data.Root.Settings.Bitrates.Select(b => new XElement("row",
                     Item("number", b.Id), Item("title", b.Title), Item("bitrate", b.Value), Item("active", b.Id == br ? 1 : 0)))),
-                Array("datacenters", Data.g.Settings.Servers.Select(s => new XElement("row",
+                Array("datacenters", Data.Root.Settings.Servers.Select(s => new XElement("row",
                     Item("number", s.Id), Item("title", s.Title), Item("active", s.Id == dc ? 1 : 0))))));
         }
 
@@ -163,12 +163,12 @@ namespace ProviderServer
                     return;
                 }
             }
-            if (kv.TryGetValue("dc", out v) && !Data.g.Settings.Servers.Any(s => s.Id == v))
+            if (kv.TryGetValue("dc", out v) && !Data.Root.Settings.Servers.Any(s => s.Id == v))
             {
                 Message(c, "Unknown data center " + v, 5);
                 return;
             }
-            if (kv.TryGetValue("bitrate", out v) && !Data.g.Settings.Bitrates.Any(b => b.Id == v))
+            if (kv.TryGetValue("bitrate", out v) && !Data.Root.Settings.Bitrates.Any(b => b.Id == v))
             {
                 Message(c, "Unknown bitrate " + v, 5);
                 return;

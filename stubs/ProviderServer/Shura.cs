@@ -35,7 +35,7 @@ namespace ProviderServer
             // Plain links (the subscriber and server in the path): the client appends its own
             // "?archive=<unix>" for the archive.
             string path = c.Base + "/stream/shura/" + Uri.EscapeDataString(u.Login) + "/" + srv + "/";
-            c.Xml(new XElement("list", Data.g.Channels.Select(ch => new XElement("feed",
+            c.Xml(new XElement("list", Data.Root.Channels.Select(ch => new XElement("feed",
                 new XAttribute("id", ch.Id),
                 new XElement("name", ch.Name),
                 new XElement("url", path + ch.Id + ".ts"),
@@ -53,7 +53,7 @@ namespace ProviderServer
             Match m = g_Guide.Match(c.FullPath);
             if (!m.Success || Program.IsRouteName(m.Groups[1].Value))
                 return false;
-            Channel ch = Data.g.Channels.FirstOrDefault(x => x.Id == m.Groups[1].Value);
+            Channel ch = Data.Root.Channels.FirstOrDefault(x => x.Id == m.Groups[1].Value);
             if (ch == null)
             {
                 c.Text(404, "text/plain", "unknown channel " + m.Groups[1].Value);

@@ -34,7 +34,7 @@ namespace ProviderServer
             if (Kartina.Session(c, prov, d) == null)
                 return;
             c.Xml(new XElement("response", new XElement("streamers",
-                Data.g.Settings.Servers.Select(s => new XElement("item", new XElement("id", s.Id), new XElement("name", s.Title))))));
+                Data.Root.Settings.Servers.Select(s => new XElement("item", new XElement("id", s.Id), new XElement("name", s.Title))))));
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace ProviderServer
             if (c.Has("streamer"))
             {
                 streamer = c["streamer"];
-                if (!Data.g.Settings.Servers.Any(s => s.Id == streamer))
+                if (!Data.Root.Settings.Servers.Any(s => s.Id == streamer))
                 {
                     Kartina.Error(c, Kartina.ERR_VALUE, "Unknown streamer " + streamer);
                     return;

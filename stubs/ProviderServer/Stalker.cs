@@ -72,7 +72,7 @@ namespace ProviderServer
                 if (!t.Authorized)
                 {
                     string mac = c.Cookie("mac");
-                    User byMac = Data.g.Users.FirstOrDefault(x => x.Mac != "" && x.Mac.Equals(mac, StringComparison.OrdinalIgnoreCase));
+                    User byMac = Data.Root.Users.FirstOrDefault(x => x.Mac != "" && x.Mac.Equals(mac, StringComparison.OrdinalIgnoreCase));
                     if (byMac != null)
                     {
                         t.Login = byMac.Login;
@@ -85,7 +85,7 @@ namespace ProviderServer
                     return true;
                 }
                 User p = Data.FindUser(t.Login);
-                Js(c, new { id = (Data.g.Users.IndexOf(p) + 1).ToString(), name = p.Login, login = p.Login, mac = p.Mac, status = 0, parent_password = p.ParentCode, stb_lang = c.Cookie("stb_lang"), timezone = c.Cookie("timezone") });
+                Js(c, new { id = (Data.Root.Users.IndexOf(p) + 1).ToString(), name = p.Login, login = p.Login, mac = p.Mac, status = 0, parent_password = p.ParentCode, stb_lang = c.Cookie("stb_lang"), timezone = c.Cookie("timezone") });
                 return true;
             }
             if (!t.Authorized)
@@ -101,29 +101,29 @@ namespace ProviderServer
                     c.Json(new { js = true });
                     return true;
                 case "itv/get_genres":
-                    Js(c, new[] { new { id = "*", title = "All", alias = "*", censored = 0 } }.Concat(Data.g.Groups.Select(g => new
+                    Js(c, new[] { new { id = "*", title = "All", alias = "*", censored = 0 } }.Concat(Data.Root.Groups.Select(g => new
                     {
                         id = g.Id, title = g.Name, alias = g.Name.ToLowerInvariant(),
-                        censored = Data.g.Channels.Any(ch => ch.Group == g.Id) && Data.g.Channels.Where(ch => ch.Group == g.Id).All(ch => ch.Protected) ? 1 : 0,
+                        censored = Data.Root.Channels.Any(ch => ch.Group == g.Id) && Data.Root.Channels.Where(ch => ch.Group == g.Id).All(ch => ch.Protected) ? 1 : 0,
                     })).ToList());
                     return true;
                 case "itv/get_all_channels":
                     {
-                        var list = Data.g.Channels.Where(ch => !ch.Radio).Select(ch => ChannelJson(c, ch)).ToList();
+                        var list = Data.Root.Channels.Where(ch => !ch.Radio).Select(ch => ChannelJson(c, ch)).ToList();
                         Js(c, new { total_items = list.Count, max_page_items = list.Count, selected_item = 0, cur_page = 0, data = list });
                         return true;
                     }
                 case "itv/get_ordered_list":
                     {
                         string genre = c["genre"];
-                        var all = Data.g.Channels.Where(ch => !ch.Radio && (genre == "" || genre == "*" || ch.Group == genre)).Select(ch => ChannelJson(c, ch)).ToList();
+                        var all = Data.Root.Channels.Where(ch => !ch.Radio && (genre == "" || genre == "*" || ch.Group == genre)).Select(ch => ChannelJson(c, ch)).ToList();
                         Page(c, all);
                         return true;
                     }
                 case "itv/create_link":
                     {
                         Match m = Regex.Match(c["cmd"], @"/ch/(\w+)");
-                        Channel ch = m.Success ? Data.g.Channels.FirstOrDefault(x => x.Id == m.Groups[1].Value) : null;
+                        Channel ch = m.Success ? Data.Root.Channels.FirstOrDefault(x => x.Id == m.Groups[1].Value) : null;
                         if (ch == null)
                         {
                             Js(c, new { id = "", cmd = "", error = "nothing_to_play" });
@@ -154,7 +154,7 @@ namespace ProviderServer
                             hours = 3;
                         DateTime now = DateTime.UtcNow;
                         Dictionary<string, object> data = new Dictionary<string, object>();
-                        foreach (Channel ch in Data.g.Channels)
+                        foreach (Channel ch in Data.Root.Channels)
                             data[ch.Id] = Data.Events(ch, now, now.AddHours(hours)).Select(EventJson).ToList();
                         Js(c, new { data = data });
                         return true;
@@ -175,14 +175,14 @@ namespace ProviderServer
                     }
                 case "vod/get_categories":
                 case "series/get_categories":
-                    Js(c, new[] { new { id = "*", title = "All", alias = "*", censored = 0 } }.Concat(Data.g.VodGenres
+                    Js(c, new[] { new { id = "*", title = "All", alias = "*", censored = 0 } }.Concat(Data.Root.VodGenres
                         .Where(g => Films(type, g.Id, "").Any())
                         .Select(g => new { id = g.Id, title = g.Name, alias = g.Alias, censored = 0 })).ToList());
                     return true;
                 case "vod/get_genres_by_category_alias":
                 case "series/get_genres_by_category_alias":
                     {
-                        VodGenre g = Data.g.VodGenres.FirstOrDefault(x => x.Alias == c["cat_alias"]);
+                        VodGenre g = Data.Root.VodGenres.FirstOrDefault(x => x.Alias == c["cat_alias"]);
                         if (g == null)
                         {
                             Js(c, new object[0]);
@@ -260,7 +260,7 @@ namespace ProviderServer
         /// <summary>Films of a category (genre id, "*" for all) and sub-genre; series only for type=series.</summary>
         static IEnumerable<Film> Films(string type, string category, string sub)
         {
-            return Data.g.Films.Where(f => (type != "series" || f.Series)
+            return Data.Root.Films.Where(f => (type != "series" || f.Series)
                 && (category == "" || category == "*" || f.Genres.Contains(category))
                 && (sub == "" || sub == "*" || f.Genres.Contains(sub)));
         }

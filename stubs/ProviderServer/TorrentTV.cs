@@ -22,9 +22,9 @@ namespace ProviderServer
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("<!DOCTYPE html>\n<html>\n<head><meta charset=\"utf-8\"><title>Channels</title></head>\n<body>\n");
-                foreach (Group g in Data.g.Groups)
+                foreach (Group g in Data.Root.Groups)
                 {
-                    var chs = Data.g.Channels.Where(ch => ch.Group == g.Id && !ch.Radio).ToList();
+                    var chs = Data.Root.Channels.Where(ch => ch.Group == g.Id && !ch.Radio).ToList();
                     if (chs.Count == 0)
                         continue;
                     sb.AppendFormat("  <div class=\"category\"><a href=\"/category.php?cat={0}\">{1}</a></div>\n", g.Id, WebUtility.HtmlEncode(g.Name));
@@ -37,7 +37,7 @@ namespace ProviderServer
             }
             if (page == "torrent-online")
             {
-                Channel ch = Data.g.Channels.FirstOrDefault(x => x.Id == c["translation"].TrimEnd('&'));
+                Channel ch = Data.Root.Channels.FirstOrDefault(x => x.Id == c["translation"].TrimEnd('&'));
                 if (ch == null)
                 {
                     c.Text(404, "text/html", "<html><body>Translation not found</body></html>");
@@ -50,14 +50,14 @@ namespace ProviderServer
             }
             if (page == "category")
             {
-                Group g = Data.g.Groups.FirstOrDefault(x => x.Id == c["cat"]);
+                Group g = Data.Root.Groups.FirstOrDefault(x => x.Id == c["cat"]);
                 if (g == null)
                 {
                     c.Text(404, "text/html", "<html><body>Category not found</body></html>");
                     return true;
                 }
                 c.Text(200, "text/html", "<html><body><h1>" + WebUtility.HtmlEncode(g.Name) + "</h1>\n" + string.Join("\n",
-                    Data.g.Channels.Where(ch => ch.Group == g.Id && !ch.Radio).Select(ch => string.Format("<div><a href=\"/torrent-online.php?translation={0}&\">{1}</a></div>", ch.Id, WebUtility.HtmlEncode(ch.Name)))) + "\n</body></html>\n");
+                    Data.Root.Channels.Where(ch => ch.Group == g.Id && !ch.Radio).Select(ch => string.Format("<div><a href=\"/torrent-online.php?translation={0}&\">{1}</a></div>", ch.Id, WebUtility.HtmlEncode(ch.Name)))) + "\n</body></html>\n");
                 return true;
             }
             return false;

@@ -144,7 +144,7 @@ namespace ProviderServer
         static object ChannelJson(ReceiverChannel rc)
         {
             Channel ch = Data.FindChannel(rc.Channel);
-            Option list = Data.g.Receiver.Lists.FirstOrDefault(x => x.Id == rc.List) ?? new Option { Id = rc.List, Title = rc.List };
+            Option list = Data.Root.Receiver.Lists.FirstOrDefault(x => x.Id == rc.List) ?? new Option { Id = rc.List, Title = rc.List };
             return new
             {
                 channelId = new { s = rc.S, n = rc.N, t = rc.T },
@@ -171,7 +171,7 @@ namespace ProviderServer
             switch (method + " " + path)
             {
                 case "GET /v1.3/channels":
-                    return Ctx.ToJson(Data.g.Receiver.Channels.Select(ChannelJson).ToList());
+                    return Ctx.ToJson(Data.Root.Receiver.Channels.Select(ChannelJson).ToList());
                 case "PUT /v1.3/channels/current":
                     {
                         string listId = null;
@@ -191,7 +191,7 @@ namespace ProviderServer
                         {
                             return Error(400, "Bad request body", out status);
                         }
-                        ReceiverChannel rc = Data.g.Receiver.Channels.FirstOrDefault(x => x.List == listId && x.Number == number);
+                        ReceiverChannel rc = Data.Root.Receiver.Channels.FirstOrDefault(x => x.List == listId && x.Number == number);
                         if (rc == null)
                             return Error(404, "Channel not found", out status);
                         lock (g_Lock)

@@ -72,12 +72,12 @@ namespace ProviderServer
                     });
                     return true;
                 case "get_live_categories":
-                    c.Json(Data.g.Groups.Where(g => Data.g.Channels.Any(ch => ch.Group == g.Id)).Select(g => new { category_id = g.Id, category_name = g.Name, parent_id = 0 }).ToList());
+                    c.Json(Data.Root.Groups.Where(g => Data.Root.Channels.Any(ch => ch.Group == g.Id)).Select(g => new { category_id = g.Id, category_name = g.Name, parent_id = 0 }).ToList());
                     return true;
                 case "get_live_streams":
                     {
                         string cat = c["category_id"];
-                        c.Json(Data.g.Channels.Where(ch => cat == "" || ch.Group == cat).Select(ch => new
+                        c.Json(Data.Root.Channels.Where(ch => cat == "" || ch.Group == cat).Select(ch => new
                         {
                             num = ch.Number, name = ch.Name, stream_type = ch.Radio ? "radio_streams" : "live", stream_id = int.Parse(ch.Id),
                             stream_icon = c.Base + "/logos/" + ch.Logo, epg_channel_id = ch.TvgId, added = "1600000000", category_id = ch.Group,
@@ -87,7 +87,7 @@ namespace ProviderServer
                     }
                 case "get_short_epg":
                     {
-                        Channel ch = Data.g.Channels.FirstOrDefault(x => x.Id == c["stream_id"]);
+                        Channel ch = Data.Root.Channels.FirstOrDefault(x => x.Id == c["stream_id"]);
                         if (ch == null)
                         {
                             c.Json(new { epg_listings = new object[0] });
@@ -128,7 +128,7 @@ namespace ProviderServer
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("#EXTM3U url-tvg=\"{0}/xmltv.php?username={1}&password={2}\"\n", Root(c), Uri.EscapeDataString(u.Login), Uri.EscapeDataString(u.Password));
-            foreach (Channel ch in Data.g.Channels)
+            foreach (Channel ch in Data.Root.Channels)
             {
                 sb.AppendFormat("#EXTINF:-1 tvg-id=\"{0}\" tvg-name=\"{1}\" tvg-logo=\"{2}/logos/{3}\" group-title=\"{4}\",{1}\n", ch.TvgId, ch.Name, c.Base, ch.Logo, Data.FindGroup(ch.Group).Name);
                 sb.AppendFormat("{0}/live/{1}/{2}/{3}.ts\n", Root(c), Uri.EscapeDataString(u.Login), Uri.EscapeDataString(u.Password), ch.Id);
@@ -140,8 +140,8 @@ namespace ProviderServer
         {
             DateTime from = DateTime.UtcNow.Date.AddDays(-1), to = DateTime.UtcNow.Date.AddDays(3);
             XElement tv = new XElement("tv", new XAttribute("generator-info-name", "ProviderServer"),
-                Data.g.Channels.Select(ch => new XElement("channel", new XAttribute("id", ch.TvgId), new XElement("display-name", ch.Name))),
-                Data.g.Channels.SelectMany(ch => Data.Events(ch, from, to).Select(e => new XElement("programme",
+                Data.Root.Channels.Select(ch => new XElement("channel", new XAttribute("id", ch.TvgId), new XElement("display-name", ch.Name))),
+                Data.Root.Channels.SelectMany(ch => Data.Events(ch, from, to).Select(e => new XElement("programme",
                     new XAttribute("start", e.Start.ToString("yyyyMMddHHmmss") + " +0000"), new XAttribute("stop", e.Stop.ToString("yyyyMMddHHmmss") + " +0000"),
                     new XAttribute("channel", ch.TvgId), new XElement("title", e.Title), new XElement("desc", e.Desc)))));
             c.Text(200, "text/xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + tv.ToString());
@@ -154,7 +154,7 @@ namespace ProviderServer
                 c.Text(401, "text/plain", "Invalid account");
                 return;
             }
-            Channel ch = Data.g.Channels.FirstOrDefault(x => x.Id == id);
+            Channel ch = Data.Root.Channels.FirstOrDefault(x => x.Id == id);
             if (ch == null)
             {
                 c.Text(404, "text/plain", "unknown stream " + id);
