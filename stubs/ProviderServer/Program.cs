@@ -131,7 +131,7 @@ namespace ProviderServer
                 else
                 {
                     Func<Ctx, bool> h;
-                    if (g_Routes.TryGetValue(c.Segment0, out h))
+                    if (g_Routes.TryGetValue(c.FirstSegment, out h))
                         done = h(c);
                 }
                 if (!done && !c.Sent)
@@ -161,7 +161,7 @@ namespace ProviderServer
         /// <summary>Full path, slashes collapsed, e.g. "/cydanor/xml/login".</summary>
         public readonly string FullPath;
         /// <summary>First path segment (the route set).</summary>
-        public readonly string Segment0;
+        public readonly string FirstSegment;
         /// <summary>The path after the first segment, without leading slash, e.g. "xml/login".</summary>
         public readonly string Rest;
         public readonly NameValueCollection Q = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
@@ -186,7 +186,7 @@ namespace ProviderServer
             FullPath = Uri.UnescapeDataString(path);
             string p = FullPath.TrimStart('/');
             int si = p.IndexOf('/');
-            Segment0 = si < 0 ? p : p.Substring(0, si);
+            FirstSegment = si < 0 ? p : p.Substring(0, si);
             Rest = si < 0 ? "" : p.Substring(si + 1);
             Base = h.Request.Url.GetLeftPart(UriPartial.Authority);
             Q.Add(HttpUtility.ParseQueryString(query));

@@ -121,7 +121,7 @@ namespace ProviderServer
 
         static string Root(Ctx c)
         {
-            return c.Base + "/" + c.Segment0;
+            return c.Base + "/" + c.FirstSegment;
         }
 
         static void Playlist(Ctx c, User u)
