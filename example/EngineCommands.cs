@@ -289,9 +289,9 @@ namespace Example
             string c = First(a, out rest);
             if (c == "put")
             {
-                string t1, t2;
-                int p = Int(First(rest, out t1), 100), s = Int(First(t1, out t2), 0);
-                Say(_Host.Engine.Teletext.PutPage(p, s, t2) ? "page " + p + "/" + s + " in the stream" : "the parser is off");
+                string afterPage, text;
+                int p = Int(First(rest, out afterPage), 100), s = Int(First(afterPage, out text), 0);
+                Say(_Host.Engine.Teletext.PutPage(p, s, text) ? "page " + p + "/" + s + " in the stream" : "the parser is off");
                 // the panel asks the engine for new pages on its timer
                 _Host.Ui.PumpFor(700);
                 return;
