@@ -151,7 +151,7 @@ namespace ProviderServer
                 XElement chs = new XElement("channels");
                 foreach (Channel ch in Data.Root.Channels.Where(x => x.Group == g.Id && (!x.Protected || showProtected)))
                 {
-                    Ev cur = Data.Current(ch);
+                    GuideEvent cur = Data.Current(ch);
                     chs.Add(new XElement("item",
                         new XElement("id", ch.Id),
                         new XElement("name", ch.Name),

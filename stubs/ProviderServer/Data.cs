@@ -38,13 +38,13 @@ namespace ProviderServer
         public List<Slot> Schedule = new List<Slot>();
     }
 
-    class Ev
+    class GuideEvent
     {
-        public Channel Ch;
+        public Channel Channel;
         public DateTime Start, Stop;
         public string Title = "", Desc = "", Genre = "";
         public bool IsArchive;
-        public string Id => Ch.Id + "-" + Data.Unix(Start);
+        public string Id => Channel.Id + "-" + Data.Unix(Start);
     }
 
     class VodGenre
@@ -194,9 +194,9 @@ namespace ProviderServer
         /// The events of a channel that overlap [fromUtc, toUtc), made from its daily schedule;
         /// events that ended within the channel's archive days are archive events.
         /// </summary>
-        public static List<Ev> Events(Channel ch, DateTime fromUtc, DateTime toUtc)
+        public static List<GuideEvent> Events(Channel ch, DateTime fromUtc, DateTime toUtc)
         {
-            List<Ev> res = new List<Ev>();
+            List<GuideEvent> res = new List<GuideEvent>();
             DateTime now = DateTime.UtcNow;
             for (DateTime day = fromUtc.Date.AddDays(-1); day <= toUtc.Date; day = day.AddDays(1))
             {
@@ -206,9 +206,9 @@ namespace ProviderServer
                     DateTime stop = start.AddMinutes(s.Min);
                     if (stop <= fromUtc || start >= toUtc)
                         continue;
-                    res.Add(new Ev
+                    res.Add(new GuideEvent
                     {
-                        Ch = ch, Start = start, Stop = stop, Title = s.Title, Desc = s.Desc, Genre = s.Genre,
+                        Channel = ch, Start = start, Stop = stop, Title = s.Title, Desc = s.Desc, Genre = s.Genre,
                         IsArchive = ch.ArchiveDays > 0 && stop <= now && start >= now.AddDays(-ch.ArchiveDays),
                     });
                 }
@@ -218,7 +218,7 @@ namespace ProviderServer
         }
 
         /// <summary>The event running now, or null.</summary>
-        public static Ev Current(Channel ch)
+        public static GuideEvent Current(Channel ch)
         {
             DateTime now = DateTime.UtcNow;
             return Events(ch, now, now.AddSeconds(1)).FirstOrDefault();

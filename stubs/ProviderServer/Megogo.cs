@@ -81,7 +81,7 @@ namespace ProviderServer
                 return;
             c.Xml(new XElement("response", Data.Root.Channels.Where(ch => !ch.Radio).Select(ch =>
             {
-                Ev cur = Data.Current(ch);
+                GuideEvent cur = Data.Current(ch);
                 return new XElement("object",
                     new XAttribute("id", ch.Id), new XAttribute("title", ch.Name), new XAttribute("vod", 0),
                     new XAttribute("page", "/tv/" + ch.Id), new XAttribute("serial", "false"),

@@ -254,7 +254,7 @@ namespace ProviderServer
             foreach (string n in (numbers ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
                 Channel ch = Data.FindChannel(n.Trim());
-                List<Ev> evs = ch == null ? null : Data.Events(ch, from, to);
+                List<GuideEvent> evs = ch == null ? null : Data.Events(ch, from, to);
                 if (ch == null || evs.Count == 0)
                 {
                     r.Add(Item("message", "Channel not found or no programmes: " + n));

@@ -237,12 +237,12 @@ namespace ProviderServer
             };
         }
 
-        static object EventJson(Ev e)
+        static object EventJson(GuideEvent e)
         {
             return new
             {
                 id = e.Id,
-                ch_id = e.Ch.Id,
+                ch_id = e.Channel.Id,
                 time = e.Start.ToString("yyyy-MM-dd HH:mm:ss"),
                 time_to = e.Stop.ToString("yyyy-MM-dd HH:mm:ss"),
                 duration = (int)(e.Stop - e.Start).TotalSeconds,
