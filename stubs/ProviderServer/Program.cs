@@ -156,7 +156,7 @@ namespace ProviderServer
     /// </summary>
     sealed class Ctx
     {
-        readonly HttpListenerContext m_H;
+        readonly HttpListenerContext m_Context;
         public readonly string Method;
         /// <summary>Full path, slashes collapsed, e.g. "/cydanor/xml/login".</summary>
         public readonly string FullPath;
@@ -164,7 +164,7 @@ namespace ProviderServer
         public readonly string FirstSegment;
         /// <summary>The path after the first segment, without leading slash, e.g. "xml/login".</summary>
         public readonly string Rest;
-        public readonly NameValueCollection Q = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
+        public readonly NameValueCollection Values = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
         public readonly string Body = "";
         /// <summary>Scheme and authority the client used, e.g. "http://127.0.0.1:8080".</summary>
         public readonly string Base;
@@ -175,7 +175,7 @@ namespace ProviderServer
 
         public Ctx(HttpListenerContext h)
         {
-            m_H = h;
+            m_Context = h;
             Method = h.Request.HttpMethod.ToUpperInvariant();
             string raw = h.Request.RawUrl ?? "/";
             int qi = raw.IndexOf('?');
@@ -189,23 +189,23 @@ namespace ProviderServer
             FirstSegment = si < 0 ? p : p.Substring(0, si);
             Rest = si < 0 ? "" : p.Substring(si + 1);
             Base = h.Request.Url.GetLeftPart(UriPartial.Authority);
-            Q.Add(HttpUtility.ParseQueryString(query));
+            Values.Add(HttpUtility.ParseQueryString(query));
             if (h.Request.HasEntityBody)
             {
                 using (StreamReader sr = new StreamReader(h.Request.InputStream, Encoding.UTF8))
                     Body = sr.ReadToEnd();
                 string ct = h.Request.ContentType ?? "";
                 if (ct.IndexOf("x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase) >= 0)
-                    Q.Add(HttpUtility.ParseQueryString(Body));
+                    Values.Add(HttpUtility.ParseQueryString(Body));
             }
         }
 
         /// <summary>Query or form value, "" when missing.</summary>
-        public string this[string key] => Q[key] ?? "";
+        public string this[string key] => Values[key] ?? "";
 
-        public bool Has(string key) => Q[key] != null;
+        public bool Has(string key) => Values[key] != null;
 
-        public string Header(string name) => m_H.Request.Headers[name] ?? "";
+        public string Header(string name) => m_Context.Request.Headers[name] ?? "";
 
         /// <summary>Value of a cookie of the Cookie header, "" when missing.</summary>
         public string Cookie(string name)
@@ -226,7 +226,7 @@ namespace ProviderServer
 
         void Bytes(int status, string contentType, byte[] body, bool compressible)
         {
-            HttpListenerResponse r = m_H.Response;
+            HttpListenerResponse r = m_Context.Response;
             r.StatusCode = status;
             r.ContentType = contentType;
             // Text is compressed when the client accepts it (the RodinaTV guide asks with gzip=on).

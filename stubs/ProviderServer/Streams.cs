@@ -91,13 +91,13 @@ namespace ProviderServer
         static string QueryOf(Ctx c)
         {
             StringBuilder sb = new StringBuilder();
-            foreach (string k in c.Q.AllKeys)
+            foreach (string k in c.Values.AllKeys)
             {
                 if (k == null)
                     continue;
                 if (sb.Length > 0)
                     sb.Append('&');
-                sb.Append(Uri.EscapeDataString(k)).Append('=').Append(Uri.EscapeDataString(c.Q[k]));
+                sb.Append(Uri.EscapeDataString(k)).Append('=').Append(Uri.EscapeDataString(c.Values[k]));
             }
             return sb.ToString();
         }
