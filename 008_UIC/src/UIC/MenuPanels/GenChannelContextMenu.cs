@@ -1025,7 +1025,7 @@ namespace UIC.MenuPanels
 			{
 				// Nine favourite groups map to bits 0..8 of the channel's Favorites mask; for
 				// example, a mask of 5 checks groups 0 and 2.
-				for (int i = 0; i < 9; ++i)
+				for (int i = 0; i < FavoritesTreeView.BIT_COUNT; ++i)
 				{
 					MenuPanelItem item = new MenuPanelItem(PredefindedTreeCaptions._m.GetFavoritesCaption(i), OnMultiFavoriteClick, null);
 					item.IsCheckable = true;
