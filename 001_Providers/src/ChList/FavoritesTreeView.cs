@@ -92,7 +92,7 @@ namespace ChList
 
             for (int i = 0; i < global_channels.Count; i++)
             {
-                Channel ch = (Channel)global_channels[i];
+                Channel ch = global_channels[i];
                 if ((ch.Favorites & m_Mask) != 0)
                 {
                     lst.Add(ch);

@@ -59,7 +59,7 @@ namespace ChList
             int min_clicks = m_Settings.m_MinClicks;
             for (int i = 0; i < global_channels.Count; i++)
             {
-                Channel ch = (Channel)global_channels[i];
+                Channel ch = global_channels[i];
 
                 if (ch.m_ChCounter < min_clicks)
                     continue;
@@ -112,7 +112,7 @@ namespace ChList
         {
             for (int i = 0; i < global_channels.Count; i++)
             {
-                Channel ch = (Channel)global_channels[i];
+                Channel ch = global_channels[i];
                 if (ch.m_ChCounter >= ChListOptions._m.m_MostPopularSettings.m_MinClicks)
                 {
                     return true;

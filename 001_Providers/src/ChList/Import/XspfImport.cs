@@ -250,7 +250,7 @@ namespace ChList.Import
             // fixed to MPEG2.
             ItvFunctions.SetChannelFakeAudioVideoPids(new_ch, true);
             new_ch.m_VideoFormat = EVideoFormatType.MPEG2;
-            new_ch.m_IndexInSourceList = (ushort)index++;
+            new_ch.m_IndexInSourceList = index++;
             new_ch.m_NetworkName = folderName;
             new_ch.m_ProviderName = folderName;
             // The ID is derived from device, caption, URL and folder, so the same track in another

@@ -78,16 +78,16 @@ namespace EngineWrapper.ProgEngine
                 switch (s3)
                 {
                     case "sid":
-                        c.m_ID.m_SID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_ID.m_SID = MyStrings.SafeToUInt16(val);
                         break;
                     case "tid":
-                        c.m_TID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_TID = MyStrings.SafeToUInt16(val);
                         break;
                     case "nid":
-                        c.m_NID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_NID = MyStrings.SafeToUInt16(val);
                         break;
                     case "art":
-                        c.m_rawArchiveRecordTime = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_rawArchiveRecordTime = MyStrings.SafeToUInt16(val);
                         break;
                     case "frq":
                         c.m_Frequency = MyStrings.SafeToInt(val);
@@ -102,22 +102,22 @@ namespace EngineWrapper.ProgEngine
                         c.m_NetworkName = val;
                         break;
                     case "vid":
-                        c.m_VideoPID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_VideoPID = MyStrings.SafeToUInt16(val);
                         break;
                     case "ptg":
                         c.m_PlaybackTag = (byte)MyStrings.SafeToInt(val);
                         break;
                     case "cdp":
-                        c.m_ItvCodePage = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_ItvCodePage = MyStrings.SafeToUInt16(val);
                         break;
                     case "pcr":
-                        c.m_PCR_PID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_PCR_PID = MyStrings.SafeToUInt16(val);
                         break;
                     case "pmt":
-                        c.m_PMT_PID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_PMT_PID = MyStrings.SafeToUInt16(val);
                         break;
                     case "ecm":
-                        c.m_ECM_PID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_ECM_PID = MyStrings.SafeToUInt16(val);
                         break;
                     case "flg":
                         c.m_Flags = (EChFlags)MyStrings.SafeToUInt16(val);
@@ -190,7 +190,7 @@ namespace EngineWrapper.ProgEngine
                         c.m_EpgShift = TimeSpan.FromMinutes(30 * MyStrings.SafeToInt(val));
                         break;
                     case "sub":
-                        c.m_SubChannelID = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_SubChannelID = MyStrings.SafeToUInt16(val);
                         break;
                     case "num":
                         c.m_ChannelNumber = MyStrings.SafeToInt(val);
@@ -202,7 +202,7 @@ namespace EngineWrapper.ProgEngine
                         c.m_UserChangedFlags = (EUserChangedFlags)MyStrings.SafeToUInt32(val);
                         break;
                     case "rat":
-                        c.m_Ratio.Value = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_Ratio.Value = MyStrings.SafeToUInt16(val);
                         break;
                     case "zom":
                         c.m_Zoom = MyStrings.SafeToInt(val);
@@ -214,7 +214,7 @@ namespace EngineWrapper.ProgEngine
                         c.m_VideoFormat = (EVideoFormatType)MyStrings.SafeToInt(val);
                         break;
                     case "chc":
-                        c.m_ChCounter = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_ChCounter = MyStrings.SafeToUInt16(val);
                         break;
                     case "dev":
                         c.m_ID.m_DevID.All = MyStrings.SafeToUInt32(val);
@@ -226,7 +226,7 @@ namespace EngineWrapper.ProgEngine
                         c.m_S2Ext.Value = MyStrings.SafeToUInt32(val);
                         break;
                     case "idx":
-                        c.m_IndexInSourceList = (ushort)MyStrings.SafeToUInt16(val);
+                        c.m_IndexInSourceList = MyStrings.SafeToUInt16(val);
                         break;
                     case "tri":
                         // The transponder ID is parsed as decimal, and it becomes 0 if parsing
@@ -674,7 +674,7 @@ namespace EngineWrapper.ProgEngine
                         m.m_VideoFormat = val;
                         break;
                     case "vr":
-                        m.m_StreamRatio = new Ratio((ushort)MyStrings.SafeToUInt16(val));
+                        m.m_StreamRatio = new Ratio(MyStrings.SafeToUInt16(val));
                         break;
                     case "vf":
                         m.m_FrameRate = val;
@@ -1131,7 +1131,7 @@ namespace EngineWrapper.ProgEngine
                             break;
                         case "si":
                             {
-                                gd.m_List[nGraph].m_ChannelID.m_SID = (ushort)MyStrings.SafeToUInt16(val);
+                                gd.m_List[nGraph].m_ChannelID.m_SID = MyStrings.SafeToUInt16(val);
                             }
                             break;
                         case "tr":

@@ -72,7 +72,7 @@ namespace CPC.Actions
 
             CpcApi.UICOwner.GetMainActivityApi().IUIMainApi_SwitchMode(
                  UI.ELeftPanelMode.ChannelList_EPG,
-                 bInRight ? (UI.EVideoPanelMode)UI.EpgGridSettings.EpgMode : UI.EVideoPanelMode.EPG2,
+                 bInRight ? UI.EpgGridSettings.EpgMode : UI.EVideoPanelMode.EPG2,
                  null
                 );
         }

@@ -277,7 +277,7 @@ namespace UIC.Teletext
             {
                 // The codepage is applied to the parser, saved for the channel, and the menu
                 // caption and page are refreshed.
-                var codepage = _Codepages.SetByCaption(list[(int)sel]);
+                var codepage = _Codepages.SetByCaption(list[sel]);
                 if (_API != null)
                    _API.SetCodePage(codepage);
 

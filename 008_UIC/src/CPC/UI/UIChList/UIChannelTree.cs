@@ -522,7 +522,7 @@ namespace CPC.UI.UIChList {
         ChannelTree parent = node.ParentChannelTree;
         if (parent != null) {
           if (parent.m_Parameters != null) {
-            String parentFileName = ((ChannelTree)parent).m_Parameters.m_FileName;
+            String parentFileName = parent.m_Parameters.m_FileName;
             ChannelTree currentTree = ChannelList._m.GetCurrentTree();
             if (parent != currentTree) {
               bool sameState = false;
