@@ -32,12 +32,9 @@ namespace EPG.Data
         /// </summary>
         public override int  Read (char[] buffer, int index, int count)
         {
- 	        // The loop goes from buffer[0], not from index, so for a nonzero index the characters
- 	        // before index are also changed and the tail of the newly read characters is left as
- 	        // it is.
  	        int c = base.Read(buffer, index, count);
 
-            for (int i = 0; i < c; i++)
+            for (int i = index; i < index + c; i++)
             {
                 if (buffer[i] < ' ')
                 {
