@@ -11,8 +11,7 @@ namespace BaseEngine
 	{
 		public static void ResetParentControlDialogMode()
 		{
-			// Clears parent-control dialog mode for all graphs by writing 0 to Format3D.
-			BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_Video_SetParam( GraphID.Invalid(), BaseEngineCP.IEnginePlatformApi.EVideoParamID.Format3D, 0);
+			BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_Video_SetParam( GraphID.Invalid(), BaseEngineCP.IEnginePlatformApi.EVideoParamID.ParentControlDialogMode, 0);
 		}
 
 		public static void MultiChannelRendering(bool renderAllWindows)

@@ -222,9 +222,7 @@ namespace BaseEngine
 
 		public virtual void ParentControlDialogMode(bool en)
 		{
-			// This writes the Format3D parameter, the same slot that VideoWindow_Set3DFormat uses,
-			// with 1 or 0.
-			BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_Video_SetParam(ID, BaseEngineCP.IEnginePlatformApi.EVideoParamID.Format3D, en ? 1 : 0);
+			BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_Video_SetParam(ID, BaseEngineCP.IEnginePlatformApi.EVideoParamID.ParentControlDialogMode, en ? 1 : 0);
 		}
 
 		/// <summary>
