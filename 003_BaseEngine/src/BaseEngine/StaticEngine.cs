@@ -55,8 +55,7 @@ namespace BaseEngine
 
 		public static bool IsSyncRecording()
 		{
-			// Reads the BuffersInfo state and treats only the exact reply "1" as true.
-			string js = BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_ThGetState(0, BaseEngineCP.IEnginePlatformApi.EStateMode.BuffersInfo);
+			string js = BaseEngineCP.IEnginePlatformApi.g_EnginePlatformApi.EnAPI_ThGetState(0, BaseEngineCP.IEnginePlatformApi.EStateMode.IsSyncRecording);
 			return js != null && js == "1";
 		}
 	}
