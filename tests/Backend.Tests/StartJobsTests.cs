@@ -103,6 +103,16 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void FirstDigitInTheListAsksForNumbersAndOkSwitchesTheInputToNumbers()
+        {
+            string d = ExampleProcess.NewDataFolder();
+            string o = ExampleProcess.Run(d, null, "source " + ExampleProcess.WritePlaylist(d), "tap Channel list", "key Num1", "ok",
+                "key Back", "key Back", "tap UI Options", "tap Options_Controls");
+            Assert.Contains("Caption_Confirmation\n  {8}Playback_AskSearchByNumber", o.Replace("\r", ""));
+            Assert.Contains("Way of input text InputType_OnlyNumbers", o);
+        }
+
+        [Fact]
         public void BackReturnsThroughTheMenuHistory()
         {
             string d = ExampleProcess.NewDataFolder();

@@ -144,7 +144,10 @@ namespace CPC.UI
             if (!string.IsNullOrEmpty(engineName))
                 s = s.Replace("MeldaTra Engine", engineName);
 
-            CpcApi.UICOwner.MessageBox_Tooltip(s);
+            if (onOk != null)
+                CpcApi.UICOwner.MessageBox_Dlg(Loc.GetString("Caption_Confirmation"), s, onOk);
+            else
+                CpcApi.UICOwner.MessageBox_Tooltip(s);
         }
     }
 }
