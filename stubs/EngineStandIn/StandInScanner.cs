@@ -242,7 +242,6 @@ namespace EngineStandIn
                 }
                 if (lastLock == null && v.Count == 0)
                     return null;
-                // the reader takes a lock record only at the start of the text
                 if (lastLock != null)
                     v.Insert(0, lastLock);
                 return string.Join("||||", v);

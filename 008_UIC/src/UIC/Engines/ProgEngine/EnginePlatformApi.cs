@@ -919,9 +919,7 @@ namespace UIC.Engines.ProgEngine
             if (s != null)
             {
                 int i = 0;
-                // Records are separated by "||||", but the next search starts at j + 2. The two
-                // '|' characters left over therefore begin the next record's substring and are
-                // part of what JniToChannel receives.
+                // Records are separated by "||||".
                 int j = s.IndexOf("||||");
                 // The loop runs while j > 0, so a separator at position 0 ends parsing. The text
                 // is then handled only by the tail branch below as one record.
@@ -941,7 +939,7 @@ namespace UIC.Engines.ProgEngine
                             v.Add(ss);
                     }
 
-                    i = j + 2;
+                    i = j + 4;
                     j = s.IndexOf("||||", i);
                 }
                 // The text after the last separator, or the whole string if there is none, is
