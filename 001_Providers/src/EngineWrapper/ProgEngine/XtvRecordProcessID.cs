@@ -5,9 +5,10 @@ namespace EngineWrapper.ProgEngine
         /// <summary>
         /// The graph may be null.
         /// </summary>
-        public XtvRecordProcessID(BaseEngineCP.BaseXtvGraph2 graph) : base(graph == null ? BaseEngine.GraphID.Invalid() : graph.ID, 0)
+        public XtvRecordProcessID(BaseEngineCP.BaseXtvGraph2 graph, int recordID = 0) : base(graph == null ? BaseEngine.GraphID.Invalid() : graph.ID, recordID)
         {
             _GraphOrNull = graph;
+            m_RecordID = recordID;
         }
 
         public override bool IsSame(BaseEngine.RecordProcessID v)

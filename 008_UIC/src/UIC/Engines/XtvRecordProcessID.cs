@@ -8,9 +8,10 @@ namespace UIC.Engines
 	/// </summary>
 	public class XtvRecordProcessID : RecordProcessID
 	{
-		public XtvRecordProcessID(CPC.Engines.BaseXtvGraph graph) : base(new GraphID(graph == null ? 0 : graph.GetID()), 0)
+		public XtvRecordProcessID(CPC.Engines.BaseXtvGraph graph, int recordID = 0) : base(new GraphID(graph == null ? 0 : graph.GetID()), recordID)
 		{
 			_GraphOrNull = graph;
+			m_RecordID = recordID;
 		}
 
 		/// <summary>
@@ -33,7 +34,7 @@ namespace UIC.Engines
 			return true;
 		}
 		/// <summary>
-		/// Never assigned, so every call passes record ID 0.
+		/// The engine's ID of the recording; 0 stands for whatever the graph records.
 		/// </summary>
 		readonly int m_RecordID = 0;
 		readonly CPC.Engines.BaseXtvGraph _GraphOrNull;

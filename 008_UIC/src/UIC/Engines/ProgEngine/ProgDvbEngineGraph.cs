@@ -102,9 +102,7 @@ namespace UIC.Engines.ProgEngine
 			if(id < 0)
 				return null;
 
-			// The returned object carries no engine id; callers only learn that recording started,
-			// since a negative id has already returned null.
-			return new XtvRecordProcessID(null);
+			return new XtvRecordProcessID(this, id);
 		}
 		public override RecordProcessID StartRecord(string name, ref ERecordResult result)
 		{
