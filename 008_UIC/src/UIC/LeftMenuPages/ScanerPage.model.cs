@@ -646,8 +646,10 @@ namespace UIC.LeftMenuPages {
 		public void IScannerProcessorOwner_AfterFinish() {
 
 			// Finished is set by Cancel and the custom button before StopScaning, so in that case
-			// this call navigates back instead of building the report. Any other state moves to
-			// Report, including a second call from the timer.
+			// this call navigates back instead of building the report. A second call, from the
+			// timer or the processor, finds the report already built.
+			if (_Status == EStatus.Report)
+				return;
 			if (_Status != EStatus.Finished) {
 				_Status = EStatus.Report;
 
