@@ -71,6 +71,14 @@ namespace Backend.Tests
             Assert.Contains("Evening http://127.0.0.1:9/morning.ts", ExampleProcess.Run(d, null, "list"));
         }
 
+        [Fact]
+        public void ScannedChannelRenamedInItsPropertiesKeepsTheNameAfterARestart()
+        {
+            string d = ScannerTests.NewFolder(true);
+            ScannerTests.RunIn(d, "scan dvb Germany Berlin", "long One", "tap Properties", "tap 5", "type Uno", "ok");
+            Assert.Contains("list Stand-in DVB-T tuner\n  Uno\n  Two Radio\n", ScannerTests.RunIn(d, "list").Replace("\r", ""));
+        }
+
         /// <summary>
         /// The parent password set on its options page.
         /// </summary>

@@ -62,7 +62,7 @@ namespace UIC.PopupDialogs
 
         public override EResult DoSelfOK(bool isHardwareKey)
         {
-            bool c = false;
+            bool c = _Channel.m_Caption != _ChannelCaption.GetValueFromUI();
 
             // True when the URL in the field differs from the stored one: the user changed it.
             bool bUserChangedChanged = _UrlPanetl != null && _Channel.m_Url != _UrlPanetl.GetValueFromUI();
@@ -74,9 +74,7 @@ namespace UIC.PopupDialogs
 
             if (_UrlPanetl != null)
             {
-                // With the URL field c ends true (a changed URL set it above, an unchanged one sets
-                // it here), so the caption is saved too; without the field it is not saved here.
-                c = c || _Channel.m_Url == _UrlPanetl.GetValueFromUI();
+                c = c || _Channel.m_Url != _UrlPanetl.GetValueFromUI();
                 _Channel.m_Url = _UrlPanetl.GetValueFromUI();
                 ProgDvbCommon.InputHistory._m.AddHistory(ProgDvbCommon.InputHistory.Aliases.QuickLine, _Channel.m_Url);
             }
