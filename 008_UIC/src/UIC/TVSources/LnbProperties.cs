@@ -35,6 +35,7 @@ namespace UIC.TVSources
 			// _Lnb is static and is overwritten on every open; a null imps or a non-Lnb item
 			// leaves it null and the GetParent call below throws.
 			_Lnb = imps == null ? null : imps.TvSourceItem as Lnb;
+			_ResultAction = imps == null ? null : imps.ResultAction;
 			if(_Lnb != null)
 			{
 				List<Provider> l = new List<Provider>();
