@@ -225,6 +225,9 @@ namespace UIC.VODUi
             {
                 foreach (var item in film.Seasons)
                 {
+                    // A season with no files has nothing to open and gets no row.
+                    if (item.Files.Count == 0)
+                        continue;
                     if (film.Seasons.Count > 1)
                     {
                         list.Add(item.Caption);
@@ -244,7 +247,7 @@ namespace UIC.VODUi
                     else if (film.Seasons.Count == 1)
                     {
                         // A single season with a single file adds it to files without a list
-                        // entry. A season with no files throws here.
+                        // entry.
                         files.Add(item.Files[0]);
                     }
                 }
