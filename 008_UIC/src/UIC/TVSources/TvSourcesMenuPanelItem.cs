@@ -296,7 +296,7 @@ namespace UIC.TVSources
                 {
                     m_TunerOrNull = TvSourcesManager._m.GetTunerForDevice(m_DeviceInfo.m_ID.m_ID);
                     var lnb = new Lnb(m_TunerOrNull);
-                    if (m_TunerOrNull.GetPort(0) is null)
+                    if (m_TunerOrNull != null && m_TunerOrNull.GetPort(0) is null)
                     {
                         lnb.SetFirstPosition(new List<int>(), 130);
                         m_TunerOrNull.SetPort(0, lnb);
