@@ -74,7 +74,6 @@ namespace UIC.PopupDialogs
 
             if (_UrlPanetl != null)
             {
-                c = c || _Channel.m_Url != _UrlPanetl.GetValueFromUI();
                 _Channel.m_Url = _UrlPanetl.GetValueFromUI();
                 ProgDvbCommon.InputHistory._m.AddHistory(ProgDvbCommon.InputHistory.Aliases.QuickLine, _Channel.m_Url);
             }
